@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Mystery.Graphing
+{
+    /// <summary>
+    /// Empty subclass; all of its behaviour comes from ComponentMonitorBase.
+    /// </summary>
+    public class ComponentMonitor : ComponentMonitorBase
+    {
+    }
+}

@@ -1,0 +1,382 @@
+using System.Collections;
+using Pathfinding;
+using UnityEngine;
+
+/// <summary>
+/// Aim state for the pull staff: the character strafes while the pull manager attracts, places and
+/// rotates a box, and a low ledge ahead triggers a fast climb instead of a full climb state.
+/// </summary>
+public class SCharacterStateAimPullObjects : SCharacterState
+{
+    SFastClimbAimPull fast_climb_aim_pull;
+    SStrafeController strafe_controller;
+    IEnumerator actual_countdown;
+    SLevelDetector level_detector;
+    public SCharacterStateAimPullObjects(SCharacterManager _character_manager_child, SCharacterController _character_controller,
+        SAnimatorManager _animator_manager, SCameraController _camera_controller) :
+        base(_character_manager_child, _character_controller, _animator_manager, _camera_controller)
+    {
+        SLevelDetector l = character_controller.GetComponent<SLevelDetector>();
+        if (l != null) level_detector = l;
+
+        SStrafeController s = character_controller.GetComponent<SStrafeController>();
+        if (s != null) strafe_controller = s;
+
+        // These listeners stay registered for the life of the object, so each handler checks the
+        // active state before acting.
+        level_detector.OnLevelDetected.AddListener(AutomaticClimb);
+        character_controller.OnFalling.AddListener(ChangeToFall);
+        character_controller.OnFallWater.AddListener(ChangeToWater);
+
+        fast_climb_aim_pull = Singleton.Instance.CharacterController.GetComponentInChildren<SFastClimbAimPull>();
+    }
+
+    public override SCharacterBaseState.CHARACTER_STATE MyState => SCharacterBaseState.CHARACTER_STATE.PULL_OBJECTS;
+
+    public override void OnEnterState()
+    {
+        base.OnEnterState();
+        // Only low ledges are scanned while aiming; the full scan returns on exit.
+        character_controller.LevelDetector.ModifyLevelscanClimb(SLevelDetector.LevelDetectedType.LOW);
+        camera_controller.AcceptCamLookDirOffset = false;
+        character_controller.ActivateStaff();
+        character_manager.SetCharacterColliders(true);
+        character_controller.UseGravity(true);
+
+        strafe_controller.SetStrafeLayer(true);
+        // Speed follows the sprint trigger as held on entry, so a sprint pressed before aiming is
+        // kept: 3 with animation x1.1, else 1.65 with x1.
+        if (!character_manager.RightTriggerPressed)
+        {
+            character_controller.Speed = 1.65f;
+            character_controller.SpeedAnimationMultiplier = 1f;
+        }
+        else
+        {
+            character_controller.Speed = 3f;
+            character_controller.SpeedAnimationMultiplier = 1.1f;
+        }
+
+        character_controller.LevelDetector.HighHeight = 1.25f;
+        character_controller.ResetCurrent();
+
+        Singleton.Instance.CameraController.Aiming = false;
+
+        Singleton.Instance.CameraController.HasToReturnToPreciseAim = true;
+        Singleton.Instance.CameraController.LerpDifReached = false;
+
+        Singleton.Instance.PullManager.StartLogic();
+
+        // Doubled here and halved on exit; both must stay paired or the rotation speed drifts with
+        // each pass through this state.
+        character_controller.RotationSpeed *= 2;
+    }
+    public override void StateUpdate()
+    {
+        character_controller.UpdateForwardVector();
+        character_controller.AimPullObjectStateFallRay();
+        // Climb positions are refreshed before the detector update so a low ledge event reads
+        // current positions.
+        level_detector.UpdateClimbPositions();
+        level_detector.StateUpdate();
+        strafe_controller.StrafeUpdate();
+        character_controller.StrafeFixedRotation();
+    }
+
+    public override void StateFixedUpdate()
+    {
+        character_controller.MovePosition();
+    }
+
+    public override void OnExitState()
+    {
+        base.OnExitState();
+        Singleton.Instance.PullManager.StopLogic();
+        strafe_controller.SetStrafeLayer(false);
+        character_controller.SpeedController.ResetSpeed();
+        character_controller.RotationSpeed /= 2;
+        camera_controller.AcceptCamLookDirOffset = true;
+        character_controller.LevelDetector.ModifyLevelscanClimb(SLevelDetector.LevelDetectedType.ALL);
+
+        DeactivateAnimLayerIdle();
+    }
+
+    public void AutomaticClimb()
+    {
+        // The event can fire from other states, so the fast climb runs only while aiming and only
+        // for a low ledge.
+        if (character_manager.ActualState.MyState == SCharacterBaseState.CHARACTER_STATE.PULL_OBJECTS &&
+            character_controller.ReturnLevelDetected() == SLevelDetector.LevelDetectedType.LOW)
+        {
+            fast_climb_aim_pull.DoFastClimb();
+        }
+    }
+
+    public override void ButtonB()
+    {
+        DoCancel();
+        base.ButtonB();
+    }
+
+    public override void KeyboardCancel()
+    {
+        DoCancel();
+        base.KeyboardCancel();
+    }
+
+    void DoCancel()
+    {
+        Singleton.Instance.CameraController.LerpDifReached = false;
+        // Cancel only stops an active placement; it never leaves the state by itself.
+        if (Singleton.Instance.PullManager.ActualState == SPullManager.PULL_STATE.AIM_TO_PUSH)
+        {
+            if(Singleton.Instance.PullManager.IsLogicActive) Singleton.Instance.PullManager.StopLogic();
+        }
+    }
+
+    public void ExitPullState()
+    {
+        Singleton.Instance.CameraController.LerpDifReached = false;
+        // With placement active this first stops it; only a second call, with logic already
+        // stopped, drops the object and returns to the normal state.
+        if (Singleton.Instance.PullManager.ActualState == SPullManager.PULL_STATE.AIM_TO_PUSH)
+        {
+            if (Singleton.Instance.PullManager.IsLogicActive) Singleton.Instance.PullManager.StopLogic();
+            else
+            {
+                character_controller.staff.SetActive(false);
+                Singleton.Instance.PullManager.LeaveObject();
+                character_manager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.NORMAL);
+                InstantDeactivateAnimations();
+            }
+        }
+    }
+
+    IEnumerator WaitToExecute(float waitTime)
+    {
+        yield return new WaitForSeconds(waitTime);
+        TurnOffAnimatorParameters();
+    }
+
+
+    void TurnOffAnimatorParameters()
+    {
+        animator_manager.SetBool(animator_manager.AnimatorHashId.pull_teleport_bool, false);
+    }
+
+    public override void LeftTriggerUp()
+    {
+        InputSelectionUp();
+    }
+
+    public override void KeyboardSecondaryClickUp()
+    {
+        InputSelectionUp();
+    }
+
+    void InputSelectionUp()
+    {
+        // Releasing the trigger means: in attract mode, teleport the object in range to the player
+        // or leave if none; in push mode, place the box if the ghost spot is free, else stop
+        // placing.
+        if (Singleton.Instance.PullManager.ActualState == SPullManager.PULL_STATE.AIM_TO_ATTRACT)
+        {
+            if (Singleton.Instance.PullManager.ObjectCloseToSelect != null)
+            {
+                Singleton.Instance.PullManager.AttractToPlayer();
+
+                animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["PullMechIdle"], 1f, .25f);
+                animator_manager.SetBool(animator_manager.AnimatorHashId.pull_teleport_bool, true);
+                animator_manager.SetLayerWeightAndTurnOffWhenAnimationFinish("PullMechTeleport",
+                        animator_manager.GetClipLength("STeleportBox"), .1f);
+
+                // The callback fires when the teleport clip ends, matching the layer turn-off
+                // scheduled with the same clip length.
+                character_manager.Invoke("InvokeCallBack", animator_manager.GetClipLength("STeleportBox") );
+            }
+            else
+            {
+                character_controller.staff.SetActive(false);
+                Singleton.Instance.PullManager.LeaveObject();
+
+                if (character_controller.IsOnGround())
+                    character_manager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.NORMAL);
+                else
+                    character_manager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.FALL);
+            }
+        }
+        else if (Singleton.Instance.PullManager.ActualState == SPullManager.PULL_STATE.AIM_TO_PUSH)
+        {
+            if (Singleton.Instance.PullManager.IsLogicActive)
+            {
+                if (Singleton.Instance.PullManager.RigidbodyToAttract != null && 
+                    Singleton.Instance.PullManager.CanPlaceBoxAtGhostPosition())
+                {
+                    Singleton.Instance.PullManager.PushObject();
+                    InstantDeactivateAnimations();
+                }
+                else
+                {
+                    Singleton.Instance.CameraController.LerpDifReached = false;
+                    Singleton.Instance.PullManager.StopLogic();
+                }
+            }
+        }
+        else
+        {
+            Singleton.Instance.PullManager.StopLogic();
+        }
+    }
+
+    public override void LeftTriggerDown()
+    {
+        InputSelectionDown();
+    }
+
+    public override void KeyboardSecondaryClickDown()
+    {
+        InputSelectionDown();
+    }
+
+    void InputSelectionDown()
+    {
+        if (Singleton.Instance.PullManager.RigidbodyToAttract != null)
+        {
+            Singleton.Instance.PullManager.StartLogic();
+        }
+    }
+
+    public override void RightTriggerDown()
+    {
+        base.RightTriggerDown();
+        Dosprint();
+    }
+
+    public override void KeyboardSprintDown()
+    {
+        base.KeyboardSprintDown();
+        Dosprint();
+    }
+
+    void Dosprint()
+    {
+        character_controller.Speed = 3f;
+        character_controller.SpeedAnimationMultiplier = 1.1f;
+    }
+
+    public override void RightTriggerUp()
+    {
+        base.RightTriggerUp();
+        ReleaseSprint();
+    }
+
+    public override void KeyboardSprintUp()
+    {
+        base.KeyboardSprintUp();
+        ReleaseSprint();
+    }
+
+    void ReleaseSprint()
+    {
+        character_controller.Speed = 1.65f;
+        character_controller.SpeedAnimationMultiplier = 1f;
+    }
+
+    void ChangeToFall()
+    {
+        if (character_manager.ActualState.MyState == MyState)
+        {
+            character_manager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.FALL);
+        }
+    }
+
+    void ChangeToWater()
+    {
+        if (character_manager.ActualState.MyState == MyState)
+        {
+            // The callback clears the teleport and climb layers before swimming, unless the aim
+            // trigger is still held.
+            CallBack();
+            character_controller.DeactivateStaff();
+            character_manager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.SWIM);
+        }
+    }
+
+    public override void ButtonA()
+    {
+        base.ButtonA();
+        InputSelectionUp();
+    }
+
+    public override void R3Button()
+    {
+        base.R3Button();
+        Singleton.Instance.PullManager.ChangeZoom();
+    }
+
+    public override void ButtonX()
+    {
+        base.ButtonX();
+        Singleton.Instance.PullManager.RotateButtonX();
+    }
+
+    public override void KeyboardRotateAsButtonX()
+    {
+        base.KeyboardRotateAsButtonX();
+        Singleton.Instance.PullManager.RotateButtonX();
+    }
+
+    public override void ButtonY()
+    {
+        base.ButtonY();
+        Singleton.Instance.PullManager.RotateButtonY();
+    }
+
+    public override void KeyboardRotateAsButtonY()
+    {
+        base.KeyboardRotateAsButtonY();
+        Singleton.Instance.PullManager.RotateButtonY();
+    }
+
+    public override void CallBack()
+    {
+        base.CallBack();
+        // While the aim trigger is held the teleport layer is kept, so a running pull is not cut
+        // off.
+        if (!character_manager.LeftTriggerPressed)
+        {
+            animator_manager.SetBool(animator_manager.AnimatorHashId.pull_teleport_bool, false);
+            animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["Climb"], 0f);
+            animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["PullMechTeleport"], 0f, .5f);
+        }
+    }
+
+    void DeactivateAnimations()
+    {
+        animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["PullMechIdle"], 0f, .25f);
+
+        animator_manager.SetBool(animator_manager.AnimatorHashId.pull_teleport_bool, true);
+        animator_manager.SetLayerWeightAndTurnOffWhenAnimationFinish("PullMechTeleport",
+                        animator_manager.GetClipLength("STeleportBox"), .25f);
+
+        character_manager.Invoke("InvokeCallBack", animator_manager.GetClipLength("STeleportBox"));
+        // Staff removal, callback and bool reset all wait one teleport clip length so they end
+        // together.
+        character_controller.Invoke("DeactivateStaff", animator_manager.GetClipLength("STeleportBox"));
+        Singleton.Instance.CoroutineLauncher.StartCoroutine(WaitToExecute(animator_manager.GetClipLength("STeleportBox")));
+    }
+
+    void InstantDeactivateAnimations()
+    {
+        DeactivateAnimLayerIdle();
+        animator_manager.SetBool(animator_manager.AnimatorHashId.pull_teleport_bool, false);
+        animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["Climb"], 0f);
+        animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["PullMechTeleport"], 0f);
+        character_controller.DeactivateStaff();
+    }
+
+    void DeactivateAnimLayerIdle()
+    {
+        animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["PullMechIdle"], 0f);
+    }
+}
