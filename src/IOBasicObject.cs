@@ -180,11 +180,11 @@ public class IOBasicObject : MonoBehaviour, IInteractive, SISaveElement
         {
             return;
         }
-        // With carry interaction disabled, the player must be in the NORMAL equip state with
+        // With carry interaction disabled, the player must be in the NONE equip state with
         // nothing equipped.
         if (!CanInteractWithCarry)
         {
-            if (character_in_range.EquipManager.ActualState.MyState != SPlayerEquipManager.EQUIPSTATE.NORMAL || character_in_range.EquipManager.HasObjectEquipped)
+            if (character_in_range.EquipManager.ActualState.MyState != SCharacterEquipState.TYPE_EQUIPPED.NONE || character_in_range.EquipManager.HasObjectEquipped)
             {
                 return;
             }
@@ -345,7 +345,7 @@ public class IOBasicObject : MonoBehaviour, IInteractive, SISaveElement
 
         if (!CanInteractWithCarry && new_character!=null)
         {
-            if (new_character.EquipManager.ActualState.MyState != SPlayerEquipManager.EQUIPSTATE.NORMAL || new_character.EquipManager.HasObjectEquipped)
+            if (new_character.EquipManager.ActualState.MyState != SCharacterEquipState.TYPE_EQUIPPED.NONE || new_character.EquipManager.HasObjectEquipped)
             {
                 return;
             }

@@ -45,7 +45,7 @@ public class IOCarriableObject : IOBasicObject
     public override void InteractWithPlayer(SCharacterManager _character)
     {
 		// Pick-up requires empty hands and no box animation in progress.
-		if (_character.EquipManager.ActualState.MyState == SEquipmentManager.TYPE_EQUIP_STATES.FREE) {
+		if (_character.EquipManager.ActualState.MyState == SCharacterEquipState.TYPE_EQUIPPED.NONE) {
 			if (!Singleton.Instance.PullManager.BoxIsBlobing)
 			{
 				if (root_transform != null)
@@ -81,7 +81,7 @@ public class IOCarriableObject : IOBasicObject
 				// The scene object is destroyed after the carried copy is equipped; the saved
 				// position and rotation let it be placed back.
 				DestroyObject();
-				_character.WorldInteraction.ForceRefresh(force_all: true);
+				_character.WorldInteraction.ForceRefresh(true);
 			}
 			else
 			{

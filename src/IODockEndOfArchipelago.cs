@@ -79,7 +79,7 @@ public class IODockEndOfArchipelago : IODockQuestions {
     public void BoatReachEndArchipelago() {
 
         // Progress is saved before the scene is unloaded, so the save reflects the arrival point.
-        Singleton.Instance.SaveManager.Autosave(autosaveIcon: false);
+        Singleton.Instance.SaveManager.Autosave(false);
         Singleton.Instance.UIFadeManager.FadeOut(0, 1, LoadAfterFade, BASIC_COLORS.BLACK);
         Singleton.Instance.UIBetweenArchipelagos.Show();
         Singleton.Instance.WorldInteraction.ForceRefresh(true);

@@ -133,7 +133,7 @@ public class IODockObject : IOBasicObject {
         if (Singleton.Instance.PlayerStateMachine.PlayerState == SPlayerStateMachine.PLAYERSTATE.ONBOAT)
             return;
 
-        if (Singleton.Instance.PlayerStateMachine.PlayerState == SPlayerStateMachine.PLAYERSTATE.ONFOOT && !sailor_interaction)
+        if (Singleton.Instance.PlayerStateMachine.PlayerState == SPlayerStateMachine.PLAYERSTATE.NORMAL && !sailor_interaction)
 			return;
 		
 		base.ShowUI ();

@@ -186,7 +186,7 @@ public class IOGuardian : IOBasicObject {
         Singleton.Instance.InputManager.DequeReceiver();
         // The guardian can be talked to only once.
         CanInteract = false;
-        Singleton.Instance.WorldInteraction.ForceRefresh(force_all: true);
+        Singleton.Instance.WorldInteraction.ForceRefresh(true);
 	}
 
     private void GiveAnimation()

@@ -43,7 +43,7 @@ public class IOResourceObject : IOBasicObject
     {
         // Picking happens only when the filled button completes, not on the interaction itself.
         Singleton.Instance.UI_Manager.ShowFilledButton(
-            new UnityEngine.Events.UnityAction(AddObject));
+            new UnityEngine.Events.UnityAction(AddObject), null);
     }
 
     public override void HideUI()

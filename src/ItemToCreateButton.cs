@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// Mirrors the fill of a linked SoloFilledButton onto its own image, and shows the name and icon of
 /// the item the slot would create.
 /// </summary>
-public class ItemToCreateButton : GridIconButton
+public class ItemToCreateButton : Inventory.GridIconButton
 {
 	public Image fill_image;
 	public SoloFilledButton filled_button;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using TouchScript.Hit;
-using ayVRTK;
 
 public class SAIBaseEating : SAiBaseState
 {

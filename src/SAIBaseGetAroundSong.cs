@@ -1,5 +1,4 @@
 using UnityEngine;
-using ayVRTK;
 
 public class SAIBaseGetAroundSong : SAiBaseState
 {

@@ -49,9 +49,9 @@ public class SAIBasicAnimal : SAIBaseLogic, SISaveElement
             {
                 if (value)
                 {
-                    // Turning on only takes effect while the character is in DEAMBULATE or FEED;
+                    // Turning on only takes effect while the character is in NORMAL or FEED;
                     // otherwise the flag stays false and Update retries next frame.
-                    if (Singleton.Instance.CharacterManager.ActualState.MyState == SCharacterBaseState.CHARACTER_STATE.DEAMBULATE || Singleton.Instance.CharacterManager.ActualState.MyState == SCharacterBaseState.CHARACTER_STATE.FEED)
+                    if (Singleton.Instance.CharacterManager.ActualState.MyState == SCharacterBaseState.CHARACTER_STATE.NORMAL || Singleton.Instance.CharacterManager.ActualState.MyState == SCharacterBaseState.CHARACTER_STATE.FEED)
                     {
                         Singleton.Instance.UI_Manager.SetVisibleInteract(value, TYPE_UI_INTERACT.PET);
 

@@ -176,17 +176,17 @@ public class SAISideMission : MonoBehaviour, SISaveElement
         {
             case SSideMissionBase.MISSIONSTATE.NOT_STARTED:
                 {
-                    Singleton.Instance.SpeechBubbleManager.ShowListEmoji(list_emoji_incomplete, this.gameObject, SSpeechBubble.COLOR_BUBBLE.WHITE, keep_showing: true);
+                    Singleton.Instance.SpeechBubbleManager.ShowListEmoji(list_emoji_incomplete, this.gameObject, SSpeechBubble.COLOR_BUBBLE.WHITE, _is_static: true);
                     break;
                 }
             case SSideMissionBase.MISSIONSTATE.COMPLETE:
                 {
-                    Singleton.Instance.SpeechBubbleManager.ShowListEmoji(list_emoji_complete, this.gameObject, SSpeechBubble.COLOR_BUBBLE.WHITE, keep_showing: true);
+                    Singleton.Instance.SpeechBubbleManager.ShowListEmoji(list_emoji_complete, this.gameObject, SSpeechBubble.COLOR_BUBBLE.WHITE, _is_static: true);
                     break;
                 }
             case SSideMissionBase.MISSIONSTATE.FAILED:
                 {
-                    Singleton.Instance.SpeechBubbleManager.ShowListEmoji(list_emoji_failed, this.gameObject, SSpeechBubble.COLOR_BUBBLE.WHITE, keep_showing: true);
+                    Singleton.Instance.SpeechBubbleManager.ShowListEmoji(list_emoji_failed, this.gameObject, SSpeechBubble.COLOR_BUBBLE.WHITE, _is_static: true);
                     break;
                 }
         }     

@@ -92,7 +92,7 @@ public class SAreaForce : MonoBehaviour
         if (wind_box_logic.CantLift && !reached_top)
             return;
 
-        if (box_logic.actual_state == SBaseBox.BOX_STATE.FIXED)
+        if (box_logic.actual_state == SBaseBox.BOX_STATE.NORMAL)
         {
             // A dot below -0.98 means the area points almost straight down, within about 11
             // degrees of vertical.
@@ -284,7 +284,7 @@ public class SAreaForce : MonoBehaviour
                 if (Singleton.Instance.CharacterManager.EquipManager.HasObjectEquipped)
                     return;
 
-                if(Singleton.Instance.CharacterManager.ActualState.MyState != SCharacterBaseState.CHARACTER_STATE.STANDING
+                if(Singleton.Instance.CharacterManager.ActualState.MyState != SCharacterBaseState.CHARACTER_STATE.NORMAL
                    && Singleton.Instance.CharacterManager.ActualState.MyState != SCharacterBaseState.CHARACTER_STATE.FALL
                    && Singleton.Instance.CharacterManager.ActualState.MyState != SCharacterBaseState.CHARACTER_STATE.PARACHUTE)
                 {

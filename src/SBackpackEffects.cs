@@ -38,11 +38,11 @@ public class SBackpackEffects : MonoBehaviour {
 	void Start () {
 		backpack_data = Resources.Load<SBackpackEffectsData>("BackpackEffects/BackpackEffectsData");
 
-		backpack_go = Singleton.Instance.CharacterController.transform.GetFirstTransformInChildsByTag("Backpack").gameObject;
+		backpack_go = TGScriptUtils.GetFirstTransformInChildsByTag(Singleton.Instance.CharacterController.transform, "Backpack").gameObject;
 		animator_trail = GetComponentInChildren<Animator>(true); 
-		trail_particles = this.transform.GetFirstTransformInChildsByTag("TrailBackpack").GetComponent<ParticleSystem>();
-		trail_explosion_particles = this.transform.GetFirstTransformInChildsByTag("TrailBackpackExplosion").GetComponent<ParticleSystem>();
-		backpack_effect_pre_trail = backpack_go.transform.GetFirstTransformInChildsByTag("BackpackEffectPreTrail").GetComponent<ParticleSystem>(); 
+		trail_particles = TGScriptUtils.GetFirstTransformInChildsByTag(this.transform, "TrailBackpack").GetComponent<ParticleSystem>();
+		trail_explosion_particles = TGScriptUtils.GetFirstTransformInChildsByTag(this.transform, "TrailBackpackExplosion").GetComponent<ParticleSystem>();
+		backpack_effect_pre_trail = TGScriptUtils.GetFirstTransformInChildsByTag(backpack_go.transform, "BackpackEffectPreTrail").GetComponent<ParticleSystem>(); 
 
 		// Reading .material gives this renderer its own material instance, so the emissive changes
 		// affect only this backpack.

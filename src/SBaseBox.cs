@@ -356,7 +356,7 @@ public class SBaseBox : MonoBehaviour, SIPhysicObject, SIPulleableObject, ICusto
         }
 
 
-        if (Singleton.Instance.StateMachine.actual_state == SStateMachine.State.RUNNING)
+        if (Singleton.Instance.StateMachine.actual_state == GAME_STATE.NORMAL)
         {
             // A rooted box is moved by its root in FixedUpdate, so only unrooted boxes run their
             // own fall, sleep and floating checks.
@@ -388,7 +388,7 @@ public class SBaseBox : MonoBehaviour, SIPhysicObject, SIPulleableObject, ICusto
             return;
         }
 
-        if (Singleton.Instance.StateMachine.actual_state == SStateMachine.State.RUNNING && RootedBox != null)
+        if (Singleton.Instance.StateMachine.actual_state == GAME_STATE.NORMAL && RootedBox != null)
         {
             if (CheckIfNeedToRemoveRoot())
             {

@@ -141,7 +141,7 @@ public class SBasicBench : IOBasicObject
         Singleton.Instance.CharacterController.SetPosition(init_anim_position.position);
         Singleton.Instance.CharacterController.SetRotation(init_anim_position.rotation);
         Singleton.Instance.AnimatorManager.SetLayerWeight(Singleton.Instance.AnimatorManager.AnimatorHashId.dic_animator_layers["Reset"], 1f, 1f);
-        Singleton.Instance.AnimatorManager.SetBool(Singleton.Instance.AnimatorManager.AnimatorHashId.sit_down_bool, value: true);
+        Singleton.Instance.AnimatorManager.SetBool(Singleton.Instance.AnimatorManager.AnimatorHashId.sit_down_bool, true);
         // Registers the bench for input; FinishReset dequeues it, so every sit must be matched by
         // a walk out.
         Singleton.Instance.InputManager.EnqueReceiver(gameObject);
@@ -330,15 +330,15 @@ public class SBasicBench : IOBasicObject
     public virtual void ResetAnims()
     {
         Singleton.Instance.AnimatorManager.SetLayerWeight(Singleton.Instance.AnimatorManager.AnimatorHashId.dic_animator_layers["Reset"], 0f, 0.5f);
-        Singleton.Instance.AnimatorManager.SetBool(Singleton.Instance.AnimatorManager.AnimatorHashId.sit_down_bool, value: false);
+        Singleton.Instance.AnimatorManager.SetBool(Singleton.Instance.AnimatorManager.AnimatorHashId.sit_down_bool, false);
     }
     protected virtual void FinishReset()
     {
         ((Collider)TGScriptUtils.GetFirstTransformInChildsByName(transform.parent, "reset_bench_01").GetComponent<BoxCollider>()).enabled = true;
         Singleton.Instance.CameraController.ChangeState(CAMERA_STATE.NORMAL);
         Singleton.Instance.CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.NORMAL);
-        Singleton.Instance.CharacterManager.SetCharacterColliders(flag: true);
-        Singleton.Instance.CharacterController.UseGravity(flag: true);
+        Singleton.Instance.CharacterManager.SetCharacterColliders(true);
+        Singleton.Instance.CharacterController.UseGravity(true);
         Singleton.Instance.InputManager.DequeReceiver();
         walkout_once = false;
     }

@@ -67,7 +67,7 @@ public class SBeachBench : IOBasicObject
         Singleton.Instance.CharacterController.SetPosition(init_anim_position.position);
         Singleton.Instance.CharacterController.SetRotation(init_anim_position.rotation);
         Singleton.Instance.AnimatorManager.SetLayerWeight(Singleton.Instance.AnimatorManager.AnimatorHashId.dic_animator_layers["BeachBench"], 1f, 1f);
-        Singleton.Instance.AnimatorManager.SetBool(Singleton.Instance.AnimatorManager.AnimatorHashId.sit_down_bool, value: true);
+        Singleton.Instance.AnimatorManager.SetBool(Singleton.Instance.AnimatorManager.AnimatorHashId.sit_down_bool, true);
         Singleton.Instance.InputManager.EnqueReceiver(gameObject);
         // Runs on every sit; repeat calls depend on the achievement manager.
         SAchievementsManager.Instance.UnlockCanItWaitAchievement();
@@ -115,7 +115,7 @@ public class SBeachBench : IOBasicObject
         if (!walkout_once)
         {
             Singleton.Instance.AnimatorManager.SetLayerWeight(Singleton.Instance.AnimatorManager.AnimatorHashId.dic_animator_layers["BeachBench"], 0f, 0.5f);
-            Singleton.Instance.AnimatorManager.SetBool(Singleton.Instance.AnimatorManager.AnimatorHashId.sit_down_bool, value: false);
+            Singleton.Instance.AnimatorManager.SetBool(Singleton.Instance.AnimatorManager.AnimatorHashId.sit_down_bool, false);
             Singleton.Instance.CharacterController.ResetCurrent();
             Singleton.Instance.CharacterInstructionSystem.MoveTo(init_anim_position.position + (init_anim_position.forward / 2f), 2f);
             Singleton.Instance.CharacterInstructionSystem.StartExecutions(FinishReset);
@@ -135,8 +135,8 @@ public class SBeachBench : IOBasicObject
         ((Collider)transform.parent.GetComponent<BoxCollider>()).enabled = true;
         Singleton.Instance.CameraController.ChangeState(CAMERA_STATE.NORMAL);
         Singleton.Instance.CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.NORMAL);
-        Singleton.Instance.CharacterManager.SetCharacterColliders(flag: true);
-        Singleton.Instance.CharacterController.UseGravity(flag: true);
+        Singleton.Instance.CharacterManager.SetCharacterColliders(true);
+        Singleton.Instance.CharacterController.UseGravity(true);
         Singleton.Instance.InputManager.DequeReceiver();
         
     }

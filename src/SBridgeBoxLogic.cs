@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.Events;
-using Sticky_Walls_Namespace;
 
 [System.Serializable]
 public class BridgeData : SBaseBoxData
@@ -212,6 +211,34 @@ public class SBridgeBoxLogic : SBaseBox , ICustomPlacement
         {
             ForceOpenBridgeFromUpdate();
         }
+    }
+
+    /// <summary>
+    /// Tile scale for the free length ahead. A ray from the front face, a quarter unit up, stops at
+    /// the first solid collider in collision_layers that is not this box or its tile (the character
+    /// included). The bridge takes the whole units that fit, one per clamped position at most, plus
+    /// the 0.01 of the folded tile; with nothing ahead it takes them all.
+    /// </summary>
+    private void CalculateBridgeLength(out Vector3 _local_scale)
+    {
+        int max_units = list_transform_clampled_positions.Count;
+        float free_length = max_units;
+
+        my_ray = new Ray(transform.position + transform.forward * 0.5f + transform.up * 0.25f, transform.forward);
+        RaycastHit[] hits = Physics.RaycastAll(my_ray, max_units, collision_layers, QueryTriggerInteraction.Ignore);
+        for (int i = 0; i < hits.Length; i++)
+        {
+            if (hits[i].transform.IsChildOf(transform))
+                continue;
+
+            if (hits[i].distance < free_length)
+            {
+                ray_hit = hits[i];
+                free_length = ray_hit.distance;
+            }
+        }
+
+        _local_scale = new Vector3(1f, 1f, Mathf.Floor(free_length) + 0.01f);
     }
 
     private void CommonOpenBridgeLogic()

@@ -786,7 +786,7 @@ public class SCameraController : MonoBehaviour {
 		yield return null;
 		if(ActualState.MyState!=CAMERA_STATE.FINAL)
 		{
-			if(Singleton.Instance.PlayerStateMachine.PlayerState==PLAYER_STATE.SHORE)
+			if(Singleton.Instance.PlayerStateMachine.PlayerState==SPlayerStateMachine.PLAYERSTATE.NORMAL)
 			{
 				ChangeState(CAMERA_STATE.NORMAL);
 			}

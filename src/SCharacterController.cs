@@ -730,7 +730,7 @@ public class SCharacterController : MonoBehaviour {
 
     void CharacterAcceleration() {
 
-        if (CharacterManager.ActualState.MyState == SCharacterBaseState.CHARACTER_STATE.LOCOMOTION ||
+        if (CharacterManager.ActualState.MyState == SCharacterBaseState.CHARACTER_STATE.NORMAL ||
             CharacterManager.ActualState.MyState == SCharacterBaseState.CHARACTER_STATE.GUITAR ||
             CharacterManager.ActualState.MyState == SCharacterBaseState.CHARACTER_STATE.PARACHUTE ||
             CharacterManager.ActualState.MyState == SCharacterBaseState.CHARACTER_STATE.WATER_CAN) {
@@ -797,7 +797,7 @@ public class SCharacterController : MonoBehaviour {
 
         // Upward speed is cut to zero during locomotion so the character does not launch off
         // slopes and steps. Downward speed is kept so gravity still acts.
-        if (CharacterManager.ActualState.MyState == SCharacterBaseState.CHARACTER_STATE.LOCOMOTION) {
+        if (CharacterManager.ActualState.MyState == SCharacterBaseState.CHARACTER_STATE.NORMAL) {
             if (my_rigibody.velocity.y > 0.0f) {
                 vel_reference = 0.0f;
             }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using InControl;
 using UnityEngine.UI;
 using UnityEngine.Events;
 

@@ -16,17 +16,17 @@ public class SCharacterStateAimPullObjects : SCharacterState
         SAnimatorManager _animator_manager, SCameraController _camera_controller) :
         base(_character_manager_child, _character_controller, _animator_manager, _camera_controller)
     {
-        SLevelDetector l = character_controller.GetComponent<SLevelDetector>();
+        SLevelDetector l = CharacterController.GetComponent<SLevelDetector>();
         if (l != null) level_detector = l;
 
-        SStrafeController s = character_controller.GetComponent<SStrafeController>();
+        SStrafeController s = CharacterController.GetComponent<SStrafeController>();
         if (s != null) strafe_controller = s;
 
         // These listeners stay registered for the life of the object, so each handler checks the
         // active state before acting.
         level_detector.OnLevelDetected.AddListener(AutomaticClimb);
-        character_controller.OnFalling.AddListener(ChangeToFall);
-        character_controller.OnFallWater.AddListener(ChangeToWater);
+        CharacterController.OnFalling.AddListener(ChangeToFall);
+        CharacterController.OnFallWater.AddListener(ChangeToWater);
 
         fast_climb_aim_pull = Singleton.Instance.CharacterController.GetComponentInChildren<SFastClimbAimPull>();
     }
@@ -37,28 +37,28 @@ public class SCharacterStateAimPullObjects : SCharacterState
     {
         base.OnEnterState();
         // Only low ledges are scanned while aiming; the full scan returns on exit.
-        character_controller.LevelDetector.ModifyLevelscanClimb(SLevelDetector.LevelDetectedType.LOW);
-        camera_controller.AcceptCamLookDirOffset = false;
-        character_controller.ActivateStaff();
-        character_manager.SetCharacterColliders(true);
-        character_controller.UseGravity(true);
+        CharacterController.LevelDetector.ModifyLevelscanClimb(SLevelDetector.LevelDetectedType.LOW);
+        CameraController.AcceptCamLookDirOffset = false;
+        CharacterController.ActivateStaff();
+        CharacterManager.SetCharacterColliders(true);
+        CharacterController.UseGravity(true);
 
         strafe_controller.SetStrafeLayer(true);
         // Speed follows the sprint trigger as held on entry, so a sprint pressed before aiming is
         // kept: 3 with animation x1.1, else 1.65 with x1.
-        if (!character_manager.RightTriggerPressed)
+        if (!CharacterManager.RightTriggerPressed)
         {
-            character_controller.Speed = 1.65f;
-            character_controller.SpeedAnimationMultiplier = 1f;
+            CharacterController.Speed = 1.65f;
+            CharacterController.SpeedAnimationMultiplier = 1f;
         }
         else
         {
-            character_controller.Speed = 3f;
-            character_controller.SpeedAnimationMultiplier = 1.1f;
+            CharacterController.Speed = 3f;
+            CharacterController.SpeedAnimationMultiplier = 1.1f;
         }
 
-        character_controller.LevelDetector.HighHeight = 1.25f;
-        character_controller.ResetCurrent();
+        CharacterController.LevelDetector.HighHeight = 1.25f;
+        CharacterController.ResetCurrent();
 
         Singleton.Instance.CameraController.Aiming = false;
 
@@ -69,23 +69,23 @@ public class SCharacterStateAimPullObjects : SCharacterState
 
         // Doubled here and halved on exit; both must stay paired or the rotation speed drifts with
         // each pass through this state.
-        character_controller.RotationSpeed *= 2;
+        CharacterController.RotationSpeed *= 2;
     }
     public override void StateUpdate()
     {
-        character_controller.UpdateForwardVector();
-        character_controller.AimPullObjectStateFallRay();
+        CharacterController.UpdateForwardVector();
+        CharacterController.AimPullObjectStateFallRay();
         // Climb positions are refreshed before the detector update so a low ledge event reads
         // current positions.
         level_detector.UpdateClimbPositions();
         level_detector.StateUpdate();
         strafe_controller.StrafeUpdate();
-        character_controller.StrafeFixedRotation();
+        CharacterController.StrafeFixedRotation();
     }
 
     public override void StateFixedUpdate()
     {
-        character_controller.MovePosition();
+        CharacterController.MovePosition();
     }
 
     public override void OnExitState()
@@ -93,10 +93,10 @@ public class SCharacterStateAimPullObjects : SCharacterState
         base.OnExitState();
         Singleton.Instance.PullManager.StopLogic();
         strafe_controller.SetStrafeLayer(false);
-        character_controller.SpeedController.ResetSpeed();
-        character_controller.RotationSpeed /= 2;
-        camera_controller.AcceptCamLookDirOffset = true;
-        character_controller.LevelDetector.ModifyLevelscanClimb(SLevelDetector.LevelDetectedType.ALL);
+        CharacterController.SpeedController.ResetSpeed();
+        CharacterController.RotationSpeed /= 2;
+        CameraController.AcceptCamLookDirOffset = true;
+        CharacterController.LevelDetector.ModifyLevelscanClimb(SLevelDetector.LevelDetectedType.ALL);
 
         DeactivateAnimLayerIdle();
     }
@@ -105,8 +105,8 @@ public class SCharacterStateAimPullObjects : SCharacterState
     {
         // The event can fire from other states, so the fast climb runs only while aiming and only
         // for a low ledge.
-        if (character_manager.ActualState.MyState == SCharacterBaseState.CHARACTER_STATE.PULL_OBJECTS &&
-            character_controller.ReturnLevelDetected() == SLevelDetector.LevelDetectedType.LOW)
+        if (CharacterManager.ActualState.MyState == SCharacterBaseState.CHARACTER_STATE.PULL_OBJECTS &&
+            CharacterController.ReturnLevelDetected() == SLevelDetector.LevelDetectedType.LOW)
         {
             fast_climb_aim_pull.DoFastClimb();
         }
@@ -144,9 +144,9 @@ public class SCharacterStateAimPullObjects : SCharacterState
             if (Singleton.Instance.PullManager.IsLogicActive) Singleton.Instance.PullManager.StopLogic();
             else
             {
-                character_controller.staff.SetActive(false);
+                CharacterController.staff.SetActive(false);
                 Singleton.Instance.PullManager.LeaveObject();
-                character_manager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.NORMAL);
+                CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.NORMAL);
                 InstantDeactivateAnimations();
             }
         }
@@ -161,7 +161,7 @@ public class SCharacterStateAimPullObjects : SCharacterState
 
     void TurnOffAnimatorParameters()
     {
-        animator_manager.SetBool(animator_manager.AnimatorHashId.pull_teleport_bool, false);
+        AnimatorManager.SetBool(AnimatorManager.AnimatorHashId.pull_teleport_bool, false);
     }
 
     public override void LeftTriggerUp()
@@ -185,24 +185,24 @@ public class SCharacterStateAimPullObjects : SCharacterState
             {
                 Singleton.Instance.PullManager.AttractToPlayer();
 
-                animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["PullMechIdle"], 1f, .25f);
-                animator_manager.SetBool(animator_manager.AnimatorHashId.pull_teleport_bool, true);
-                animator_manager.SetLayerWeightAndTurnOffWhenAnimationFinish("PullMechTeleport",
-                        animator_manager.GetClipLength("STeleportBox"), .1f);
+                AnimatorManager.SetLayerWeight(AnimatorManager.AnimatorHashId.dic_animator_layers["PullMechIdle"], 1f, .25f);
+                AnimatorManager.SetBool(AnimatorManager.AnimatorHashId.pull_teleport_bool, true);
+                AnimatorManager.SetLayerWeightAndTurnOffWhenAnimationFinish("PullMechTeleport",
+                        AnimatorManager.GetClipLength("STeleportBox"), .1f);
 
                 // The callback fires when the teleport clip ends, matching the layer turn-off
                 // scheduled with the same clip length.
-                character_manager.Invoke("InvokeCallBack", animator_manager.GetClipLength("STeleportBox") );
+                CharacterManager.Invoke("InvokeCallBack", AnimatorManager.GetClipLength("STeleportBox") );
             }
             else
             {
-                character_controller.staff.SetActive(false);
+                CharacterController.staff.SetActive(false);
                 Singleton.Instance.PullManager.LeaveObject();
 
-                if (character_controller.IsOnGround())
-                    character_manager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.NORMAL);
+                if (CharacterController.IsOnGround())
+                    CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.NORMAL);
                 else
-                    character_manager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.FALL);
+                    CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.FALL);
             }
         }
         else if (Singleton.Instance.PullManager.ActualState == SPullManager.PULL_STATE.AIM_TO_PUSH)
@@ -260,8 +260,8 @@ public class SCharacterStateAimPullObjects : SCharacterState
 
     void Dosprint()
     {
-        character_controller.Speed = 3f;
-        character_controller.SpeedAnimationMultiplier = 1.1f;
+        CharacterController.Speed = 3f;
+        CharacterController.SpeedAnimationMultiplier = 1.1f;
     }
 
     public override void RightTriggerUp()
@@ -278,27 +278,27 @@ public class SCharacterStateAimPullObjects : SCharacterState
 
     void ReleaseSprint()
     {
-        character_controller.Speed = 1.65f;
-        character_controller.SpeedAnimationMultiplier = 1f;
+        CharacterController.Speed = 1.65f;
+        CharacterController.SpeedAnimationMultiplier = 1f;
     }
 
     void ChangeToFall()
     {
-        if (character_manager.ActualState.MyState == MyState)
+        if (CharacterManager.ActualState.MyState == MyState)
         {
-            character_manager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.FALL);
+            CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.FALL);
         }
     }
 
     void ChangeToWater()
     {
-        if (character_manager.ActualState.MyState == MyState)
+        if (CharacterManager.ActualState.MyState == MyState)
         {
             // The callback clears the teleport and climb layers before swimming, unless the aim
             // trigger is still held.
             CallBack();
-            character_controller.DeactivateStaff();
-            character_manager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.SWIM);
+            CharacterController.DeactivateStaff();
+            CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.SWIM);
         }
     }
 
@@ -343,40 +343,40 @@ public class SCharacterStateAimPullObjects : SCharacterState
         base.CallBack();
         // While the aim trigger is held the teleport layer is kept, so a running pull is not cut
         // off.
-        if (!character_manager.LeftTriggerPressed)
+        if (!CharacterManager.LeftTriggerPressed)
         {
-            animator_manager.SetBool(animator_manager.AnimatorHashId.pull_teleport_bool, false);
-            animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["Climb"], 0f);
-            animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["PullMechTeleport"], 0f, .5f);
+            AnimatorManager.SetBool(AnimatorManager.AnimatorHashId.pull_teleport_bool, false);
+            AnimatorManager.SetLayerWeight(AnimatorManager.AnimatorHashId.dic_animator_layers["Climb"], 0f);
+            AnimatorManager.SetLayerWeight(AnimatorManager.AnimatorHashId.dic_animator_layers["PullMechTeleport"], 0f, .5f);
         }
     }
 
     void DeactivateAnimations()
     {
-        animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["PullMechIdle"], 0f, .25f);
+        AnimatorManager.SetLayerWeight(AnimatorManager.AnimatorHashId.dic_animator_layers["PullMechIdle"], 0f, .25f);
 
-        animator_manager.SetBool(animator_manager.AnimatorHashId.pull_teleport_bool, true);
-        animator_manager.SetLayerWeightAndTurnOffWhenAnimationFinish("PullMechTeleport",
-                        animator_manager.GetClipLength("STeleportBox"), .25f);
+        AnimatorManager.SetBool(AnimatorManager.AnimatorHashId.pull_teleport_bool, true);
+        AnimatorManager.SetLayerWeightAndTurnOffWhenAnimationFinish("PullMechTeleport",
+                        AnimatorManager.GetClipLength("STeleportBox"), .25f);
 
-        character_manager.Invoke("InvokeCallBack", animator_manager.GetClipLength("STeleportBox"));
+        CharacterManager.Invoke("InvokeCallBack", AnimatorManager.GetClipLength("STeleportBox"));
         // Staff removal, callback and bool reset all wait one teleport clip length so they end
         // together.
-        character_controller.Invoke("DeactivateStaff", animator_manager.GetClipLength("STeleportBox"));
-        Singleton.Instance.CoroutineLauncher.StartCoroutine(WaitToExecute(animator_manager.GetClipLength("STeleportBox")));
+        CharacterController.Invoke("DeactivateStaff", AnimatorManager.GetClipLength("STeleportBox"));
+        Singleton.Instance.CoroutineLauncher.StartCoroutine(WaitToExecute(AnimatorManager.GetClipLength("STeleportBox")));
     }
 
     void InstantDeactivateAnimations()
     {
         DeactivateAnimLayerIdle();
-        animator_manager.SetBool(animator_manager.AnimatorHashId.pull_teleport_bool, false);
-        animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["Climb"], 0f);
-        animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["PullMechTeleport"], 0f);
-        character_controller.DeactivateStaff();
+        AnimatorManager.SetBool(AnimatorManager.AnimatorHashId.pull_teleport_bool, false);
+        AnimatorManager.SetLayerWeight(AnimatorManager.AnimatorHashId.dic_animator_layers["Climb"], 0f);
+        AnimatorManager.SetLayerWeight(AnimatorManager.AnimatorHashId.dic_animator_layers["PullMechTeleport"], 0f);
+        CharacterController.DeactivateStaff();
     }
 
     void DeactivateAnimLayerIdle()
     {
-        animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["PullMechIdle"], 0f);
+        AnimatorManager.SetLayerWeight(AnimatorManager.AnimatorHashId.dic_animator_layers["PullMechIdle"], 0f);
     }
 }

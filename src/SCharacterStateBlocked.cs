@@ -16,26 +16,26 @@ public class SCharacterStateBlocked : SCharacterState
     public override void OnEnterState()
     {
         base.OnEnterState();
-        character_manager.IsMovementBlocked = true;
+        CharacterManager.IsMovementBlocked = true;
         // A small non-zero speed input leaves the locomotion blend near idle.
-        animator_manager.SetSpeedInput(.01f);
-        if (character_manager.IsMainCharacter)
+        AnimatorManager.SetSpeedInput(.01f);
+        if (CharacterManager.IsMainCharacter)
         {
-            camera_controller.AcceptCamLookDirOffset = false;
+            CameraController.AcceptCamLookDirOffset = false;
         }
         // Kinematic keeps physics from moving the body while movement input is blocked; exit turns
         // it back off.
-        character_controller.MyRigibody.isKinematic = true;
+        CharacterController.MyRigibody.isKinematic = true;
     }
 
     public override void OnExitState()
     {
         base.OnExitState();
-        character_manager.IsMovementBlocked = false;
-        if (character_manager.IsMainCharacter)
+        CharacterManager.IsMovementBlocked = false;
+        if (CharacterManager.IsMainCharacter)
         {
-            camera_controller.AcceptCamLookDirOffset = true;
+            CameraController.AcceptCamLookDirOffset = true;
         }
-        character_controller.MyRigibody.isKinematic = false;
+        CharacterController.MyRigibody.isKinematic = false;
     }
 }

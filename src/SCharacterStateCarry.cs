@@ -24,13 +24,13 @@ public class SCharacterStateCarry : SCharacterState
     {
         // A is climb when any ledge is detected, but only a low ledge starts it; a high ledge
         // ignores the press and does not fall back to interacting.
-        if (character_controller.HasLevelToClimb())
+        if (CharacterController.HasLevelToClimb())
         {
-            if (character_controller.ReturnLevelDetected() == SLevelDetector.LevelDetectedType.LOW) 
-                character_manager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.CLIMB);
+            if (CharacterController.ReturnLevelDetected() == SLevelDetector.LevelDetectedType.LOW) 
+                CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.CLIMB);
         }
         else
-            character_manager.WorldInteraction.Interact();
+            CharacterManager.WorldInteraction.Interact();
 
         Debug.Log("Button A on Carrying state");
     }
@@ -40,8 +40,8 @@ public class SCharacterStateCarry : SCharacterState
         Debug.Log("Unequipp from carrying state");
         // Dropping spawns the linked world object at the follow point, upright, before the
         // equipped item is cleared.
-        GameObject new_obj = GameObject.Instantiate(character_manager.EquipManager.AssetEquipped.obj.linked_obj);
-        new_obj.transform.position = character_manager.PlayerFollow.position;
+        GameObject new_obj = GameObject.Instantiate(CharacterManager.EquipManager.AssetEquipped.obj.linked_obj);
+        new_obj.transform.position = CharacterManager.PlayerFollow.position;
         new_obj.transform.rotation = Quaternion.identity;
 
         Singleton.Instance.CharacterManager.UnequipObject();

@@ -27,20 +27,20 @@ public class SCharacterStateClimbLadder : SCharacterState
     public override void OnEnterState()
     {
         base.OnEnterState();
-        character_controller.ResetAnimationSpeed();
+        CharacterController.ResetAnimationSpeed();
         Singleton.Instance.SwimTutorial.HideTutorialDelayed();
     }
 
     public override void OnExitState()
     {
-        animator_manager.SetRootMotion(false);
-        character_manager.SetCharacterColliders(true);
-        character_controller.ResetSpeed();
-        character_manager.IsMovementBlocked = false;
-        character_controller.UseGravity(true);
+        AnimatorManager.SetRootMotion(false);
+        CharacterManager.SetCharacterColliders(true);
+        CharacterController.ResetSpeed();
+        CharacterManager.IsMovementBlocked = false;
+        CharacterController.UseGravity(true);
 
-        animator_manager.SetBool(animator_manager.AnimatorHashId.climb_ladder_bool, false);
-        animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["ClimbWaterLadder"], 0f, .25f);
+        AnimatorManager.SetBool(AnimatorManager.AnimatorHashId.climb_ladder_bool, false);
+        AnimatorManager.SetLayerWeight(AnimatorManager.AnimatorHashId.dic_animator_layers["ClimbWaterLadder"], 0f, .25f);
 
         Singleton.Instance.WorldInteraction.ForceRefresh(true);
     }
@@ -53,7 +53,7 @@ public class SCharacterStateClimbLadder : SCharacterState
             current_time += Time.deltaTime;
             if (current_time >= _animation_time)
             {
-                character_manager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.NORMAL);
+                CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.NORMAL);
                 break;
             }
 
@@ -65,7 +65,7 @@ public class SCharacterStateClimbLadder : SCharacterState
     {
         float lerp_time = Singleton.Instance.WaterLadderManager.lerp_time;
         float current_time = 0;
-        Vector3 start_pos = character_controller.transform.position;
+        Vector3 start_pos = CharacterController.transform.position;
         Vector3 target_pos = _final_pos;
         while (true)
         {
@@ -73,23 +73,23 @@ public class SCharacterStateClimbLadder : SCharacterState
             float t = current_time / lerp_time;
             // Gravity and colliders stay on until the slide finishes; they switch off together
             // with root motion at the end.
-            character_controller.SetPosition(Vector3.Lerp(start_pos, target_pos, t));
+            CharacterController.SetPosition(Vector3.Lerp(start_pos, target_pos, t));
 
             if (current_time >= lerp_time)
             {
-                character_controller.SetPosition(target_pos);
-                character_controller.UseGravity(false);
-                animator_manager.SetRootMotion(true);
-                character_manager.SetCharacterColliders(false);
-                character_manager.IsMovementBlocked = true;
-                animator_manager.SetBool(animator_manager.AnimatorHashId.climb_ladder_bool, true);
-                animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["ClimbWaterLadder"], 1f, .25f);
+                CharacterController.SetPosition(target_pos);
+                CharacterController.UseGravity(false);
+                AnimatorManager.SetRootMotion(true);
+                CharacterManager.SetCharacterColliders(false);
+                CharacterManager.IsMovementBlocked = true;
+                AnimatorManager.SetBool(AnimatorManager.AnimatorHashId.climb_ladder_bool, true);
+                AnimatorManager.SetLayerWeight(AnimatorManager.AnimatorHashId.dic_animator_layers["ClimbWaterLadder"], 1f, .25f);
 
                 // Leaves the ladder to normal state after 1/1.35 of the ladder clip.
                 Singleton.Instance.CoroutineLauncher.StartCoroutine(AnimationCoroutine(
-                animator_manager.GetClipLength("SClimbLadder2") * 1f / 1.35f));
+                AnimatorManager.GetClipLength("SClimbLadder2") * 1f / 1.35f));
 
-                AkSoundEngine.PostEvent("EClimbLadder", character_controller.gameObject);
+                AkSoundEngine.PostEvent("EClimbLadder", CharacterController.gameObject);
                 break;
             }
 
@@ -100,20 +100,20 @@ public class SCharacterStateClimbLadder : SCharacterState
     {
         float lerp_time = Singleton.Instance.WaterLadderManager.lerp_time;
         float current_time = 0;
-        float height_dif = _io_ladder.transform.position.y - character_controller.transform.position.y;
+        float height_dif = _io_ladder.transform.position.y - CharacterController.transform.position.y;
         Vector3 ladder_same_height = _io_ladder.transform.position - new Vector3(0, height_dif, 0);
-        Quaternion start_rot = character_controller.transform.rotation;
+        Quaternion start_rot = CharacterController.transform.rotation;
         // The character faces against the ladder's up axis.
         Quaternion target_rot = Quaternion.LookRotation(-_io_ladder.transform.up);
         while (true)
         {
             current_time += Time.deltaTime;
             float t = current_time / lerp_time;
-            character_controller.transform.rotation = Quaternion.Lerp(start_rot, target_rot, t);
+            CharacterController.transform.rotation = Quaternion.Lerp(start_rot, target_rot, t);
 
             if (current_time >= lerp_time)
             {
-                character_controller.transform.rotation = target_rot;
+                CharacterController.transform.rotation = target_rot;
                 break;
             }
 

@@ -18,16 +18,16 @@ public class SCharacterStateEmerge : SCharacterState
     public override void OnEnterState()
     {
         base.OnEnterState();
-        animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["RotateRudderAction"], 1f, .2f);
+        AnimatorManager.SetLayerWeight(AnimatorManager.AnimatorHashId.dic_animator_layers["RotateRudderAction"], 1f, .2f);
         // Kinematic for the emerge animation; released on exit.
-        character_controller.MyRigibody.isKinematic = true;
+        CharacterController.MyRigibody.isKinematic = true;
     }
 
     public override void OnExitState()
     {
         base.OnExitState();
-        animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["RotateRudderAction"], 0f, .2f);
-        character_controller.MyRigibody.isKinematic = false;
+        AnimatorManager.SetLayerWeight(AnimatorManager.AnimatorHashId.dic_animator_layers["RotateRudderAction"], 0f, .2f);
+        CharacterController.MyRigibody.isKinematic = false;
     }
 
     public override void StateUpdate()

@@ -15,11 +15,11 @@ public class SCharacterStateFall : SCharacterState
         SAnimatorManager _animator_manager, SCameraController _camera_controller) :
         base(_character_manager_child, _character_controller, _animator_manager, _camera_controller)
     {
-        character_controller.OnFallGround.AddListener(FallGround);
-        character_controller.OnFallWater.AddListener(FallWater);
+        CharacterController.OnFallGround.AddListener(FallGround);
+        CharacterController.OnFallWater.AddListener(FallWater);
         // Speed read at construction is restored on every exit, undoing any change made while
         // falling.
-        orig_speed = character_controller.Speed;
+        orig_speed = CharacterController.Speed;
         // A missing water plane disables the backup water check.
         water = GameObject.Find("water_plane");
     }
@@ -29,19 +29,19 @@ public class SCharacterStateFall : SCharacterState
     public override void OnEnterState()
     {
         base.OnEnterState();
-        animator_manager.SetBool(animator_manager.AnimatorHashId.fall_bool, true);
-        animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["FallAndSwim"], 1f, .2f);
-        current_speed = character_controller.ActualSpeed;
-        start_fall_height = character_controller.MyRigibody.position.y;
+        AnimatorManager.SetBool(AnimatorManager.AnimatorHashId.fall_bool, true);
+        AnimatorManager.SetLayerWeight(AnimatorManager.AnimatorHashId.dic_animator_layers["FallAndSwim"], 1f, .2f);
+        current_speed = CharacterController.ActualSpeed;
+        start_fall_height = CharacterController.MyRigibody.position.y;
     }
     
     public override void StateUpdate()
     {
-        character_controller.FallingRaycast(false);
+        CharacterController.FallingRaycast(false);
 
         if (water != null)
         {
-            Vector3 position_character = character_controller.transform.position;
+            Vector3 position_character = CharacterController.transform.position;
             // Backup check: more than 5 m under the water plane counts as a water landing even
             // without the fall event.
             if (position_character.y < water.transform.position.y - 5f)
@@ -54,8 +54,8 @@ public class SCharacterStateFall : SCharacterState
 
     public override void StateFixedUpdate()
     {
-        character_controller.MovePositionDragged();
-        character_controller.SteeringRotation();
+        CharacterController.MovePositionDragged();
+        CharacterController.SteeringRotation();
     }
 
     public override void CallBack()
@@ -66,9 +66,9 @@ public class SCharacterStateFall : SCharacterState
     public override void OnExitState()
     {
         base.OnExitState();
-        character_controller.Speed = orig_speed;
-        character_manager.CharColliderWalls.enabled = true;
-        animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["FallAndSwim"], 0f, .2f);
+        CharacterController.Speed = orig_speed;
+        CharacterManager.CharColliderWalls.enabled = true;
+        AnimatorManager.SetLayerWeight(AnimatorManager.AnimatorHashId.dic_animator_layers["FallAndSwim"], 0f, .2f);
         Singleton.Instance.WorldInteraction.ForceRefresh(true);
     }
 
@@ -76,29 +76,29 @@ public class SCharacterStateFall : SCharacterState
     {
         // Ground and water events are shared with other states, so only the current state handles
         // them.
-        if (character_manager.ActualState.MyState == MyState)
+        if (CharacterManager.ActualState.MyState == MyState)
         {
-            animator_manager.SetBool(animator_manager.AnimatorHashId.fall_bool, false);
-            character_manager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.NORMAL);
+            AnimatorManager.SetBool(AnimatorManager.AnimatorHashId.fall_bool, false);
+            CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.NORMAL);
             Singleton.Instance.WorldInteraction.StartWorldInteraction();
             Singleton.Instance.WorldInteraction.ForceRefresh(true);
         }
     }
     void FallWater()
     {
-        if (character_manager.ActualState.MyState == MyState)
+        if (CharacterManager.ActualState.MyState == MyState)
         {
-            animator_manager.SetBool(animator_manager.AnimatorHashId.fall_bool, false);
-            character_manager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.SWIM);
+            AnimatorManager.SetBool(AnimatorManager.AnimatorHashId.fall_bool, false);
+            CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.SWIM);
         }
     }
 
     void CheckFallDistanceToGlide()
     {
-        if (character_controller.MyRigibody.position.y < start_fall_height - 1f)
+        if (CharacterController.MyRigibody.position.y < start_fall_height - 1f)
         {
-            character_controller.CanGlide = true;
-            character_manager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.PARACHUTE);
+            CharacterController.CanGlide = true;
+            CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.PARACHUTE);
         }
     }
 
@@ -118,9 +118,9 @@ public class SCharacterStateFall : SCharacterState
         if (Singleton.Instance.InventoryManager.HasParachuteInInventory)
         {
             Debug.Log("Change to parachute state from Fall State.");
-            animator_manager.SetBool(animator_manager.AnimatorHashId.fall_bool, false);
-            animator_manager.SetLayerWeight(animator_manager.AnimatorHashId.dic_animator_layers["FallAndSwim"], 0f, .2f);
-            character_manager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.PARACHUTE);
+            AnimatorManager.SetBool(AnimatorManager.AnimatorHashId.fall_bool, false);
+            AnimatorManager.SetLayerWeight(AnimatorManager.AnimatorHashId.dic_animator_layers["FallAndSwim"], 0f, .2f);
+            CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.PARACHUTE);
         }
     }
 }

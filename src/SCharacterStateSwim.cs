@@ -104,7 +104,7 @@ public class SCharacterStateSwim : SCharacterState
            
         }
         // A box being pulled is released so pulling does not carry on in water.
-        if (Singleton.Instance.PullManager.ActualState != SPullManager.PullingManager.NONE)
+        if (Singleton.Instance.PullManager.ActualState != SPullManager.PULL_STATE.NONE)
         {
             Singleton.Instance.PullManager.FreeBoxEnterSwim();
         }

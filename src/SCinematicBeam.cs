@@ -104,7 +104,7 @@ public class SCinematicBeam : MonoBehaviour, SISaveElement
         start_dist = Vector3.Distance(player_transform.position, transform.position);
         Vector3 stick_dir = Vector3.zero;
         Vector3 override_cam_rel_Dir = (transform.position - player_transform.position).normalized * stick_dir.sqrMagnitude;
-        override_cam_rel_Dir = override_cam_rel_Dir.TruncateVector(1);
+        override_cam_rel_Dir = TGScriptUtils.TruncateVector(override_cam_rel_Dir, 1);
         float original_speed = Singleton.Instance.CharacterController.Speed;
         float current_speed = original_speed;
 
@@ -132,7 +132,7 @@ public class SCinematicBeam : MonoBehaviour, SISaveElement
             // Steers camera-relative movement straight toward the beam. Its length is the squared
             // stick magnitude, truncated to 1.
             override_cam_rel_Dir = (transform.position - player_transform.position).normalized * stick_dir.sqrMagnitude;
-            override_cam_rel_Dir = override_cam_rel_Dir.TruncateVector(1);
+            override_cam_rel_Dir = TGScriptUtils.TruncateVector(override_cam_rel_Dir, 1);
             
             Singleton.Instance.CameraController.CamRelDir = override_cam_rel_Dir;
             yield return null;

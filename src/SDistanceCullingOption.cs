@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Xml.Serialization;
-using UnityExtension.Serialization;
 
 /// <summary>
 /// Default culling distances by object category, created as an asset from the editor menu.

@@ -180,9 +180,9 @@ public class SEquipObjectManager : MonoBehaviour
         player_transform = character_manager.PlayerFollow;
         character_controller = character_manager.GetComponentInChildren<SCharacterController>();
 
-        HandBoneRight =  character_manager.transform.GetFirstTransformInChildsByTag("HandBone", true).gameObject;
-        HandBoneLeft = character_manager.transform.GetFirstTransformInChildsByTag("HandBoneLeft", true).gameObject;
-        HandBoneHeavy = character_manager.transform.GetFirstTransformInChildsByTag("HeavyItem", true).gameObject;
+        HandBoneRight =  TGScriptUtils.GetFirstTransformInChildsByTag(character_manager.transform, "HandBone", true).gameObject;
+        HandBoneLeft = TGScriptUtils.GetFirstTransformInChildsByTag(character_manager.transform, "HandBoneLeft", true).gameObject;
+        HandBoneHeavy = TGScriptUtils.GetFirstTransformInChildsByTag(character_manager.transform, "HeavyItem", true).gameObject;
 
         object_aux_rotations = new GameObject();
         object_aux_rotations.name = "RotationHelper";
@@ -350,7 +350,7 @@ public class SEquipObjectManager : MonoBehaviour
     {
         if (ActualState.PreviousState != null)
         {
-            ChangeToState(ActualState.PreviousState.MyState);
+            ChangeToState(((SCharacterEquipState)ActualState.PreviousState).MyState);
         }
     }
 
@@ -473,7 +473,7 @@ public class SEquipObjectManager : MonoBehaviour
 
                 equipped_go.transform.SetParent(bone_to_use.transform);
 
-                Transform dummy_transform = equipped_go.transform.GetFirstTransformInChildsByTag("Dummy", true);
+                Transform dummy_transform = TGScriptUtils.GetFirstTransformInChildsByTag(equipped_go.transform, "Dummy", true);
                 if (dummy_transform != null)
                 {
                     // A copy of the Dummy child becomes a pivot under the bone, so the object
@@ -939,7 +939,7 @@ public class SEquipObjectManager : MonoBehaviour
             _aux_go.transform.SetParent(Singleton.Instance.MirrorManager.transform);
         }
         //EN MODO NORMAL
-        else if (Singleton.Instance.EnviroChanges.ActualEnviro == SEnviroChanges.TYPE_ENVIRO.NORMAL)
+        else if (Singleton.Instance.EnviroChanges.ActualEnviro == TYPE_ENVIRO.NORMAL)
         {
             if (prev_parent_object_taken_in_island == null)
             {

@@ -13,7 +13,7 @@ public class SFixOverProblem : EventTrigger{
         if (Singleton.Instance.InputManager != null)
         {
             // Limited to keyboard and mouse so a stray pointer cannot steal the gamepad selection.
-            if (Singleton.Instance.InputManager.GetActualType() == InputManager.INPUT_TYPE.KEYBOARD_AND_MOUSE)
+            if (Singleton.Instance.InputManager.GetActualType() == InputManager.INPUT_TYPE.MOUSE)
             {
                 Selectable sel = GetComponent<Selectable>();
 
@@ -62,7 +62,7 @@ public class SFixOverProblem : EventTrigger{
     {
         if (Singleton.Instance.InputManager != null)
         {
-            if (Singleton.Instance.InputManager.GetActualType() == InputManager.INPUT_TYPE.KEYBOARD_AND_MOUSE)
+            if (Singleton.Instance.InputManager.GetActualType() == InputManager.INPUT_TYPE.MOUSE)
             {
                 Selectable sel = GetComponent<Selectable>();
 

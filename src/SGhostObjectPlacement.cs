@@ -537,7 +537,7 @@ public class SGhostObjectPlacement : MonoBehaviour {
 
         for (int i = 0; i < list_all_boxes.Count; i++)
         {
-            list_all_boxes[i].AddPositionsToClampedList(ref list_clamped_positions);
+            list_all_boxes[i].AddPositionsToClampedList(ref list_clamped_positions, equip_manager.BoxScriptObjectEquipped);
         }
         // The loop runs backwards so RemoveAt does not skip items. Spots within 0.9 of any box's
         // bottom are taken and are dropped.

@@ -63,13 +63,13 @@ public class SGraphicOptions : SBaseOptions
 			{
 				return;
 			}
-			// Clouds are turned on only in the arctic area. Outside it, a nonzero value leaves the
+			// Clouds are turned on only on the surface sea. Elsewhere, a nonzero value leaves the
 			// current state unchanged.
 			if (clouds_quality == 0)
 			{
 				TranCameraToSet.GetComponent<RaymarchedClouds> ().enabled = false;
 			}
-			else if (Singleton.Instance.EnviroChanges.ActualEnviro == AREA_IN_ENVIRO.ARCTIC)
+			else if (Singleton.Instance.EnviroChanges.ActualEnviro == TYPE_ENVIRO.SURFACE_SEA)
 			{
 				Singleton.Instance.CameraController.GetComponent<RaymarchedClouds>().enabled = true;
 			}

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using Unity.Collections;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Jobs;
 using UnityEngine.Rendering;
 
 [SerializeField]

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.Events;
-using TGAnalytics;
 
 /// <summary>
 /// Gem socket that powers a nearby laser emitter, mechanism and energy receiver, and replays that
@@ -72,7 +71,7 @@ public class SIOIslandmechActivator : IOBasicObject, IResetObject
         // conversion defined outside this file.
         if (object_data.is_completed_data == false)
         {
-            if (Singleton.Instance.CharacterManager.EquipManager.ActualState.MyState == SEquipState.stateLinked.discDefaultEquipped)
+            if (Singleton.Instance.CharacterManager.EquipManager.ActualState.MyState == SCharacterEquipState.TYPE_EQUIPPED.NONE)
             {
                 BlockPlayerInFilledButton();
                 Singleton.Instance.UI_Manager.ShowFilledButton(FillCompleted,ReleasePlayerInFilledButton);

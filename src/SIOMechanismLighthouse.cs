@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.Events;
-using TGAnalytics;
 
 /// <summary>
 /// Lighthouse gem socket: a fill button leads to particles, then the emitter open animation, then
@@ -47,7 +46,7 @@ public class SIOMechanismLighthouse : IOBasicObject
 
     public override void InteractWithPlayer(SCharacterManager _character)
     {
-        if (Singleton.Instance.CharacterManager.EquipManager.ActualState.MyState == SEquipState.stateLinked.discDefaultEquipped)
+        if (Singleton.Instance.CharacterManager.EquipManager.ActualState.MyState == SCharacterEquipState.TYPE_EQUIPPED.NONE)
         {
             // The gem door opens before the fill; HideGem, the cancel callback, closes it again.
             lh_animation_manager.OpenGemDoor();

@@ -33,7 +33,7 @@ public class SIOMirrorInteractionAnimation : IOBasicObject
 
     public override void InteractWithPlayer(SCharacterManager _character)
     {
-        if (_character.CharacterStateEnum == SCharacterManager.CHARACTER_STATE.IDLE) {
+        if (_character.CharacterStateEnum == SCharacterBaseState.CHARACTER_STATE.NORMAL) {
             Singleton.Instance.MirrorManager.DoTouchAnimation(_character);
         }
 

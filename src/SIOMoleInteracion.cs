@@ -40,7 +40,7 @@ public class SIOMoleInteracion : IOBasicObject
     {
         // mole_linked must be assigned through MoleLinked before the player can interact, or this
         // throws.
-        if(mole_linked.mole_state == SMoleHole.STATE.WAITING_PLAYER){
+        if(mole_linked.mole_state == SMoleHole.MOLE_STATE.NORMAL){
             BlockPlayerInFilledButton();
 
             Singleton.Instance.UI_Manager.ShowFilledButton(mole_linked.DoInteraction, ReleasePlayerInFilledButton);

@@ -211,7 +211,7 @@ public class SIOPortalActivator : IOBasicObject
         //Cuando este operativo este activador, se mostrara el boton
         if (!object_data.is_completed_data)
         {
-            if (Singleton.Instance.CharacterManager.EquipManager.ActualState.MyState == Equip_Manager_States.EquipState.DESEQUIPED)
+            if (Singleton.Instance.CharacterManager.EquipManager.ActualState.MyState == SCharacterEquipState.TYPE_EQUIPPED.NONE)
             {
                 BlockPlayerInFilledButton();
                 Singleton.Instance.UI_Manager.ShowFilledButton(FillCompleted, ReleasePlayerInFilledButton);

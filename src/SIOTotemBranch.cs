@@ -179,7 +179,7 @@ public class SIOTotemBranch : SIOBasicQA, IResetObject
 
     public override void InitializeQAStruct()
     {
-        my_qa_structure = Singleton.Instance.QAManager.GetSpecificQAStruct(SQAManager.QATYPE.BRANCH);
+        my_qa_structure = Singleton.Instance.QAManager.GetSpecificQAStruct(SQAManager.QATYPE.BRANCH, 1);
         base.InitializeQAStruct();
     }
 
@@ -441,7 +441,7 @@ public class SIOTotemBranch : SIOBasicQA, IResetObject
         // stick_dir is still zero here, so this first override direction is always a zero vector;
         // the loop below recomputes it from the stick every frame.
         Vector3 override_cam_rel_Dir = (initial_player_pos.position - player_transform.position).normalized * stick_dir.sqrMagnitude;
-        override_cam_rel_Dir = TGScriptUtils.TruncateVector(override_cam_rel_Dir);
+        override_cam_rel_Dir = TGScriptUtils.TruncateVector(override_cam_rel_Dir, 1f);
 
         float original_speed = Singleton.Instance.CharacterController.Speed;
         float current_speed = original_speed;
@@ -481,7 +481,7 @@ public class SIOTotemBranch : SIOBasicQA, IResetObject
             // deflection, so a neutral stick gives no push and a full stick gives the full push
             // toward the spot.
             override_cam_rel_Dir = (initial_player_pos.position - player_transform.position).normalized * stick_dir.sqrMagnitude;
-            override_cam_rel_Dir = TGScriptUtils.TruncateVector(override_cam_rel_Dir);
+            override_cam_rel_Dir = TGScriptUtils.TruncateVector(override_cam_rel_Dir, 1f);
 
             Singleton.Instance.CameraController.CamRelDir = override_cam_rel_Dir;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GameDataEditor;
 
 /**
  * @brief      Class for the Interaction with the Totem in the Archipelago

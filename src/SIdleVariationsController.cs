@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 using System.Collections;
-using TGDEMO;
 using System.Collections.Generic;
 
 /// <summary>
@@ -74,8 +73,8 @@ public class SIdleVariationsController : MonoBehaviour {
             return;
 		else
         {
-            // Any state other than IDLE cancels the pending variation every frame.
-            if ((int)Singleton.Instance.CharacterManager.ActualState.MyState != (int)SPlayerState.states.IDLE)
+            // Any state other than NORMAL cancels the pending variation every frame.
+            if ((int)Singleton.Instance.CharacterManager.ActualState.MyState != (int)SCharacterBaseState.CHARACTER_STATE.NORMAL)
             {
                 this.CharacterHasMoved();
                 return;

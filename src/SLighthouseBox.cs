@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using P3D;
 
 /// <summary>
 /// Lighthouse box piece. It is kinematic from Awake and ignores collisions and custom placement, so

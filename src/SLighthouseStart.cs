@@ -1,5 +1,4 @@
 using UnityEngine;
-using P3D;
 
 public class SLighthouseStart : SLighthouseBox
 {

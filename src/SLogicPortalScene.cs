@@ -60,7 +60,7 @@ public class SLogicPortalScene : MonoBehaviour
 
     void LogicAfterLoadNextRachipelago()
     {
-        Singleton.Instance.IslandsManager.OnAllIslandsLoaded.AddListener(DoFadeIn, LISTENERPRIORITY.DEFAULT);
+        Singleton.Instance.IslandsManager.OnAllIslandsLoaded.AddListener(DoFadeIn);
     }
 
     // Once the loaded archipelago is prepared, we fade in the rest

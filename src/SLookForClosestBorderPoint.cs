@@ -1,5 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
 
 /// <summary>
 /// Finds a box position on a ledge edge or against a wall near a point, by casting rays in eight

@@ -49,10 +49,10 @@ public class SMainMenuCharactersAnimatorManager : MonoBehaviour {
 
     public void SetSailorAndLover() {
 
-        if (Singleton.Instance.CharacterSelection.PlayerGender == TYPE_CHARACTER_GENDER.MALE) {
+        if (Singleton.Instance.CharacterSelection.PlayerGender == SCharacterSelection.GENDER.MALE) {
             sailor_go_male.SetActive(true);
             sailor_go_female.SetActive(false);
-            if (Singleton.Instance.CharacterSelection.LoverGender == TYPE_CHARACTER_GENDER.MALE) {
+            if (Singleton.Instance.CharacterSelection.LoverGender == SCharacterSelection.GENDER.MALE) {
                 lover_go_male.SetActive(true);
                 lover_go_female.SetActive(false);
             }
@@ -65,7 +65,7 @@ public class SMainMenuCharactersAnimatorManager : MonoBehaviour {
         else {
             sailor_go_male.SetActive(false);
             sailor_go_female.SetActive(true);
-            if (Singleton.Instance.CharacterSelection.LoverGender == TYPE_CHARACTER_GENDER.MALE) {
+            if (Singleton.Instance.CharacterSelection.LoverGender == SCharacterSelection.GENDER.MALE) {
                 lover_go_male.SetActive(true);
                 lover_go_female.SetActive(false);
             }

@@ -96,7 +96,7 @@ public class SMainMenuQuestionsModule : SBasicMainMenuModule
 
     public override void RefreshInput()
     {
-        if (Singleton.Instance.InputManager.GetActualType() == InputManager.INPUT_TYPE.MOUSE_KEYBOARD)
+        if (Singleton.Instance.InputManager.GetActualType() == InputManager.INPUT_TYPE.MOUSE)
         {
             questions_ui.CanvasLinked.GetComponent<UnityEngine.UI.GraphicRaycaster>().enabled = true;
         }

@@ -36,7 +36,7 @@ public class SMainMenuScreen : MonoBehaviour {
     }
 
     void InputChanged() {
-        if (Singleton.Instance.InputManager.GetActualType() == TYPE_INPUT.MOUSE) {
+        if (Singleton.Instance.InputManager.GetActualType() == InputManager.INPUT_TYPE.MOUSE) {
             if (can_move) {
                 raycaster.enabled = true;
             }
@@ -70,7 +70,7 @@ public class SMainMenuScreen : MonoBehaviour {
     }
 
     void RefreshInput() {
-        if (Singleton.Instance.InputManager.GetActualType() == TYPE_INPUT.MOUSE) {
+        if (Singleton.Instance.InputManager.GetActualType() == InputManager.INPUT_TYPE.MOUSE) {
             raycaster.enabled = true;
             list_selectors[index_selected].UnHighlight();
             Singleton.Instance.CursorManager.CursorActive = true;

@@ -81,7 +81,7 @@ public class SMainMenuSelectCharacterModule : SBasicMainMenuModule
     #endregion
     public override void RefreshInput()
     {
-        if (Singleton.Instance.InputManager.GetActualType() == InputManager.INPUT_TYPE.MOUSE_KEYBOARD)
+        if (Singleton.Instance.InputManager.GetActualType() == InputManager.INPUT_TYPE.MOUSE)
         {
             //Add Raycast for Buttons
             module_ui.CanvasLinked.GetComponent<UnityEngine.UI.GraphicRaycaster>().enabled = true;

@@ -145,8 +145,8 @@ public class SMoleHole : MonoBehaviour
         // not start.
         Singleton.Instance.CharacterManager.IsMovementBlocked = false;
 
-        // Petting starts only when the character is in the specific-position interaction state.
-        if (Singleton.Instance.CharacterManager.ActualState.MyState != SCharacterBaseState.CHARACTER_STATE.INTERACTIONABLE_SPECIFIC_POSITION)
+        // Petting starts only when the character is in the NORMAL state.
+        if (Singleton.Instance.CharacterManager.ActualState.MyState != SCharacterBaseState.CHARACTER_STATE.NORMAL)
             return;
 
         SAchievementsManager.Instance.UnlockGotchaAchievement();

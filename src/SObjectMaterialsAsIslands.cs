@@ -30,7 +30,7 @@ public class SObjectMaterialsAsIslands : MonoBehaviour {
         if (!is_exported_island) {
             //We need to add it manually as in exported scene we dont have the islandsmanager
             if (Singleton.Instance.EnviroChanges.ActualEnviro == TYPE_ENVIRO.ARCHIPELAGO) {
-                Singleton.Instance.IslandsManager.OnAllIslandsLoaded.AddListener(IslandsLoaded, NotPersistentListeners.Order.SECOND_ORDER);
+                Singleton.Instance.IslandsManager.OnAllIslandsLoaded.AddListener(IslandsLoaded, 2);
 
                 if (!String.IsNullOrEmpty(fixed_palette_name)) {
                     fixed_palette = Singleton.Instance.PalettesManager.GetPaletteByName(fixed_palette_name);

@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Collections.Generic;
 using Text =  UnityEngine.UI.Text;
-using UnityStandardAssets.ImageEffects;
 
 [System.Serializable]
 public class SOptionsManager : MonoBehaviour 

@@ -52,7 +52,7 @@ public class SParticlesRun : MonoBehaviour {
             once = true;
         }
 
-        if (Singleton.Instance.CharacterController.InitRigiVel >= 4.5f  && CharacterManager.ActualState.MyState == SCharacterBaseState.CHARACTER_STATE.GROUNDED 
+        if (Singleton.Instance.CharacterController.InitRigiVel >= 4.5f  && CharacterManager.ActualState.MyState == SCharacterBaseState.CHARACTER_STATE.NORMAL 
             && once == true)
         {
             run_particle_system.Play();
@@ -62,12 +62,12 @@ public class SParticlesRun : MonoBehaviour {
 
     void OnChangeState()
     {
-        if (Singleton.Instance.CharacterManager.ActualState.MyState != SCharacterBaseState.CHARACTER_STATE.GROUNDED && run_particle_system!=null)
+        if (Singleton.Instance.CharacterManager.ActualState.MyState != SCharacterBaseState.CHARACTER_STATE.NORMAL && run_particle_system!=null)
         {
             run_particle_system.Stop();
         }
 
-        if (Singleton.Instance.CharacterManager.ActualState.MyState == SCharacterBaseState.CHARACTER_STATE.GROUNDED &&
+        if (Singleton.Instance.CharacterManager.ActualState.MyState == SCharacterBaseState.CHARACTER_STATE.NORMAL &&
             Singleton.Instance.CharacterController.InitRigiVel >= 4.5f && run_particle_system != null)
         {
             run_particle_system.Play();

@@ -74,9 +74,9 @@ public class SPauseMenuManager : MonoBehaviour {
 	}
 
 	void ReceiveInput( string _input ){
-		// Input is handled only in the GAME state; other states never open or close the pause menu
+		// Input is handled only in the NORMAL state; other states never open or close the pause menu
 		// here.
-		if (Singleton.Instance.StateMachine.actual_state == GAME_STATES.GAME) {
+		if (Singleton.Instance.StateMachine.actual_state == GAME_STATE.NORMAL) {
 
 			//FAILSAFE PAUSE: input is ignored while the twitter options are open
 
@@ -136,7 +136,7 @@ public class SPauseMenuManager : MonoBehaviour {
 	
 		// With keyboard input the next input is ignored, so the key that closed the menu is not
 		// also handled by gameplay.
-		if (Singleton.Instance.InputManager.GetActualType() == InputManager.INPUT_TYPE.KEYBOARD) {
+		if (Singleton.Instance.InputManager.GetActualType() == InputManager.INPUT_TYPE.MOUSE) {
 			Singleton.Instance.InputManager.IgnoreNextInput ();
 		}
 		AkSoundEngine.PostEvent ("EStartMenu",gameObject);
@@ -189,7 +189,7 @@ public class SPauseMenuManager : MonoBehaviour {
 	/// disables raycasting and shows them.
 	/// </summary>
 	void AdjustToInputType() {
-		if ( Singleton.Instance.InputManager.GetActualType () == InputManager.INPUT_TYPE.KEYBOARD) {
+		if ( Singleton.Instance.InputManager.GetActualType () == InputManager.INPUT_TYPE.MOUSE) {
 			SetEnabledRaycasters (true);
 			Singleton.Instance.CursorManager.CursorActive = true;
 			pause_UI.SetActiveHullsImages (false);

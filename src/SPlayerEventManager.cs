@@ -22,7 +22,7 @@ public class SPlayerEventManager : MonoBehaviour,IAiEvents {
         if(Singleton.Instance.CharacterManager.ActualState.MyState==SCharacterBaseState.CHARACTER_STATE.CROUCH) {
              SSoundEventActions sound_actions = new SSoundEventActions(gameObject, SSoundEventActions.SOUND_ACTIONS.SOUND, gameObject.transform.position,_volume, 80);
             Singleton.Instance.GameEventManager.sound_event.Invoke(sound_actions);
-        }else if(Singleton.Instance.CharacterManager.ActualState.MyState==SCharacterBaseState.CHARACTER_STATE.DEFAULT) {
+        }else if(Singleton.Instance.CharacterManager.ActualState.MyState==SCharacterBaseState.CHARACTER_STATE.NORMAL) {
             SSoundEventActions sound_actions = new SSoundEventActions(gameObject, SSoundEventActions.SOUND_ACTIONS.SOUND, gameObject.transform.position, _volume, 80);
             Singleton.Instance.GameEventManager.sound_event.Invoke(sound_actions);
         }

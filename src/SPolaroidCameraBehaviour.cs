@@ -1,5 +1,4 @@
 using UnityEngine;
-using AmplifyColor;
 using UnityStandardAssets.ImageEffects;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections;
-using DG.Tweening;
 
 /// <summary>
 /// Drives travel between island groups: loads the group, places player and boat, swaps audio banks
@@ -54,9 +53,9 @@ public class SPortalManager : MonoBehaviour
 	void ArchipelagoLoaded()
 	{
 		Resources.UnloadUnusedAssets();
-		// Registered at PORTAL priority and removed in WaitToDoFadeIn, so DoFadeIn runs once per
+		// Registered at the last priority and removed in WaitToDoFadeIn, so DoFadeIn runs once per
 		// trip.
-		Singleton.Instance.IslandsManager.OnAllIslandsLoaded.AddListener(DoFadeIn, LISTENERPRIORITY.PORTAL);
+		Singleton.Instance.IslandsManager.OnAllIslandsLoaded.AddListener(DoFadeIn, 15);
 		StartCoroutine(PlaceAfterLoadArchipelago());
 	}
 

@@ -906,7 +906,7 @@ public class SPullManager : MonoBehaviour {
 		float horizontal = Singleton.Instance.InputManager.GetAxisValueRaw("VerticalRight");
 		float vertical = Singleton.Instance.InputManager.GetAxisValueRaw("HorizontalRight");
 
-		if(Singleton.Instance.InputManager.GetActualType()==E_INPUTTYPE.KEYBOARD)
+		if(Singleton.Instance.InputManager.GetActualType()==InputManager.INPUT_TYPE.MOUSE)
 		{
 			horizontal*=input_multiplier_keyboard;
 			vertical*=input_multiplier_keyboard;
@@ -2786,7 +2786,7 @@ public class SPullManager : MonoBehaviour {
 			
 
 
-			if(Singleton.Instance.EnviroChanges.ActualEnviro==EnvironmentChanges.EnvironmentType.Day)
+			if(Singleton.Instance.EnviroChanges.ActualEnviro==TYPE_ENVIRO.SURFACE_SEA)
 			{
 				SIslandLogic col = raycast_hit.transform.GetComponentInParent<SIslandLogic>();
 				
@@ -2813,7 +2813,7 @@ public class SPullManager : MonoBehaviour {
 
 		if(Physics.Raycast(ray_to_do_casting, out raycast_hit, 10,1<<LayerMask.NameToLayer("IslandTerrain")))
 		{
-			if(Singleton.Instance.EnviroChanges.ActualEnviro==EnvironmentChanges.EnvironmentType.Day)
+			if(Singleton.Instance.EnviroChanges.ActualEnviro==TYPE_ENVIRO.SURFACE_SEA)
 			{
 				SIslandLogic col = raycast_hit.transform.GetComponentInParent<SIslandLogic>();
 				
@@ -2886,7 +2886,7 @@ public class SPullManager : MonoBehaviour {
 				if(Physics.Raycast(ray_to_do_casting, out raycast_hit, 10,1<<LayerMask.NameToLayer("IslandTerrain")))
 				{
 
-					if(Singleton.Instance.EnviroChanges.ActualEnviro==EnvironmentChanges.EnvironmentType.Day)
+					if(Singleton.Instance.EnviroChanges.ActualEnviro==TYPE_ENVIRO.SURFACE_SEA)
 					{
 						SIslandLogic col = raycast_hit.transform.GetComponentInParent<SIslandLogic>();
 						

@@ -103,7 +103,7 @@ public class SSaveManager : MonoBehaviour {
 	/// </summary>
 	public SBaseSaveData GetSaveDataFromGUID( string _guid )
 	{
-		if(Singleton.Instance.EnviroChanges.ActualEnviro == ENVIROMENT.EXTERIOR )
+		if(Singleton.Instance.EnviroChanges.ActualEnviro == TYPE_ENVIRO.SURFACE_SEA )
 		{
 			return Singleton.Instance.ActualArchipelago.GetSaveDataFromGUID( _guid );
 		}

@@ -23,7 +23,7 @@ public class SScaleInOver : EventTrigger {
     {
         // Hover scaling is for mouse input only, so gamepad navigation never enlarges items
         // through pointer events.
-        if (Singleton.Instance.InputManager!= null && Singleton.Instance.InputManager.GetActualType() == InputManager.INPUT_TYPE.KEYBOARD_AND_MOUSE)
+        if (Singleton.Instance.InputManager!= null && Singleton.Instance.InputManager.GetActualType() == InputManager.INPUT_TYPE.MOUSE)
         {
             OnOver(true);
         }
@@ -31,7 +31,7 @@ public class SScaleInOver : EventTrigger {
 
     public override void OnPointerExit(PointerEventData data)
     {
-        if (Singleton.Instance.InputManager != null && Singleton.Instance.InputManager.GetActualType() == InputManager.INPUT_TYPE.KEYBOARD_AND_MOUSE)
+        if (Singleton.Instance.InputManager != null && Singleton.Instance.InputManager.GetActualType() == InputManager.INPUT_TYPE.MOUSE)
         {
             OnOver(false);
         }

@@ -60,7 +60,7 @@ public class SSpecialEventBase : MonoBehaviour {
                 }
                 break;
             case EVENTTYPE.CHARACTER:
-                if (_c.CompareTag("Player") && Singleton.Instance.PlayerStateMachine.PlayerState == SPlayerStateMachine.PLAYERSTATE.ONFOOT) {
+                if (_c.CompareTag("Player") && Singleton.Instance.PlayerStateMachine.PlayerState == SPlayerStateMachine.PLAYERSTATE.NORMAL) {
                     BeginEvent();
                 }
                 break;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Hides an island's boxes and reveals them with falling stars in the starfall environment.
+/// Hides an island's boxes and reveals them with falling stars on the surface sea.
 /// Elsewhere it shows them at once.
 /// </summary>
 public class SStarfallIslandBehaviour : MonoBehaviour, IResetObject 
@@ -19,9 +19,9 @@ public class SStarfallIslandBehaviour : MonoBehaviour, IResetObject
 
 	void Start () 
     {
-        if (Singleton.Instance.EnviroChanges.ActualEnviro == IEnviroChanges.ENVIRO_TYPE.STARFALL_PARADISE)
+        if (Singleton.Instance.EnviroChanges.ActualEnviro == TYPE_ENVIRO.SURFACE_SEA)
         {
-            // In starfall the boxes are collected only after all islands load, and stars fall when
+            // On the surface the boxes are collected only after all islands load, and stars fall when
             // the player reaches this island.
             Singleton.Instance.IslandsManager.OnAllIslandsLoaded.AddListener(InitializeStarFallLogic, 10);
             Singleton.Instance.CharacterManager.OnCurrentIslandChange.AddListener(StarFall);
@@ -154,13 +154,13 @@ public class SStarfallIslandBehaviour : MonoBehaviour, IResetObject
     {
     }
     /// <summary>
-    /// After a reset the boxes are hidden again. In starfall they fall again only if the stars had
+    /// After a reset the boxes are hidden again. On the surface they fall again only if the stars had
     /// already launched.
     /// </summary>
     public void PostReset()
     {
         InitializeStarFallLogic();
-        if (Singleton.Instance.EnviroChanges.ActualEnviro == IEnviroChanges.ENVIRO_TYPE.STARFALL_PARADISE)
+        if (Singleton.Instance.EnviroChanges.ActualEnviro == TYPE_ENVIRO.SURFACE_SEA)
         {
             if (DoNotLaunch)
             {

@@ -380,7 +380,7 @@ public class SStickyBox : SBaseBox {
 
         
         if (OnBoxReachEndWindBox != null) {
-            OnBoxReachEndWindBox();
+            OnBoxReachEndWindBox.Invoke();
         }
         //then reiterate all boxes to stick again
         CheckForNearBoxesToStick();

@@ -10,7 +10,8 @@ public enum LANGUAGES
     NONE,
     ENGLISH,
     SPANISH,
-    CATALAN
+    CATALAN,
+    CHINESE
 }
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Febucci.UI;
 using UnityEngine.Events;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using NaughtyAttributes;
 using UnityEngine.Events;
 
 /// <summary>

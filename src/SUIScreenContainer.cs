@@ -120,7 +120,7 @@ public class SUIScreenContainer : MonoBehaviour {
 
 	public void OnInputLeftDown(){
 		// Directional moves are for pads only; keyboard navigation goes through the mouse pointer.
-		if (Singleton.Instance.InputManager.GetActualType () == InputManager.INPUT_TYPE.KEYBOARD) {
+		if (Singleton.Instance.InputManager.GetActualType () == InputManager.INPUT_TYPE.MOUSE) {
 			return;
 		}
 		if (ActualScreen.ActualMenuItem != null) {
@@ -129,7 +129,7 @@ public class SUIScreenContainer : MonoBehaviour {
 	}
 
 	public void OnInputRightDown(){
-		if (Singleton.Instance.InputManager.GetActualType () == InputManager.INPUT_TYPE.KEYBOARD) {
+		if (Singleton.Instance.InputManager.GetActualType () == InputManager.INPUT_TYPE.MOUSE) {
 			return;
 		}
 		if (ActualScreen.ActualMenuItem != null) {
@@ -138,7 +138,7 @@ public class SUIScreenContainer : MonoBehaviour {
 	}
 
 	public void OnInputUpDown(){
-		if (Singleton.Instance.InputManager.GetActualType () == InputManager.INPUT_TYPE.KEYBOARD) {
+		if (Singleton.Instance.InputManager.GetActualType () == InputManager.INPUT_TYPE.MOUSE) {
 			return;
 		}
 		if (ActualScreen.ActualMenuItem != null) {
@@ -147,7 +147,7 @@ public class SUIScreenContainer : MonoBehaviour {
 	}
 
 	public void OnInputDownDown(){
-		if (Singleton.Instance.InputManager.GetActualType () == InputManager.INPUT_TYPE.KEYBOARD) {
+		if (Singleton.Instance.InputManager.GetActualType () == InputManager.INPUT_TYPE.MOUSE) {
 			return;
 		}
 		if (ActualScreen.ActualMenuItem != null) {

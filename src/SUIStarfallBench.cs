@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using DialogueEditor;
-using NaughtyAttributes;
 using UnityEngine.Events;
 
 /// <summary>

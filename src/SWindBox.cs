@@ -185,7 +185,7 @@ public class SWindBox : SBaseBox {
       return;
 
 
-    if (actual_state == BOX_STATE.NEUTRAL) {
+    if (actual_state == BOX_STATE.NORMAL) {
       // Only a resting kinematic box is checked; a box still moving is handled by the else branch
       // below.
       if (box_vel.y == 0 && my_rigidbody.isKinematic) {

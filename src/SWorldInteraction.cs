@@ -97,7 +97,7 @@ public class SWorldInteraction : MonoBehaviour {
 
         // Turning the trigger off and back on seems meant to refresh its trigger contacts after
         // the lists are cleared, so objects already inside can be added again.
-        if (Singleton.Instance.PlayerStateMachine.PlayerState == SPlayerStateMachine.PLAYERSTATE.FREE)
+        if (Singleton.Instance.PlayerStateMachine.PlayerState == SPlayerStateMachine.PLAYERSTATE.NORMAL)
         {
             player_interaction.enabled = false;
             player_interaction.enabled = true;
@@ -367,7 +367,7 @@ public class SWorldInteraction : MonoBehaviour {
         // the player when on foot and to the boat otherwise.
         if (closer_object != null && closer_object.GetComponent<IInteractive>().IsObjectNeededEquipped())
         {
-            if (Singleton.Instance.PlayerStateMachine.PlayerState == SPlayerStateMachine.PLAYERSTATE.FREE){
+            if (Singleton.Instance.PlayerStateMachine.PlayerState == SPlayerStateMachine.PLAYERSTATE.NORMAL){
                 closer_object.GetComponent<IInteractive>().InteractWithPlayer(character_linked);
             }
             else {

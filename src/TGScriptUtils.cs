@@ -5,7 +5,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.Reflection;
 
-using File = UnityEngine.Windows.File;
 
 public class TGScriptUtils : MonoBehaviour
 {

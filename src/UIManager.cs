@@ -208,7 +208,7 @@ public class UIManager : MonoBehaviour
         }
 
         //Checks where to follow
-        if(Singleton.Instance.PlayerStateMachine.PlayerState == SPlayerStateMachine.PLAYERSTATE.WHERE)
+        if(Singleton.Instance.PlayerStateMachine.PlayerState == SPlayerStateMachine.PLAYERSTATE.NORMAL)
         {
             if(is_mirror_UI == false)
             {
@@ -230,7 +230,6 @@ public class UIManager : MonoBehaviour
             follow_transform = Singleton.Instance.BoatManager.transform;
             height_offset = height_offset_boat;
         }
-        // If the player is in neither state, the previous follow target is kept.
         has_to_follow = has_to_follow_player;
 
         current_ui = dic_ui_types[_ui_type];
@@ -326,7 +325,7 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void RefreshUI()
     {
-        if(Singleton.Instance.PlayerStateMachine.PlayerState == SPlayerStateMachine.PLAYERSTATE.WHERE)
+        if(Singleton.Instance.PlayerStateMachine.PlayerState == SPlayerStateMachine.PLAYERSTATE.NORMAL)
         {
             
             if(is_mirror_UI == false)
@@ -390,7 +389,7 @@ public class UIManager : MonoBehaviour
         // Assumes a prompt is current; with none this throws.
         current_ui.gameObject.SetActive(true);
 
-        if(Singleton.Instance.InputManager.GetActualType() == SInputManager.INPUT_TYPE.MOUSE_MODE)
+        if(Singleton.Instance.InputManager.GetActualType() == InputManager.INPUT_TYPE.MOUSE)
         {
             current_ui.StartLogic(_callback_positive, _callback_negative, BUTTONS.BUTTON_CLICK);
         }

@@ -19,7 +19,7 @@ namespace GameStates
             //INPUTS
             Singleton.Instance.InputManager.EnqueReceiver(Singleton.Instance.GameManager.gameObject);
 
-            Singleton.Instance.LoadingScreenManager.ShowCanvas();
+            Singleton.Instance.LoadingScreenManager.ShowCanvas(true);
             base.OnEnterState();
         }
 
@@ -48,7 +48,7 @@ namespace GameStates
             {
                 AkSoundEngine.PostEvent("EStartPlaying_" + Singleton.Instance.ActualArchipelago.TypeArchipelago.ToString(), Singleton.Instance.CharacterController.gameObject);
 
-                if (Singleton.Instance.ActualArchipelago.TypeArchipelago == SArchipelago.TYPE.REGRESS && string.IsNullOrEmpty(Singleton.Instance.AudioManager.GetActualArchipelagoState()))
+                if (Singleton.Instance.ActualArchipelago.TypeArchipelago == TYPE_ARCHIPELAGO.WIND && string.IsNullOrEmpty(Singleton.Instance.AudioManager.GetActualArchipelagoState()))
                 {
                     Singleton.Instance.AudioManager.SetState("ARCH_WIND", "START");
                 }

@@ -1,0 +1,9 @@
+/// <summary>
+/// Culling distance preset of SCameraCullingDistance.
+/// </summary>
+public enum DISTANCE_CULLING_QUALITY
+{
+    LOW,
+    MEDIUM,
+    HIGH
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Something an energy emitter can reach.
+/// </summary>
+public interface IEnergyReceiver
+{
+    void OnEnergyReceived(IEnergyEmitter _energy_received);
+
+    void OnEnergyLost(IEnergyEmitter _energy_lost);
+}

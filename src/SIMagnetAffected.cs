@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks an object that magnets act on.
+/// </summary>
+public interface SIMagnetAffected
+{
+}

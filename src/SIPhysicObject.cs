@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks an object moved by physics.
+/// </summary>
+public interface SIPhysicObject
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks an object that needs an SGUID but saves no data of its own.
+/// </summary>
+public interface SISaveOnlyGUID
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Option an SSimpleDropDown sets.
+/// </summary>
+public enum TYPE_DROPDOWN
+{
+    NONE
+}

@@ -1,0 +1,18 @@
+/// <summary>
+/// Action of an SSimpleMenuButton.
+/// </summary>
+public enum TYPE_SIMPLE_BUTTON
+{
+    SAVE,
+    LOAD,
+    EXIT_MENU,
+    APPLY_GRAPHICS,
+    RESET_GRAPHICS,
+    CONTROL_LAYOUT,
+    EXIT_APPLICATION,
+    RESET_GAME_OPTIONS,
+    APPLY_CUSTOM_CONTROLLER,
+    RUN_CONTROLLER_CONFIGURATOR,
+    RESET_CONTROLLER_CONFIGURATION,
+    TWITTER
+}

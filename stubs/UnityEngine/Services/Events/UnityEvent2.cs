@@ -1,0 +1,27 @@
+// Stand-in for UnityEngine.Events.UnityEvent<T0, T1>: runs its runtime listeners in the order they were added.
+using System;
+
+namespace UnityEngine.Events
+{
+    [Serializable]
+    public abstract class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call)
+        {
+            AddCall(call);
+        }
+
+        public void RemoveListener(UnityAction<T0, T1> call)
+        {
+            RemoveCall(call);
+        }
+
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            foreach (Delegate d in Snapshot())
+            {
+                ((UnityAction<T0, T1>)d)(arg0, arg1);
+            }
+        }
+    }
+}
