@@ -185,7 +185,7 @@ public class IslandsManager : MonoBehaviour {
         rectToApply.height = rectToApply.height - _previous.size.y / 4;
         bool isValidPosition = false;
         int safeWhile = 0;
-        while(!isValidPosition || safeWhile < 50) {
+        while(!isValidPosition && safeWhile < 50) {
             rectToApply.center = list_rects[0].center+ new Vector2 (Random.Range(-10,10), Random.Range(-10,10)) * ((safeWhile + 1) * .5f);
             if (IsValidPosition ( rectToApply )) {
                 isValidPosition = true;

@@ -85,8 +85,8 @@ public class SInputControllerConfigurator : MonoBehaviour {
 
         for(int i = 0; i < list_all_keycode.Count; i++){
 
-            if ( (int) list_all_keycode[i] >= ( (int)KeyCode.Joystick1Button0 ) 
-                && (int) list_all_keycode[i] <= ( (int) KeyCode.Joystick1Button19 ) ){
+            if ( (int) list_all_keycode[i] >= ( (int)KeyCode.JoystickButton0 ) 
+                && (int) list_all_keycode[i] <= ( (int) KeyCode.JoystickButton19 ) ){
 
                 _list.Add( list_all_keycode[i] );
             }

@@ -127,14 +127,14 @@ public class SIntroManager : MonoBehaviour {
 
         Singleton.Instance.AudioManager.SetActualArchipelagoState("Music_INTRO_FadeIn");
 
-        // Saving is skipped while the debug flag is set, but intro_done is still set below.
+        // intro_done is set before the autosave, so the save records it; saving is skipped while
+        // the debug flag is set.
+        Singleton.Instance.SaveManager.GeneralSaveData.intro_done = true;
         if (!Singleton.Instance.SaveManager.DebugBlockSaveAfterIntro)
         {
             Singleton.Instance.SaveManager.GeneralSaveData.is_valid_savedata = true;
             Singleton.Instance.SaveManager.Autosave(true);
         }
-
-        Singleton.Instance.SaveManager.GeneralSaveData.intro_done = true;
     }
 
 

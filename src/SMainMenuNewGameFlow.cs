@@ -72,8 +72,7 @@ public class SMainMenuNewGameFlow : MonoBehaviour
 
     public void GoToPreviousModule()
     {
-        // Index 0 can never be re-entered by going back; from index 1 this does nothing.
-        if (index_actual_module - 1 > 0)
+        if (index_actual_module - 1 >= 0)
         {
             index_actual_module -= 1;
             list_modules_menu[index_actual_module].EnterModule();

@@ -48,9 +48,9 @@ public class SSimpleScrollBar : SOptionMenuItem
         linked_scrollbar.numberOfSteps = list_string_items.Count;
         if (text_value != null && list_string_items.Count > 0)
         {
-			text_value.text = list_string_items[(int)linked_scrollbar.value];
-
 			value_selected =(int)(linked_scrollbar.value * (linked_scrollbar.numberOfSteps - 1));
+
+			text_value.text = list_string_items[value_selected];
 		}
 		base.Initialize();
     }

@@ -12,11 +12,9 @@ public class SSimpleToggle : SOptionMenuItem
     [SerializeField]
     private TYPE_TOGGLE type_toggle;
 
-    /// <summary>
-    /// Awake does not call base.Awake, so base class setup in Awake does not run for toggles.
-    /// </summary>
     public override void Awake()
     {
+        base.Awake();
         linked_toggle = GetComponent<Toggle>();
     }
 

@@ -1,6 +1,8 @@
 // The typed commands that stand in for the devices and the screen:
 //   press KEY / release KEY / tap KEY   a KeyCode name (Return, JoystickButton0, UpArrow...)
 //   axis NAME VALUE                     an input axis (as the game's input configurations name them)
+//   pad NAME                            plugs in a pad of that name (`pad none` unplugs it)
+//   type TEXT                           types the text into the selected input field
 //   wait SECONDS                        runs frames for that long
 //   click NAME                          a pointer click on the active UI object of that name
 //   screen                              prints what the UI shows
@@ -42,6 +44,18 @@ namespace Start
                     Input.SetAxis(arg, float.Parse(parts[2], CultureInfo.InvariantCulture));
                     Host.Frame();
                     break;
+                case "pad":
+                    string pad = string.Join(" ", parts.Skip(1));
+                    if (pad.ToLowerInvariant() == "none") Input.SetJoystickNames();
+                    else Input.SetJoystickNames(pad);
+                    Host.Frame();
+                    break;
+                case "type":
+                    GameObject field = (object)EventSystem.current == null ? null : EventSystem.current.currentSelectedGameObject;
+                    if (field != null && field.GetComponent<InputField>() != null) field.GetComponent<InputField>().text = string.Join(" ", parts.Skip(1));
+                    else output.WriteLine("no input field is selected");
+                    Host.Frame();
+                    break;
                 case "wait": Host.RunSeconds(float.Parse(arg, CultureInfo.InvariantCulture)); break;
                 case "click": Click(string.Join(" ", parts.Skip(1))); break;
                 case "screen": output.Write(Screen()); break;
@@ -65,16 +79,28 @@ namespace Start
             Host.Frame();
         }
 
+        // A CanvasGroup at alpha 0 hides what it holds.
+        static bool Hidden(Transform _t)
+        {
+            for (; (object)_t != null; _t = _t.parent)
+            {
+                CanvasGroup g = _t.GetComponent<CanvasGroup>();
+                if (g != null && g.alpha <= 0f) return true;
+            }
+            return false;
+        }
+
         /// <summary>What the UI shows: the active canvases with their texts and widgets, and the selected object.</summary>
         public static string Screen()
         {
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             foreach (Canvas canvas in Host.Components<Canvas>())
             {
-                if (!canvas.enabled || (object)canvas.transform.parent != null && canvas.transform.parent.GetComponentInParent<Canvas>() != null) continue;
+                if (!canvas.enabled || Hidden(canvas.transform) || (object)canvas.transform.parent != null && canvas.transform.parent.GetComponentInParent<Canvas>() != null) continue;
                 sb.AppendLine("[" + canvas.name + "]");
                 foreach (Component c in canvas.GetComponentsInChildren<Component>())
                 {
+                    if (Hidden(c.transform)) continue;
                     if (c is Text && ((Text)c).enabled && !string.IsNullOrEmpty(((Text)c).text)) sb.AppendLine("  text " + c.name + ": " + ((Text)c).text.Replace("\n", " / "));
                     else if (c is Button) sb.AppendLine("  button " + c.name + (((Button)c).interactable ? "" : " (off)"));
                     else if (c is Toggle) sb.AppendLine("  toggle " + c.name + ": " + (((Toggle)c).isOn ? "on" : "off"));

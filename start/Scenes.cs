@@ -8,6 +8,9 @@ namespace Start
     {
         public static void Register()
         {
+            Host.RegisterScene(0, MainMenuScene.NAME, MainMenuScene.Build);
+            Host.RegisterScene(1, GameScene.NAME, GameScene.Build);
+            Host.RegisterScene(2, ArchipelagoScene.NAME, ArchipelagoScene.Build);
         }
     }
 }

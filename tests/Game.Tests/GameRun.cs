@@ -76,7 +76,7 @@ namespace Game.Tests
                 object v = p.Value;
                 if (v is ICollection && !(v is Array)) v = Activator.CreateInstance(v.GetType(), v);
                 if (!p.Key.IsInitOnly) p.Key.SetValue(null, v);
-                else if (v is IList)
+                else if (v is IList && !(v is Array))
                 {
                     IList live = (IList)p.Key.GetValue(null);
                     live.Clear();

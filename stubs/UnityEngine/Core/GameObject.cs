@@ -84,10 +84,23 @@ namespace UnityEngine
             if (typeof(Transform).IsAssignableFrom(_type)) return ReplaceTransform(_type);
             foreach (RequireComponent r in _type.GetCustomAttributes(typeof(RequireComponent), true))
                 if ((object)r.m_Type0 != null && (object)GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
-            Component c = (Component)Activator.CreateInstance(_type, true);
+            Component c = NewComponent(_type);
             AttachComponent(c);
             Host.ComponentAdded(c);
             return c;
+        }
+
+        // A script that declares only constructors with parameters is made as Unity makes it: none of
+        // its own constructors runs (the engine's base classes are still set up).
+        static Component NewComponent(Type _type)
+        {
+            const System.Reflection.BindingFlags ALL = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            if (_type.GetConstructor(ALL, null, Type.EmptyTypes, null) != null) return (Component)Activator.CreateInstance(_type, true);
+            object c = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(_type);
+            Type t = _type.BaseType;
+            while (t.GetConstructor(ALL, null, Type.EmptyTypes, null) == null) t = t.BaseType;
+            t.GetConstructor(ALL, null, Type.EmptyTypes, null).Invoke(c, null);
+            return (Component)c;
         }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Input: answers from device state that the host sets; no devices are read.
 // Host-facing members (not Unity's):
-//   Input.SetKey(KeyCode key, bool down)         press or release a key, mouse or joystick button
+//   Input.SetKey(KeyCode key, bool down)         press or release a key, mouse or joystick button (a
+//                                                Joystick<n>Button<m> press is also JoystickButton<m>)
 //   Input.SetButton(string name, bool down)      press or release a virtual button (GetButton)
 //   Input.SetAxis(string name, float value)      an axis value (GetAxis and GetAxisRaw answer it)
 //   Input.SetJoystickNames(params string[] names) the connected pads (GetJoystickNames)
@@ -86,6 +87,11 @@ namespace UnityEngine
 
         public static void SetKey(KeyCode key, bool down)
         {
+            // A numbered pad's button is also the any-pad button of that number, as on a device.
+            if (key >= KeyCode.Joystick1Button0 && (int)key <= 509)
+            {
+                SetKey((KeyCode)((int)KeyCode.JoystickButton0 + ((int)key - (int)KeyCode.Joystick1Button0) % 20), down);
+            }
             ButtonState state;
             if (keys.TryGetValue(key, out state) && state.down == down)
             {

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.UI.InputField: keeps its text and whether it is being edited. Being
 // selected (or ActivateInputField) starts editing; being deselected, or a submit while editing, ends
-// it and runs onEndEdit with the text, as Unity does. No keys are typed into it.
+// it and runs onEndEdit with the text, as Unity does. Its text shows in its text component (the
+// serialized m_TextComponent); the host types into it by setting text.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -16,12 +17,18 @@ namespace UnityEngine.UI
 
         string text_value = "";
         bool focused;
+        [SerializeField]
+        Text m_TextComponent;
         SubmitEvent on_end_edit = new SubmitEvent();
 
         public string text
         {
             get { return text_value; }
-            set { text_value = value ?? ""; }
+            set
+            {
+                text_value = value ?? "";
+                if ((object)m_TextComponent != null) m_TextComponent.text = text_value;
+            }
         }
 
         public SubmitEvent onEndEdit

@@ -1,0 +1,72 @@
+// The boat as its prefab holds it: SBoatManager and SBoatNavigation with the boat's rigidbody, the
+// camera target, the reach sphere, the name text, the wake particles, the sail with its cloth, the rider (the player at
+// the boat in the three appearances) and the companion tagged "PimpolloBoat".
+using UnityEngine;
+
+namespace Start
+{
+    public static class BoatPrefab
+    {
+        public static SBoatManager Build(Vector3 _position)
+        {
+            GameObject root = Kit.Go("Boat", null, "BoatPlayer");
+            root.transform.position = _position;
+            Rigidbody rb = root.AddComponent<Rigidbody>();
+            rb.useGravity = false;
+            rb.constraints = RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezeRotation;
+            root.AddComponent<BoxCollider>().size = new Vector3(2f, 1f, 4f);
+
+            // The reach of the boat's interactions (the boat manager's first sphere).
+            GameObject radius = Kit.Go("BoatInteraction", root.transform, "BoatInteraction");
+            radius.layer = LayerMask.NameToLayer("TriggerCollider");
+            SphereCollider sphere = radius.AddComponent<SphereCollider>();
+            sphere.isTrigger = true;
+
+            GameObject hull = Kit.Go("boat_mesh", root.transform);
+            hull.AddComponent<MeshFilter>();
+            MeshRenderer hull_renderer = hull.AddComponent<MeshRenderer>();
+
+            GameObject name_text = Kit.Go("BoatName", root.transform);
+            TextMesh name_mesh = name_text.AddComponent<TextMesh>();
+            GameObject solo_name = Kit.Go("BoatNameSolo", root.transform);
+
+            GameObject particles = Kit.Go("BoatParticles", root.transform);
+            particles.AddComponent<ParticleSystem>();
+
+            // The sail, its cloth and the two bones that fold it.
+            GameObject sail = Kit.Go("Sail", root.transform);
+            GameObject cloth = Kit.Go("SailCloth", sail.transform);
+            Cloth sail_cloth = cloth.AddComponent<Cloth>();
+            GameObject far_bone = Kit.Go("FarSailBone", sail.transform);
+            far_bone.transform.localPosition = new Vector3(0f, 3f, 0f);
+            GameObject close_bone = Kit.Go("CloseSailBone", sail.transform);
+            Kit.Add<SSailWindBehaviour>(sail,
+                "my_cloth", sail_cloth,
+                "far_sail_bone", far_bone,
+                "close_sail_bone", close_bone);
+            GameObject tilt = Kit.Go("BoatTilt", root.transform);
+
+            // The rider on the boat, shown while sailing.
+            GameObject rider = Kit.Go("PlayerAtBoat", root.transform, null, false);
+            GameObject male = Kit.Go("male", rider.transform);
+            GameObject female = Kit.Go("female", rider.transform);
+            GameObject nonbinary = Kit.Go("nonbinary", rider.transform);
+
+            Kit.Go("Pimpollo", root.transform, "PimpolloBoat");
+
+            Kit.Add<SBoatNavigation>(root, "sail", sail, "boat_tilt_go", tilt);
+            // The camera's target while sailing.
+            Kit.Add<SCameraTarget>(root);
+            SBoatManager boat = Kit.Add<SBoatManager>(root,
+                "boat_name_textMesh", name_mesh,
+                "boat_solo_name", solo_name,
+                "boat_particles", particles,
+                "boat_mesh_renderer", hull_renderer);
+            boat.PlayerAtBoat = rider;
+            boat.MaleGo = male;
+            boat.FemaleGo = female;
+            boat.NonBinary = nonbinary;
+            return boat;
+        }
+    }
+}

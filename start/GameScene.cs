@@ -1,0 +1,228 @@
+// Scene 1, the game: the managers that register themselves in Singleton.Instance and that start-up
+// reaches, the in-game UI (fade, loading screen, controls layout, intro sentences, autosave icon, HUD),
+// the player (PlayerPrefab) and the boat (BoatPrefab). On Awake SLoadScene loads the first archipelago
+// (ArchipelagoScene) additively; its islands are built, the loading screen ends, a button starts the
+// intro, and the intro gives control back (GAME_STATE NORMAL).
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Start
+{
+    public static class GameScene
+    {
+        public const string NAME = "Game";
+
+        public static void Build()
+        {
+            GameAssets.Register();
+            Managers();
+            UI();
+            // The player waits at the origin (blocked while loading) until the archipelago places
+            // it; the boat floats beside the first island.
+            PlayerPrefab.Build(Vector3.zero);
+            BoatPrefab.Build(new Vector3(20f, 0f, 0f));
+
+            // The sea (the water plane that the character and floating objects read by name) and
+            // the islands' light, which the environment switches on and off.
+            GameObject water = Kit.Go("water_plane");
+            water.layer = LayerMask.NameToLayer("MyWater");
+            GameObject light = Kit.Go("MainLightIslands");
+            light.AddComponent<Light>();
+            Kit.Add<SEnviromentChanges>(Kit.Go("EnviromentChanges"),
+                "water_plane", water,
+                "main_light_islands", light.GetComponent<Light>());
+        }
+
+        // ---- managers ----
+
+        static void Managers()
+        {
+            Kit.Add<STextManager>(Kit.Go("TextManager"),
+                "xml_text_asset", null,                 // empty slot: the manager loads Resources "Text/new_file"
+                "language_enum", LANGUAGES.ENGLISH);
+            InputManager();
+            Kit.Add<SCursorManager>(Kit.Go("CursorManager"));
+            Kit.Add<EventSystem>(Kit.Go("EventSystem"));
+
+            // The game starts loading: SGameManager enters LOADING on its first physics step, and
+            // the loading screen hands on to the intro (SUILoadingScreenManager turns it into NORMAL
+            // once the save says the intro was done).
+            Kit.Add<SGameManager>(Kit.Go("GameManager"), "initial_game_state", GAME_STATE.LOADING);
+            Kit.Add<StateMachine>(Kit.Go("StateMachine"));
+            Kit.Add<SCoroutineLauncher>(Kit.Go("CoroutineLauncher"));
+            // The event hub's events are serialized fields, which Unity's loader creates.
+            Kit.Add<GameEventManager>(Kit.Go("GameEventManager"),
+                "player_events", new SPlayerEvent(),
+                "ai_events", new SAiEvent(),
+                "sound_event", new SSoundEvent(),
+                "camera_events", new SCameraEvent());
+            Kit.Add<Inventory.InventoryManager>(Kit.Go("InventoryManager"),
+                "list_objects_at_intro", new List<ObjectAsset>(),
+                "list_objects_at_normal", new List<ObjectAsset>());
+            Kit.Add<SSaveManager>(Kit.Go("SaveManager"));
+            Kit.Add<SSceneLoaderManager>(Kit.Go("SceneLoader"));
+            Kit.Add<SPortalManager>(Kit.Go("PortalManager"));
+            Kit.Add<IslandsManager>(Kit.Go("IslandsManager"),
+                "palettes", Resources.Load<PaletteItems>("Palettes/ListPalettes"));
+            Kit.Add<PoolInstantiator>(Kit.Go("PoolInstantiator"));
+            Kit.Add<SPlayerStateMachine>(Kit.Go("PlayerStateMachine"));
+            // Managers that the player's states and camera hold on to from their construction.
+            Kit.Add<SWaterLadderManager>(Kit.Go("WaterLadderManager"));
+            Kit.Add<SWateringCanManager>(Kit.Go("WateringCanManager"));
+            Kit.Add<SPullManager>(Kit.Go("PullManager"), "ghost_attract_object", GhostValidPrefab());
+            Kit.Add<SMirrorManager>(Kit.Go("MirrorManager"));
+            Kit.Add<SGodModeManager>(Kit.Go("GodModeManager"));
+            // The islands' mole managers listen to the songs and the guitar from their Start.
+            Kit.Add<SSongsManager>(Kit.Go("SongsManager"));
+            Kit.Add<SGuitarManager>(Kit.Go("GuitarManager"));
+            Kit.Add<SCameraManager>(Kit.Go("CameraManager"));
+            Kit.Add<SWindManager>(Kit.Go("WindManager"));
+            Kit.Add<SAstarpathManager>(Kit.Go("AstarPathManager"));
+            Kit.Add<SIntroManager>(Kit.Go("IntroManager"));
+            Kit.Add<SCharacterSelection>(Kit.Go("CharacterSelection"));
+            Kit.Add<SQABranchManager>(Kit.Go("QABranchManager"));
+
+            // The managers that the autosave goes through (SSaveManager.SaveGame) and the audio.
+            Kit.Add<SNarrativeSaveManager>(Kit.Go("NarrativeSaveManager"));
+            Kit.Add<SQAManager>(Kit.Go("QAManager"));
+            Kit.Add<SSideMissionPhotoManager>(Kit.Go("SideMissionPhotoManager"));
+            Kit.Add<SSteamStatsSaveManager>(Kit.Go("SteamStatsSaveManager"));
+            Kit.Add<SAudioManager>(Kit.Go("AudioManager"));
+            // The options (the volumes that the loading state restores). The pause menu's options
+            // screens, when they join, bring this manager with them (OptionsMenu.Build).
+            Kit.Add<SOptionsManager>(Kit.Go("OptionsManager"));
+            Kit.Add<SAnalyticsManager>(Kit.Go("AnalyticsManager"));
+
+            // SLoadScene wakes after the scene loader (its Awake reads Singleton.SceneLoader).
+            Kit.Add<SLoadScene>(Kit.Go("LoadScene"), "scene_field", SceneField(ArchipelagoScene.NAME));
+        }
+
+        /// <summary>The input manager with the pad axes that the input configurations read.</summary>
+        public static InputManager InputManager()
+        {
+            List<string> axes = new List<string>();
+            for (int i = 1; i <= 10; i++)
+            {
+                axes.Add("Axis" + i + "InvertTrue");
+                axes.Add("Axis" + i + "InvertFalse");
+            }
+            return Kit.Add<InputManager>(Kit.Go("InputManager"),
+                "list_axis", axes,
+                "list_button_inputs", new List<string>());
+        }
+
+        /// <summary>The pull staff's marker for a valid target (PullManager pools 30 of them).</summary>
+        static GameObject GhostValidPrefab()
+        {
+            return Host.Asset(() =>
+            {
+                GameObject go = new GameObject("ghost_valid");
+                go.AddComponent<MeshFilter>();
+                go.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+                go.AddComponent<Animator>();
+                go.AddComponent<SGhostValidPooleable>();
+                return go;
+            });
+        }
+
+        /// <summary>A scene reference as the inspector's scene field stores it (name and loading name).</summary>
+        public static SSceneField SceneField(string _scene)
+        {
+            return Kit.Set(new SSceneField(), "m_sceneName", _scene, "actual_name", _scene);
+        }
+
+        // ---- UI ----
+
+        static void UI()
+        {
+            UIFade();
+            LoadingScreen();
+            ControllerLayout();
+            Intro();
+            Autosave();
+            HUD();
+            GodModeUI();
+        }
+
+        static void UIFade()
+        {
+            // The fade image is the first child of the first child; the canvas group fades.
+            GameObject fade = Kit.Go("UIFadeManager");
+            Canvas canvas = Kit.Canvas("FadeCanvas", fade.transform);
+            canvas.gameObject.AddComponent<AlphaTweens>();
+            canvas.GetComponent<CanvasGroup>().alpha = 0f;
+            Kit.Image("FadeImage", canvas.transform);
+            Kit.Add<UIFadeManager>(fade);
+        }
+
+        static void LoadingScreen()
+        {
+            GameObject screen = Kit.Go("LoadingScreen");
+            Canvas canvas = Kit.Canvas("LoadingCanvas", screen.transform);
+            canvas.gameObject.AddComponent<AlphaTweens>();
+            Text loading = Kit.Text("TextLoading", canvas.transform, "Loading...");
+            Image image = Kit.Image("ImageLoading", canvas.transform);
+            Text press = Kit.Text("TextPressButton", canvas.transform, "Press any button");
+            press.gameObject.AddComponent<CanvasGroup>();
+            press.gameObject.AddComponent<AlphaTweens>().blink = true;
+            Kit.Add<SUILoadingScreenManager>(screen,
+                "text_loading", loading,
+                "image_loading", image,
+                "text_press_button", press,
+                "game_state_after_loading", GAME_STATE.INTRO);
+        }
+
+        static void ControllerLayout()
+        {
+            GameObject screen = Kit.Go("ControllerLayout");
+            Canvas canvas = Kit.Canvas("ControllerLayoutCanvas", screen.transform);
+            canvas.gameObject.AddComponent<AlphaTweens>();
+            Image bg = Kit.Image("Background", canvas.transform);
+            Kit.Image("Controls", canvas.transform);
+            Kit.Add<SUIControllerLayout>(screen, "img_bg", bg);
+        }
+
+        static void Intro()
+        {
+            GameObject intro = Kit.Go("UIIntro");
+            Canvas canvas = Kit.Canvas("IntroCanvas", intro.transform);
+            GameObject panel = Kit.UI("IntroPanel", canvas.transform);
+            panel.AddComponent<CanvasGroup>();
+            panel.AddComponent<AlphaTweens>();
+            Kit.Text("Sentence", panel.transform);
+            Kit.Add<SUIIntro>(intro, "canvas_go", canvas.gameObject, "panel_intro", panel);
+        }
+
+        /// <summary>The interaction prompts' canvas (UIManager): its first child is the prompts' panel.</summary>
+        static void HUD()
+        {
+            Canvas canvas = Kit.Canvas("UIManager");
+            Kit.UI("InteractPanel", canvas.transform);
+            Kit.Add<UIManager>(canvas.gameObject);
+        }
+
+        /// <summary>The god-mode panel, hidden until god mode shows it: its command buttons are copies of the template button.</summary>
+        static void GodModeUI()
+        {
+            GameObject god = Kit.Go("GodModeUI");
+            Canvas canvas = Kit.Canvas("GodModeCanvas", god.transform, false);
+            Button template = Kit.Button("GodModeButton", canvas.transform, "");
+            Text fps = Kit.Text("TextFPS", canvas.transform);
+            Text timer = Kit.Text("TextTimer", canvas.transform);
+            Kit.Add<SGodModeUI>(god,
+                "prefab_button", template.gameObject,
+                "text_fps", fps,
+                "text_timer", timer);
+        }
+
+        static void Autosave()
+        {
+            GameObject save = Kit.Go("UISave");
+            Canvas canvas = Kit.Canvas("AutosaveCanvas", save.transform);
+            Kit.Image("AutosaveIcon", canvas.transform);
+            Kit.Add<SUISave>(save);
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class GameSceneTests
+    {
+        // J8: the game scene loads the first archipelago, its island is built from its data, the
+        // loading screen waits for a button, the intro runs and hands control back, and the stick
+        // walks the player.
+        [Fact]
+        public void NewGameLoadsTheIslandsThenTheIntroHandsControlToThePlayer()
+        {
+            using (GameRun run = new GameRun())
+            {
+                // As the end of New game does (SMainMenuManager.LoadScene): out of the menu, then scene 1.
+                Singleton.Instance.IsInMainMenu = false;
+                SceneManager.LoadScene(1);
+                run.Type("wait 0.5");
+                Assert.Contains("text TextLoading: Loading...", run.Screen());
+
+                run.Type("wait 2.5");
+                Assert.True(SceneManager.GetSceneByName("archipelago_intro").isLoaded);
+                Assert.True(Singleton.Instance.IslandsManager.AllIslandsAreLoaded);
+                IslandGenerator island = Singleton.Instance.IslandsManager.IslandsCreated.Single();
+                Assert.Equal("island_intro_01", island.name);
+                Assert.Contains(island.parent_chunks.GetComponentsInChildren<MeshCollider>(), c => c.sharedMesh != null && c.sharedMesh.vertices.Length > 0);
+                Assert.Equal(GAME_STATE.LOADING, Singleton.Instance.StateMachine.actual_state);
+                Assert.Contains("text TextPressButton: Press any button", run.Screen());
+
+                run.Type("tap Return", "wait 2.5");
+                Assert.Equal(GAME_STATE.INTRO, Singleton.Instance.StateMachine.actual_state);
+                string intro = run.Screen();
+                Assert.DoesNotContain("[LoadingCanvas]", intro);
+                Assert.Contains("text Sentence: The islands rise from the sea.", intro);
+
+                run.Type("wait " + Start.GameAssets.INTRO_LENGTH);
+                Assert.Equal(GAME_STATE.NORMAL, Singleton.Instance.StateMachine.actual_state);
+                Assert.True(Singleton.Instance.SaveManager.GeneralSaveData.intro_done);
+                Assert.Equal(island.transform, Singleton.Instance.CharacterManager.CurrentIsland);
+
+                Transform player = Singleton.Instance.CharacterController.transform;
+                Vector3 from = player.position;
+                run.Type("axis KeyboardVerticalMove 1", "wait 1", "axis KeyboardVerticalMove 0", "wait 0.5");
+                Assert.True(Vector3.Distance(from, player.position) > 2f, "walked from " + from + " to " + player.position);
+                Assert.Equal(from.y, player.position.y, 1);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+    }
+}
