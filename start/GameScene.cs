@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 namespace Start
 {
-    public static class GameScene
+    public static partial class GameScene
     {
         public const string NAME = "Game";
 
@@ -23,6 +23,13 @@ namespace Start
             // it; the boat floats beside the first island.
             PlayerPrefab.Build(Vector3.zero);
             BoatPrefab.Build(new Vector3(20f, 0f, 0f));
+            SaveParts();
+            PauseParts();
+            SoundParts();
+            InteractionParts();
+            InventoryParts();
+            PullParts();
+            WorldParts();
 
             // The sea (the water plane that the character and floating objects read by name) and
             // the islands' light, which the environment switches on and off.
@@ -34,6 +41,15 @@ namespace Start
                 "water_plane", water,
                 "main_light_islands", light.GetComponent<Light>());
         }
+
+        // The parts that each area of the game adds to the scene, in files of their own (GameScene.*.cs).
+        static partial void SaveParts();
+        static partial void PauseParts();
+        static partial void SoundParts();
+        static partial void InteractionParts();
+        static partial void InventoryParts();
+        static partial void PullParts();
+        static partial void WorldParts();
 
         // ---- managers ----
 

@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Start
 {
-    public static class PlayerPrefab
+    public static partial class PlayerPrefab
     {
         public static SCharacterManager Build(Vector3 _position)
         {
@@ -83,12 +83,23 @@ namespace Start
                 "high_quality_distance_culling", ScriptableObject.CreateInstance<SDistanceCullingOption>());
             Kit.Add<SCameraController>(cam, "ActualTarget", target, "CharacterTarget", target);
 
+            SoundParts(body);
+            InteractionParts(body);
+            InventoryParts(body);
+            PullParts(body);
+
             return Kit.Add<SCharacterManager>(root,
                 "player_follow", body.transform,
                 "male_go", male,
                 "female_go", female,
                 "nonbinary_go", nonbinary);
         }
+
+        // The parts that each area adds to the player's body, in files of their own (PlayerPrefab.*.cs).
+        static partial void SoundParts(GameObject _body);
+        static partial void InteractionParts(GameObject _body);
+        static partial void InventoryParts(GameObject _body);
+        static partial void PullParts(GameObject _body);
 
         // The layers of the character's animator controller, by the names the game looks them up
         // with (SAnimatorHashIds maps each name to its index).
