@@ -61,7 +61,8 @@ public class IODockEndOfArchipelago : IODockQuestions {
     /// helper before the boat's own copy is shown.
     /// </summary>
     public override void ChangeToBoatState() {
-        Singleton.Instance.PlayerStateMachine.ChangeState(SPlayerStateMachine.PLAYERSTATE.ONBOAT);
+        // A transition dock: the boat autosails, and its OnFinishAutosail brings the next archipelago.
+        Singleton.Instance.PlayerStateMachine.ChangeState(SPlayerStateMachine.PLAYERSTATE.ONBOAT, true);
         Singleton.Instance.CameraController.AlignCameraBehindInstantly();
 
         if (pimpollo_dock != null)

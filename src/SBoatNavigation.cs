@@ -133,6 +133,12 @@ public class SBoatNavigation : MonoBehaviour
 		
 		if(has_boat_control)
 		{
+			// The pad's stick and triggers (the input configurations' HorizontalLeft, TriggerLeft and
+			// TriggerRight) reach the custom inputs here; the first sail holds its own right trigger.
+			custom_input_left_stick = input_manager.GetAxisValue("HorizontalLeft");
+			custom_input_left_trigger = input_manager.GetAxisValue("TriggerLeft");
+			if(Singleton.Instance.BoatManager.Boat_State != SBoatState.BOATSTATE.FIRSTSAIL)
+				custom_input_right_trigger = input_manager.GetAxisValue("TriggerRight");
 			ManageImput();
 			BoatMovement();
 		}

@@ -55,6 +55,13 @@ public class SCavesLogic : MonoBehaviour, SISaveElement
     // Each cave has its own save file, named after its scene and archipelago type.
     path            = Singleton.Instance.SaveManager.SavedataPath + gameObject.scene.name + "_" + Singleton.Instance.ActualArchipelago.TypeArchipelago.ToString() + ".savegame";
   }
+
+  // The cave scene is unloaded when the player leaves; its listener goes with it, so the next
+  // visit reaches only the cave that is loaded then.
+  void OnDestroy()
+  {
+    Singleton.Instance.TeleportCavesManager.OnTeleportToCave.RemoveListener(LogicAfterTeleport);
+  }
   #endregion
 
   private void LogicAfterTeleport()

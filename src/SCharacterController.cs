@@ -1034,7 +1034,7 @@ public class SCharacterController : MonoBehaviour {
     // Logic for parachute shadow
     public void LogicShadow() {
         // The ray starts 1 unit above the pivot so floors level with the feet are still hit.
-        // Beyond about 7 units below the feet nothing is hit and the shadow keeps its last pose.
+        // Beyond about 7 units below the feet nothing is hit and the shadow is hidden.
         ray.origin = transform.position + Vector3.up;
         ray.direction = Vector3.down;
 
@@ -1053,9 +1053,9 @@ public class SCharacterController : MonoBehaviour {
                 float actual_scale = Mathf.MoveTowards(go_shadow_parachute.transform.GetChild(0).transform.localScale.x, linear_scale, Time.deltaTime * 2.0f);
 
                 go_shadow_parachute.transform.GetChild(0).transform.localScale = new Vector3(actual_scale, actual_scale, 1.0f);
+            } else {
+                go_shadow_parachute.SetActive(false);
             }
-        } else {
-            go_shadow_parachute.SetActive(false);
         }
     }
 
@@ -1132,7 +1132,7 @@ public class SCharacterController : MonoBehaviour {
 
     IEnumerator StaffRoutine() {
 
-        staff.GetComponentInChildren<Cloth>().enabled = false;
+        staff.GetComponentInChildren<Cloth>(true).enabled = false;
         staff.SetActive(true);
 
         yield return null;

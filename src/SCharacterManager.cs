@@ -642,7 +642,7 @@ public class SCharacterManager : MonoBehaviour
                 Singleton.Instance.AstarPathManager.UpdateGraphWholeBounds();
             }
 
-            current_island = _new_island.transform;
+            current_island = _new_island != null ? _new_island.transform : null;
         }
     }
 

@@ -1316,7 +1316,7 @@ public class SPullManager : MonoBehaviour {
 			ghost_target_instantiated.SetActive(false);
 			ghost_box_instantiated.SetActive(true);
 			
-			ghost_target_instantiated.GetComponentInChildren<Renderer>().material.SetColor("_TintColor",Color.white);
+			ghost_target_instantiated.GetComponentInChildren<Renderer>(true).material.SetColor("_TintColor",Color.white);
 
 			ghost_box_instantiated.transform.rotation = Quaternion.identity;
 
@@ -1394,7 +1394,7 @@ public class SPullManager : MonoBehaviour {
 
 		Singleton.Instance.CameraManager.ChangeCurrentCameraState(CAMERA_STATE.NORMAL);
 		
-		ghost_target_instantiated.GetComponentInChildren<Renderer>().material.SetColor("_TintColor",Color.white);
+		ghost_target_instantiated.GetComponentInChildren<Renderer>(true).material.SetColor("_TintColor",Color.white);
 		
 		SetColorGhost(Color.white);
 		DestroyAllUI();

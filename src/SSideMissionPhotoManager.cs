@@ -314,7 +314,8 @@ public class SSideMissionPhotoManager : MonoBehaviour {
             string own_assembly = typeof(PolaroidData).Assembly.GetName().Name;
             string core_assembly = typeof(object).Assembly.GetName().Name;
             string requested_assembly = new AssemblyName(assemblyName).Name;
-            if (requested_assembly != own_assembly && requested_assembly != core_assembly)
+            // The formatter writes core-library types such as List under the name "mscorlib".
+            if (requested_assembly != own_assembly && requested_assembly != core_assembly && requested_assembly != "mscorlib")
                 throw new SerializationException("Type not allowed in polaroid data: " + typeName);
 
             Type resolved = Type.GetType(typeName + ", " + assemblyName);

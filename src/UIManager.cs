@@ -401,7 +401,10 @@ public class UIManager : MonoBehaviour
 
     public void ForceStopFilledButton()
     {
-        current_ui.Close();
+        if(current_ui != null)
+        {
+            current_ui.Close();
+        }
     }
 
     public void ForceShowUI(bool _value)

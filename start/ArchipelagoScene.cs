@@ -31,6 +31,42 @@ namespace Start
             GameObject pos_boat = Kit.Go("InitialPosArchipelagoBoat", root.transform);
             pos_boat.transform.position = new Vector3(20f, 0f, 0f);
 
+            // The island's dock, on its east edge: the boat is moored at its place in the sea
+            // (SPlaceBoatAtSpecificDock) and the player boards there. The landing dock stands in
+            // the sea where the boat's first sail ends (GameScene.END_POINT).
+            IODockObject dock = Dock<IODockObject>("Dock", root.transform, new Vector3(3f, 18.5f, -2f), new Vector3(9f, 0f, -2f), 4f);
+            Kit.Add<SPlaceBoatAtSpecificDock>(dock.gameObject, "dock_to_place", dock, "start_placed", true);
+            Dock<IODockObject>("LandingDock", root.transform, GameScene.END_POINT + new Vector3(0f, 1f, 5f), GameScene.END_POINT + new Vector3(4f, 0f, 0f), 10f);
+            // The end of this archipelago: a dock on the island's north ledge whose question, once
+            // answered yes, sends the boat on to the next archipelago. Its companion waits beside it.
+            IODockEndOfArchipelago end = Dock<IODockEndOfArchipelago>("EndDock", root.transform, new Vector3(1f, 15f, 4f), new Vector3(9f, 0f, 2f), 4f);
+            Kit.Set(end,
+                "scene_next_archipelago", GameScene.SceneField(ArchipelagoWindScene.NAME),
+                "pimpollo_dock", Kit.Go("PimpolloDock", end.transform));
+
+            // A cave entrance on the island's west side: the door (id 0) takes the player to the
+            // cave scene and, on the way back, places them in front of it.
+            GameObject entrance = Kit.Go("CaveEntrance", root.transform);
+            GameObject door = Kit.Go("CaveDoor", entrance.transform);
+            door.transform.position = new Vector3(-3f, 20f, -3f);
+            BoxCollider door_trigger = door.AddComponent<BoxCollider>();
+            door_trigger.isTrigger = true;
+            door_trigger.size = new Vector3(2f, 3f, 2f);
+            door_trigger.center = new Vector3(0f, 1.5f, 0f);
+            GameObject in_front = Kit.Go("InFront", door.transform);
+            in_front.transform.position = new Vector3(-3f, 20.5f, -1.5f);
+            STeleportBase cave_door = Kit.Add<STeleportBase>(door,
+                "type_enviro_to_teleport", TYPE_ENVIRO.CAVES,
+                "scene_field", GameScene.SceneField(CaveScene.NAME),
+                "in_front_position", in_front.transform,
+                "id_teleport", 0);
+            Kit.Add<STeleportGroupCaves>(entrance, "list_teleport", new[] { cave_door });
+
+            // A weather vane on the island's top.
+            GameObject vane = Kit.Go("WeatherVane", root.transform);
+            vane.transform.position = new Vector3(-1f, 21f, 1f);
+            vane.AddComponent<SWeatherVane>();
+
             // TYPE_ARCHIPELAGO CLASSIC: the first archipelago (SArchipelago.Start loads its bank).
             Kit.Add<SArchipelago>(root,
                 "type_archipelago", TYPE_ARCHIPELAGO.CLASSIC,
@@ -38,6 +74,30 @@ namespace Start
                 "initial_pos_archipelago", pos_player.transform,
                 "initial_pos_archipelago_boat", pos_boat.transform,
                 "archipelago_data", new SArchipelagoData());
+        }
+
+        /// <summary>
+        /// A dock as its prefab holds it: the trigger that the player's and the boat's reach spheres
+        /// enter (a box of the given width, 6 high from 1 below the dock), the place where the boat is moored (heading east, out to sea), and the pier the
+        /// player is put on (2 units above the dock). Player and boat may use it.
+        /// </summary>
+        public static T Dock<T>(string _name, Transform _parent, Vector3 _position, Vector3 _boat_place, float _width) where T : IODockObject
+        {
+            GameObject go = Kit.Go(_name, _parent);
+            go.transform.position = _position;
+            BoxCollider trigger = go.AddComponent<BoxCollider>();
+            trigger.isTrigger = true;
+            trigger.size = new Vector3(_width, 6f, _width);
+            trigger.center = new Vector3(0f, 2f, 0f);
+            GameObject pier = Kit.Go("Pier", go.transform);
+            pier.transform.localPosition = new Vector3(0f, -0.5f, 0f);
+            pier.AddComponent<BoxCollider>().size = new Vector3(3f, 1f, 3f);
+            GameObject place = Kit.Go("DockPlace", go.transform);
+            place.transform.position = _boat_place;
+            place.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            T dock = Kit.Add<T>(go, "boat_interaction", true, "sailor_interaction", true);
+            dock.list_dock_places.Add(place);
+            return dock;
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 // The boat as its prefab holds it: SBoatManager and SBoatNavigation with the boat's rigidbody, the
-// camera target, the reach sphere, the name text, the wake particles, the sail with its cloth, the rider (the player at
-// the boat in the three appearances) and the companion tagged "PimpolloBoat".
+// camera target, the reach sphere, the name text, the wake particles, the sail with its cloth, the
+// wind vane and pennant, the rider (the player at the boat in the three appearances, with its
+// steering animator) and the companion tagged "PimpolloBoat".
 using UnityEngine;
 
 namespace Start
@@ -16,11 +17,13 @@ namespace Start
             rb.constraints = RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezeRotation;
             root.AddComponent<BoxCollider>().size = new Vector3(2f, 1f, 4f);
 
-            // The reach of the boat's interactions (the boat manager's first sphere).
+            // The reach of the boat's interactions (the boat manager's first sphere): 5 units, a
+            // chosen value that reaches a dock's trigger from the sea.
             GameObject radius = Kit.Go("BoatInteraction", root.transform, "BoatInteraction");
             radius.layer = LayerMask.NameToLayer("TriggerCollider");
             SphereCollider sphere = radius.AddComponent<SphereCollider>();
             sphere.isTrigger = true;
+            sphere.radius = 5f;
 
             GameObject hull = Kit.Go("boat_mesh", root.transform);
             hull.AddComponent<MeshFilter>();
@@ -46,8 +49,17 @@ namespace Start
                 "close_sail_bone", close_bone);
             GameObject tilt = Kit.Go("BoatTilt", root.transform);
 
-            // The rider on the boat, shown while sailing.
+            // The boat's vane, which turns to the wind, and its pennant, a cloth that the wind blows.
+            Kit.Add<SRotateToWindDirection>(Kit.Go("BoatVane", root.transform), "activate", true);
+            GameObject pennant = Kit.Go("Pennant", root.transform);
+            pennant.transform.localPosition = new Vector3(0f, 4f, 0f);
+            Kit.Add<SWindReceiver>(pennant, "my_cloth", pennant.AddComponent<Cloth>());
+
+            // The rider on the boat, shown while sailing, with its steering animator.
             GameObject rider = Kit.Go("PlayerAtBoat", root.transform, null, false);
+            rider.AddComponent<Animator>();
+            rider.AddComponent<SCharOnBoatHashIds>();
+            rider.AddComponent<SCharOnBoatAnimatorManager>();
             GameObject male = Kit.Go("male", rider.transform);
             GameObject female = Kit.Go("female", rider.transform);
             GameObject nonbinary = Kit.Go("nonbinary", rider.transform);

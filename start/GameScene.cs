@@ -76,7 +76,8 @@ namespace Start
                 "camera_events", new SCameraEvent());
             Kit.Add<Inventory.InventoryManager>(Kit.Go("InventoryManager"),
                 "list_objects_at_intro", new List<ObjectAsset>(),
-                "list_objects_at_normal", new List<ObjectAsset>());
+                "list_objects_at_normal", new List<ObjectAsset>(),
+                "parachute_object_asset", Parachute());
             Kit.Add<SSaveManager>(Kit.Go("SaveManager"));
             Kit.Add<SSceneLoaderManager>(Kit.Go("SceneLoader"));
             Kit.Add<SPortalManager>(Kit.Go("PortalManager"));
@@ -85,7 +86,21 @@ namespace Start
             Kit.Add<PoolInstantiator>(Kit.Go("PoolInstantiator"));
             Kit.Add<SPlayerStateMachine>(Kit.Go("PlayerStateMachine"));
             // Managers that the player's states and camera hold on to from their construction.
-            Kit.Add<SWaterLadderManager>(Kit.Go("WaterLadderManager"));
+            // Each ladder puts a copy of the blocker under itself (the volume that keeps boxes off
+            // the ladder is level art we don't have: an empty object here).
+            Kit.Add<SWaterLadderManager>(Kit.Go("WaterLadderManager"), "blocker_ladders", Host.Asset(() => new GameObject("BlockerLadder")));
+            // The splashes of steps in water and of a dive (pooled from Resources "Particles/...").
+            foreach (string particle in new[] { "run_water_system", "water_in_system_270916" })
+            {
+                string name = particle;
+                Resources.Register("Particles/" + name, () => Host.Asset(() =>
+                {
+                    GameObject go = new GameObject(name);
+                    go.AddComponent<ParticleSystem>();
+                    return go;
+                }));
+            }
+            Kit.Add<SParticlesSpawner>(Kit.Go("ParticlesSpawner"));
             Kit.Add<SWateringCanManager>(Kit.Go("WateringCanManager"));
             Kit.Add<SPullManager>(Kit.Go("PullManager"), "ghost_attract_object", GhostValidPrefab());
             Kit.Add<SMirrorManager>(Kit.Go("MirrorManager"));
@@ -129,6 +144,17 @@ namespace Start
                 "list_button_inputs", new List<string>());
         }
 
+        /// <summary>The parachute's key object: the parachute opens only with it in the inventory.</summary>
+        public static ObjectAsset Parachute()
+        {
+            ObjectAsset parachute = ScriptableObject.CreateInstance<ObjectAsset>();
+            parachute.name = "Parachute";
+            parachute.obj = new Inventory.ObjectInventory();
+            parachute.obj.type_object = TYPE_OBJECT_INVENTORY.KEY_OBJECT;
+            parachute.obj.name_object = "parachute";
+            return parachute;
+        }
+
         /// <summary>The pull staff's marker for a valid target (PullManager pools 30 of them).</summary>
         static GameObject GhostValidPrefab()
         {
@@ -159,6 +185,9 @@ namespace Start
             Intro();
             Autosave();
             HUD();
+            // The prompt kind that water ladders hide under (they show none).
+            Prompt(TYPE_UI_INTERACT.NONE);
+            SwimUI();
             GodModeUI();
         }
 
@@ -231,6 +260,31 @@ namespace Start
                 "prefab_button", template.gameObject,
                 "text_fps", fps,
                 "text_timer", timer);
+        }
+
+        /// <summary>The swim hints that follow the player on screen: the swim tutorial and the boost button's ring.</summary>
+        static void SwimUI()
+        {
+            Canvas canvas = Kit.Canvas("SwimCanvas");
+            GameObject tutorial = Kit.UI("SwimTutorial", canvas.transform);
+            tutorial.AddComponent<CanvasGroup>().alpha = 0f;
+            Kit.Add<SUIFollowTarget>(tutorial);
+            Kit.Image("SwimTutorialIcon", tutorial.transform);
+            Kit.Add<SUITutorial>(tutorial, "ui_titorial", SUITutorial.UI_TUTORIAL.SWIM);
+
+            // The ring: the shown images (found by name) and the pad's and the keyboard's versions.
+            GameObject ring = Kit.UI("SwimBoostButton", canvas.transform);
+            ring.AddComponent<CanvasGroup>();
+            Kit.Add<SUIFollowTarget>(ring);
+            Kit.Image("BG_black", ring.transform);
+            Kit.UI("BG_fill", ring.transform).AddComponent<Image>();
+            Kit.Add<SSwimBoostButton>(ring,
+                "bg_black_gamepad", Kit.Image("BlackGamepad", ring.transform),
+                "bg_black_keyboard", Kit.Image("BlackKeyboard", ring.transform),
+                "bg_fill_gamepad", Kit.Image("FillGamepad", ring.transform),
+                "bg_fill_keyboard", Kit.Image("FillKeyboard", ring.transform),
+                "bg_button_gamepad", Kit.Image("ButtonGamepad", ring.transform),
+                "bg_button_keyboard", Kit.Image("ButtonKeyboard", ring.transform));
         }
 
         static void Autosave()

@@ -1,7 +1,9 @@
 // The player as its prefab holds it: SCharacterManager at the root, the body "character_base" (the
 // controller, its rigidbody and colliders, the level detector, the equipment and the camera target),
 // the animator, the skinned mesh, the named and tagged children that SCharacterManager and its
-// states look up, and the character camera (tag MainCamera) with its controller.
+// states look up, the swim boost, the parachute with its shadow and landing marker, the swim and
+// parachute particles, and the character camera (tag MainCamera) with its controller and shake.
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Start
@@ -18,7 +20,8 @@ namespace Start
             body.layer = LayerMask.NameToLayer("Character");
             Rigidbody rb = body.AddComponent<Rigidbody>();
             rb.constraints = RigidbodyConstraints.FreezeRotation;
-            body.AddComponent<CapsuleCollider>();
+            // Its radius is the one the swim state puts back on leaving the water.
+            body.AddComponent<CapsuleCollider>().radius = 0.265f;
 
             // The animator and its hash ids (which SCharacterController requires on its object), the
             // animator manager and the animation-event receiver; the skinned mesh is a child, with the
@@ -27,6 +30,7 @@ namespace Start
             body.AddComponent<SAnimatorHashIds>();
             body.AddComponent<SAnimatorManager>();
             body.AddComponent<SPlayerEventManager>();
+            body.AddComponent<ClimbClipsRootMotion>();
             GameObject mesh = Kit.Go("character_01", body.transform);
             mesh.AddComponent<SkinnedMeshRenderer>();
             GameObject male = Kit.Go("male", mesh.transform);
@@ -58,7 +62,38 @@ namespace Start
             Kit.Add<SCharacterSpeedController>(Kit.Go("SpeedController", body.transform));
             Kit.Add<SFastClimbAimPull>(Kit.Go("FastClimbAimPull", body.transform));
 
-            Kit.Add<SCharacterController>(body);
+            // The swim boost (found by name), the swim ripples and the parachute's open and close
+            // puffs, each an effect object hidden until played.
+            Kit.Add<SSwimBoost>(Kit.Go("SwimBoost", body.transform, "SwimBoost"));
+            GameObject swim_particles = Particle("SwimParticles", "swim", body.transform);
+            GameObject parachute = Kit.Go("Parachute", body.transform, null, false);
+            parachute.AddComponent<Animator>();
+            Kit.Add<SObjectParticleGroup>(parachute, "particle_list", new List<SObjectParticleSingle>
+            {
+                Particle("OpenParachuteParticles", "open_parachute", body.transform).GetComponent<SObjectParticleSingle>(),
+                Particle("CloseParachuteParticles", "close_parachute", body.transform).GetComponent<SObjectParticleSingle>()
+            });
+            // The parachute's shadow on the ground below (its first child scales with the height)
+            // and the marker where a glide would land; both are laid on the ground the player walks.
+            LayerMask ground = LayerMask.GetMask("IslandTerrain", "Walkable", "WalkableCantPlaceObjects");
+            GameObject shadow = Kit.Go("ParachuteShadow", root.transform);
+            Kit.Go("ShadowQuad", shadow.transform).AddComponent<MeshRenderer>();
+            Kit.Add<SShowUIParachute>(body, "prefab_plane_show", Marker(), "layer_collide", ground);
+
+            // The turn speed is the one the swim state's comment gives (9 on foot, a third in water).
+            Kit.Add<SCharacterController>(body,
+                "rotation_speed", 9f,
+                "parachute", parachute,
+                "swim_particles", swim_particles,
+                "go_shadow_parachute", shadow,
+                "layer_collide_shadow", ground);
+            // The sea's lift (SFloatingObject): the player floats with the feet at -0.35, the height
+            // the water ladder manager puts a swimmer back at. The lift is the scene's value, which we
+            // don't have: the script's 20 (boxes take it over their mass) throws the mass-1 swimmer up
+            // at 20 m/s each step, so a plain 0.5, just above what holds it against gravity.
+            Kit.Add<SFloatingObject>(body, "water_level_offset", -0.35f, "force_strength", 0.5f);
+            // The steps detector, which the parachute tells when it glides (its feet: PlayerPrefab.Sound).
+            Kit.Add<SStepDetector>(body);
             Kit.Add<SLevelDetector>(body);
             Kit.Add<SEquipObjectManager>(body);
             Kit.Add<SStrafeController>(body);
@@ -75,13 +110,19 @@ namespace Start
             cam.AddComponent<UnityStandardAssets.ImageEffects.AntialiasingAsPostEffect>();
             cam.AddComponent<RaymarchedClouds>();
             cam.AddComponent<DepthOfFieldScatter>();
-            // The culling distances per graphics tier: three SDistanceCullingOption assets, here
-            // with the asset's own defaults (the tuned values are data we don't have).
+            // The culling distances per graphics tier: three SDistanceCullingOption assets. The tuned
+            // values are data we don't have: the high tier keeps the asset's own defaults, the medium
+            // and low tiers are chosen as 3/4 and 1/2 of them.
             Kit.Add<SCameraCullingDistance>(cam,
-                "low_quality_distance_culling", ScriptableObject.CreateInstance<SDistanceCullingOption>(),
-                "medium_quality_distance_culling", ScriptableObject.CreateInstance<SDistanceCullingOption>(),
-                "high_quality_distance_culling", ScriptableObject.CreateInstance<SDistanceCullingOption>());
+                "low_quality_distance_culling", Culling(0.5f),
+                "medium_quality_distance_culling", Culling(0.75f),
+                "high_quality_distance_culling", Culling(1f));
             Kit.Add<SCameraController>(cam, "ActualTarget", target, "CharacterTarget", target);
+            cam.AddComponent<IntroClipCamera>();
+            // The shake (the energy stick cinematic plays its animator).
+            GameObject shake = Kit.Go("CameraShake", cam.transform);
+            shake.AddComponent<Animator>();
+            Kit.Add<SCameraShake>(shake);
 
             SoundParts(body);
             InteractionParts(body);
@@ -114,10 +155,53 @@ namespace Start
             "ClimbWaterLadder", "CinematicLastTotem", "BeachBench", "Animal", "Font", "FishTouch", "Bell"
         };
 
-        /// <summary>The character's animator controller: its layers (clips and parameters are art we don't have).</summary>
+        // The lengths of the clips whose length the states wait for (the clips are art we don't have):
+        // the swim boost keeps the script's own default; the climbs are chosen so that each hands
+        // back after one second (the states end them at 1/1.57 and 1/1.35 of their length).
+        public static readonly KeyValuePair<string, float>[] CLIPS =
+        {
+            new KeyValuePair<string, float>("SSwimBoost", 1.1f),
+            new KeyValuePair<string, float>("SClimbFrames", 1.57f),
+            new KeyValuePair<string, float>("SClimbLadder2", 1.35f)
+        };
+
+        /// <summary>The character's animator controller: its layers and the clip lengths above (parameters are art we don't have).</summary>
         public static RuntimeAnimatorController AnimatorController()
         {
-            return RuntimeAnimatorController.Create("character_controller", LAYERS, null, null);
+            return RuntimeAnimatorController.Create("character_controller", LAYERS, null, CLIPS);
+        }
+
+        /// <summary>An effect object under the parent, hidden until played, that SObjectParticleSingle finds by name.</summary>
+        static GameObject Particle(string _name, string _particle_name, Transform _parent)
+        {
+            GameObject go = Kit.Go(_name, _parent, null, false);
+            go.AddComponent<ParticleSystem>();
+            Kit.Add<SObjectParticleSingle>(go, "name", _particle_name);
+            return go;
+        }
+
+        /// <summary>The marker shown where a glide would land.</summary>
+        static GameObject Marker()
+        {
+            return Host.Asset(() =>
+            {
+                GameObject go = new GameObject("parachute_landing_marker");
+                go.AddComponent<MeshFilter>();
+                go.AddComponent<MeshRenderer>();
+                return go;
+            });
+        }
+
+        /// <summary>A culling tier: the asset's default distances times the factor.</summary>
+        static SDistanceCullingOption Culling(float _factor)
+        {
+            SDistanceCullingOption option = ScriptableObject.CreateInstance<SDistanceCullingOption>();
+            option.distance_islands *= _factor;
+            option.distance_small_objects *= _factor;
+            option.distance_medium_objects *= _factor;
+            option.distance_large_objects *= _factor;
+            option.distance_particles *= _factor;
+            return option;
         }
     }
 }

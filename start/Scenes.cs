@@ -11,6 +11,8 @@ namespace Start
             Host.RegisterScene(0, MainMenuScene.NAME, MainMenuScene.Build);
             Host.RegisterScene(1, GameScene.NAME, GameScene.Build);
             Host.RegisterScene(2, ArchipelagoScene.NAME, ArchipelagoScene.Build);
+            Host.RegisterScene(3, ArchipelagoWindScene.NAME, ArchipelagoWindScene.Build);
+            Host.RegisterScene(4, CaveScene.NAME, CaveScene.Build);
         }
     }
 }

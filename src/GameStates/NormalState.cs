@@ -9,12 +9,14 @@ namespace GameStates
         public override void OnEnterState()
         {
             Singleton.Instance.PlayerStateMachine.ChangeState(SPlayerStateMachine.PLAYERSTATE.NORMAL);
+            Singleton.Instance.InventoryManager.Inventory_Equipment.ShowQuickUI(true);
 
             base.OnEnterState();
         }
 
         public override void OnExitState()
         {
+            Singleton.Instance.InventoryManager.Inventory_Equipment.ShowQuickUI(false);
             base.OnExitState();
         }
     }

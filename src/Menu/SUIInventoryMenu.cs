@@ -336,7 +336,7 @@ namespace Menu
 			Singleton.Instance.StateMachine.ChangeState(GAME_STATE.NORMAL);
 		
 		}
-		public void OnInputBttonYUp()
+		public void OnInputButtonYUp()
 		{
 			Singleton.Instance.StateMachine.ChangeState(GAME_STATE.NORMAL);
 		}

@@ -243,7 +243,8 @@ namespace UnityEngine
         {
             GameObject go = new GameObject(_type.ToString());
             go.AddComponent<MeshFilter>().sharedMesh = Resources.Placeholder<Mesh>(_type.ToString());
-            go.AddComponent<MeshRenderer>();
+            // As in Unity, the primitive's renderer holds the default material.
+            go.AddComponent<MeshRenderer>().sharedMaterial = Resources.Placeholder<Material>("Default-Material");
             switch (_type)
             {
                 case PrimitiveType.Sphere: go.AddComponent<SphereCollider>(); break;

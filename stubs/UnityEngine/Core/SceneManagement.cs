@@ -66,6 +66,7 @@ namespace UnityEngine.SceneManagement
             internal LoadSceneMode mode;
             internal AsyncOperation op;
             internal int frames;
+            internal SceneData data;
         }
 
         static readonly List<Registered> registered = new List<Registered>();
@@ -117,7 +118,8 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetSceneAt(int _index) { return new Scene(loaded[_index]); }
 
-        public static Scene GetSceneByName(string _name) { return new Scene(loaded.FirstOrDefault(s => s.name == _name)); }
+        // A scene that is still loading is found too (valid, not loaded yet), as Unity lists it.
+        public static Scene GetSceneByName(string _name) { return new Scene(loaded.Concat(pending.Select(p => p.data)).FirstOrDefault(s => s.name == _name)); }
 
         public static Scene GetSceneByBuildIndex(int _index) { return new Scene(loaded.FirstOrDefault(s => s.build_index == _index)); }
 
@@ -173,7 +175,7 @@ namespace UnityEngine.SceneManagement
         static AsyncOperation Queue(Registered _scene, LoadSceneMode _mode, int _frames)
         {
             if (_scene == null) return null;
-            Pending p = new Pending { scene = _scene, mode = _mode, op = new AsyncOperation(), frames = _frames };
+            Pending p = new Pending { scene = _scene, mode = _mode, op = new AsyncOperation(), frames = _frames, data = new SceneData { name = _scene.name, build_index = _scene.index } };
             pending.Add(p);
             return p.op;
         }
@@ -194,12 +196,12 @@ namespace UnityEngine.SceneManagement
                     continue;
                 }
                 pending.Remove(p);
-                Load(p.scene, p.mode);
+                Load(p.scene, p.mode, p.data);
                 p.op.Finish();
             }
         }
 
-        static void Load(Registered _scene, LoadSceneMode _mode)
+        static void Load(Registered _scene, LoadSceneMode _mode, SceneData _data)
         {
             if (_mode == LoadSceneMode.Single)
             {
@@ -208,7 +210,8 @@ namespace UnityEngine.SceneManagement
                 foreach (SceneData s in loaded.ToArray()) Unload(s);
                 Time.level_load_time = Time.time;
             }
-            SceneData data = new SceneData { name = _scene.name, build_index = _scene.index, is_loaded = true };
+            SceneData data = _data;
+            data.is_loaded = true;
             loaded.Add(data);
             if (_mode == LoadSceneMode.Single || active == null) active = data;
             SceneData before = building;

@@ -35,10 +35,18 @@ namespace UnityEngine
             Physics.Register(this);
         }
 
+        // Counts the times it was switched off: a contact that outlives a switch-off ends (Exit) and
+        // starts again (Enter), as Unity removes a disabled collider from the scene.
+        internal int switched_off;
+
         public bool enabled
         {
             get { return is_enabled; }
-            set { is_enabled = value; }
+            set
+            {
+                if (is_enabled && !value) switched_off++;
+                is_enabled = value;
+            }
         }
 
         public bool isTrigger { get; set; }

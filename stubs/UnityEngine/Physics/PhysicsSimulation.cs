@@ -18,6 +18,7 @@ namespace UnityEngine
             public Collider a;
             public Collider b;
             public bool trigger;
+            public int switched_off;
         }
 
         static partial void Simulate(float _dt)
@@ -119,7 +120,7 @@ namespace UnityEngine
                     bool trigger = m.isTrigger || c.isTrigger;
                     if (!trigger && pair.Value.isKinematic && ((object)other_body == null || other_body.isKinematic)) continue;
                     if (!Touching(m, c, trigger ? 0f : reach)) continue;
-                    now[key] = new Contact { a = m, b = c, trigger = trigger };
+                    now[key] = new Contact { a = m, b = c, trigger = trigger, switched_off = m.switched_off + c.switched_off };
                 }
             }
 
@@ -127,7 +128,16 @@ namespace UnityEngine
             foreach (KeyValuePair<long, Contact> pair in contacts)
                 if (!now.ContainsKey(pair.Key)) messages.Add(new KeyValuePair<Contact, string>(pair.Value, "Exit"));
             foreach (KeyValuePair<long, Contact> pair in now)
-                messages.Add(new KeyValuePair<Contact, string>(pair.Value, contacts.ContainsKey(pair.Key) ? "Stay" : "Enter"));
+            {
+                Contact before;
+                bool kept = contacts.TryGetValue(pair.Key, out before);
+                if (kept && before.switched_off != pair.Value.switched_off)
+                {
+                    messages.Add(new KeyValuePair<Contact, string>(before, "Exit"));
+                    kept = false;
+                }
+                messages.Add(new KeyValuePair<Contact, string>(pair.Value, kept ? "Stay" : "Enter"));
+            }
             contacts.Clear();
             foreach (KeyValuePair<long, Contact> pair in now) contacts[pair.Key] = pair.Value;
 

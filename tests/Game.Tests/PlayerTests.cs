@@ -1,0 +1,143 @@
+// J12: the player on foot, on the intro island with the level objects a level would hold set on top of
+// it: a high ledge behind the player, a low ledge before the island's edge, and out in the sea a dock
+// with a water ladder.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class PlayerTests
+    {
+        /// <summary>New game to the intro's end: the player stands on island_intro_01 at about (0, 20, 0), the camera behind it (-z).</summary>
+        public static GameRun EnterGame(GameRun _run)
+        {
+            Singleton.Instance.IsInMainMenu = false;
+            SceneManager.LoadScene(1);
+            _run.Type("wait 3", "tap Return", "wait 7");
+            return _run;
+        }
+
+        /// <summary>A block of island terrain between two corners.</summary>
+        public static GameObject Block(string _name, Vector3 _min, Vector3 _max)
+        {
+            GameObject go = Start.Kit.Go(_name);
+            go.layer = LayerMask.NameToLayer("IslandTerrain");
+            go.transform.position = (_min + _max) / 2f;
+            go.AddComponent<BoxCollider>().size = _max - _min;
+            return go;
+        }
+
+        static SCharacterBaseState.CHARACTER_STATE State
+        {
+            get { return Singleton.Instance.CharacterManager.ActualState.MyState; }
+        }
+
+        /// <summary>Runs a typed command (if any), then frames for the given time or until the given state;
+        /// returns the player's states in order.</summary>
+        static List<SCharacterBaseState.CHARACTER_STATE> Watch(GameRun _run, string _command, float _seconds, SCharacterBaseState.CHARACTER_STATE? _until = null)
+        {
+            List<SCharacterBaseState.CHARACTER_STATE> seen = new List<SCharacterBaseState.CHARACTER_STATE> { State };
+            if (_command != null) _run.Type(_command);
+            for (float t = 0f; t < _seconds && State != _until; t += 0.05f)
+            {
+                if (State != seen.Last()) seen.Add(State);
+                _run.Type("wait 0.05");
+            }
+            if (State != seen.Last()) seen.Add(State);
+            return seen;
+        }
+
+        /// <summary>The states in order, each once per stay: "NORMAL > CLIMB > NORMAL".</summary>
+        static string Path(IEnumerable<SCharacterBaseState.CHARACTER_STATE> _states)
+        {
+            List<string> path = new List<string>();
+            foreach (SCharacterBaseState.CHARACTER_STATE s in _states)
+                if (path.Count == 0 || path.Last() != s.ToString()) path.Add(s.ToString());
+            return string.Join(" > ", path);
+        }
+
+        [Fact]
+        public void ThePlayerWalksClimbsFallsGlidesSwimsAndClimbsALadder()
+        {
+            using (GameRun run = EnterGame(new GameRun()))
+            {
+                Host.Build(() =>
+                {
+                    Block("HighLedge", new Vector3(-2f, 20f, -4f), new Vector3(2f, 21f, -2.5f));
+                    Block("LowLedge", new Vector3(-2f, 20f, 1.5f), new Vector3(2f, 20.5f, 4.5f));
+                    Block("Dock", new Vector3(-2f, -2f, 18f), new Vector3(2f, 0.35f, 20f));
+                    // The ladder's top at the dock's edge: its up axis out to the sea, its forward up.
+                    GameObject ladder = Start.Kit.Go("WaterLadder");
+                    ladder.layer = LayerMask.NameToLayer("TriggerCollider");
+                    ladder.transform.position = new Vector3(0f, 0.35f, 18f);
+                    ladder.transform.rotation = Quaternion.LookRotation(Vector3.up, Vector3.back);
+                    BoxCollider reach = ladder.AddComponent<BoxCollider>();
+                    reach.isTrigger = true;
+                    reach.size = new Vector3(2f, 2f, 2f);
+                    ladder.AddComponent<IOWaterLadder>();
+                });
+                Singleton.Instance.InventoryManager.AddObjectToInventory(Start.GameScene.Parachute().obj);
+                Transform player = Singleton.Instance.CharacterController.transform;
+                Transform cam = Singleton.Instance.CameraController.transform;
+
+                // The stick held down walks the player toward the camera, into the high ledge, which it climbs.
+                Vector3 toward_camera = new Vector3(cam.position.x - player.position.x, 0f, cam.position.z - player.position.z).normalized;
+                Vector3 from = player.position;
+                List<SCharacterBaseState.CHARACTER_STATE> states = Watch(run, "axis KeyboardVerticalMove -1", 0.4f);
+                Assert.True(Vector3.Dot((player.position - from).normalized, toward_camera) > 0.95f, "walked from " + from + " to " + player.position);
+                states.AddRange(Watch(run, null, 1.5f));
+                states.AddRange(Watch(run, "axis KeyboardVerticalMove 0", 0.5f));
+                Assert.Equal("NORMAL > CLIMB > NORMAL", Path(states));
+                Assert.Equal(21f, player.position.y, 1);
+
+                // Forward: off the ledge's front the player falls back to the island, walks on and
+                // fast-climbs the low ledge.
+                states = Watch(run, "axis KeyboardVerticalMove 1", 2f);
+                Assert.Equal("NORMAL > FALL > NORMAL > FASTCLIMB > NORMAL", Path(states));
+                Assert.Equal(20.5f, player.position.y, 1);
+                run.Type("axis KeyboardVerticalMove 0", "wait 0.3");
+
+                // Space opens the parachute; its shadow lies on the ledge. Off the island's edge the
+                // player glides: in 1.5 s a few metres down and on, not the free fall's 11.
+                run.Type("tap Space");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.PARACHUTE, State);
+                GameObject shadow = player.root.Find("ParachuteShadow").gameObject;
+                run.Type("wait 0.1");
+                Assert.True(shadow.activeSelf);
+                Assert.Equal(20.55f, shadow.transform.position.y, 2);
+                run.Type("axis KeyboardVerticalMove 1", "wait 1");
+                from = player.position;
+                run.Type("wait 1.5");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.PARACHUTE, State);
+                Assert.InRange(from.y - player.position.y, 2f, 4f);
+                Assert.InRange(player.position.z - from.z, 2f, 4f);
+
+                // Space again closes it: the player falls into the sea and swims.
+                states = Watch(run, "tap Space", 2.5f);
+                Assert.Equal("PARACHUTE > FALL > SWIM", Path(states));
+                Assert.InRange(player.position.y, -1.5f, 0f);
+
+                // Space while swimming boosts: faster than the swim speed for a moment.
+                float swim = Singleton.Instance.SwimBoost.SwimSpeed;
+                run.Type("tap Space", "wait 0.5");
+                Assert.True(Singleton.Instance.CharacterController.MyRigibody.velocity.z > 2f * swim, "velocity " + Singleton.Instance.CharacterController.MyRigibody.velocity + " " + State);
+
+                // Swimming on to the dock, the player climbs its ladder and stands on the dock.
+                states = Watch(run, null, 6f, SCharacterBaseState.CHARACTER_STATE.CLIMB_LADDER);
+                states.AddRange(Watch(run, "axis KeyboardVerticalMove 0", 2f));
+                Assert.Equal("SWIM > CLIMB_LADDER > NORMAL", Path(states));
+                Assert.Equal(0.35f, player.position.y, 1);
+                Assert.InRange(player.position.z, 18f, 20f);
+
+                // On the dock, off any island, looking for the island underfoot (god mode's island
+                // reset does) finds none.
+                Singleton.Instance.CharacterManager.LookForCurrentIsland();
+                Assert.Null(Singleton.Instance.CharacterManager.CurrentIsland);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+    }
+}

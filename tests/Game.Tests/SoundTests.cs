@@ -1,0 +1,64 @@
+// J11: the sound engine stand-in hears the game as it plays: the island's music state, footsteps with
+// the ground's switch, the pause menu's sounds and state, and the volume options' RTPCs.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class SoundTests
+    {
+        [Fact]
+        public void MusicStateFootstepsByGroundMenuSoundsAndVolumes()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Singleton.Instance.IsInMainMenu = false;
+                SceneManager.LoadScene(1);
+                run.Type("wait 3", "tap Return", "wait 7");
+                // The first island's music state, set when the player lands on it.
+                Assert.Equal("MusicIsland_CLASSIC_01", AkSoundEngine.States["ARCH_CLASSIC"]);
+
+                // A wooden and a stone floor ahead on the island, as a level holds them.
+                Host.Build(() =>
+                {
+                    Floor("WoodFloor", 1.5f, SGroundTypeDetector.GROUND_TYPES.WOOD);
+                    Floor("StoneFloor", 3f, SGroundTypeDetector.GROUND_TYPES.STONE);
+                });
+                run.Type("axis KeyboardVerticalMove 1", "wait 0.9", "axis KeyboardVerticalMove 0", "wait 0.5");
+                GameObject body = Singleton.Instance.CharacterController.gameObject;
+                Assert.Equal("stone", AkSoundEngine.Switches[("SGroundMaterial", body)]);
+                string log = run.Log;
+                int wood = log.IndexOf("[Wwise] SetSwitch SGroundMaterial = wood on character_base");
+                Assert.InRange(wood, 0, log.IndexOf("[Wwise] SetSwitch SGroundMaterial = stone on character_base"));
+                Assert.True(AkSoundEngine.PostedEvents.Count(e => e.EventName == "EFootStepNeutral" && e.GameObject == body) >= 2);
+
+                // The pad's start pauses (menu event and state); down to Options, then Sound, Music volume, and the stick lowers it.
+                run.Type("pad Controller (Xbox 360 For Windows)", "tap Joystick1Button0", "wait 0.5", "tap Joystick1Button7", "wait 0.5");
+                Assert.Equal("Pause", AkSoundEngine.States["Menu"]);
+                Assert.Contains("[Wwise] PostEvent EStartMenu on PauseMenuManager", run.Log);
+                for (int i = 0; i < 3; i++) run.Type("axis Axis2InvertFalse 1", "axis Axis2InvertFalse 0");
+                run.Type("tap Joystick1Button0", "wait 0.5", "axis Axis2InvertFalse 1", "axis Axis2InvertFalse 0", "axis Axis2InvertFalse 1", "axis Axis2InvertFalse 0");
+                run.Type("tap Joystick1Button0", "wait 0.5", "axis Axis2InvertFalse 1", "axis Axis2InvertFalse 0");
+                Assert.Contains("[Wwise] PostEvent EUIMenuClick on Sound", run.Log);
+                run.Type("axis Axis1InvertFalse -1", "wait 0.4", "axis Axis1InvertFalse 0");
+                float music = GameObject.Find("MusicVolume").GetComponent<Slider>().value;
+                Assert.InRange(music, 40f, 60f);
+                Assert.Equal(music, AkSoundEngine.RTPCs["Music_Vol_Slide"]);
+                Assert.Equal(100f, AkSoundEngine.RTPCs["Master_Vol_Slide"]);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // A thin floor across the island's middle, its top just above the ground at 20.
+        static void Floor(string _name, float _z, SGroundTypeDetector.GROUND_TYPES _type)
+        {
+            GameObject floor = new GameObject(_name);
+            floor.transform.position = new Vector3(0f, 19.97f, _z);
+            floor.AddComponent<BoxCollider>().size = new Vector3(2f, 0.1f, 1f);
+            floor.AddComponent<SDetectableGround>().ground_type = _type;
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class TravelTests
+    {
+        // J18: at the end-of-archipelago dock the question shows; held yes (1) takes the player on
+        // board and the boat autosails; when the autosail ends the game autosaves, fades to the
+        // screen between archipelagos, unloads the first archipelago and loads the next one by name,
+        // where the boat is moored at its dock and the player stands at its start; then it fades in.
+        [Fact]
+        public void TheEndDockAutosailsToTheNextArchipelago()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Singleton.Instance.IsInMainMenu = false;
+                SceneManager.LoadScene(1);
+                run.Type("wait 3", "tap Return", "wait 9");
+                SBoatManager boat = Singleton.Instance.BoatManager;
+                string saves = Singleton.Instance.SaveManager.SavedataPath;
+
+                // The player stands on the end dock.
+                Singleton.Instance.CharacterController.SetPosition(new Vector3(1f, 17.5f, 4f));
+                run.Type("wait 1.5");
+                Assert.Contains("text QuestionText: Sail on to the next archipelago?", run.Screen());
+
+                string intro_save = Path.Combine(saves, "archipelago_intro.savegame");
+                System.DateTime saved = File.GetLastWriteTimeUtc(intro_save);
+                run.Type("press Alpha1", "wait 1.5", "release Alpha1", "wait 1");
+                Assert.Equal(SPlayerStateMachine.PLAYERSTATE.ONBOAT, Singleton.Instance.PlayerStateMachine.PlayerState);
+                Assert.Equal(SBoatState.BOATSTATE.AUTOSAIL, boat.Boat_State);
+
+                run.Type("wait 9");
+                Assert.True(boat.transform.position.x > 60f, "boat at " + boat.transform.position);
+                Assert.True(File.GetLastWriteTimeUtc(intro_save) > saved);
+                Assert.Contains("[BetweenArchipelagosCanvas]", run.Screen());
+
+                run.Type("wait 1.5");
+                Assert.False(SceneManager.GetSceneByName("archipelago_intro").IsValid());
+                Assert.True(SceneManager.GetSceneByName("archipelago_wind").isLoaded);
+                Assert.Equal(TYPE_ARCHIPELAGO.WIND, Singleton.Instance.ActualArchipelago.TypeArchipelago);
+                Assert.Equal(new Vector3(4f, 0f, -4f), boat.transform.position);
+                Assert.Equal(SBoatState.BOATSTATE.DOCKED, boat.Boat_State);
+
+                run.Type("wait 11");
+                Assert.Equal(SPlayerStateMachine.PLAYERSTATE.NORMAL, Singleton.Instance.PlayerStateMachine.PlayerState);
+                Assert.True(Vector3.Distance(new Vector3(0f, 1f, 0f), Singleton.Instance.CharacterController.transform.position) < 0.5f);
+                Assert.DoesNotContain("[BetweenArchipelagosCanvas]", run.Screen());
+                Assert.False(Singleton.Instance.PortalManager.IsLoadingArchipelago);
+                Assert.True(File.Exists(Path.Combine(saves, "archipelago_wind.savegame")));
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+    }
+}

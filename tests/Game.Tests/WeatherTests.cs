@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class WeatherTests
+    {
+        // J20: the rain song brings the rain (particles, skybox, colour grading); in the cave the
+        // sea, its light, the boat, the fog and the clouds are off, the camera clears to a colour,
+        // the weather is the cave's and the cave's sound plays; back outside all returns, with the
+        // rain. Every 10 s the wind turns, and the island's vane, the boat's vane and its pennant
+        // follow it.
+        [Fact]
+        public void TheWeatherTheEnvironmentAndTheWindChange()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Singleton.Instance.IsInMainMenu = false;
+                SceneManager.LoadScene(1);
+                run.Type("wait 3", "tap Return", "wait 9");
+                ParticleSystem rain = GameObject.Find("RainParticles").GetComponent<ParticleSystem>();
+                Camera cam = Singleton.Instance.CameraManager.GetCameraType(SCameraManager.CAMERATYPE.CHARACTER_CAM);
+                GameObject water = GameObject.Find("water_plane");
+                Assert.False(rain.isPlaying);
+                Assert.Equal("skybox_normal", RenderSettings.skybox.name);
+
+                // The guitar's chords, as SGuitarManager hands them to the songs: the rain song.
+                Singleton.Instance.SongsManager.CheckIfSongPlayed(new List<string> { "Down", "Left", "Down", "Left" });
+                run.Type("wait 1.5");
+                Assert.True(rain.isPlaying);
+                Assert.Equal("skybox_rain", RenderSettings.skybox.name);
+                Assert.Equal("preset_rain", cam.GetComponent<AmplifyColorEffect>().LutTexture.name);
+
+                // Into the cave and out again.
+                Singleton.Instance.CharacterController.SetPosition(new Vector3(-3f, 20.5f, -2.5f));
+                run.Type("wait 0.5", "press E", "wait 1", "release E", "wait 2");
+                Assert.Equal(TYPE_ENVIRO.CAVES, Singleton.Instance.EnviroChanges.ActualEnviro);
+                Assert.False(water.activeSelf);
+                Assert.False(GameObject.Find("MainLightIslands") != null);
+                Assert.False(Singleton.Instance.BoatManager.gameObject.activeSelf);
+                Assert.Equal(CameraClearFlags.SolidColor, cam.clearFlags);
+                Assert.False(cam.GetComponent<StylizedFog>().enabled);
+                Assert.False(cam.GetComponent<RaymarchedClouds>().enabled);
+                Assert.False(rain.isPlaying);
+                Assert.Contains("PostEvent EEnviroCave", run.Log);
+
+                Singleton.Instance.CharacterController.SetPosition(new Vector3(0f, 100.5f, 292.5f));
+                run.Type("wait 0.5", "press E", "wait 1", "release E", "wait 2");
+                Assert.Equal(TYPE_ENVIRO.SURFACE_SEA, Singleton.Instance.EnviroChanges.ActualEnviro);
+                Assert.True(water.activeSelf);
+                Assert.True(Singleton.Instance.BoatManager.gameObject.activeSelf);
+                Assert.Equal(CameraClearFlags.Skybox, cam.clearFlags);
+                Assert.True(cam.GetComponent<StylizedFog>().enabled);
+                Assert.True(rain.isPlaying);
+
+                // The wind turns (every 10 s); the vanes turn to it (the island's at a radian a
+                // second) and the pennant flies with it.
+                Transform vane = GameObject.Find("WeatherVane").transform;
+                Transform boat_vane = GameObject.Find("BoatVane").transform;
+                Vector3 before = Singleton.Instance.WindManager.GetWindDir();
+                Vector3 wind = before;
+                for (int i = 0; i < 22 && wind == before; i++)
+                {
+                    run.Type("wait 0.5");
+                    wind = Singleton.Instance.WindManager.GetWindDir();
+                }
+                run.Type("wait 3.5");
+                Vector3 flat = new Vector3(wind.x, 0f, wind.z).normalized;
+                Assert.True(Vector3.Angle(flat, vane.forward) < 3f, "vane " + vane.forward + " wind " + wind);
+                Assert.True(Vector3.Angle(flat, boat_vane.forward) < 3f, "boat vane " + boat_vane.forward + " wind " + wind);
+                Assert.Equal(wind * 2f, GameObject.Find("Pennant").GetComponent<Cloth>().externalAcceleration);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+    }
+}
