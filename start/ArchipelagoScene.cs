@@ -1,6 +1,8 @@
 // The first archipelago scene, loaded additively by the game scene's SLoadScene (or by the save's
-// scene name on Continue): the SArchipelago root with its islands and the player's and boat's start
-// points. Each island is an IslandGenerator whose data is SavedIslands/<island name> under Resources,
+// scene name on Continue): the SArchipelago root with its islands, the player's and boat's start
+// points, and the level objects of the world's jobs: the island's dock, the landing dock where the
+// boat's first sail ends, the end dock to the next archipelago, a cave door and a weather vane.
+// Each island is an IslandGenerator whose data is SavedIslands/<island name> under Resources,
 // written by the game's own island tools (IslandGenerator.SaveIslandButton).
 using UnityEngine;
 

@@ -1,6 +1,7 @@
 // The world's parts of the game scene: the boat's end point for its first sail and the 3D intro
-// text it starts, the boat's thoughts (manager and bubble), the screen between archipelagos and the
-// end-of-archipelago question, the caves' managers, the weather and the wind's receivers.
+// text it starts, the boat's thoughts (manager and bubble) and the dock's prompt, the screen between
+// archipelagos and the end-of-archipelago question, the caves' managers and the doors' prompt, the
+// weather and the cameras' effects that the environment switches.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -22,9 +22,8 @@ namespace Game.Tests
                 SBoatManager boat = Singleton.Instance.BoatManager;
                 Assert.Equal(new Vector3(9f, 0f, -2f), boat.transform.position);
 
-                // The player stands on the island's dock.
-                Singleton.Instance.CharacterController.SetPosition(new Vector3(2f, 20.5f, -2f));
-                run.Type("wait 0.5", "pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 1.5");
+                // The player walks onto the island's dock (to the right of the camera).
+                run.Type("axis KeyboardHorizontalMove 1", "wait 0.45", "axis KeyboardHorizontalMove 0", "wait 0.5", "pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 1.5");
                 Assert.Equal(SPlayerStateMachine.PLAYERSTATE.ONBOAT, Singleton.Instance.PlayerStateMachine.PlayerState);
                 Assert.Equal(CAMERA_STATE.BOAT, Singleton.Instance.CameraController.ActualState.MyState);
                 Assert.True(boat.PlayerAtBoat.activeSelf);

@@ -11,7 +11,8 @@ namespace Game.Tests
 {
     public class PlayerTests
     {
-        /// <summary>New game to the intro's end: the player stands on island_intro_01 at about (0, 20, 0), the camera behind it (-z).</summary>
+        /// <summary>Into the game as New game's end does, through the loading and the intro: the player
+        /// stands on island_intro_01 at about (0, 20, 0) facing +z, the camera behind it.</summary>
         public static GameRun EnterGame(GameRun _run)
         {
             Singleton.Instance.IsInMainMenu = false;
@@ -21,7 +22,7 @@ namespace Game.Tests
         }
 
         /// <summary>A block of island terrain between two corners.</summary>
-        public static GameObject Block(string _name, Vector3 _min, Vector3 _max)
+        static GameObject Block(string _name, Vector3 _min, Vector3 _max)
         {
             GameObject go = Start.Kit.Go(_name);
             go.layer = LayerMask.NameToLayer("IslandTerrain");

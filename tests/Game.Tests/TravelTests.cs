@@ -22,9 +22,8 @@ namespace Game.Tests
                 SBoatManager boat = Singleton.Instance.BoatManager;
                 string saves = Singleton.Instance.SaveManager.SavedataPath;
 
-                // The player stands on the end dock.
-                Singleton.Instance.CharacterController.SetPosition(new Vector3(1f, 17.5f, 4f));
-                run.Type("wait 1.5");
+                // The player walks forward to the end dock.
+                run.Type("axis KeyboardVerticalMove 1", "wait 0.6", "axis KeyboardVerticalMove 0", "wait 1.5");
                 Assert.Contains("text QuestionText: Sail on to the next archipelago?", run.Screen());
 
                 string intro_save = Path.Combine(saves, "archipelago_intro.savegame");

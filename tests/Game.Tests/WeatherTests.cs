@@ -34,8 +34,8 @@ namespace Game.Tests
                 Assert.Equal("preset_rain", cam.GetComponent<AmplifyColorEffect>().LutTexture.name);
 
                 // Into the cave and out again.
-                Singleton.Instance.CharacterController.SetPosition(new Vector3(-3f, 20.5f, -2.5f));
-                run.Type("wait 0.5", "press E", "wait 1", "release E", "wait 2");
+                run.Type(CavesTests.WALK_TO_CAVE);
+                run.Type("press E", "wait 1", "release E", "wait 2");
                 Assert.Equal(TYPE_ENVIRO.CAVES, Singleton.Instance.EnviroChanges.ActualEnviro);
                 Assert.False(water.activeSelf);
                 Assert.False(GameObject.Find("MainLightIslands") != null);
@@ -46,8 +46,7 @@ namespace Game.Tests
                 Assert.False(rain.isPlaying);
                 Assert.Contains("PostEvent EEnviroCave", run.Log);
 
-                Singleton.Instance.CharacterController.SetPosition(new Vector3(0f, 100.5f, 292.5f));
-                run.Type("wait 0.5", "press E", "wait 1", "release E", "wait 2");
+                run.Type("axis KeyboardHorizontalMove -1", "wait 0.7", "axis KeyboardHorizontalMove 0", "wait 1", "press E", "wait 1", "release E", "wait 2");
                 Assert.Equal(TYPE_ENVIRO.SURFACE_SEA, Singleton.Instance.EnviroChanges.ActualEnviro);
                 Assert.True(water.activeSelf);
                 Assert.True(Singleton.Instance.BoatManager.gameObject.activeSelf);

@@ -69,10 +69,12 @@ namespace UnityEngine
             Time.deltaTime = Mathf.Min(_dt, Time.maximumDeltaTime) * Time.timeScale;
             Time.time += Time.deltaTime;
 
-            SceneManager.ProcessPending();
+            // A scene load takes time: the frame that follows it runs the fixed step at least once.
+            bool loaded = SceneManager.ProcessPending();
             StartPass();
 
             fixed_accumulator += Time.deltaTime;
+            if (loaded) fixed_accumulator = Mathf.Max(fixed_accumulator, Time.fixedDeltaTime);
             float frame_delta = Time.deltaTime;
             while (Time.fixedDeltaTime > 0f && fixed_accumulator >= Time.fixedDeltaTime)
             {

@@ -180,8 +180,9 @@ namespace UnityEngine.SceneManagement
             return p.op;
         }
 
-        internal static void ProcessPending()
+        internal static bool ProcessPending()
         {
+            bool any = false;
             foreach (Pending p in pending.ToArray())
             {
                 if (p.frames > 0)
@@ -198,7 +199,9 @@ namespace UnityEngine.SceneManagement
                 pending.Remove(p);
                 Load(p.scene, p.mode, p.data);
                 p.op.Finish();
+                any = true;
             }
+            return any;
         }
 
         static void Load(Registered _scene, LoadSceneMode _mode, SceneData _data)
