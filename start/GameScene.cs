@@ -30,6 +30,11 @@ namespace Start
             InventoryParts();
             PullParts();
             WorldParts();
+            BoxParts();
+            EnergyParts();
+            PuzzleParts();
+            GuardianParts();
+            GhostParts();
 
             // The sea (the water plane that the character and floating objects read by name) and
             // the islands' light, which the environment switches on and off.
@@ -50,6 +55,11 @@ namespace Start
         static partial void InventoryParts();
         static partial void PullParts();
         static partial void WorldParts();
+        static partial void BoxParts();
+        static partial void EnergyParts();
+        static partial void PuzzleParts();
+        static partial void GuardianParts();
+        static partial void GhostParts();
 
         // ---- managers ----
 

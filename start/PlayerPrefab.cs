@@ -128,6 +128,7 @@ namespace Start
             InteractionParts(body);
             InventoryParts(body);
             PullParts(body);
+            StoryParts(body);
 
             return Kit.Add<SCharacterManager>(root,
                 "player_follow", body.transform,
@@ -141,6 +142,7 @@ namespace Start
         static partial void InteractionParts(GameObject _body);
         static partial void InventoryParts(GameObject _body);
         static partial void PullParts(GameObject _body);
+        static partial void StoryParts(GameObject _body);
 
         // The layers of the character's animator controller, by the names the game looks them up
         // with (SAnimatorHashIds maps each name to its index).
