@@ -673,8 +673,8 @@ public class SBridgeBoxLogic : SBaseBox , ICustomPlacement
     {
         base.LoadElement();
 
-        // Data must be a BridgeData or this cast throws.
-        bridge_data = (BridgeData)box_data;
+        // A box with no saved record (or no GUID) keeps its own BridgeData.
+        bridge_data = box_data as BridgeData ?? bridge_data;
     }
 
 

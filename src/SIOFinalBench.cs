@@ -209,7 +209,7 @@ public class SIOFinalBench : SBasicBench
         SCharacterManager mirror_character = Singleton.Instance.MirrorManager.MirrorCharacter;
 
         mirror_character.CharacterController.AnimatorManager.SetLayerWeight(Singleton.Instance.AnimatorManager.AnimatorHashId.dic_animator_layers["Reset"], 0f, 0.5f);
-        mirror_character.CharacterController.AnimatorManager.SetBool(Singleton.Instance.AnimatorManager.AnimatorHashId.sit_down_bool, false);
+        mirror_character.CharacterController.AnimatorManager.SetBool(Singleton.Instance.AnimatorManager.AnimatorHashId.sit_down_mirrored_bool, false);
         mirror_character.CharacterController.AnimatorManager.SetBool(Singleton.Instance.AnimatorManager.AnimatorHashId.sit_down_player_looking, false);
 
         base.ResetAnims();

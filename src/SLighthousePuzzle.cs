@@ -396,9 +396,10 @@ public class SLighthousePuzzle : MonoBehaviour, SISaveElement
             puzzle_data.list_boxes_created[i].SetGraphicsAsCompleted(true);
         }
 
-        // Needs a used teleport with an SIOPortalActivator under its parent. The hint shows only
+        // Needs a used teleport with an SIOPortalActivator under its parent; the island's scene is
+        // deactivated while in the cave, so inactive objects are searched too. The hint shows only
         // when that activator is already completed.
-        SIOPortalActivator activator = Singleton.Instance.TeleportCavesManager.TeleportUsed.transform.parent.GetComponentInChildren<SIOPortalActivator>();
+        SIOPortalActivator activator = Singleton.Instance.TeleportCavesManager.TeleportUsed.transform.parent.GetComponentInChildren<SIOPortalActivator>(true);
         if(activator != null)
         {
             SBasicObjectData data = (activator.DataToSave as SBasicObjectData);

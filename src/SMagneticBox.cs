@@ -964,12 +964,10 @@ public class SMagneticBox : SBaseBox, SIMagnetAffected
 	}
 
 	/// <summary>
-	/// ResetMagnet already clears stick_magnet, so the removals below get null and leave the real
-	/// anchor in the lists.
+	/// The anchor leaves the lists before ResetMagnet clears stick_magnet.
 	/// </summary>
 	private void FreeFromMagnet()
 	{
-		ResetMagnet();
 		if (list_magnet_affected.Contains(stick_magnet))
 		{
 			list_magnet_affected.Remove(stick_magnet);
@@ -979,6 +977,7 @@ public class SMagneticBox : SBaseBox, SIMagnetAffected
 		{
 			list_magnet_in_my_range.Remove(stick_magnet);
 		}
+		ResetMagnet();
 
 		list_magnet_connections.Clear();
 		MyRigidbody.constraints = RigidbodyConstraints.None;

@@ -40,6 +40,18 @@ public class SQAManager : MonoBehaviour {
 	}
 
 	/// <summary>
+	/// Fills an empty inside or outside pool with ids 1 to that type's question count, as the
+	/// thoughts pool is filled.
+	/// </summary>
+	void SetQAIDs ( List<int> _ids, QATYPE _qatype ) {
+		int n_questions = text_manager.GetQACount(_qatype);
+
+		for ( int i = 1; i <= n_questions; i++ ) {
+			_ids.Add(i);
+		}
+	}
+
+	/// <summary>
 	/// Gets a random question and answers of the specified type of qa.
 	/// </summary>
 	/// <returns>The question and answers.</returns>
@@ -55,6 +67,9 @@ public class SQAManager : MonoBehaviour {
 		// Any type other than INSIDE or OUTSIDE falls through and returns four empty strings.
 		switch (_qatype) {
 			case QATYPE.INSIDE:
+				if ( inside_ids.Count <= 0 ) {
+					SetQAIDs(inside_ids, QATYPE.INSIDE);
+				}
 				// The integer overload of Random.Range excludes the upper bound, so r is always a
 				// valid index while the pool is not empty.
 				r = Random.Range(0,inside_ids.Count);
@@ -65,6 +80,9 @@ public class SQAManager : MonoBehaviour {
 				inside_ids.RemoveAt(r);
 				break;
 			case QATYPE.OUTSIDE:
+				if ( outside_ids.Count <= 0 ) {
+					SetQAIDs(outside_ids, QATYPE.OUTSIDE);
+				}
 				r = Random.Range(0,outside_ids.Count);
 				question = text_manager.GetText("qa_outside","Q"+outside_ids[r]);
 				answer1 = text_manager.GetText("qa_outside","Q"+outside_ids[r]+"_answer1");

@@ -22,8 +22,9 @@ public class SStarfallIslandBehaviour : MonoBehaviour, IResetObject
         if (Singleton.Instance.EnviroChanges.ActualEnviro == TYPE_ENVIRO.SURFACE_SEA)
         {
             // On the surface the boxes are collected only after all islands load, and stars fall when
-            // the player reaches this island.
-            Singleton.Instance.IslandsManager.OnAllIslandsLoaded.AddListener(InitializeStarFallLogic, 10);
+            // the player reaches this island. Priority 9: before a saved game loads (priority 10), whose
+            // ForceShowBoxesFromLoad shows the boxes again if their stars had fallen.
+            Singleton.Instance.IslandsManager.OnAllIslandsLoaded.AddListener(InitializeStarFallLogic, 9);
             Singleton.Instance.CharacterManager.OnCurrentIslandChange.AddListener(StarFall);
         }
         else

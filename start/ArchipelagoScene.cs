@@ -38,6 +38,14 @@ namespace Start
             // the sea where the boat's first sail ends (GameScene.END_POINT).
             IODockObject dock = Dock<IODockObject>("Dock", root.transform, new Vector3(3f, 18.5f, -2f), new Vector3(9f, 0f, -2f), 4f);
             Kit.Add<SPlaceBoatAtSpecificDock>(dock.gameObject, "dock_to_place", dock, "start_placed", true);
+            // The dock's water ladder, at the sea end of its lower landing (beside the moored boat):
+            // the way out of the sea. The game keeps at least one ladder in each archipelago: a swim
+            // starts SWaterLadderManager's nearest-ladder check, which reads the nearest one (and
+            // brings a drowning player back beside it).
+            GameObject landing = Kit.Go("LadderLanding", dock.transform);
+            landing.transform.position = new Vector3(8.5f, -0.8f, -6f);
+            landing.AddComponent<BoxCollider>().size = new Vector3(2f, 2.3f, 2f);
+            WaterLadder("WaterLadder", dock.transform, new Vector3(9.5f, 0.35f, -6f), Vector3.right);
             Dock<IODockObject>("LandingDock", root.transform, GameScene.END_POINT + new Vector3(0f, 1f, 5f), GameScene.END_POINT + new Vector3(4f, 0f, 0f), 10f);
             // The end of this archipelago: a dock on the island's north ledge whose question, once
             // answered yes, sends the boat on to the next archipelago. Its companion waits beside it.
@@ -45,6 +53,17 @@ namespace Start
             Kit.Set(end,
                 "scene_next_archipelago", GameScene.SceneField(ArchipelagoWindScene.NAME),
                 "pimpollo_dock", Kit.Go("PimpolloDock", end.transform));
+
+            // The archipelago's portal, out at sea east of the landing dock, on the heading of the
+            // boat moored there: the boat sailing into its trigger takes the trip to the next
+            // archipelago (SPortalLogic, SPortalManager.LoadArchipelago).
+            GameObject portal = Kit.Go("Portal", root.transform);
+            portal.transform.position = GameScene.END_POINT + new Vector3(30f, 0f, 0f);
+            BoxCollider portal_trigger = portal.AddComponent<BoxCollider>();
+            portal_trigger.isTrigger = true;
+            portal_trigger.size = new Vector3(10f, 10f, 10f);
+            portal.AddComponent<SBasicTriggerBoat>();
+            Kit.Add<SPortalLogic>(portal, "scene_next_archipelago", GameScene.SceneField(ArchipelagoWindScene.NAME));
 
             // A cave entrance on the island's west side: the door (id 0) takes the player to the
             // cave scene and, on the way back, places them in front of it.
@@ -103,6 +122,22 @@ namespace Start
         }
 
         /// <summary>
+        /// A water ladder as its prefab holds it: IOWaterLadder on a trigger (the reach the swimming
+        /// player enters) at the ladder's top; its up axis points out to the sea, its forward up.
+        /// </summary>
+        public static IOWaterLadder WaterLadder(string _name, Transform _parent, Vector3 _top, Vector3 _to_sea)
+        {
+            GameObject ladder = Kit.Go(_name, _parent);
+            ladder.layer = LayerMask.NameToLayer("TriggerCollider");
+            ladder.transform.position = _top;
+            ladder.transform.rotation = Quaternion.LookRotation(Vector3.up, _to_sea);
+            BoxCollider reach = ladder.AddComponent<BoxCollider>();
+            reach.isTrigger = true;
+            reach.size = new Vector3(2f, 2f, 2f);
+            return ladder.AddComponent<IOWaterLadder>();
+        }
+
+        /// <summary>
         /// An island as its prefab holds it: IslandGenerator (with ColorPicker) and the three children
         /// it reads by position (chunks, environment, custom objects).
         /// </summary>
@@ -112,6 +147,13 @@ namespace Start
             GameObject chunks = Kit.Go("Chunks", go.transform);
             GameObject enviro = Kit.Go("Enviroment", go.transform);
             GameObject custom = Kit.Go("CustomObjects", go.transform);
+            // SIslandLogic with its SGUID, as the island stands in a saved scene: IslandGenerator adds
+            // SIslandLogic in the editor and the SGUIDCreatorManager tool gives every save element its
+            // id there (kept in the scene; here the island's name, unique in its archipelago). Without
+            // the id SIslandLogic.LoadElement reads nothing back, so Continue would not know the island
+            // the player stood on. SIslandBounds and the other island parts come from AddScripts.
+            Kit.Add<SIslandLogic>(go);
+            Kit.Add<SGUID>(go, "UniqueId", _name);
             // The island's size as its data holds it (SIZE 1: 1 by 2 by 1 chunks); the chunk pool is
             // made from these before the data is read.
             // island_color (with its main_color) and initial_layer are serialized class fields, which

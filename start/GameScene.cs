@@ -131,8 +131,8 @@ namespace Start
             Kit.Add<SSideMissionPhotoManager>(Kit.Go("SideMissionPhotoManager"));
             Kit.Add<SSteamStatsSaveManager>(Kit.Go("SteamStatsSaveManager"));
             Kit.Add<SAudioManager>(Kit.Go("AudioManager"));
-            // The options (the volumes that the loading state restores). The pause menu's options
-            // screens, when they join, bring this manager with them (OptionsMenu.Build).
+            // The options (the volumes that the loading state restores): the scene's one options
+            // manager, which the pause menu's options screens (GameScene.Pause, OptionsMenu.BuildScreens) use.
             Kit.Add<SOptionsManager>(Kit.Go("OptionsManager"));
             Kit.Add<SAnalyticsManager>(Kit.Go("AnalyticsManager"));
 

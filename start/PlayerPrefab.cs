@@ -154,7 +154,7 @@ namespace Start
             "RotateRudderAction", "PullMechTeleport", "ParachuteWalking", "ObjectEquipment", "Meditation",
             "LightHouse", "JumpWater", "HeavyObjectEquipment", "Guitar", "GiveFruitGhost",
             "GhostBirthCinematic", "FeedAnimal", "EnergyStickPlacementCinematic", "EnergyStickCinematic",
-            "ClimbWaterLadder", "CinematicLastTotem", "BeachBench", "Animal", "Font", "FishTouch", "Bell"
+            "ClimbWaterLadder", "CinematicLastTotem", "BeachBench", "Animal", "Font", "FishTouch", "Bell", "Guardians"
         };
 
         // The lengths of the clips whose length the states wait for (the clips are art we don't have):

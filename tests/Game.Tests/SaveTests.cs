@@ -13,7 +13,7 @@ namespace Game.Tests
     {
         // The menu, the new game's questions and the boat's name, then the game up to its loading
         // screen's "Press any button".
-        static readonly string[] NEW_GAME = {
+        public static readonly string[] NEW_GAME = {
             "wait 3.2", "tap Return", "wait 2", "click NewGame", "wait 2",
             "click Answer3", "wait 2.5", "click Answer2", "wait 2.5", "click Answer1", "wait 2.5",
             "click AppearanceFemale", "wait 2.5", "click BoatNameField", "type Bluebird", "tap Return", "wait 30" };
@@ -53,6 +53,13 @@ namespace Game.Tests
                     Assert.Equal(GAME_STATE.NORMAL, Singleton.Instance.StateMachine.actual_state);
                     Assert.DoesNotContain("start intro", next.Log);
                     Assert.Equal("island_intro_01", Singleton.Instance.CharacterManager.CurrentIsland.name);
+                    // The player's place: the game saves no position, only the island the player stood on
+                    // (SIslandData.is_actual_island, found by the island's SGUID); the island's load places
+                    // the player on it, and SArchipelago.IslandsCreated then puts them at the start point.
+                    SIslandData island = (SIslandData)Singleton.Instance.SaveManager.GetSaveDataFromGUID("island_intro_01");
+                    Assert.True(island.is_actual_island);
+                    Assert.True(GameObject.Find("island_intro_01").GetComponent<SIslandLogic>().IsActualIsland);
+                    Assert.True(Vector3.Distance(new Vector3(0f, 20f, 0f), Singleton.Instance.CharacterController.transform.position) < 0.5f);
                     Assert.Equal(new Vector3(30f, 0f, 8f), Singleton.Instance.BoatManager.transform.position);
                     // The inventory, the narrative choices and the photo.
                     Assert.Equal("Shell", Singleton.Instance.InventoryManager.ListAllObjects.Single().ObjectInside.name_object);

@@ -53,5 +53,33 @@ namespace Game.Tests
                 Assert.Empty(Host.Exceptions);
             }
         }
+
+        // J18, the portal: from the landing dock the boat, boarded again, sails east with the right
+        // trigger into the archipelago's portal, which autosaves, unloads the first archipelago and
+        // loads the next one, where the boat is moored at its dock and the player stands at its start.
+        [Fact]
+        public void TheBoatSailsIntoThePortalToTheNextArchipelago()
+        {
+            using (GameRun run = new GameRun())
+            {
+                // From New game (the menu's questions answered, the intro played).
+                run.Type(SaveTests.NEW_GAME);
+                run.Type("tap Return", "wait 8");
+                SBoatManager boat = Singleton.Instance.BoatManager;
+                // The first sail, from the island's dock to the landing dock.
+                run.Type("axis KeyboardHorizontalMove 1", "wait 0.45", "axis KeyboardHorizontalMove 0", "wait 0.5", "pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 14");
+                Assert.Equal(SBoatState.BOATSTATE.DOCKED, boat.Boat_State);
+
+                // Aboard again at the landing dock, the right trigger sails the boat east into the portal.
+                run.Type("wait 1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 1.5");
+                Assert.Equal(SPlayerStateMachine.PLAYERSTATE.ONBOAT, Singleton.Instance.PlayerStateMachine.PlayerState);
+                run.Type("axis Axis10InvertFalse 1", "wait 8");
+                Assert.True(SceneManager.GetSceneByName("archipelago_wind").isLoaded);
+                Assert.False(SceneManager.GetSceneByName("archipelago_intro").IsValid());
+                Assert.Equal(new Vector3(4f, 0f, -4f), boat.transform.position);
+                Assert.True(Vector3.Distance(new Vector3(0f, 1f, 0f), Singleton.Instance.CharacterController.transform.position) < 0.5f);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
     }
 }

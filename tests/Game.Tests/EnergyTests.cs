@@ -1,0 +1,240 @@
+using System.Collections.Generic;
+using System.Linq;
+using Start;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class EnergyTests
+    {
+        // J22: a laser emitter fires at a 45-degree mirror; the reflected beam reaches a receiver, whose
+        // energy reaches its launcher, and the launcher's activator switches a lamp on. A block put in
+        // the first beam cuts it: the mirror's beam stops, the receiver loses its energy, the lamp goes off.
+        [Fact]
+        public void ALaserReflectedIntoAReceiverSwitchesALampOnAndCuttingTheBeamSwitchesItOff()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Singleton.Instance.IsInMainMenu = false;
+                SceneManager.LoadScene(1);
+                run.Type("wait 3", "tap Return", "wait 7");
+                GameObject lamp = null;
+                SRay emitted = null;
+                SRay reflected = null;
+                SEnergyReceiverComponent energy = null;
+                // The puzzle hangs at y 60, high over the island, so nothing else crosses the beams.
+                Host.Build(() =>
+                {
+                    GameObject emitter = Kit.Go("laser_emitter");
+                    emitter.transform.position = new Vector3(0f, 60f, 0f);
+                    emitter.transform.rotation = Quaternion.Euler(0f, 90f, 0f);   // fires along +x
+                    emitter.AddComponent<LineRenderer>();
+                    emitted = Kit.Add<SRay>(emitter, "active", true, "layer_to_hit", (LayerMask)(-1));
+                    Kit.Add<SPuzzleLaserEmitter>(emitter, "ray_emitted", emitted, "ray_transform", emitter.transform);
+
+                    // The mirror: a quad turned 45 degrees (the plane z = x - 5), facing the emitter.
+                    GameObject mirror = Kit.Go("laser_mirror");
+                    mirror.transform.position = new Vector3(5f, 60f, 0f);
+                    Mesh quad = new Mesh();
+                    quad.vertices = new[] { new Vector3(-0.5f, -0.5f, -0.5f), new Vector3(0.5f, -0.5f, 0.5f), new Vector3(0.5f, 0.5f, 0.5f), new Vector3(-0.5f, 0.5f, -0.5f) };
+                    quad.triangles = new[] { 0, 1, 2, 0, 2, 3 };
+                    mirror.AddComponent<MeshCollider>().sharedMesh = quad;
+                    mirror.AddComponent<LineRenderer>();
+                    reflected = Kit.Add<SRay>(mirror, "layer_to_hit", (LayerMask)(-1));
+                    Kit.Add<SPuzzleLaserReflector>(mirror, "ray_emitted", reflected);
+
+                    lamp = Kit.Go("lamp");
+                    GameObject receiver = Kit.Go("laser_receiver");
+                    receiver.transform.position = new Vector3(5f, 60f, 5f);
+                    receiver.AddComponent<BoxCollider>();
+                    energy = Kit.Add<SEnergyReceiverComponent>(receiver, "type_energy_affected", TYPE_ENERGY.RAY,
+                        "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
+                    Kit.Add<IOBasicMechanicLauncher>(receiver);
+                    Kit.Add<SPuzzleActivator>(receiver, "list_go_to_active", new List<GameObject> { lamp });
+                });
+                run.Type("wait 0.1");
+                Assert.False(lamp.activeSelf);   // the launcher starts without energy: the lamp is off
+
+                run.Type("wait 1");
+                Assert.Equal(5f, emitted.ray_current_length, 3);
+                Assert.Equal(4.5f, reflected.ray_current_length, 3);
+                Assert.True(energy.HasEnergy);
+                Assert.True(lamp.activeSelf);
+
+                Host.Build(() =>
+                {
+                    GameObject block = Kit.Go("block");
+                    block.transform.position = new Vector3(2.5f, 60f, 0f);
+                    block.AddComponent<BoxCollider>();
+                });
+                run.Type("wait 0.2");
+                Assert.Equal(2f, emitted.ray_current_length, 3);
+                Assert.False((bool)Kit.GetField(reflected, "active"));
+                Assert.False(energy.HasEnergy);
+                Assert.False(lamp.activeSelf);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J22: a pressure button launches its mechanism when a falling box enters it: its round-trip
+        // path takes a platform to the path's next point. A timed button does the same, then after its
+        // cooldown (5 seconds) launches again, and the platform comes back.
+        [Fact]
+        public void AButtonSendsAPlatformAlongItsPathAndATimedButtonBringsItBackAfterItsCooldown()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Singleton.Instance.IsInMainMenu = false;
+                SceneManager.LoadScene(1);
+                run.Type("wait 3", "tap Return", "wait 7");
+                GameObject platform = null;
+                GameObject timed_platform = null;
+                // Two buttons hang at y 60 over the sea, each under a box that falls through it.
+                Host.Build(() =>
+                {
+                    platform = Button<IOButtonMechanicLauncher>(new Vector3(30f, 60f, 0f));
+                    timed_platform = Button<IOTimedButtonMechanicLauncher>(new Vector3(40f, 60f, 0f));
+                });
+                run.Type("wait 0.2");
+                Assert.Equal(new Vector3(30f, 55f, 0f), platform.transform.position);
+
+                run.Type("wait 3");
+                Assert.Equal(34f, platform.transform.position.x, 2);
+                Assert.Equal(44f, timed_platform.transform.position.x, 2);
+
+                run.Type("wait 5");
+                Assert.Equal(34f, platform.transform.position.x, 2);
+                Assert.Equal(40f, timed_platform.transform.position.x, 2);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J22: on the island the player lands on, a water source pours into a water box whose receiver
+        // turns the water 90 degrees into a final receiver, which gets the energy: its mechanisms turn a
+        // gate and raise an islet. A block put in the water before the box cuts it, and the box and the
+        // receiver lose the energy.
+        [Fact]
+        public void WaterTurnedByABoxPowersAReceiverWhoseMechanismsActAndCuttingTheWaterTakesTheEnergy()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Singleton.Instance.IsInMainMenu = false;
+                SceneManager.LoadScene(1);
+                run.Type("wait 3");
+                IslandGenerator island = Singleton.Instance.IslandsManager.IslandsCreated.Single();
+                Transform parent = island.parent_custom_objects.transform;
+                SEnergyReceiverComponent energy = null;
+                GameObject gate = null;
+                GameObject islet = null;
+                GameObject box = null;
+                SRayEmitterObject pour = null;
+                SRayEmitterObject turned = null;
+                Host.Build(() =>
+                {
+                    GameObject source = Kit.Go("water_source", parent);
+                    source.transform.position = new Vector3(0f, 20.5f, -2f);
+                    Kit.Add<SBoxRayEmitter>(source);
+                    pour = WaterRay(source.transform, Quaternion.identity);   // pours along +z
+                });
+                // It flows once the player lands on its island; the box and the receiver are set on the
+                // ground then.
+                run.Type("tap Return", "wait 7");
+                Host.Build(() =>
+                {
+                    box = Kit.Go("water_box_90", parent);
+                    box.layer = LayerMask.NameToLayer("WalkableCantPlaceObjects");
+                    box.transform.position = new Vector3(0f, 20f, 2f);
+                    box.AddComponent<MeshFilter>();
+                    box.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+                    box.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
+                    box.AddComponent<Rigidbody>();
+                    Kit.Add<SBoxRayReceiver>(box, "root_transform", box.transform);
+                    GameObject inlet = Kit.Go("receiver", box.transform);
+                    inlet.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+                    inlet.AddComponent<BoxCollider>();
+                    Kit.Add<SRayReceiverObject>(inlet);
+                    turned = WaterRay(inlet.transform, Quaternion.Euler(0f, -90f, 0f));   // turns the water to -x
+
+                    GameObject end = Kit.Go("final_receiver", parent);
+                    end.transform.position = new Vector3(-3f, 20.5f, 2f);
+                    end.AddComponent<BoxCollider>();
+                    SFinalReceiver final = Kit.Add<SFinalReceiver>(end);
+                    // Its events feed the mechanism launcher's energy, which launches at once: a gate
+                    // turns 45 degrees (speed 10: the turn takes about a second) and an islet rises 5.
+                    energy = Kit.Add<SEnergyReceiverComponent>(end, "type_energy_affected", TYPE_ENERGY.RAY,
+                        "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
+                    final.OnReceivedLaserEvent.AddListener(energy.ForceEnergyReceived);
+                    final.OnLostLaserEvent.AddListener(energy.ForceEnergyLost);
+                    Kit.Add<IOBasicMechanicLauncher>(end, "launch_automatic", true);
+                    gate = Kit.Go("gate");
+                    gate.transform.position = new Vector3(-3f, 30f, 10f);
+                    Kit.Add<SPuzzleRotate>(end, "object_affected", gate, "speed", 10f);
+                    islet = Kit.Go("islet");
+                    islet.transform.position = new Vector3(10f, -5f, 10f);
+                    Kit.Add<SPuzzleEmergeNew>(end, "object_affected", islet, "pos_to_move", Vector3.zero);
+                });
+                run.Type("wait 1");
+                Assert.Equal(3.5f, pour.RayLength, 3);     // to the box's face
+                Assert.Equal(2.5f, turned.RayLength, 3);   // from the box's middle to the receiver's face
+                Assert.True(energy.HasEnergy);
+                run.Type("wait 2");
+                Assert.Equal(45f, Quaternion.Angle(Quaternion.identity, gate.transform.rotation), 1);
+                Assert.Equal(new Vector3(10f, 0f, 10f), islet.transform.position);
+                Assert.True(box.GetComponentInChildren<SRayReceiverObject>().HasEnergy);
+
+                Host.Build(() =>
+                {
+                    GameObject block = Kit.Go("block", parent);
+                    block.transform.position = new Vector3(0f, 20.5f, 1f);
+                    block.AddComponent<BoxCollider>();
+                });
+                run.Type("wait 0.5");
+                Assert.Equal(2.5f, pour.RayLength, 3);
+                Assert.False(turned.IsActive);
+                Assert.False(box.GetComponentInChildren<SRayReceiverObject>().HasEnergy);
+                Assert.False(energy.HasEnergy);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // A water ray as the game's water objects hold it: the emitter, its beam mesh as first child and
+        // its particle group with the "end" particle it moves to the beam's end. It collides with the
+        // Default layer (receivers), not with the boxes' own layer.
+        static SRayEmitterObject WaterRay(Transform _parent, Quaternion _rotation)
+        {
+            GameObject ray = Kit.Go("water_ray", _parent);
+            ray.transform.localRotation = _rotation;
+            Kit.Go("ray_mesh", ray.transform);
+            GameObject end = Kit.Go("particle_end", ray.transform);
+            end.AddComponent<ParticleSystem>();
+            SObjectParticleSingle particle = Kit.Add<SObjectParticleSingle>(end, "name", "end");
+            Kit.Add<SObjectParticleGroup>(ray, "particle_list", new List<SObjectParticleSingle> { particle });
+            return Kit.Add<SRayEmitterObject>(ray, "layer_collide_ray", (LayerMask)(1 << LayerMask.NameToLayer("Default")));
+        }
+
+        // A powered button (a trigger 2 wide) whose round-trip path moves a platform 5 below it from its
+        // place to 4 along x; a tagged box with a Rigidbody starts 2 above the button.
+        static GameObject Button<T>(Vector3 _at) where T : IOBasicMechanicLauncher
+        {
+            GameObject platform = Kit.Go("platform");
+            platform.transform.position = _at + Vector3.down * 5f;
+            GameObject button = Kit.Go("button");
+            button.transform.position = _at;
+            Kit.Add<BoxCollider>(button).isTrigger = true;
+            button.GetComponent<BoxCollider>().size = new Vector3(2f, 1f, 2f);
+            Kit.Add<SEnergyReceiverComponent>(button, "has_energy", true,
+                "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
+            Kit.Add<T>(button);
+            Kit.Add<SPuzzleRoundTripMovePath>(button, "object_affected", platform,
+                "list_of_positions", new List<Vector3> { platform.transform.position, platform.transform.position + Vector3.right * 4f });
+            GameObject box = Kit.Go("box", null, "Box");
+            box.transform.position = _at + Vector3.up * 2f;
+            box.AddComponent<BoxCollider>();
+            box.AddComponent<Rigidbody>();
+            return platform;
+        }
+    }
+}
