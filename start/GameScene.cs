@@ -35,6 +35,11 @@ namespace Start
             PuzzleParts();
             GuardianParts();
             GhostParts();
+            GuitarParts();
+            AnimalParts();
+            MissionParts();
+            PlatformParts();
+            ToolParts();
 
             // The sea (the water plane that the character and floating objects read by name) and
             // the islands' light, which the environment switches on and off.
@@ -60,6 +65,11 @@ namespace Start
         static partial void PuzzleParts();
         static partial void GuardianParts();
         static partial void GhostParts();
+        static partial void GuitarParts();
+        static partial void AnimalParts();
+        static partial void MissionParts();
+        static partial void PlatformParts();
+        static partial void ToolParts();
 
         // ---- managers ----
 
