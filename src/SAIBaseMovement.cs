@@ -489,12 +489,12 @@ public class SAIBaseMovement : MonoBehaviour
     }
 
     /// <summary>
-    /// On success the creature starts at max_speed; on failure it stops and still runs the callback
+    /// On success the creature starts at max_speed; on failure or an empty path it stops and still runs the callback
     /// so the caller can pick a new goal.
     /// </summary>
     public void OnSimplePathComplete(Path p)
     {
-        if (!p.error)
+        if (!p.error && p.vectorPath.Count > 0)
         {
             path = p;
             CheckStartingWaypoint();

@@ -377,7 +377,7 @@ public class SAchievementsManager : MonoBehaviour
       if (ghost_partners_interacted < NUM_GHOST_PARTNERS)
          ghost_partners_interacted++;
 
-      if (ghost_partners_interacted >= NUM_GHOST_PARTNERS)
+      if (ghost_partners_interacted >= NUM_GHOST_PARTNERS && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.TIRELESS_SEEKING_1_18);
          TirelessSeekingAchieved = true;
@@ -390,7 +390,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockCanItWaitAchievement()
    {
-      if (!CanItWaitAchieved)
+      if (!CanItWaitAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.CAN_IT_WAIT_1_0);
          CanItWaitAchieved = true;
@@ -399,7 +399,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockHelpingOutAchievement()
    {
-      if (!HelpingOutAchieved)
+      if (!HelpingOutAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.HELPING_OUT_1_1);
          HelpingOutAchieved = true;
@@ -408,7 +408,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockJustUsAchievement()
    {
-      if (!JustUsAchieved)
+      if (!JustUsAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.JUST_US_1_2);
          JustUsAchieved = true;
@@ -417,7 +417,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockCaringMindAchievement()
    {
-      if (!CaringMindAchieved)
+      if (!CaringMindAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.CARING_MIND_1_3);
          CaringMindAchieved = true;
@@ -426,7 +426,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockWindPassesAchievement()
    {
-      if (!WindPassesAchieved)
+      if (!WindPassesAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.WIND_PASSES_1_4);
          WindPassesAchieved = true;
@@ -435,7 +435,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockHomeSweetAchievement()
    {
-      if (!HomeSweetAchieved)
+      if (!HomeSweetAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.HOME_SWEET_1_5);
          HomeSweetAchieved = true;
@@ -444,7 +444,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockTogetherAgainAchievement()
    {
-      if (!TogetherAgainAchieved)
+      if (!TogetherAgainAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.TOGETHER_AGAIN_1_6);
          TogetherAgainAchieved = true;
@@ -453,7 +453,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockGivingAchievement()
    {
-      if (!GivingAchieved)
+      if (!GivingAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.GIVING_1_7);
          GivingAchieved = true;
@@ -462,7 +462,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockCaringWorldAchievement()
    {
-      if (!CaringWorldAchieved)
+      if (!CaringWorldAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.CARING_WORLD_1_8);
          CaringWorldAchieved = true;
@@ -471,7 +471,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockBuildingBridgesAchievement()
    {
-      if (!BuildingBridgesAchieved)
+      if (!BuildingBridgesAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.BUILDING_BRIDGES_1_9);
          BuildingBridgesAchieved = true;
@@ -480,7 +480,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockMissedYouAchievement()
    {
-      if (!MissedYouAchieved)
+      if (!MissedYouAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.MISSED_YOU_1_10);
          MissedYouAchieved = true;
@@ -489,7 +489,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockTogetherForeverAchievement()
    {
-      if (!TogetherForeverAchieved)
+      if (!TogetherForeverAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.TOGETHER_FOREVER_1_11);
          TogetherForeverAchieved = true;
@@ -498,7 +498,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockCaringYourselfAchievement()
    {
-      if (!CaringYourselfAchieved)
+      if (!CaringYourselfAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.CARING_YOURSELF_1_12);
          CaringYourselfAchieved = true;
@@ -507,7 +507,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockStickTogetherAchievement()
    {
-      if (!StickTogetherAchieved)
+      if (!StickTogetherAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.STICK_TOGETHER_1_13);
          StickTogetherAchieved = true;
@@ -516,7 +516,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockCommunicationAchievement()
    {
-      if (!CommunicationAchieved)
+      if (!CommunicationAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.COMMUNICATION_1_14);
          CommunicationAchieved = true;
@@ -525,7 +525,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockSoloAchievement()
    {
-      if (!SoloAchieved)
+      if (!SoloAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.SOLO_1_15);
          SoloAchieved = true;
@@ -542,7 +542,7 @@ public class SAchievementsManager : MonoBehaviour
       if (songs_gathered < NUM_SONGS)
          songs_gathered++;
 
-      if (songs_gathered >= NUM_SONGS)
+      if (songs_gathered >= NUM_SONGS && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.HEART_MUSIC_1_16);
          HeartMusicAchieved = true;
@@ -552,7 +552,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockHeartMusicAchievement()
    {
-      if (!HeartMusicAchieved)
+      if (!HeartMusicAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.HEART_MUSIC_1_16);
          HeartMusicAchieved = true;
@@ -569,7 +569,7 @@ public class SAchievementsManager : MonoBehaviour
       if (animals_fed < NUM_ANIMALS_FED)
          animals_fed++;
 
-      if (animals_fed >= NUM_ANIMALS_FED)
+      if (animals_fed >= NUM_ANIMALS_FED && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.NEW_FRIENDS_1_17);
          NewFriendsAchieved = true;
@@ -579,7 +579,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockNewFriendsAchievement()
    {
-      if (!NewFriendsAchieved)
+      if (!NewFriendsAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.NEW_FRIENDS_1_17);
          NewFriendsAchieved = true;
@@ -588,7 +588,7 @@ public class SAchievementsManager : MonoBehaviour
 
    public void UnlockGotchaAchievement()
    {
-      if (!GotchaAchieved)
+      if (!GotchaAchieved && SteamManager.Initialized)
       {
          UnlockAchievement(AchievementEnum.GOTCHA_1_19);
          GotchaAchieved = true;

@@ -21,9 +21,6 @@ public class SGuitarColorsManager : MonoBehaviour {
     // Use this for initialization
     void Start () {
 
-        // This listener is added again below, so each played song runs SongPlayed twice; the
-        // second blend just restarts the same target.
-        Singleton.Instance.SongsManager.OnSongPlayed.AddListener(SongPlayed);
         main_camera = Singleton.Instance.CameraManager.GetCameraType(SCameraManager.CAMERATYPE.CHARACTER_CAM).gameObject;
         list_cameras.Add(main_camera);
 

@@ -80,6 +80,8 @@ public class SWaterablePlantBehaviour : MonoBehaviour, SISaveOnlyGUID {
 	private void InitializeMissionInfo()
 	{
 		my_mission_part = new SSideMissionPart(my_mission_type);
+		if (my_mission != null)
+			my_mission.AddMissionPart(my_mission_part, gameObject);
 		
 		IslandGenerator ig = GetComponentInParent<IslandGenerator>();
 		if (ig == null)

@@ -15,8 +15,8 @@ namespace Start
         {
             Kit.Add<SCharacterInstructionSystem>(Kit.Go("CharacterInstructionSystem"));
             Kit.Add<SGhostGenerator>(Kit.Go("GhostGenerator"));
-            // The achievements, which the partner events and the beach bench count into (Steam is
-            // off here, so it only counts).
+            // The achievements, which the partner events and the beach bench count into; the manager
+            // keeps itself across scenes.
             Kit.Add<SAchievementsManager>(Kit.Go("AchievementsManager"));
             foreach (string model in new[] { "male_prefab", "female_prefab", "nonbinary_prefab" })
             {

@@ -38,6 +38,7 @@ namespace UnityEngine
 
         public static Object Load(string _path, Type _type)
         {
+            if (Path.IsPathRooted(_path)) return null;
             string path = Normalize(_path);
             Object found;
             if (cache.TryGetValue((path, _type), out found) && found) return found;

@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class IslandToolTests
+    {
+        // J42: on the island tools' canvas, "Create island" makes a random island (IslandsManager
+        // CreateAll; one island of SIZE 5 here, set as the inspector would: the scene's defaults
+        // make five islands of SIZE 15, too slow for a test). Its data is saved as the editor's
+        // button does (IslandGenerator.SaveIslandButton, BinaryFormatter) in SavedIslands/
+        // island_intro_01.bytes under the data folder; "Regenerate islands" makes the island again
+        // with new random values; "Saved islands" lists the saved islands as buttons (Resources
+        // SavedIslands), and the island_intro_01 button loads that file back into the generator,
+        // which builds the saved terrain again.
+        [Fact]
+        public void TheIslandToolsCreateRegenerateSaveAndLoadAnIsland()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                IslandsManager manager = Singleton.Instance.IslandsManager;
+                manager.number_of_islands = 1;
+                manager.initial_size = 6;
+                Host.LiveObjects().First(g => g.name == "IslandToolsCanvas").SetActive(true);
+
+                run.Type("click CreateIsland", "wait 6");
+                IslandGenerator island = manager.GetMainIsland();
+                int[,,] created = (int[,,])island.BaseTerrain.Clone();
+                Assert.Equal(5, island.SIZE);
+                Assert.True(Tiles(created) > 0);
+
+                Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources", "SavedIslands"));
+                island.SaveIslandButton("island_intro_01");
+                Assert.True(File.Exists(Path.Combine(Application.dataPath, "Resources", "SavedIslands", "island_intro_01.bytes")));
+
+                run.Type("click RegenerateIslands", "wait 3");
+                Assert.True(Tiles(island.BaseTerrain) > 0);
+                Assert.NotEqual(created.Cast<int>(), island.BaseTerrain.Cast<int>());
+
+                // The load frees the manager's islands and builds the saved one in its first
+                // generator (this island, shown again).
+                run.Type("click SavedIslands");
+                Assert.Contains("island_intro_01", run.Screen());
+                run.Type("click ButtonLoadIsland(Clone)", "wait 3");
+                Assert.Same(island, manager.GetMainIsland());
+                Assert.True(island.gameObject.activeSelf);
+                Assert.Equal(created.Cast<int>(), island.BaseTerrain.Cast<int>());
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        static int Tiles(int[,,] _terrain)
+        {
+            return _terrain.Cast<int>().Count(t => t != 0);
+        }
+    }
+}
