@@ -31,7 +31,7 @@ public class SUITutorial : MonoBehaviour
     {
         // Stops a running fade first so two fades never fight over the alpha.
         if (current_routine != null) StopCoroutine(current_routine);
-        // Show fades from 0 to 0.75 over 1 second.
+        // Show fades from 0 to 1 over 0.75 seconds (arguments: time, start alpha, end alpha).
         current_routine = FadeCoroutine(0.75f, 0f, 1f);
         StartCoroutine(current_routine);
     }

@@ -40,9 +40,9 @@ namespace Start
             MissionParts();
             PlatformParts();
             ToolParts();
-            GodModeParts();
             TutorialParts();
             PolaroidParts();
+            TrailerParts();
 
             // The sea (the water plane that the character and floating objects read by name) and
             // the islands' light, which the environment switches on and off.
@@ -73,9 +73,9 @@ namespace Start
         static partial void MissionParts();
         static partial void PlatformParts();
         static partial void ToolParts();
-        static partial void GodModeParts();
         static partial void TutorialParts();
         static partial void PolaroidParts();
+        static partial void TrailerParts();
 
         // ---- managers ----
 

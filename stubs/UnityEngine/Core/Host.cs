@@ -95,6 +95,7 @@ namespace UnityEngine
             Coroutines.Run(Coroutines.Phase.UPDATE);
             StartPass();
             CallAll("LateUpdate");
+            RenderCameras();
             Coroutines.Run(Coroutines.Phase.END_OF_FRAME);
             RunDestroys();
         }
@@ -293,6 +294,25 @@ namespace UnityEngine
                 if (mb.started || !mb.enable_called || mb.destroyed) continue;
                 mb.started = true;
                 MessageTable.Call(mb, "Start", null, false);
+            }
+        }
+
+        // Each enabled camera on an active object renders once a frame: its enabled scripts' OnRenderImage
+        // get a source and a destination of the screen's size (nothing is drawn into them).
+        static void RenderCameras()
+        {
+            foreach (Camera cam in Components<Camera>().ToArray())
+            {
+                if (!cam.enabled) continue;
+                foreach (MonoBehaviour mb in cam.GetComponents<MonoBehaviour>())
+                {
+                    System.Reflection.MethodInfo m = mb.GetType().GetMethod("OnRenderImage",
+                        System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                    if (m == null || !mb.enabled || mb.destroyed) continue;
+                    object[] args = { new RenderTexture(Screen.width, Screen.height, 24), new RenderTexture(Screen.width, Screen.height, 24) };
+                    try { m.Invoke(mb, args); }
+                    catch (System.Reflection.TargetInvocationException e) { ReportException(e.InnerException, mb); }
+                }
             }
         }
 
