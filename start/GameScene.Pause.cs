@@ -42,35 +42,10 @@ namespace Start
             OptionsMenu.MenuButton("ExitToMenu", pause, "Exit to menu", TYPE_SIMPLE_BUTTON.EXIT_MENU);
             OptionsMenu.MenuButton("Quit", pause, "Quit", TYPE_SIMPLE_BUTTON.EXIT_APPLICATION);
 
-            PauseConfirmation();
+            // The confirmation that load, exit and quit ask through, as the main menu holds it.
+            MainMenuScene.Confirmation();
             SpeechBubbles();
             TwitterWindow();
-        }
-
-        static void PauseConfirmation()
-        {
-            GameObject screen = Kit.Go("ConfirmationScreen");
-            Canvas canvas = Kit.Canvas("ConfirmationCanvas", screen.transform, false);
-            Text question = Kit.Text("Question", canvas.transform);
-            SoloButton yes = PauseSolo("Yes", canvas.transform);
-            SoloButton no = PauseSolo("No", canvas.transform);
-            SUIConfirmationScreen confirmation = Kit.Add<SUIConfirmationScreen>(screen,
-                "text_question", question,
-                "affirmative_answer", yes,
-                "text_affirmative", yes.GetComponentInChildren<Text>(true),
-                "negative_answer", no,
-                "text_negative", no.GetComponentInChildren<Text>(true));
-            yes.onClick.AddListener(confirmation.LaunchAffirmativeCallback);
-            no.onClick.AddListener(confirmation.LaunchNegativeCallback);
-        }
-
-        static SoloButton PauseSolo(string _name, Transform _parent)
-        {
-            GameObject go = Kit.UI(_name, _parent);
-            go.AddComponent<Image>();
-            SoloButton button = go.AddComponent<SoloButton>();
-            Kit.Text("Text", go.transform);
-            return button;
         }
 
         /// <summary>The speech bubbles' canvas with one bubble of each colour, which the manager pools.</summary>

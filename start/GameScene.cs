@@ -217,7 +217,7 @@ namespace Start
             GodModeUI();
         }
 
-        static void UIFade()
+        internal static void UIFade()
         {
             // The fade image is the first child of the first child; the canvas group fades.
             GameObject fade = Kit.Go("UIFadeManager");

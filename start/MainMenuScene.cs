@@ -39,7 +39,7 @@ namespace Start
             Kit.Add<SQABranchManager>(Kit.Go("QABranchManager"));
             Kit.Add<EventSystem>(Kit.Go("EventSystem"));
 
-            UIFade();
+            GameScene.UIFade();
             SMainMenuLogoLogic logo = Logo();
             MainMenuScreen();
             Confirmation();
@@ -53,17 +53,6 @@ namespace Start
         }
 
         // ---- screens ----
-
-        static void UIFade()
-        {
-            // The fade image is the first child of the first child; the canvas group fades.
-            GameObject fade = Kit.Go("UIFadeManager");
-            Canvas canvas = Kit.Canvas("FadeCanvas", fade.transform);
-            canvas.gameObject.AddComponent<AlphaTweens>();
-            canvas.GetComponent<CanvasGroup>().alpha = 0f;
-            Kit.Image("FadeImage", canvas.transform);
-            Kit.Add<UIFadeManager>(fade);
-        }
 
         static SMainMenuLogoLogic Logo()
         {
@@ -95,7 +84,7 @@ namespace Start
             button.onClick.AddListener(selector.OnClickSelector);
         }
 
-        static void Confirmation()
+        internal static void Confirmation()
         {
             GameObject screen = Kit.Go("ConfirmationScreen");
             Canvas canvas = Kit.Canvas("ConfirmationCanvas", screen.transform, false);
@@ -320,7 +309,7 @@ namespace Start
             return text;
         }
 
-        static SoloButton Solo(string _name, Transform _parent)
+        internal static SoloButton Solo(string _name, Transform _parent)
         {
             GameObject go = Kit.UI(_name, _parent);
             go.AddComponent<Image>();
