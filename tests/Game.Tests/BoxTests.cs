@@ -37,11 +37,11 @@ namespace Game.Tests
                 Inventory.InventoryManager inventory = Singleton.Instance.InventoryManager;
                 inventory.AddObjectToInventory(((ObjectAsset)Start.Kit.GetField(inventory, "stick_object_asset")).obj);
                 run.Type("wait 0.5", "press Mouse1", "wait 0.5");
-                AimAt(run, box.transform.position + Vector3.up * 0.5f);
+                PullTests.AimAt(run, box.transform.position + Vector3.up * 0.5f);
                 run.Type("release Mouse1", "wait 1");
                 Assert.Equal("ParentObjectAttract", box.transform.parent.name);
                 run.Type("press Mouse1", "wait 0.5");
-                AimAt(run, other.transform.position + new Vector3(1.3f, 0f, 0.4f));
+                PullTests.AimAt(run, other.transform.position + new Vector3(1.3f, 0f, 0.4f));
                 run.Type("release Mouse1", "wait 3");
                 SStickyBox a = box.GetComponent<SStickyBox>();
                 SStickyBox b = other.GetComponent<SStickyBox>();
@@ -297,24 +297,6 @@ namespace Game.Tests
                 }
             }
             return null;
-        }
-
-        /// <summary>Moves the aim cursor over a point as a player does (as in PullTests).</summary>
-        static void AimAt(GameRun _run, Vector3 _point)
-        {
-            SPullManager pull = Singleton.Instance.PullManager;
-            Camera cam = Singleton.Instance.CameraController.GetComponent<Camera>();
-            for (int i = 0; i < 100; i++)
-            {
-                Vector3 p = cam.WorldToScreenPoint(_point);
-                float dx = p.x - pull.RealScreenXPos;
-                float dy = p.y - pull.RealScreenYPos;
-                if (Mathf.Abs(dx) < 10f && Mathf.Abs(dy) < 10f) break;
-                _run.Type("axis KeyboardHorizontalRotate " + Mathf.Clamp(dx / 300f, -1f, 1f).ToString(CultureInfo.InvariantCulture),
-                    "axis KeyboardVerticalRotate " + Mathf.Clamp(dy / 300f, -1f, 1f).ToString(CultureInfo.InvariantCulture),
-                    "wait 0.05");
-            }
-            _run.Type("axis KeyboardHorizontalRotate 0", "axis KeyboardVerticalRotate 0", "wait 0.1");
         }
 
         /// <summary>A sticky box as a level holds it: under the island's custom objects, on the boxes' layer, pivot at its base, with its GUID.</summary>

@@ -137,7 +137,7 @@ namespace Game.Tests
         /// pushes the mouse axes toward it (the cursor's x follows KeyboardHorizontalRotate, its y
         /// KeyboardVerticalRotate).
         /// </summary>
-        static void AimAt(GameRun _run, Vector3 _point)
+        internal static void AimAt(GameRun _run, Vector3 _point)
         {
             SPullManager pull = Singleton.Instance.PullManager;
             Camera cam = Singleton.Instance.CameraController.GetComponent<Camera>();
