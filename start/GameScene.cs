@@ -43,6 +43,8 @@ namespace Start
             TutorialParts();
             PolaroidParts();
             TrailerParts();
+            EndingParts();
+            TwitterParts();
 
             // The sea (the water plane that the character and floating objects read by name) and
             // the islands' light, which the environment switches on and off.
@@ -76,6 +78,8 @@ namespace Start
         static partial void TutorialParts();
         static partial void PolaroidParts();
         static partial void TrailerParts();
+        static partial void EndingParts();
+        static partial void TwitterParts();
 
         // ---- managers ----
 

@@ -129,6 +129,8 @@ namespace Start
             InventoryParts(body);
             PullParts(body);
             StoryParts(body);
+            BoxParts(body);
+            PolaroidParts(body);
 
             return Kit.Add<SCharacterManager>(root,
                 "player_follow", body.transform,
@@ -143,6 +145,8 @@ namespace Start
         static partial void InventoryParts(GameObject _body);
         static partial void PullParts(GameObject _body);
         static partial void StoryParts(GameObject _body);
+        static partial void BoxParts(GameObject _body);
+        static partial void PolaroidParts(GameObject _body);
 
         // The layers of the character's animator controller, by the names the game looks them up
         // with (SAnimatorHashIds maps each name to its index).
