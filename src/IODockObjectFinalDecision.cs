@@ -84,7 +84,7 @@ public class IODockObjectFinalDecision : IODockQuestions {
 		Singleton.Instance.BoatManager.AutoSailState.SetFinalSail (true);
 
         Singleton.Instance.MirrorManager.ActualMirrorPuzzle.StopCameraDockLogic();
-        Singleton.Instance.PlayerStateMachine.ChangeState(SPlayerStateMachine.PLAYERSTATE.ONBOAT);
+        Singleton.Instance.PlayerStateMachine.ChangeState(SPlayerStateMachine.PLAYERSTATE.ONBOAT, true);
         Singleton.Instance.MirrorManager.MirrorCharacter.gameObject.SetActive(false);
 
 

@@ -17,7 +17,7 @@ public class IODockObjectFinalIsland : IODockObject {
         Singleton.Instance.BoatManager.AutoSailState.ModifyTimeAutosail (time_sailing);
 		Singleton.Instance.BoatManager.AutoSailState.IsFinalIslandSail = true;
 
-        Singleton.Instance.PlayerStateMachine.ChangeState(SPlayerStateMachine.PLAYERSTATE.ONBOAT);
+        Singleton.Instance.PlayerStateMachine.ChangeState(SPlayerStateMachine.PLAYERSTATE.ONBOAT, true);
 
 		Singleton.Instance.BoatManager.CheckCharacterMatForBoat();
 		Singleton.Instance.CameraController.AlignCameraBehindInstantly();

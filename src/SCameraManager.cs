@@ -37,6 +37,8 @@ public class SCameraManager : MonoBehaviour
             // below says.
             if (cam.tag == "MainCamera"){
                 char_cam = cam;
+                // On the boat the same camera follows the boat (its controller's BOAT state).
+                boat_cam = cam;
             }
         }
 
@@ -88,8 +90,6 @@ public class SCameraManager : MonoBehaviour
                 break;
 
             case CAMERATYPE.BOAT_CAM:
-                // boat_cam is never assigned in this class, so this leaves current_cam null and
-                // the SetActive call below would throw.
                 current_cam = boat_cam;
                 break;
 

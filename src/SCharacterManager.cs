@@ -480,6 +480,7 @@ public class SCharacterManager : MonoBehaviour
         dic_char_states.Add(SCharacterBaseState.CHARACTER_STATE.FEED, new SCharacterStateFeed(this, character_controller, animator_manager, camera_controller));
         dic_char_states.Add(SCharacterBaseState.CHARACTER_STATE.INTRO, new SCharacterStateIntro(this, character_controller, animator_manager, camera_controller));
         dic_char_states.Add(SCharacterBaseState.CHARACTER_STATE.MIRROR, new SCharacterStateMirror(this, character_controller, animator_manager, camera_controller));
+        dic_char_states.Add(SCharacterBaseState.CHARACTER_STATE.PUSH, new SCharacterStatePush(this, character_controller, animator_manager, camera_controller));
 
         // Only the main character gets the render camera attached to its controller.
         if (is_main_character)

@@ -158,6 +158,7 @@ public class SSailWindBehaviour : MonoBehaviour {
     }
     void GetWindDirection()
     {
+        wind_dir = wind_manager.GetWindDir();
     }
 
     void GetWindDirectionAgainstWind(float _v)

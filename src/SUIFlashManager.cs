@@ -22,8 +22,8 @@ public class SUIFlashManager : MonoBehaviour
     }
     void Start()
     {
-        canvas_go.SetActive(false);
         flash_panel = canvas_go.GetComponentInChildren<AlphaTweens>();
+        canvas_go.SetActive(false);
         flash_panel.GetComponent<CanvasGroup>().alpha = 0.0f;
     }
 

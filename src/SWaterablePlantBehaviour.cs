@@ -73,6 +73,9 @@ public class SWaterablePlantBehaviour : MonoBehaviour, SISaveOnlyGUID {
 
 	void Update () 
 	{
+		// A plant is selected while the player is in watering range; ExitFlower deselects it when the player leaves.
+		if(SelectedPlant == false && TGScriptUtils.DistanceIgnoringYValue(transform.position, player.transform.position) < Singleton.Instance.WateringCanManager.MinDistToWaterPlant)
+			SelectedPlant = true;
 		if(SelectedPlant == true)
 			CheckIfWaterOrDestroyPlant();
 	}
@@ -173,7 +176,7 @@ public class SWaterablePlantBehaviour : MonoBehaviour, SISaveOnlyGUID {
 		   && SelectedPlant == true
 		   && TGScriptUtils.DistanceIgnoringYValue(transform.position, player.transform.position) < Singleton.Instance.WateringCanManager.MinDistToWaterPlant)
 		{
-			Vector3 vToPlant = TGScriptUtils.DirVectorIgnoringYValue(transform.position, player.transform.position).normalized;
+			Vector3 vToPlant = TGScriptUtils.DirVectorIgnoringYValue(player.transform.position, transform.position).normalized;
 			
 			// Dot above 0.2 means the plant lies roughly in front of the player, about 78 degrees
 			// either side of forward.

@@ -1,7 +1,8 @@
 // The boat as its prefab holds it: SBoatManager and SBoatNavigation with the boat's rigidbody, the
 // camera target, the reach sphere, the name text, the wake particles, the sail with its cloth, the
 // wind vane and pennant, the rider (the player at the boat in the three appearances, with its
-// steering animator) and the companion tagged "PimpolloBoat".
+// steering animator) and the companion tagged "PimpolloBoat"; and the lover's boat (SBoatLover), with
+// the same sail, that a mirror stage holds.
 using UnityEngine;
 
 namespace Start
@@ -36,17 +37,7 @@ namespace Start
             GameObject particles = Kit.Go("BoatParticles", root.transform);
             particles.AddComponent<ParticleSystem>();
 
-            // The sail, its cloth and the two bones that fold it.
-            GameObject sail = Kit.Go("Sail", root.transform);
-            GameObject cloth = Kit.Go("SailCloth", sail.transform);
-            Cloth sail_cloth = cloth.AddComponent<Cloth>();
-            GameObject far_bone = Kit.Go("FarSailBone", sail.transform);
-            far_bone.transform.localPosition = new Vector3(0f, 3f, 0f);
-            GameObject close_bone = Kit.Go("CloseSailBone", sail.transform);
-            Kit.Add<SSailWindBehaviour>(sail,
-                "my_cloth", sail_cloth,
-                "far_sail_bone", far_bone,
-                "close_sail_bone", close_bone);
+            GameObject sail = Sail(root.transform);
             GameObject tilt = Kit.Go("BoatTilt", root.transform);
 
             // The boat's vane, which turns to the wind, and its pennant, a cloth that the wind blows.
@@ -79,6 +70,43 @@ namespace Start
             boat.FemaleGo = female;
             boat.NonBinary = nonbinary;
             return boat;
+        }
+
+        /// <summary>
+        /// The sail, its cloth and the two bones that fold it (SSailWindBehaviour).
+        /// </summary>
+        static GameObject Sail(Transform _parent)
+        {
+            GameObject sail = Kit.Go("Sail", _parent);
+            GameObject cloth = Kit.Go("SailCloth", sail.transform);
+            GameObject far_bone = Kit.Go("FarSailBone", sail.transform);
+            far_bone.transform.localPosition = new Vector3(0f, 3f, 0f);
+            GameObject close_bone = Kit.Go("CloseSailBone", sail.transform);
+            Kit.Add<SSailWindBehaviour>(sail,
+                "my_cloth", cloth.AddComponent<Cloth>(),
+                "far_sail_bone", far_bone,
+                "close_sail_bone", close_bone);
+            return sail;
+        }
+
+        /// <summary>
+        /// The lover's boat (SBoatLover), which a mirror stage holds among its children
+        /// (SMirrorPuzzle finds it there): the boat's sail, which copies the player's, the lover in
+        /// the three appearances with the backpack, and the boat's name or its solo sign.
+        /// </summary>
+        public static SBoatLover Lover(Transform _parent)
+        {
+            GameObject root = Kit.Go("BoatLover", _parent);
+            Sail(root.transform);
+            GameObject name_text = Kit.Go("BoatName", root.transform);
+            name_text.AddComponent<TextMesh>();
+            return Kit.Add<SBoatLover>(root,
+                "male", Kit.Go("male", root.transform),
+                "female", Kit.Go("female", root.transform),
+                "nonbinary", Kit.Go("nonbinary", root.transform),
+                "back_pack", Kit.Go("BackPack", root.transform),
+                "boat_name_solo", Kit.Go("BoatNameSolo", root.transform),
+                "boat_name_text", name_text);
         }
     }
 }

@@ -1,7 +1,7 @@
 // The game scene's story parts for the guardians and totems (J26, J27): the conversation panel
 // (SUIConversation) that shows a guardian's or an NPC's lines one by one, the prompts of the
 // "questions" and "talk" objects, the totems' question UI (SQAUIManager) and the love meter
-// (SDecisionManager). The instruction system that turns the player toward whoever talks comes with
+// (SDecisionManager, with its panel SUiLovemeter). The instruction system that turns the player toward whoever talks comes with
 // the ghosts' parts (GameScene.Ghost.cs). Guardians, NPCs and totems are level objects (set up on an
 // island by a test or a level).
 using System.Collections.Generic;
@@ -20,6 +20,35 @@ namespace Start
             QuestionsUI();
             // The love meter (starts at its default 50 and broadcasts once the islands are loaded).
             Kit.Add<SDecisionManager>(Kit.Go("DecisionManager"));
+            LoveMeterUI();
+        }
+
+        /// <summary>
+        /// The love meter's panel (SUiLovemeter): the bar with its mark and value, and its debug
+        /// field with the plus and minus buttons that move the meter by the typed amount (the
+        /// game's only caller of SDecisionManager.ManageDecision).
+        /// </summary>
+        static void LoveMeterUI()
+        {
+            GameObject root = Kit.Go("UILoveMeter");
+            Canvas canvas = Kit.Canvas("LoveMeterCanvas", root.transform);
+            GameObject bar = Kit.UI("LoveMeterBar", canvas.transform);
+            Image mark = Kit.Image("LoveMeterMark", bar.transform);
+            Text value = Kit.Text("LoveMeterValue", bar.transform);
+            GameObject buttons = Kit.UI("LoveMeterButtons", canvas.transform);
+            GameObject field_go = Kit.UI("LoveMeterField", buttons.transform);
+            Kit.Text("LoveMeterFieldText", field_go.transform);
+            InputField field = Kit.Add<InputField>(field_go, "m_TextComponent", field_go.GetComponentInChildren<Text>());
+            Button plus = Kit.Button("LoveMeterPlus", buttons.transform, "+");
+            Button minus = Kit.Button("LoveMeterMinus", buttons.transform, "-");
+            SUiLovemeter meter = Kit.Add<SUiLovemeter>(root,
+                "love_meter_mark", mark,
+                "love_meter_mark_text", value,
+                "panel_bar", bar,
+                "panel_button", buttons);
+            // The buttons' persistent calls hand the field to the meter.
+            plus.onClick.AddListener(() => meter.DecisionManagerDebugPlus(field));
+            minus.onClick.AddListener(() => meter.DecisionManagerDebugMinus(field));
         }
 
         /// <summary>

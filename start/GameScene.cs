@@ -45,6 +45,7 @@ namespace Start
             TrailerParts();
             EndingParts();
             TwitterParts();
+            DebugParts();
 
             // The sea (the water plane that the character and floating objects read by name) and
             // the islands' light, which the environment switches on and off.
@@ -80,6 +81,7 @@ namespace Start
         static partial void TrailerParts();
         static partial void EndingParts();
         static partial void TwitterParts();
+        static partial void DebugParts();
 
         // ---- managers ----
 

@@ -50,15 +50,15 @@ namespace Twitter
 
 	/// <summary>
 	/// Twitter's REST API, each request signed with OAuth 1.0a (HMAC-SHA1, RFC 5849) and sent
-	/// through WWW; every call is a coroutine. The addresses are settings read once from the
-	/// environment: TWITTER_API_URL (default https://api.twitter.com; the authorization page is
+	/// through WWW; every call is a coroutine. The addresses are settings read from the environment
+	/// at each call: TWITTER_API_URL (default https://api.twitter.com; the authorization page is
 	/// under it) and TWITTER_UPLOAD_URL (default TWITTER_API_URL when that is set, else
 	/// https://upload.twitter.com). Failures are logged and reported through the callback.
 	/// </summary>
 	public static class API
 	{
-		private static readonly string api_url = Setting("TWITTER_API_URL", "https://api.twitter.com");
-		private static readonly string upload_url = Setting("TWITTER_UPLOAD_URL", Setting("TWITTER_API_URL", "https://upload.twitter.com"));
+		private static string api_url { get { return Setting("TWITTER_API_URL", "https://api.twitter.com"); } }
+		private static string upload_url { get { return Setting("TWITTER_UPLOAD_URL", Setting("TWITTER_API_URL", "https://upload.twitter.com")); } }
 
 		private static string Setting(string _name, string _default)
 		{

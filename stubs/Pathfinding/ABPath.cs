@@ -1,5 +1,6 @@
 // Stand-in for Pathfinding.ABPath: a path from one point to another. It is the straight line from
-// the walkable node below the start to the one below the end; error when either is not walkable
+// the walkable node below the start to the one below the end, with a point at each node on the way
+// (one a unit, as a grid graph's path lists its nodes); error when either end is not walkable
 // (see AstarPath).
 using UnityEngine;
 
@@ -31,6 +32,11 @@ namespace Pathfinding
             }
             error = false;
             vectorPath.Add(startNode.position);
+            int steps = Mathf.FloorToInt(Vector3.Distance(startNode.position, endNode.position));
+            for (int i = 1; i < steps; i++)
+            {
+                vectorPath.Add(AstarPath.NodeAt(Vector3.Lerp(startNode.position, endNode.position, (float)i / steps)).position);
+            }
             vectorPath.Add(endNode.position);
         }
     }

@@ -4,10 +4,10 @@
 // ground layer (IslandTerrain, Walkable, WalkableCantPlaceObjects); the node lies at the hit point
 // (or at the point itself when unwalkable). All walkable nodes form one area (Area 1), unwalkable
 // ones have Area 0; obstacles standing on the ground are not tested. A path (ABPath, Seeker) is the
-// straight line from the start node to the end node, with error set when either is unwalkable; it
-// is returned to its callback in this component's next Update, as A* returns paths a frame or more
-// later. UpdateGraphs and Scan (for the game's SAstarpathManager after it moves boxes or the graph's
-// bounds) have nothing to redo, since nothing is cached.
+// straight line from the start node to the end node through a node each unit, with error set when
+// either end is unwalkable; it is returned to its callback in this component's next Update, as A*
+// returns paths a frame or more later. UpdateGraphs and Scan (for the game's SAstarpathManager after
+// it moves boxes or the graph's bounds) have nothing to redo, since nothing is cached.
 using System;
 using System.Collections.Generic;
 using Pathfinding;

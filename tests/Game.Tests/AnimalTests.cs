@@ -9,11 +9,11 @@ namespace Game.Tests
     public class AnimalTests
     {
         /// <summary>
-        /// An animal as a level holds one, on the first island: its body (Rigidbody, A* Seeker,
+        /// An animal as a level holds one, on the first island: its body (Rigidbody on a capsule, A* Seeker,
         /// SAIBaseMovement) with the animated mesh, and under it the logic with its detection, its
         /// particles and its GUID. The idle clip's end (an animation event) asks the logic to evaluate.
         /// </summary>
-        static SAIBasicAnimal PlaceAnimal(Vector3 _pos, ObjectAsset _fruit)
+        internal static SAIBasicAnimal PlaceAnimal(Vector3 _pos, ObjectAsset _fruit, string _guid = "animal-guid-1")
         {
             Transform custom = GameObject.Find("island_intro_01").GetComponent<IslandGenerator>().parent_custom_objects.transform;
             SAIBasicAnimal animal = null;
@@ -22,6 +22,10 @@ namespace Game.Tests
                 GameObject root = Kit.Go("Animal", custom);
                 root.transform.position = _pos;
                 root.AddComponent<Rigidbody>();
+                CapsuleCollider body_collider = root.AddComponent<CapsuleCollider>();
+                body_collider.center = new Vector3(0f, 0.5f, 0f);
+                body_collider.radius = 0.3f;
+                body_collider.height = 1f;
                 root.AddComponent<Pathfinding.Seeker>();
                 root.AddComponent<SAIBaseMovement>();
                 GameObject body = Kit.Go("AnimalMesh", root.transform);
@@ -42,7 +46,7 @@ namespace Game.Tests
                     Particle("eat", logic.transform),
                 };
                 Kit.Add<SObjectParticleGroup>(logic, "particle_list", particles);
-                Kit.Add<SGUID>(logic, "UniqueId", "animal-guid-1");
+                Kit.Add<SGUID>(logic, "UniqueId", _guid);
                 SAnimalData data = ScriptableObject.CreateInstance<SAnimalData>();
                 data.probability_patrol_after_idle = 100f;
                 animal = Kit.Add<SAIBasicAnimal>(logic, "animal_data", data);
@@ -57,6 +61,78 @@ namespace Game.Tests
             GameObject go = Kit.Go(_name, _parent);
             go.AddComponent<ParticleSystem>();
             return Kit.Add<SObjectParticleSingle>(go, "name", _name);
+        }
+
+        // J32: a turtle on the island hides in its shell when the player runs by within its range
+        // (3, as a level sets it) and comes out a few seconds after the player has gone.
+        [Fact]
+        public void ATurtleHidesFromARunningPlayerAndComesOutAfter()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                Transform custom = GameObject.Find("island_intro_01").GetComponent<IslandGenerator>().parent_custom_objects.transform;
+                GameObject particles = null;
+                Host.Build(() =>
+                {
+                    GameObject turtle = Kit.Go("Turtle", custom);
+                    turtle.transform.position = player.position + player.forward * 4f;
+                    turtle.AddComponent<Animator>();
+                    Kit.Add<SAIPlayerDetection>(turtle, "range_player", 3f);
+                    particles = Kit.Go("bubbles", turtle.transform);
+                    particles.AddComponent<ParticleSystem>();
+                    Kit.Add<SAIStaticTurtle>(turtle, "animal_data", ScriptableObject.CreateInstance<SAnimalData>());
+                });
+                run.Type("axis KeyboardVerticalMove 1", "wait 1");
+                Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "ETurtleIn");
+                Assert.False(particles.activeSelf);
+                run.Type("wait 1", "axis KeyboardVerticalMove 0", "wait 3.5");
+                Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "ETurtleOut");
+                Assert.True(particles.activeSelf);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J32: an animal on the island, in the guitar's range, gathers round the player on the
+        // GetAroundMe song (Left, Up, Right, Down) while it is played, and dances on the Dancing song
+        // (Right, Right, Left, Left), a while after the music stops too. A chord sounds per bar (2 s)
+        // and the animal joins in within a second of the song's last chord.
+        [Fact]
+        public void AnimalsGatherRoundOnOneSongAndDanceOnAnother()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Inventory.InventoryManager inventory = Singleton.Instance.InventoryManager;
+                inventory.AddObjectToInventory(((ObjectAsset)Kit.GetField(inventory, "guitar_asset")).obj);
+                Transform player = Singleton.Instance.CharacterController.transform;
+                ObjectAsset fruit = ScriptableObject.CreateInstance<ObjectAsset>();
+                fruit.obj = new Inventory.ObjectInventory();
+                fruit.obj.fruit_emoji = "Apple";
+                SAIBasicAnimal animal = PlaceAnimal(player.position - player.forward * 5f, fruit);
+                List<SAiBaseState.AI_STATE> states = new List<SAiBaseState.AI_STATE>();
+                run.Type("wait 0.1");
+                animal.OnChangeState.AddListener(() => states.Add(animal.MyStateEnum));
+
+                run.Type("tap Alpha2", "wait 0.5", "press Mouse1", "wait 0.3",
+                    "axis KeyboardHorizontalMove -1", "wait 0.5",
+                    "axis KeyboardHorizontalMove 0", "axis KeyboardVerticalMove 1", "wait 2",
+                    "axis KeyboardVerticalMove 0", "axis KeyboardHorizontalMove 1", "wait 2",
+                    "axis KeyboardHorizontalMove 0", "axis KeyboardVerticalMove -1", "wait 2",
+                    "axis KeyboardVerticalMove 0", "axis KeyboardHorizontalMove -1", "wait 2");
+                Assert.Equal(SAiBaseState.AI_STATE.GET_AROUND_SONG, animal.MyStateEnum);
+                Assert.True(Singleton.Instance.AnimalGroupManager.positions_around_player.ContainsValue(animal.gameObject));
+                run.Type("axis KeyboardHorizontalMove 0", "release Mouse1", "wait 0.5");
+                Assert.Equal(SAiBaseState.AI_STATE.IDLE, animal.MyStateEnum);
+
+                run.Type("press Mouse1", "wait 0.3", "axis KeyboardHorizontalMove 1", "wait 2.5",
+                    "axis KeyboardHorizontalMove -1", "wait 4.7");
+                Assert.Equal(SAiBaseState.AI_STATE.DANCING_SONG, animal.MyStateEnum);
+                run.Type("axis KeyboardHorizontalMove 0", "release Mouse1", "wait 1");
+                Assert.Equal(SAiBaseState.AI_STATE.DANCING_SONG, animal.MyStateEnum);
+                run.Type("wait 3");
+                Assert.Equal(SAiBaseState.AI_STATE.IDLE, animal.MyStateEnum);
+                Assert.Empty(Host.Exceptions);
+            }
         }
 
         // J32: a wild animal wanders, flees a player who comes at it, comes for its fruit when the

@@ -37,9 +37,9 @@ namespace Game.Tests
         }
 
         // J29: by a reset bench, holding E fills the ring and the player walks to the seat and
-        // sits; the lover's ghost (female, as the new game's question chose) appears at its place; the
-        // bench asks its question, and holding 1 answers "stay seated", which hides it; then
-        // pushing the stick forward stands the player up and the ghost fades.
+        // sits; the lover's ghost (female, as the new game's question chose) appears at its place
+        // and sits too; the bench asks its question, and holding 1 answers "stay seated", which
+        // hides it; then pushing the stick forward stands the player up and the ghost fades.
         [Fact]
         public void ThePlayerSitsAnswersAndStandsUp()
         {
@@ -55,6 +55,7 @@ namespace Game.Tests
                 SGhostCharacter ghost = bench.GetComponentInChildren<SGhostCharacter>();
                 Assert.Equal("Female", ghost.name);
                 Assert.Equal(bench.transform.parent.Find("PosGhost").position, ghost.transform.position);
+                Assert.True(ghost.GhostAnimator.GetBool("SSitReset"));
                 GameObject canvas = GameObject.Find("BenchQuestionCanvas");
                 Assert.Equal("Reset this island?", canvas.GetComponentsInChildren<Text>().First(t => t.name == "QuestionText").text);
 
@@ -63,6 +64,7 @@ namespace Game.Tests
                 run.Type("axis KeyboardVerticalMove 1", "press W", "wait 0.2", "release W", "axis KeyboardVerticalMove 0", "wait 3");
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
                 Assert.True(Vector3.Distance(seat.position + seat.forward / 2f, player.position) < 0.3f);
+                Assert.False(ghost.GetComponentInChildren<ParticleSystem>().isPlaying);
                 Assert.Empty(Host.Exceptions);
             }
         }

@@ -26,6 +26,8 @@ namespace Game.Tests
                 run.Type("axis KeyboardHorizontalMove 1", "wait 0.45", "axis KeyboardHorizontalMove 0", "wait 0.5", "pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 1.5");
                 Assert.Equal(SPlayerStateMachine.PLAYERSTATE.ONBOAT, Singleton.Instance.PlayerStateMachine.PlayerState);
                 Assert.Equal(CAMERA_STATE.BOAT, Singleton.Instance.CameraController.ActualState.MyState);
+                Assert.Same(Singleton.Instance.CameraManager.GetCameraType(SCameraManager.CAMERATYPE.BOAT_CAM), Singleton.Instance.CameraManager.GetCurrentCamera());
+                Assert.Same(boat.GetComponent<SCameraTarget>(), Singleton.Instance.CameraController.ActualTarget);
                 Assert.True(boat.PlayerAtBoat.activeSelf);
                 Assert.False(Singleton.Instance.CharacterController.gameObject.activeSelf);
                 Assert.Equal(SBoatState.BOATSTATE.FIRSTSAIL, boat.Boat_State);
@@ -46,6 +48,82 @@ namespace Game.Tests
                 Assert.False(boat.PlayerAtBoat.activeSelf);
                 Assert.Empty(Host.Exceptions);
             }
+        }
+
+        // J17, free sailing: the game enters SAILING only where an autosail ends (SAutoSail), every
+        // autosail starts at an end-of-archipelago dock, and that trip moors the boat on arrival except
+        // in an archipelago of type SOLO_ISLAND or INQUISITION (SPortalManager). So here the end dock
+        // leads to a solo island's archipelago, where the boat arrives at sea under the pad: the
+        // triggers swing the sail and drive it, the stick turns it, and sailing into the dock puts the
+        // player ashore.
+        [Fact]
+        public void AfterTheAutosailThePadSailsTheBoatFreelyAndDocksIt()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Host.RegisterScene(99, SOLO, SoloArchipelago);
+                Singleton.Instance.IsInMainMenu = false;
+                SceneManager.LoadScene(1);
+                run.Type("wait 3", "tap Return", "wait 9");
+                Start.Kit.Set(GameObject.Find("EndDock").GetComponent<IODockEndOfArchipelago>(), "scene_next_archipelago", Start.GameScene.SceneField(SOLO));
+                SBoatManager boat = Singleton.Instance.BoatManager;
+                SBoatNavigation navigation = boat.GetBoatNavigation();
+
+                run.Type("axis KeyboardVerticalMove 1", "wait 0.6", "axis KeyboardVerticalMove 0", "wait 1.5", "press Alpha1", "wait 1.5", "release Alpha1", "wait 1");
+                Assert.Equal(SBoatState.BOATSTATE.AUTOSAIL, boat.Boat_State);
+                run.Type("wait 22");
+                Assert.True(SceneManager.GetSceneByName(SOLO).isLoaded);
+                Assert.Equal(SBoatState.BOATSTATE.SAILING, boat.Boat_State);
+                Assert.Equal(SPlayerStateMachine.PLAYERSTATE.ONBOAT, Singleton.Instance.PlayerStateMachine.PlayerState);
+                Vector3 at_sea = boat.transform.position;
+
+                // The right trigger swings the sail out toward 100 degrees and drives the boat on.
+                run.Type("pad Controller (Xbox 360 For Windows)", "tap Joystick1Button0", "axis Axis10InvertFalse 1", "wait 1.5");
+                Assert.True(navigation.GetSail.transform.localEulerAngles.y < 150f, "sail at " + navigation.GetSail.transform.localEulerAngles);
+                Assert.True(boat.transform.position.x > at_sea.x + 5f, "boat at " + boat.transform.position);
+                // The stick turns it to starboard and back.
+                run.Type("axis Axis1InvertFalse 1", "wait 1");
+                Assert.True(boat.transform.eulerAngles.y > 95f, "heading " + boat.transform.eulerAngles);
+                run.Type("axis Axis1InvertFalse -1", "wait 1", "axis Axis1InvertFalse 0");
+                Assert.True(boat.transform.eulerAngles.y < 92f, "heading " + boat.transform.eulerAngles);
+                // The left trigger alone swings the sail the other way (toward 260) and sails on.
+                float x = boat.transform.position.x;
+                run.Type("axis Axis10InvertFalse 0", "axis Axis9InvertFalse 1", "wait 1");
+                Assert.True(navigation.GetSail.transform.localEulerAngles.y > 180f, "sail at " + navigation.GetSail.transform.localEulerAngles);
+                Assert.True(boat.transform.position.x > x + 2f, "boat at " + boat.transform.position);
+                Assert.Equal(SBoatState.BOATSTATE.SAILING, boat.Boat_State);
+
+                // Sailing into the dock's trigger docks the boat and puts the player ashore on the pier.
+                run.Type("wait 2", "axis Axis9InvertFalse 0", "wait 1.5");
+                Assert.Equal(SBoatState.BOATSTATE.DOCKED, boat.Boat_State);
+                Assert.Equal(SPlayerStateMachine.PLAYERSTATE.NORMAL, Singleton.Instance.PlayerStateMachine.PlayerState);
+                Assert.Equal(new Vector3(160f, 0f, -6f), boat.transform.position);
+                Assert.True(Vector3.Distance(new Vector3(160f, 1f, -2f), Singleton.Instance.CharacterController.transform.position) < 0.5f, "player at " + Singleton.Instance.CharacterController.transform.position);
+                Assert.False(boat.PlayerAtBoat.activeSelf);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        const string SOLO = "archipelago_solo";
+
+        /// <summary>
+        /// The solo island's archipelago as a level would hold it: its start point and a dock ahead of
+        /// where the boat arrives. On board no input calls the world interaction, so the dock's boat
+        /// trigger (SBasicTriggerBoat, its event wired to the dock's InteractWithBoat as a scene wires
+        /// it) is what docks the boat.
+        /// </summary>
+        static void SoloArchipelago()
+        {
+            GameObject root = Start.Kit.Go(SOLO);
+            IODockObject dock = Start.ArchipelagoScene.Dock<IODockObject>("Dock", root.transform, new Vector3(160f, 1f, -2f), new Vector3(160f, 0f, -6f), 10f);
+            dock.gameObject.AddComponent<SBasicTriggerBoat>().OnTriggerEnterEvent.AddListener(dock.InteractWithBoat);
+            GameObject start = Start.Kit.Go("InitialPosArchipelago", root.transform);
+            start.transform.position = new Vector3(160f, 3f, -2f);
+            Start.Kit.Add<SArchipelago>(root,
+                "type_archipelago", TYPE_ARCHIPELAGO.SOLO_ISLAND,
+                "initial_pos_archipelago", start.transform,
+                "initial_pos_archipelago_boat", start.transform,
+                "archipelago_data", new SArchipelagoData());
         }
     }
 }

@@ -72,7 +72,7 @@ namespace Game.Tests
 
         // A wind box blows up its column: a box set on it is lifted to the column's hover height
         // (half its six levels above the wind box) and held there; out of the column it is let go;
-        // the player on the wind box is lifted likewise.
+        // the player on the wind box is lifted likewise and let go at the column's edge.
         [Fact]
         public void AWindColumnLiftsABoxToItsHeight()
         {
@@ -136,14 +136,21 @@ namespace Game.Tests
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.PARACHUTE, Singleton.Instance.CharacterManager.ActualState.MyState);
                 Assert.True(player.AffectedByWindBox);
                 Assert.Equal(23f, player.transform.position.y, 1);
+                // Steered left past the column's edge, the player is let go and glides down to the
+                // ground beside it.
+                run.Type("axis KeyboardHorizontalMove -1", "wait 1", "axis KeyboardHorizontalMove 0", "wait 2");
+                Assert.False(player.AffectedByWindBox);
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.ActualState.MyState);
+                Assert.True(player.transform.position.x < 1.4f, "at " + player.transform.position);
+                Assert.Equal(20f, player.transform.position.y, 1);
                 Assert.Empty(Host.Exceptions);
             }
         }
 
         // A magnetic box and an iron box that a level holds in each other's reach: the iron and the
-        // magnet's pole draw together until their faces meet. (Being held, PLACE_STATE.OTHER_MAGNET,
-        // is not reached here: the physics stand-in leaves a 0.03 gap at contact, over the 0.025
-        // at which the game sticks the boxes.)
+        // magnet's pole draw together until their faces meet, and there they hold (PLACE_STATE
+        // OTHER_MAGNET, kinematic, the magnet sound). Pulled away with the staff, the magnet lets
+        // the iron box go: it is free again (NONE), under gravity, where it was held.
         [Fact]
         public void AnIronBoxIsDrawnToAMagnetAndHeld()
         {
@@ -162,14 +169,28 @@ namespace Game.Tests
                 run.Type("wait 3", "tap Return", "wait 7");
                 run.Type("wait 3");
                 // Drawn across the 0.8 gap, face to face (both move: an iron face draws either pole).
-                float apart = Vector3.Distance(magnet.transform.position, iron.transform.position);
-                Assert.True(apart > 0.99f && apart < 1.05f, "apart " + apart);
-                Assert.Equal(magnet.transform.position.y, iron.transform.position.y, 2);
+                Vector3 held = iron.transform.position;
+                Assert.Equal(1f, Vector3.Distance(magnet.transform.position, held), 2);
+                Assert.Equal(magnet.transform.position.y, held.y, 2);
+                Assert.Equal(SMagneticBox.PLACE_STATE.OTHER_MAGNET, iron.ActualPlaceState);
+                Assert.True(iron.MyRigidbody.isKinematic);
+                Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "EBoxMagnet");
+
+                Inventory.InventoryManager inventory = Singleton.Instance.InventoryManager;
+                inventory.AddObjectToInventory(((ObjectAsset)Start.Kit.GetField(inventory, "stick_object_asset")).obj);
+                run.Type("wait 0.5", "press Mouse1", "wait 0.5");
+                PullTests.AimAt(run, magnet.transform.position + Vector3.up * 0.5f);
+                run.Type("release Mouse1", "wait 1.5");
+                Assert.Equal("ParentObjectAttract", magnet.transform.parent.name);
+                Assert.Equal(SMagneticBox.PLACE_STATE.NONE, iron.ActualPlaceState);
+                Assert.False(iron.MyRigidbody.isKinematic);
+                Assert.True(iron.MyRigidbody.useGravity);
+                Near(held, iron.transform.position);
                 Assert.Empty(Host.Exceptions);
             }
         }
 
-        /// <summary>A magnetic box as a level holds it: its logic cube (a unit mesh, its faces the poles) half a unit up, and its reach, a trigger sphere.</summary>
+        /// <summary>A magnetic box as a level holds it: its logic cube (a unit mesh, its faces the poles) half a unit up, its reach, a trigger sphere (on the triggers' layer, out of the aim's way), and its sparks (tagged MagnetParticle).</summary>
         static T Magnet<T>(IslandGenerator _island, Vector3 _at, string _name) where T : SMagneticBox
         {
             GameObject go = new GameObject(_name);
@@ -185,12 +206,17 @@ namespace Game.Tests
             filter.sharedMesh = UnitCube();
             cube.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
             GameObject reach = new GameObject("magnet_trigger");
+            reach.layer = LayerMask.NameToLayer("TriggerCollider");
             reach.transform.SetParent(go.transform, false);
             reach.transform.localPosition = new Vector3(0f, 0.5f, 0f);
             SphereCollider sphere = reach.AddComponent<SphereCollider>();
             sphere.isTrigger = true;
             sphere.radius = 2f;
             reach.AddComponent<SMagnetTrigger>();
+            GameObject sparks = new GameObject("magnet_particles");
+            sparks.tag = "MagnetParticle";
+            sparks.transform.SetParent(go.transform, false);
+            sparks.AddComponent<ParticleSystem>();
             return Start.Kit.Add<T>(go, "root_transform", go.transform, "mesh_cube_logic", filter, "my_magnetic_pole", MAGNETIC_POLE.NORTH);
         }
 
@@ -284,7 +310,7 @@ namespace Game.Tests
         }
 
         /// <summary>Runs frames until the archipelago's island exists and returns it, its islands not all loaded yet.</summary>
-        static IslandGenerator WhileIslandsLoad()
+        internal static IslandGenerator WhileIslandsLoad()
         {
             for (int i = 0; i < 600; i++)
             {
@@ -300,7 +326,7 @@ namespace Game.Tests
         }
 
         /// <summary>A sticky box as a level holds it: under the island's custom objects, on the boxes' layer, pivot at its base, with its GUID.</summary>
-        static GameObject Box(IslandGenerator _island, Vector3 _at, string _name, string _guid)
+        internal static GameObject Box(IslandGenerator _island, Vector3 _at, string _name, string _guid)
         {
             GameObject box = null;
             Host.Build(() =>

@@ -1,4 +1,5 @@
 using System.Linq;
+using Start;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -8,23 +9,214 @@ namespace Game.Tests
 {
     public class EndingTests
     {
-        // J30 (the credits): the final decision starts the in-game credits; each category of the
-        // "credits" texts fades in with its names, one after the other; then the roll-up fades in,
-        // rises to its end and the main menu loads. (The roll takes 250 s in the game; the test
-        // shortens it to 4 s.)
+        /// <summary>
+        /// The mirror stage on the first island, as the last archipelago's level holds it, around
+        /// the player (P, facing F, right R): the start trigger about the player; the player's start
+        /// point at P and the twin's at P + 3R, mirrored across the axis at P + 1.5R that runs along
+        /// F; the end trigger across the axis 5 m ahead; the barrier on the axis; the dock with the
+        /// final decision 4 m behind, its boat place heading out to sea; the lover's boat (off until
+        /// the stage starts); the final island scene to load at the end.
+        /// </summary>
+        static SMirrorPuzzle MirrorStage()
+        {
+            IslandGenerator island = Singleton.Instance.IslandsManager.IslandsCreated.First();
+            Transform player = Singleton.Instance.CharacterController.transform;
+            Vector3 p = player.position;
+            Quaternion facing = Quaternion.LookRotation(player.forward);
+            SMirrorPuzzle stage = null;
+            Host.Build(() =>
+            {
+                GameObject root = Kit.Go("MirrorPuzzle", island.parent_custom_objects.transform);
+                root.transform.position = p;
+                GameObject start = Kit.Go("StartTrigger", root.transform);
+                BoxCollider area = start.AddComponent<BoxCollider>();
+                area.isTrigger = true;
+                area.size = new Vector3(2f, 3f, 2f);
+                start.AddComponent<SBasicTrigger>();
+                start.AddComponent<SMirrorStartTrigger>();
+                Transform pos_start = Kit.Go("PosCharacterStart", root.transform).transform;
+                pos_start.SetPositionAndRotation(p, facing);
+                Transform pos_mirror = Kit.Go("PosCharacterMirrorStart", root.transform).transform;
+                pos_mirror.SetPositionAndRotation(p + player.right * 3f, facing);
+                Transform axis = Kit.Go("MirrorAxis", root.transform).transform;
+                axis.SetPositionAndRotation(p + player.right * 1.5f, facing);
+                GameObject end = Kit.Go("EndTrigger", root.transform);
+                end.transform.SetPositionAndRotation(axis.position + player.forward * 5f, facing);
+                BoxCollider end_area = end.AddComponent<BoxCollider>();
+                end_area.isTrigger = true;
+                end_area.size = new Vector3(5f, 3f, 2f);
+                end.AddComponent<SBasicTriggerMirror>();
+                end.AddComponent<SMirrorEndTrigger>();
+                GameObject barrier = Kit.Go("Barrier", root.transform);
+                barrier.transform.position = axis.position;
+                barrier.AddComponent<Animator>();
+                Vector3 dock = p - player.forward * 4f + Vector3.down;
+                IODockObjectFinalDecision final_dock = ArchipelagoScene.Dock<IODockObjectFinalDecision>("FinalDock", root.transform, dock, new Vector3(dock.x, 0f, dock.z) - player.forward * 2f, 3f);
+                final_dock.list_dock_places[0].transform.rotation = Quaternion.LookRotation(-player.forward);
+                LoverBoat(root.transform);
+                SBasicObjectData data = new SBasicObjectData();
+                data.is_blocked_data.is_blocked = true;
+                stage = Kit.Add<SMirrorPuzzle>(root,
+                    "pos_character_start", pos_start,
+                    "pos_character_mirror_start", pos_mirror,
+                    "mirror_cam_reference", axis,
+                    "scene_field", GameScene.SceneField("island_final"),
+                    "barrier_go", barrier,
+                    "data_mirror", data);
+            });
+            return stage;
+        }
+
+        /// <summary>The lover's boat: its sail (with the wind's behaviour), the three riders, backpack and name.</summary>
+        static void LoverBoat(Transform _parent)
+        {
+            GameObject boat = Kit.Go("LoverBoat", _parent);
+            GameObject sail = Kit.Go("Sail", boat.transform);
+            Kit.Add<SSailWindBehaviour>(sail,
+                "my_cloth", Kit.Go("SailCloth", sail.transform).AddComponent<Cloth>(),
+                "far_sail_bone", Kit.Go("FarSailBone", sail.transform),
+                "close_sail_bone", Kit.Go("CloseSailBone", sail.transform));
+            Kit.Add<SBoatLover>(boat,
+                "male", Kit.Go("male", boat.transform),
+                "female", Kit.Go("female", boat.transform),
+                "nonbinary", Kit.Go("nonbinary", boat.transform),
+                "back_pack", Kit.Go("backpack", boat.transform),
+                "boat_name_text", Kit.Go("BoatName", boat.transform));
+        }
+
+        /// <summary>The final bench at the player's right hand, in the stage: its seat, the sit point and the camera's shot.</summary>
+        static SIOFinalBench FinalBench(SMirrorPuzzle _stage)
+        {
+            Transform player = Singleton.Instance.CharacterController.transform;
+            SIOFinalBench bench = null;
+            Host.Build(() =>
+            {
+                GameObject root = Kit.Go("FinalBench", _stage.transform);
+                root.transform.SetPositionAndRotation(player.position + player.right * 0.5f, player.rotation);
+                GameObject seat = Kit.Go("reset_bench_01", root.transform);
+                seat.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                Kit.Go("AnimInitTrans", root.transform).transform.localPosition = new Vector3(0f, 0f, 0.5f);
+                Transform shot = Kit.Go("CameraShot", root.transform).transform;
+                shot.localPosition = new Vector3(0f, 2f, 5f);
+                bench = Kit.Add<SIOFinalBench>(seat, "transform_pos_camera", shot);
+            });
+            return bench;
+        }
+
+        // J30 (the mirror stage and the final bench): stepping into the stage flashes white and
+        // brings the lover's twin (female, as chosen) to its start point across the mirror's axis;
+        // walking, the twin copies the player mirrored. At the final bench the player sits, the
+        // twin sits on the mirrored seat, and the final question shows; yes (hold 1) fades the
+        // barrier and the twin comes closer; at the end of the sequence the screen fades to black,
+        // the twin is gone and the final island replaces the archipelago (an empty scene stands for
+        // that level here).
         [Fact]
-        public void TheCreditsRollAndReturnToTheMainMenu()
+        public void TheFinalBenchsYesPlaysTheMirrorSequenceToTheFinalIsland()
+        {
+            Host.RegisterScene(90, "island_final", () => { });
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Kit.SetField(Singleton.Instance.CharacterSelection, "loved_one_gender", SCharacterSelection.GENDER.FEMALE);
+                SMirrorPuzzle stage = MirrorStage();
+                run.Type("wait 1.5");
+                SCharacterManager twin = Singleton.Instance.MirrorManager.MirrorCharacter;
+                Assert.Equal(1f, GameObject.Find("FlashPanel").GetComponent<CanvasGroup>().alpha);
+                Assert.True(twin.FemaleGO.activeSelf);
+                run.Type("wait 4");
+                Transform player = Singleton.Instance.CharacterController.transform;
+                Assert.Equal(stage.PosCharacterMirrorStart.position, twin.CharacterController.transform.position);
+                run.Type("axis KeyboardVerticalMove -1", "wait 0.5", "axis KeyboardVerticalMove 0", "wait 0.5");
+                Assert.True(player.position.z < -1f);
+                Assert.True(Vector3.Distance(Mirrored(player.position), twin.CharacterController.transform.position) < 0.01f);
+
+                SIOFinalBench bench = FinalBench(stage);
+                run.Type("wait 0.5", "press E", "wait 1", "release E", "wait 5.5");
+                Transform seat = bench.transform.parent.Find("AnimInitTrans");
+                Assert.True(Vector3.Distance(seat.position, player.position) < 0.1f);
+                Assert.True(Vector3.Distance(Mirrored(seat.position), twin.CharacterController.transform.position) < 0.1f);
+                GameObject canvas = GameObject.Find("UIFinalDecisionBenchCanvas");
+                Assert.Equal("Stay here, together?", canvas.GetComponentsInChildren<Text>().First(t => t.name == "QuestionText").text);
+
+                run.Type("press Alpha1", "wait 1", "release Alpha1", "wait 4");
+                Assert.False(canvas.activeInHierarchy);
+                Assert.True(stage.transform.Find("Barrier").GetComponent<Animator>().GetBool("Fade"));
+                Assert.True(twin.CharacterController.GetComponent<Animator>().GetBool("MirrorGettingCloser"));
+                Assert.True(Singleton.Instance.PortalManager.IsLoadingLastIsland);
+                run.Type("wait 15");
+                Assert.True(twin == null);
+                Assert.Equal(1f, GameObject.Find("FadeCanvas").GetComponent<CanvasGroup>().alpha);
+                Assert.True(SceneManager.GetSceneByName("island_final").isLoaded);
+                Assert.False(SceneManager.GetSceneByName("archipelago_intro").isLoaded);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J30, the final bench's no and the stage's end: the twin, sat on the mirrored seat (its own
+        // sit flag set), stands up with the player and its own sit flag is cleared (SIOFinalBench
+        // cleared the player's flag on the twin, leaving the twin seated); both walk on, the twin
+        // copying again, and once both are in the end the stage completes: the final island loads.
+        [Fact]
+        public void TheFinalBenchsNoStandsTheTwinUpAndBothReachTheEnd()
+        {
+            Host.RegisterScene(90, "island_final", () => { });
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                SMirrorPuzzle stage = MirrorStage();
+                run.Type("wait 5.5");
+                SCharacterManager twin = Singleton.Instance.MirrorManager.MirrorCharacter;
+                Animator twin_animator = twin.CharacterController.GetComponent<Animator>();
+                FinalBench(stage);
+                run.Type("wait 0.5", "press E", "wait 1", "release E", "wait 5.5");
+                Assert.True(twin_animator.GetBool("SitDownMirrored"));
+                run.Type("press Alpha2", "wait 1", "release Alpha2", "wait 4");
+                Assert.False(twin_animator.GetBool("SitDownMirrored"));
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Transform player = Singleton.Instance.CharacterController.transform;
+                run.Type("axis KeyboardVerticalMove 1", "wait 0.5");
+                Assert.True(Vector3.Distance(Mirrored(player.position), twin.CharacterController.transform.position) < 0.01f);
+                run.Type("wait 0.5", "axis KeyboardVerticalMove 0", "wait 6");
+                Assert.True(twin == null);
+                Assert.True(SceneManager.GetSceneByName("island_final").isLoaded);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        /// <summary>Where the twin stands for a point: its mirror across the stage's axis, at the point's height.</summary>
+        static Vector3 Mirrored(Vector3 _point)
+        {
+            Vector3 mirrored = Singleton.Instance.MirrorManager.TransformPointToMirroredPoint(_point);
+            mirrored.y = _point.y;
+            return mirrored;
+        }
+
+        // J30 (the final decision and the credits): in the stage, by the dock, the final question
+        // shows; yes (hold 1) takes the player onto the boat, which sails away out to sea, and the
+        // twin is hidden; then the credits start: each category of the "credits" texts fades in
+        // with its names, one after the other; then the roll-up fades in, rises to its end and the
+        // main menu loads. (The roll takes 250 s in the game; the test shortens it to 4 s.)
+        [Fact]
+        public void TheDocksDecisionSailsAwayIntoTheCreditsAndTheMainMenu()
         {
             using (GameRun run = InteractionTests.EnterGame())
             {
-                Start.Kit.SetField(Singleton.Instance.CreditsManager, "credits_time", 4f);
-                Singleton.Instance.CreditsManager.StartInGameCredits(true);
-                run.Type("wait 2.5");
+                Kit.SetField(Singleton.Instance.CreditsManager, "credits_time", 4f);
+                MirrorStage();
+                run.Type("wait 5.5", "axis KeyboardVerticalMove -1", "wait 1", "axis KeyboardVerticalMove 0", "wait 1.5");
+                SCharacterManager twin = Singleton.Instance.MirrorManager.MirrorCharacter;
+                GameObject canvas = GameObject.Find("UIFinalDecisionBoatCanvas");
+                Assert.Equal("Sail away?", canvas.GetComponentsInChildren<Text>().First(t => t.name == "QuestionText").text);
+                Vector3 dock = Singleton.Instance.BoatManager.transform.position;
+
+                run.Type("press Alpha1", "wait 1", "release Alpha1", "wait 5.5");
+                Assert.Equal(SPlayerStateMachine.PLAYERSTATE.ONBOAT, Singleton.Instance.PlayerStateMachine.PlayerState);
+                Assert.Same(Singleton.Instance.BoatManager.AutoSailState, Singleton.Instance.BoatManager.GetBoatState());
+                Assert.False(twin.gameObject.activeSelf);
                 Transform panel = GameObject.Find("InGameCreditsPanel").transform;
                 Assert.Equal(new[] { "A game by", "The studio" }, panel.GetComponentsInChildren<Text>().Select(t => t.text));
                 Assert.Equal(1f, panel.GetComponent<CanvasGroup>().alpha);
                 run.Type("wait 8");
                 Assert.Equal(new[] { "Thanks to", "Our families", "You, for playing" }, panel.GetComponentsInChildren<Text>().Select(t => t.text));
+                Assert.True(Vector3.Distance(dock, Singleton.Instance.BoatManager.transform.position) > 50f);
                 run.Type("wait 8");
                 Assert.Equal(1f, GameObject.Find("RollUpCreditsBackground").GetComponent<CanvasGroup>().alpha);
                 Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);

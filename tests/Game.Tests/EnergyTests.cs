@@ -200,6 +200,222 @@ namespace Game.Tests
             }
         }
 
+        // J22: on the island the player lands on, a water source pours into a dividing box, which
+        // splits the water 45 degrees to each side: one half reaches a receiver whose mechanism raises
+        // an islet (SPuzzleEmerge, 2 s); the other reaches a 45-degree box turned along it, which
+        // sends the water on climbing at 45 degrees to a receiver above, whose mechanism turns a gate
+        // 45 degrees (SPuzzleRotatev2, speed 100: 1 s).
+        [Fact]
+        public void ADividingBoxSplitsTheWaterAndA45DegreeBoxLiftsItToItsReceivers()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Singleton.Instance.IsInMainMenu = false;
+                SceneManager.LoadScene(1);
+                run.Type("wait 3");
+                Transform parent = Singleton.Instance.IslandsManager.IslandsCreated.Single().parent_custom_objects.transform;
+                SRayEmitterObject[] split = null;
+                SRayEmitterObject lifted = null;
+                SEnergyReceiverComponent islet_energy = null, gate_energy = null;
+                GameObject islet = null, gate = null;
+                Host.Build(() =>
+                {
+                    GameObject source = Kit.Go("water_source", parent);
+                    source.transform.position = new Vector3(-5f, 20.5f, 2.5f);
+                    Kit.Add<SBoxRayEmitter>(source);
+                    WaterRay(source.transform, Quaternion.Euler(0f, 90f, 0f));   // pours along +x
+                });
+                run.Type("tap Return", "wait 7");
+                Host.Build(() =>
+                {
+                    GameObject divide = WaterBox<SBoxRayReceiverDivide>("water_box_divide", parent, new Vector3(-3f, 20f, 2.5f), 90f, false, 2);
+                    split = divide.GetComponentsInChildren<SRayEmitterObject>();
+                    GameObject box45 = WaterBox<SBoxRayReceiver45>("water_box_45", parent, new Vector3(-1.5f, 20f, 4f), 45f, true, 1);
+                    lifted = box45.GetComponentInChildren<SRayEmitterObject>();
+                    islet = Kit.Go("islet");
+                    islet.transform.position = new Vector3(-10f, -5f, 10f);
+                    islet_energy = Receiver(parent, new Vector3(-1.5f, 20.5f, 1f));
+                    Kit.Add<SPuzzleEmerge>(islet_energy.gameObject, "object_affected", islet, "pos_to_move", Vector3.zero);
+                    gate = Kit.Go("gate");
+                    gate.transform.position = new Vector3(5f, 30f, 10f);
+                    gate_energy = Receiver(parent, new Vector3(0.5f, 23.828f, 6f));
+                    Kit.Add<SPuzzleRotatev2>(gate_energy.gameObject, "object_affected", gate, "speed", 100f);
+                });
+                run.Type("wait 1");
+                Assert.Equal(Mathf.Sqrt(2f), split[1].RayLength, 3);            // to the islet's receiver
+                Assert.Equal(4f, lifted.RayLength, 2);                                    // up to the gate's receiver
+                Assert.True(islet_energy.HasEnergy);
+                Assert.True(gate_energy.HasEnergy);
+                run.Type("wait 2");
+                Assert.Equal(new Vector3(-10f, 0f, 10f), islet.transform.position);
+                Assert.Equal(45f, Quaternion.Angle(Quaternion.identity, gate.transform.rotation), 1);
+                Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "EIslandEmerge");
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J22: the emerge statue by a powered totem: once the totem's question is answered, its
+        // after-talk walks the player to the statue's rudder, where player and lover's ghost turn it;
+        // the statue's camera sequence (SCameraTemplePuzzleBehaviour) then launches its mechanism, and
+        // an islet rises from the sea; at the sequence's end the player is free again.
+        [Fact]
+        public void TheEmergeStatueRaisesItsIsletOnceTheTotemIsAnswered()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                Transform custom = Singleton.Instance.IslandsManager.IslandsCreated.Single().parent_custom_objects.transform;
+                SEnergyReceiverComponent energy = null;
+                GameObject islet = null;
+                Host.Build(() =>
+                {
+                    GameObject group = Kit.Go("Totem1", custom);
+                    GameObject rudder = Kit.Go("totem_rudder_colliders", group.transform);
+                    rudder.AddComponent<BoxCollider>().isTrigger = true;
+                    rudder.AddComponent<BoxCollider>().isTrigger = true;
+                    GameObject spot = Kit.Go("TotemSpot", group.transform);
+                    Kit.Go("QASpotHandler", spot.transform).AddComponent<SQASpotHandler>();
+                    GameObject go = Kit.Go("Totem", spot.transform);
+                    go.transform.position = player.position + player.right * 0.5f;
+                    go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    GameObject mouth = Kit.Go("Mouth", go.transform);
+                    mouth.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+                    energy = Kit.Add<SEnergyReceiverComponent>(Kit.Go("Energy", go.transform),
+                        "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
+                    SIOTotem totem = Kit.Add<SIOTotem>(go, "id_question", 1, "energy_component", energy, "totem_mouth", mouth);
+
+                    GameObject statue = Kit.Go("islandmech_emerge_handler", group.transform);
+                    statue.transform.position = player.position + player.forward * 3f;
+                    statue.AddComponent<Animator>();
+                    statue.AddComponent<STotemAnimationManager>();
+                    Kit.Go("rudder", statue.transform).AddComponent<SRotateAroundAxis>();
+                    GameObject left = Kit.Go("CharLeft", statue.transform);
+                    left.transform.localPosition = new Vector3(1.5f, 0f, 0f);
+                    GameObject right = Kit.Go("CharRight", statue.transform);
+                    right.transform.localPosition = new Vector3(-1.5f, 0f, 0f);
+                    GameObject launcher = Kit.Go("launcher", statue.transform);
+                    launcher.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    // The island's energy network powers the statue as it powers the totem.
+                    Kit.Add<SEnergyReceiverComponent>(launcher, "has_energy", true,
+                        "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
+                    islet = Kit.Go("islet");
+                    islet.transform.position = new Vector3(10f, -5f, 10f);
+                    Kit.Add<SPuzzleEmerge>(launcher, "object_affected", islet, "pos_to_move", Vector3.zero);
+                    launcher.AddComponent<SCameraTemplePuzzleBehaviour>();
+                    IOEmergeMechanicLauncher emerge = Kit.Add<IOEmergeMechanicLauncher>(launcher,
+                        "character_transform_left", left.transform, "character_transform_right", right.transform);
+                    totem.OnStartConversation.AddListener(emerge.CreateGhost);   // the ghost shows by the rudder
+                });
+                Host.Frame();
+                energy.ModifyEnergy(true);
+                run.Type("wait 0.5", "press E", "wait 1", "release E", "wait 3.5", "press Alpha2", "wait 1.2", "release Alpha2", "wait 5");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.EMERGE, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.Equal(-5f, islet.transform.position.y);
+                run.Type("wait 7");
+                Assert.Equal(new Vector3(10f, 0f, 10f), islet.transform.position);
+                Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "EIslandEmerge");
+                run.Type("wait 11");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J22: a push block: the player interacts with its launcher, walks to the nearer handle (each
+        // faces round the block, 1 from its middle) and pushes; the stick held across the block turns
+        // it (SpuzzleRotateAdvanced, speed 30: full input 10 degrees a second) and carries the player
+        // round with it, playing the push. Cancel (Q) leaves the push: the player is free again and the
+        // block stops.
+        [Fact]
+        public void APushBlockTurnsWhileThePlayerPushesItAndCancelLetsGo()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                Vector3 forward = player.forward;
+                Vector3 right = player.right;
+                GameObject block = null;
+                Host.Build(() =>
+                {
+                    block = Kit.Go("push_block");
+                    block.transform.position = player.position + forward * 1.5f;
+                    GameObject left = Kit.Go("CharLeft", block.transform);
+                    left.transform.position = player.position + forward * 0.5f;
+                    left.transform.rotation = Quaternion.LookRotation(right);
+                    GameObject other = Kit.Go("CharRight", block.transform);
+                    other.transform.position = player.position + forward * 2.5f;
+                    other.transform.rotation = Quaternion.LookRotation(-right);
+                    GameObject launcher = Kit.Go("launcher", block.transform);
+                    launcher.transform.position = player.position + forward * 0.6f;
+                    launcher.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    Kit.Add<SEnergyReceiverComponent>(launcher, "has_energy", true,
+                        "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
+                    Kit.Add<SpuzzleRotateAdvanced>(launcher, "object_affected", block, "speed", 30f);
+                    Kit.Add<IOBlockerMechanicLauncher>(launcher,
+                        "character_transform_left", left.transform, "character_transform_right", other.transform);
+                });
+                run.Type("wait 0.5", "press E", "wait 1", "release E", "wait 1");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.PUSH, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.Equal("CharLeft", player.parent.name);
+
+                Vector3 start = player.position;
+                run.Type("axis KeyboardHorizontalMove 1", "wait 3");
+                float turned = Quaternion.Angle(Quaternion.identity, block.transform.rotation);
+                Assert.InRange(turned, 25f, 31f);
+                Assert.True(player.GetComponent<Animator>().GetBool("Push"));
+                Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "ETotemLook");
+                Assert.Equal(2f * Mathf.Sin(turned / 2f * Mathf.Deg2Rad), Vector3.Dot(player.position - start, right), 1);
+
+                run.Type("axis KeyboardHorizontalMove 0", "tap Q", "wait 0.5");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.Equal("Player", player.parent.name);
+                Assert.False(player.GetComponent<Animator>().GetBool("Push"));
+                Vector3 released = player.position;
+                run.Type("axis KeyboardHorizontalMove -1", "wait 0.5", "axis KeyboardHorizontalMove 0");
+                Assert.True(Vector3.Dot(player.position - released, right) < -0.5f);   // walks off freely
+                Assert.Equal(turned, Quaternion.Angle(Quaternion.identity, block.transform.rotation), 0);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // A water box as the islands hold one: the box (its collider on the boxes' own layer) and its
+        // inlet, a receiver of the given kind with its water rays.
+        static GameObject WaterBox<T>(string _name, Transform _parent, Vector3 _at, float _yaw, bool _is_45, int _rays) where T : SRayReceiverObject
+        {
+            GameObject box = Kit.Go(_name, _parent);
+            box.layer = LayerMask.NameToLayer("WalkableCantPlaceObjects");
+            box.transform.position = _at;
+            box.transform.rotation = Quaternion.Euler(0f, _yaw, 0f);
+            box.AddComponent<MeshFilter>();
+            box.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+            box.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
+            box.AddComponent<Rigidbody>();
+            Kit.Add<SBoxRayReceiver>(box, "root_transform", box.transform, "is_45", _is_45);
+            GameObject inlet = Kit.Go("receiver", box.transform);
+            inlet.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+            inlet.AddComponent<BoxCollider>();
+            Kit.Add<T>(inlet);
+            for (int i = 0; i < _rays; i++)
+            {
+                WaterRay(inlet.transform, Quaternion.identity);
+            }
+            return box;
+        }
+
+        // A final receiver whose energy launches its mechanisms at once.
+        static SEnergyReceiverComponent Receiver(Transform _parent, Vector3 _at)
+        {
+            GameObject end = Kit.Go("final_receiver", _parent);
+            end.transform.position = _at;
+            end.AddComponent<BoxCollider>();
+            SFinalReceiver final = Kit.Add<SFinalReceiver>(end);
+            SEnergyReceiverComponent energy = Kit.Add<SEnergyReceiverComponent>(end, "type_energy_affected", TYPE_ENERGY.RAY,
+                "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
+            final.OnReceivedLaserEvent.AddListener(energy.ForceEnergyReceived);
+            final.OnLostLaserEvent.AddListener(energy.ForceEnergyLost);
+            Kit.Add<IOBasicMechanicLauncher>(end, "launch_automatic", true);
+            return energy;
+        }
+
         // A water ray as the game's water objects hold it: the emitter, its beam mesh as first child and
         // its particle group with the "end" particle it moves to the beam's end. It collides with the
         // Default layer (receivers), not with the boxes' own layer.

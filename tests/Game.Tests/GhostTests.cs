@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -122,6 +123,83 @@ namespace Game.Tests
                 run.Type("axis KeyboardVerticalMove 1", "press W", "wait 0.2", "release W", "axis KeyboardVerticalMove 0", "wait 3");
                 Assert.False(animator.GetBool("Sky"));
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J28, the meditation and the bell: by the meditating ghost, the use key walks the player
+        // to its place and sits them meditating until the stick stands them up. On the bell's
+        // island the ghost pulls the bell; the use key walks the player to the rope, the player
+        // rings it, the ghost fades for good, and control comes back once the ring is over.
+        [Fact]
+        public void TheMeditationAndTheBellEventsRunTheirSequences()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                IslandGenerator island = Singleton.Instance.IslandsManager.IslandsCreated.First();
+                SMeditationEvent meditation = null;
+                Host.Build(() =>
+                {
+                    GameObject root = Child("meditation_event", island.parent_custom_objects.transform, Vector3.zero);
+                    root.transform.position = player.position + player.right * 0.5f;
+                    Child("GhostTrans", root.transform, new Vector3(0.5f, 0f, 0f));
+                    Child("CharInitTrans", root.transform, new Vector3(0f, 0f, 0.5f));
+                    GameObject evt = Child("event", root.transform, Vector3.zero);
+                    evt.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    meditation = evt.AddComponent<SMeditationEvent>();
+                });
+                run.Type("wait 0.1");
+                // As the islands-loaded and island-change events do for a level's event at load.
+                meditation.CreateGhost();
+                Singleton.Instance.CharacterManager.OnCurrentIslandChange.Invoke();
+                Assert.True(meditation.transform.parent.GetComponentInChildren<SGhostCharacter>().GhostAnimator.GetBool("Meditation"));
+                Animator animator = Singleton.Instance.AnimatorManager.GetComponent<Animator>();
+                run.Type("tap E", "wait 2.5");
+                Assert.True(Vector3.Distance(meditation.char_init_trans.position, player.position) < 0.1f);
+                Assert.True(animator.GetBool("Meditation"));
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.BLOCKED, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                run.Type("axis KeyboardVerticalMove 1", "press W", "wait 0.2", "release W", "axis KeyboardVerticalMove 0", "wait 3");
+                Assert.False(animator.GetBool("Meditation"));
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+
+                SIOBell bell = null;
+                Host.Build(() =>
+                {
+                    GameObject go = Child("bell", island.parent_custom_objects.transform, Vector3.zero);
+                    go.transform.position = player.position + player.right * 0.5f;
+                    go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    // The bell's animator: its base layer and the layer of the ghost's pull.
+                    go.AddComponent<Animator>().runtimeAnimatorController = RuntimeAnimatorController.Create("bell", new[] { "Base Layer", "GhostPull" }, null, null);
+                    Child("init_position", go.transform, new Vector3(0f, 0f, -0.6f));
+                    bell = go.AddComponent<SIOBell>();
+                });
+                int rings = 0;
+                bell.OnBellPlayed.AddListener(() => rings++);
+                run.Type("wait 0.1");
+                // As the islands-loaded and island-change events do for a level's bell at load.
+                typeof(SIOBell).GetMethod("CreateGhost", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bell, null);
+                Singleton.Instance.CharacterManager.OnCurrentIslandChange.Invoke();
+                run.Type("wait 1.5");
+                SGhostCharacter ghost = bell.GetComponentInChildren<SGhostCharacter>();
+                Animator bell_animator = bell.GetComponent<Animator>();
+                Assert.True(ghost.GhostAnimator.GetBool("Bell"));
+                Assert.True(bell_animator.GetBool("GhostPulling"));
+                Assert.Equal(1f, bell_animator.GetLayerWeight(1));
+
+                run.Type("tap E", "wait 2");
+                Transform rope = bell.transform.Find("init_position");
+                Assert.True(Vector3.Distance(rope.position, player.position) < 0.1f);
+                // The player rings in the bell layer (the ring's own clip is art we don't have: its
+                // length reads 0, so only the bell's fixed 3.5 s hands control back for good).
+                Assert.Equal(1f, animator.GetLayerWeight(Singleton.Instance.AnimatorManager.AnimatorHashId.dic_animator_layers["Bell"]));
+                Assert.False(bell_animator.GetBool("GhostPulling"));
+                Assert.False(ghost.GetComponentInChildren<ParticleSystem>().isPlaying);
+                run.Type("wait 3.5");
+                Assert.False(bell_animator.GetBool("CharPulling"));
+                Assert.False(animator.GetBool("RingBell"));
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.Equal(2, rings);
                 Assert.Empty(Host.Exceptions);
             }
         }

@@ -42,8 +42,9 @@ namespace Game.Tests
         }
 
         // J26: holding the use key by a guardian starts its talk: the lines show one by one (A, on
-        // the keyboard E, advances); at the end the reward flies to the player and goes to the
-        // inventory and the boat is moored at the island's dock; the guardian does not talk again.
+        // the keyboard E, advances); at the end the reward goes to the inventory and flies from
+        // the guardian to above the player's head, and the boat is moored at the island's dock;
+        // the guardian does not talk again.
         // An NPC beside it plays its own lines.
         [Fact]
         public void AGuardianTalksOnceGivesItsRewardAndDocksTheBoat()
@@ -66,8 +67,16 @@ namespace Game.Tests
                 Assert.False(Singleton.Instance.UIConversation.panel_conversations.activeSelf);
                 Assert.Contains(Singleton.Instance.InventoryManager.ListAllObjects, s => s.name_obj_inside == "Spyglass");
                 Assert.Equal(new Vector3(-9f, 0f, 3f), Singleton.Instance.BoatManager.transform.position);
+                // The reward flies from the guardian to above the player's head, and is gone after.
+                Transform player = Singleton.Instance.CharacterController.transform;
+                GameObject reward = GameObject.Find("RewardSpyglass(Clone)");
+                Assert.True(Vector3.Distance(reward.transform.position, player.position + Vector3.up * 1.5f) > 0.2f);
+                run.Type("wait 7.5");
+                Assert.True(Vector3.Distance(reward.transform.position, player.position + Vector3.up * 1.5f) < 0.01f);
+                run.Type("wait 2");
+                Assert.True(reward == null);
 
-                run.Type("wait 3", "press E", "wait 1", "release E", "wait 1");
+                run.Type("press E", "wait 1", "release E", "wait 1");
                 Assert.False(Singleton.Instance.UIConversation.panel_conversations.activeSelf);
 
                 // An NPC beside it plays its own lines and hands control back.

@@ -13,7 +13,7 @@ namespace Game.Tests
         // is the trigger, the movement keys pick a chord, one chord sounds per bar. Up, Right, Up, Right
         // ends the sun song: it is recognised (OnSongPlayed, analytics, the cameras blend to its colour
         // set); a wrong chord after it is missed. An animal on the island shows its emoji while the
-        // guitar plays.
+        // guitar plays, and the island's guitar mission on the sun song completes.
         [Fact]
         public void ChordsOnTheBeatEndTheSunSongAndAWrongChordIsMissed()
         {
@@ -26,8 +26,11 @@ namespace Game.Tests
                 inventory.AddObjectToInventory(((ObjectAsset)Start.Kit.GetField(inventory, "guitar_asset")).obj);
                 IslandGenerator island = Singleton.Instance.IslandsManager.IslandsCreated.Single();
                 GameObject animal = null;
+                SSideMissionGuitar mission = null;
                 Host.Build(() =>
                 {
+                    mission = Start.Kit.Add<SSideMissionGuitar>(Start.Kit.Go("guitar_mission", island.transform),
+                        "song_asset", Resources.Load<SSong>("Songs/SunSong"));
                     animal = new GameObject("animal");
                     animal.transform.SetParent(island.transform);
                     new GameObject("mesh").AddComponent<SkinnedMeshRenderer>().transform.SetParent(animal.transform);
@@ -49,6 +52,8 @@ namespace Game.Tests
                     "axis KeyboardHorizontalMove 0", "axis KeyboardVerticalMove 1", "wait 2",
                     "axis KeyboardVerticalMove 0", "axis KeyboardHorizontalMove 1", "wait 2");
                 Assert.Equal(new[] { "SunSong" }, played);
+                Assert.Equal(SSideMissionBase.MISSIONSTATE.COMPLETE, mission.CurrentMissionState);
+                Assert.Contains(Analytics.SentEvents, e => e.Key == "SideMissionCompleted" && (string)e.Value["TypeMission"] == "Guitar");
                 Assert.Contains(Analytics.SentEvents, e => e.Key == "SongPlayed" && (string)e.Value["SongName"] == "SunSong");
                 Assert.Equal("preset_sun_song", GameObject.Find("CharacterCamera").GetComponent<AmplifyColorEffect>().LutBlendTexture.name);
 

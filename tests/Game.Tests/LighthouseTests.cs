@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
 using Xunit;
 
 namespace Game.Tests
@@ -109,6 +111,94 @@ namespace Game.Tests
                 Assert.True(File.Exists(save));
                 Assert.False(((SBasicObjectData)activator.DataToSave).is_blocked_data);
                 Assert.True(activator.CanInteract);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J24, the lighthouse's ray: by the player stands the lighthouse's gem socket, with the
+        // lighthouse's animated doors and ray emitter (its opening clip 1.5 s long) and two rays,
+        // each an arc to a land point that takes energy from the lighthouse ray; a receiver counts
+        // the land points. Holding E at the socket opens the gem door and fills the prompt; the
+        // window's particles play, after 2 s the emitter opens, after its clip the rays run out to
+        // their land points (1 s), which get the energy; the receiver reports all rays in, the gem
+        // door closes, the player is free again and the socket takes no more interaction.
+        [Fact]
+        public void TheGemSocketSendsTheLighthouseRaysToTheirLandPoints()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                SIOMechanismLighthouse socket = null;
+                Animator emitter = null, gem_door = null;
+                ParticleSystem window = null;
+                SLighthouseRay[] rays = new SLighthouseRay[2];
+                SEnergyReceiverComponent[] lands = new SEnergyReceiverComponent[2];
+                Vector3[] targets = { new Vector3(0f, 25f, 12f), new Vector3(12f, 24f, 0f) };
+                int all_in = 0;
+                Host.Build(() =>
+                {
+                    GameObject lighthouse = Start.Kit.Go("lighthouse");
+                    Animator[] anims = new Animator[4];
+                    string[] names = { "door_left", "door_right", "ray_emitter", "gem_door" };
+                    for (int i = 0; i < 4; i++)
+                    {
+                        anims[i] = Start.Kit.Go(names[i], lighthouse.transform).AddComponent<Animator>();
+                    }
+                    emitter = anims[2];
+                    emitter.runtimeAnimatorController = RuntimeAnimatorController.Create("lighthouse_rayemitter", null, null,
+                        new[] { new KeyValuePair<string, float>("lighthouse_rayemitter_open", 1.5f) });
+                    gem_door = anims[3];
+                    SLighthouseAnimationManager manager = Start.Kit.Add<SLighthouseAnimationManager>(lighthouse,
+                        "left_door_animator", anims[0], "right_door_animator", anims[1],
+                        "ray_emmiter_animator", anims[2], "gemdoor_animator", anims[3]);
+
+                    GameObject gem = Start.Kit.Go("gem_socket", lighthouse.transform);
+                    gem.transform.position = player.position + player.right * 0.5f;
+                    gem.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    window = Start.Kit.Go("window_particles", gem.transform).AddComponent<ParticleSystem>();
+                    ParticleSystem ray_particles = Start.Kit.Go("ray_particles", gem.transform).AddComponent<ParticleSystem>();
+                    ParticleSystem line_particles = Start.Kit.Go("line_particles", gem.transform).AddComponent<ParticleSystem>();
+                    for (int i = 0; i < 2; i++)
+                    {
+                        GameObject land = Start.Kit.Go("land_point_" + i);
+                        land.transform.position = targets[i];
+                        lands[i] = Start.Kit.Add<SEnergyReceiverComponent>(land, "type_energy_affected", TYPE_ENERGY.LIGHTHOUSE_RAY,
+                            "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
+                        GameObject ray = Start.Kit.Go("ray_" + i, gem.transform);
+                        ray.transform.position = new Vector3(0f, 22f, 0f);   // the emitter on the tower, under both land points
+                        LineRenderer line = ray.AddComponent<LineRenderer>();
+                        line.useWorldSpace = false;
+                        rays[i] = Start.Kit.Add<SLighthouseRay>(ray, "line_renderer", line, "start_point", ray.transform,
+                            "land_point", land.transform, "my_curve", new AnimationCurve());
+                        rays[i].InitializeCurve();   // the arc's heights, as set on the level's rays
+                    }
+                    SLighthouseRayReceiver receiver = Start.Kit.Add<SLighthouseRayReceiver>(Start.Kit.Go("ray_receiver"),
+                        "energy_receivers", lands.ToList(), "OnAllEnergyReceived", new UnityEvent());
+                    receiver.OnAllEnergyReceived.AddListener(() => all_in++);
+                    socket = Start.Kit.Add<SIOMechanismLighthouse>(gem, "lh_animation_manager", manager,
+                        "window_system", window, "ray_system", ray_particles, "linerenderer_system", line_particles);
+                });
+                run.Type("wait 0.5");
+                Assert.Equal(0.8f, GameObject.Find("PromptGEM").GetComponent<CanvasGroup>().alpha);
+                run.Type("press E", "wait 1", "release E", "wait 1");
+                Assert.True(window.isPlaying);
+                Assert.False(emitter.GetBool("open"));
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.BLOCKED, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                run.Type("wait 1.5");
+                Assert.True(emitter.GetBool("open"));
+                Assert.False(lands[0].HasEnergy);
+                run.Type("wait 3");
+                for (int i = 0; i < 2; i++)
+                {
+                    Assert.True(lands[i].HasEnergy);
+                    LineRenderer line = rays[i].line_renderer;
+                    Assert.Equal(11, line.numPositions);
+                    Assert.True(Vector3.Distance(targets[i], line.bounds.max) < 0.01f);
+                }
+                Assert.Equal(1, all_in);
+                Assert.True(gem_door.GetBool("close"));
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.False(socket.CanInteract);
                 Assert.Empty(Host.Exceptions);
             }
         }

@@ -36,6 +36,26 @@ namespace Game.Tests
                     "OnEnergyReceivedEvent", new UnityEvent(),
                     "OnEnergyLostEvent", new UnityEvent());
                 totem = Kit.Add<SIOTotem>(go, "id_question", _id, "energy_component", energy, "totem_mouth", mouth);
+                // The island's mechanism in front of the player: the rudder that turns, the launcher
+                // with the places the player and the ghost take on either side of it.
+                GameObject handler = Kit.Go("islandmech_emerge_handler", group.transform);
+                handler.transform.position = player.position + player.forward * 3f;
+                handler.AddComponent<Animator>();
+                handler.AddComponent<STotemAnimationManager>();
+                Kit.Go("rudder", handler.transform).AddComponent<SRotateAroundAxis>();
+                GameObject left = Kit.Go("CharLeft", handler.transform);
+                left.transform.localPosition = new Vector3(1.5f, 0f, 0f);
+                GameObject right = Kit.Go("CharRight", handler.transform);
+                right.transform.localPosition = new Vector3(-1.5f, 0f, 0f);
+                GameObject launcher = Kit.Go("launcher", handler.transform);
+                launcher.transform.localPosition = Vector3.zero;
+                launcher.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                Kit.Add<SEnergyReceiverComponent>(launcher, "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
+                Kit.Add<SPuzzleEmerge>(launcher, "object_affected", group);
+                IOEmergeMechanicLauncher emerge = Kit.Add<IOEmergeMechanicLauncher>(launcher,
+                    "character_transform_left", left.transform, "character_transform_right", right.transform);
+                // The level shows the lover's ghost by the rudder as the totem starts talking.
+                totem.OnStartConversation.AddListener(emerge.CreateGhost);
             });
             // The island's energy network powers the totem.
             Host.Frame();
@@ -43,15 +63,66 @@ namespace Game.Tests
             return totem;
         }
 
+        /// <summary>
+        /// The inquisition's totem beside the player, as the inquisition archipelago holds one (its
+        /// tale told from the answers given in the first, CLASSIC, archipelago), and the manager of
+        /// the inquisition's sinking modules.
+        /// </summary>
+        static void PlaceInquisition()
+        {
+            Transform player = Singleton.Instance.CharacterController.transform;
+            Transform custom = GameObject.Find("island_intro_01").GetComponent<IslandGenerator>().parent_custom_objects.transform;
+            Host.Build(() =>
+            {
+                Kit.Add<SInquisitionManager>(Kit.Go("InquisitionManager"));
+                GameObject spot = Kit.Go("InquisitionSpot", Kit.Go("Inquisition", custom).transform);
+                Kit.Go("QASpotHandler", spot.transform).AddComponent<SQASpotHandler>();
+                GameObject go = Kit.Go("TotemInquisition", spot.transform);
+                go.transform.position = player.position + player.right * 0.5f;
+                go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                GameObject mouth = Kit.Go("Mouth", go.transform);
+                mouth.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+                Kit.Add<SIOTotemInquisition>(go, "id_question", 1, "totem_mouth", mouth, "my_archipelago", TYPE_ARCHIPELAGO.CLASSIC);
+            });
+        }
+
+        /// <summary>
+        /// A reflection spot on the first island at the player's right hand, as a level holds one:
+        /// the spot with its handler, the seat the player walks to and the reflexion itself.
+        /// </summary>
+        internal static void PlaceReflexion()
+        {
+            Transform player = Singleton.Instance.CharacterController.transform;
+            Transform custom = GameObject.Find("island_intro_01").GetComponent<IslandGenerator>().parent_custom_objects.transform;
+            Host.Build(() =>
+            {
+                GameObject spot = Kit.Go("ReflexionSpot", custom);
+                Kit.Go("QASpotHandler", spot.transform).AddComponent<SQASpotHandler>();
+                GameObject sit = Kit.Go("AnimInitTrans", spot.transform);
+                sit.transform.position = player.position + player.right * 0.5f + player.forward * 0.5f;
+                GameObject go = Kit.Go("Reflexion", spot.transform);
+                go.transform.position = player.position + player.right * 0.5f;
+                go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                Kit.Add<SIOReflexion>(go, "init_anim_position", sit.transform);
+            });
+        }
+
+        static string Line()
+        {
+            return Singleton.Instance.UIConversation.panel_sentences_text.GetComponentInChildren<Text>(true).text;
+        }
+
         static string Text(string _name)
         {
             return GameObject.Find(_name + "Text").GetComponent<Text>().text;
         }
 
-        // J27: talking to a powered totem shows its question, then its three answers; holding an
-        // answer's key fills its ring and answers. The first answer picks the story branch (the
-        // second, "For the one I love.", the couple). (The totem's after-talk, 2 s later, hands on
-        // to the island's emerge mechanism, which this level does not hold.)
+        // J27: talking to a powered totem shows its question, then its three answers, and the
+        // lover's ghost appears by the island's rudder; holding an answer's key fills its ring and
+        // answers. The first answer picks the story branch (the second, "For the one I love.", the
+        // couple). 2 s later the totem's after-talk walks the player to the rudder's other side,
+        // where player and ghost turn it together; then the camera comes back, control returns
+        // and the ghost waves and fades.
         [Fact]
         public void ATotemsQuestionIsAnsweredByHoldingAndTheFirstAnswerPicksTheBranch()
         {
@@ -72,6 +143,108 @@ namespace Game.Tests
                 Assert.Equal(SQABranchManager.BRANCHTYPE.NONE, Singleton.Instance.QABranchManager.branch_selected);
                 run.Type("wait 1", "release Alpha2", "wait 0.5");
                 Assert.Equal(SQABranchManager.BRANCHTYPE.COUPLE, Singleton.Instance.QABranchManager.branch_selected);
+
+                IOEmergeMechanicLauncher emerge = Object.FindObjectOfType<IOEmergeMechanicLauncher>();
+                SGhostCharacter ghost = emerge.GetComponentInChildren<SGhostCharacter>();
+                Assert.Equal("Male", ghost.name);
+                run.Type("wait 4");
+                Transform player = Singleton.Instance.CharacterController.transform;
+                Assert.True(Vector3.Distance(emerge.TransformForChar.position, player.position) < 0.3f);
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.EMERGE, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.True(ghost.GhostAnimator.GetBool("RotateRudder"));
+                Assert.True(emerge.transform.parent.GetComponentInChildren<SRotateAroundAxis>().Rotate);
+                run.Type("wait 6");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.False(ghost.GhostAnimator.GetBool("RotateRudder"));
+                Assert.False(emerge.transform.parent.GetComponentInChildren<SRotateAroundAxis>().Rotate);
+                Assert.False(ghost.GetComponentInChildren<ParticleSystem>().isPlaying);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J27: a totem's answer is kept in the narrative save (the reward it hands over
+        // autosaves) and Continue reads it back with the branch; in the continued game the
+        // inquisition's totem tells its tale from that answer, line by line (E advances), then
+        // asks its two-answer question; the answer moves the inquisition on.
+        [Fact]
+        public void AnAnswerIsSavedAndTheInquisitionTellsItsTaleFromIt()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                // The first totem chose the couple's branch.
+                Singleton.Instance.QABranchManager.SelectBranch(SQABranchManager.BRANCHTYPE.COUPLE);
+                SIOTotem totem = PlaceTotem(2);
+                Kit.Set(totem, "object_to_give", Host.Asset(() => new GameObject("RewardShell")),
+                    "reward_asset", Resources.Load<ObjectAsset>("ObjectAssets/Shell"));
+                totem.OnQAAnswered.AddListener(totem.ShowGivenItem);
+                run.Type("wait 0.5", "press E", "wait 1", "release E", "wait 3.5");
+                Assert.Equal("What do you carry for them?", Text("QuestionBubble"));
+                Assert.Equal("A promise.", Text("AnswerX"));
+                run.Type("press Alpha2", "wait 1.2", "release Alpha2", "wait 3");
+                Assert.Contains("[AutosaveCanvas]", run.Screen());
+
+                using (GameRun next = new GameRun(_dataPath: run.DataPath))
+                {
+                    next.Type("wait 3.2", "tap Return", "wait 2", "click Continue", "wait 5", "tap Return", "wait 1");
+                    Assert.Equal(SQABranchManager.BRANCHTYPE.COUPLE, Singleton.Instance.QABranchManager.branch_selected);
+                    QAData answer = Singleton.Instance.QAManager.AnswerDataList.Single();
+                    Assert.Equal(new[] { 2, 2 }, new[] { answer.question, answer.answer });
+
+                    PlaceInquisition();
+                    next.Type("wait 0.5", "press E", "wait 1", "release E", "wait 1.5");
+                    Assert.Equal("I know your journey, sailor.", Line());
+                    next.Type("tap E", "wait 1.5");
+                    Assert.Equal("You carried a promise for them.", Line());
+                    next.Type("tap E", "wait 3.5");
+                    Assert.Equal("Was it enough?", Text("QuestionBubble"));
+                    Assert.Equal(new[] { "Yes.", "No." }, new[] { Text("AnswerY"), Text("AnswerX") });
+                    next.Type("wait 2", "press Alpha2", "wait 1.2", "release Alpha2", "wait 3");
+                    Assert.Equal(1, ((SInquisitionManagerData)Singleton.Instance.InquisitionManager.DataToSave).counter);
+                    Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                    Assert.Empty(Host.Exceptions);
+                }
+            }
+        }
+
+        // J27, the love meter: its panel shows the start value (50); an amount typed in its field
+        // and the minus button move it down, the mark slides along the bar, and what the level
+        // lets follow the meter changes (flowers shown above 33 go at 20).
+        [Fact]
+        public void TheLoveMeterMovesAndWhatFollowsItChanges()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform custom = GameObject.Find("island_intro_01").GetComponent<IslandGenerator>().parent_custom_objects.transform;
+                GameObject flowers = null;
+                Host.Build(() =>
+                {
+                    flowers = Kit.Go("flowers", custom);
+                    SAffectGameObjectsLoveMeter follower = Kit.Go("flowers_love", custom).AddComponent<SAffectGameObjectsLoveMeter>();
+                    follower.gameobject_list.Add(flowers);
+                });
+                Assert.Contains("LoveMeterValue: 50", run.Screen());
+                run.Type("click LoveMeterField", "type 30", "click LoveMeterMinus", "wait 1.5");
+                Assert.Contains("LoveMeterValue: 20", run.Screen());
+                Assert.Equal(25.6f, GameObject.Find("LoveMeterMark").GetComponent<RectTransform>().anchoredPosition.x, 3);
+                Assert.False(flowers.activeSelf);
+                Assert.Equal(SDecisionManager.LOVESTATE.GUILTY, Singleton.Instance.DecisionManager.current_love_state);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J27, a reflection spot: the player sits down by the lover's ghost and a random inside
+        // question is asked, drawn from the inside questions that the texts count (the pool of
+        // ids was never filled, so the draw indexed an empty list).
+        [Fact]
+        public void AReflectionSpotAsksARandomInsideQuestion()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                PlaceReflexion();
+                run.Type("wait 0.5", "press E", "wait 1", "release E", "wait 3.5");
+                Assert.Equal("What do you hear in the quiet?", Text("QuestionBubble"));
+                Assert.Equal(new[] { "The sea.", "My heart.", "Nothing." }, new[] { Text("AnswerY"), Text("AnswerX"), Text("AnswerA") });
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.BLOCKED, Singleton.Instance.CharacterManager.CharacterStateEnum);
                 Assert.Empty(Host.Exceptions);
             }
         }

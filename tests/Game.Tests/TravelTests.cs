@@ -54,9 +54,10 @@ namespace Game.Tests
             }
         }
 
-        // J18, the portal: from the landing dock the boat, boarded again, sails east with the right
-        // trigger into the archipelago's portal, which autosaves, unloads the first archipelago and
-        // loads the next one, where the boat is moored at its dock and the player stands at its start.
+        // J18, the portal: from the landing dock the boat, boarded again, sails east (a boarding at a
+        // plain dock is a first sail, whose state holds the right trigger) into the archipelago's
+        // portal, which autosaves, unloads the first archipelago and loads the next one, where the
+        // boat is moored at its dock and the player stands at its start.
         [Fact]
         public void TheBoatSailsIntoThePortalToTheNextArchipelago()
         {
@@ -70,10 +71,13 @@ namespace Game.Tests
                 run.Type("axis KeyboardHorizontalMove 1", "wait 0.45", "axis KeyboardHorizontalMove 0", "wait 0.5", "pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 14");
                 Assert.Equal(SBoatState.BOATSTATE.DOCKED, boat.Boat_State);
 
-                // Aboard again at the landing dock, the right trigger sails the boat east into the portal.
+                // Aboard again at the landing dock, the boat sails east into the portal.
                 run.Type("wait 1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 1.5");
                 Assert.Equal(SPlayerStateMachine.PLAYERSTATE.ONBOAT, Singleton.Instance.PlayerStateMachine.PlayerState);
-                run.Type("axis Axis10InvertFalse 1", "wait 8");
+                string intro_save = Path.Combine(Singleton.Instance.SaveManager.SavedataPath, "archipelago_intro.savegame");
+                System.DateTime saved = File.GetLastWriteTimeUtc(intro_save);
+                run.Type("wait 8");
+                Assert.True(File.GetLastWriteTimeUtc(intro_save) > saved);
                 Assert.True(SceneManager.GetSceneByName("archipelago_wind").isLoaded);
                 Assert.False(SceneManager.GetSceneByName("archipelago_intro").IsValid());
                 Assert.Equal(new Vector3(4f, 0f, -4f), boat.transform.position);

@@ -11,7 +11,8 @@ namespace Game.Tests
         // sea, its light, the boat, the fog and the clouds are off, the camera clears to a colour,
         // the weather is the cave's and the cave's sound plays; back outside all returns, with the
         // rain. Every 10 s the wind turns, and the island's vane, the boat's vane and its pennant
-        // follow it.
+        // follow it, and the sail takes it. Through a lighthouse's door the environment is the
+        // lighthouse's: as in the cave, without the cave's sound, and with the lighthouse's state.
         [Fact]
         public void TheWeatherTheEnvironmentAndTheWindChange()
         {
@@ -70,6 +71,34 @@ namespace Game.Tests
                 Assert.True(Vector3.Angle(flat, vane.forward) < 3f, "vane " + vane.forward + " wind " + wind);
                 Assert.True(Vector3.Angle(flat, boat_vane.forward) < 3f, "boat vane " + boat_vane.forward + " wind " + wind);
                 Assert.Equal(wind * 2f, GameObject.Find("Pennant").GetComponent<Cloth>().externalAcceleration);
+                // The moored boat's folded sail holds the new wind.
+                Assert.Equal(wind, (Vector3)Start.Kit.GetField(Singleton.Instance.BoatManager.GetComponentInChildren<SSailWindBehaviour>(), "wind_dir"));
+
+                // A lighthouse's door, as a level holds one where the player stands: it takes the
+                // player inside (a scene with SCavesLogic, as the lighthouse's inside is; here the
+                // one cave scene the start registers) and sets the lighthouse's sound state.
+                Host.Build(() =>
+                {
+                    GameObject door = Start.Kit.Go("LighthouseDoor");
+                    door.transform.position = Singleton.Instance.CharacterController.transform.position;
+                    door.AddComponent<BoxCollider>().isTrigger = true;
+                    STeleportBase lighthouse = Start.Kit.Add<STeleportBase>(door,
+                        "type_enviro_to_teleport", TYPE_ENVIRO.LIGHTHOUSE,
+                        "scene_field", Start.GameScene.SceneField(Start.CaveScene.NAME),
+                        "in_front_position", door.transform);
+                    Start.Kit.Add<SCustomSetState>(door, "switch_name", "IN_OUT_LIGHTHOUSE", "switch_value", "IN");
+                    Start.Kit.Add<STeleportGroup>(door, "list_teleport", new[] { lighthouse });
+                });
+                run.Type("wait 0.5", "press E", "wait 1", "release E", "wait 2");
+                Assert.Equal(TYPE_ENVIRO.LIGHTHOUSE, Singleton.Instance.EnviroChanges.ActualEnviro);
+                Assert.False(water.activeSelf);
+                Assert.False(GameObject.Find("MainLightIslands") != null);
+                Assert.False(Singleton.Instance.BoatManager.gameObject.activeSelf);
+                Assert.Equal(CameraClearFlags.SolidColor, cam.clearFlags);
+                Assert.False(cam.GetComponent<StylizedFog>().enabled);
+                Assert.False(rain.isPlaying);
+                Assert.Contains("SetState IN_OUT_LIGHTHOUSE = IN", run.Log);
+                Assert.Single(run.Log.Split('\n'), l => l.Contains("PostEvent EEnviroCave"));
                 Assert.Empty(Host.Exceptions);
             }
         }

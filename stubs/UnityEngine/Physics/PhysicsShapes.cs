@@ -1,5 +1,5 @@
-// Not a Unity type: the geometry behind the physics stand-in's queries and contacts (ray against box
-// and triangle, box against box and triangle by separating axes, closest points, segment distances).
+// Not a Unity type: the geometry behind the physics stand-in's queries and contacts (ray against box,
+// capsule and triangle, box against box and triangle by separating axes, closest points, segment distances).
 using System;
 
 namespace UnityEngine
@@ -64,6 +64,59 @@ namespace UnityEngine
         static bool Inside(Vector3 _p, Vector3 _min, Vector3 _max)
         {
             return _p.x > _min.x && _p.x < _max.x && _p.y > _min.y && _p.y < _max.y && _p.z > _min.z && _p.z < _max.z;
+        }
+
+        // Ray against a capsule: the points within _r of the segment _a-_b (a sphere when _a == _b).
+        // A ray that starts inside does not hit it. _dir is a unit vector.
+        internal static bool RayCapsule(Vector3 _origin, Vector3 _dir, float _maxDistance, Vector3 _a, Vector3 _b, float _r, out float _distance, out Vector3 _normal)
+        {
+            _distance = 0f;
+            _normal = Vector3.zero;
+            if ((_origin - ClosestOnSegment(_origin, _a, _b)).sqrMagnitude < _r * _r) return false;
+            float best = Math.Min(RaySphere(_origin, _dir, _a, _r), RaySphere(_origin, _dir, _b, _r));
+            Vector3 ab = _b - _a;
+            float length = ab.magnitude;
+            if (length > 1e-6f)
+            {
+                // The side: where the ray's distance to the axis reaches _r, between the ends.
+                Vector3 axis = ab / length;
+                Vector3 ao = _origin - _a;
+                Vector3 d = _dir - axis * Vector3.Dot(_dir, axis);
+                Vector3 o = ao - axis * Vector3.Dot(ao, axis);
+                float qa = Vector3.Dot(d, d);
+                float qb = Vector3.Dot(d, o);
+                float disc = qb * qb - qa * (Vector3.Dot(o, o) - _r * _r);
+                if (qa > 1e-12f && disc >= 0f)
+                {
+                    float t = (-qb - (float)Math.Sqrt(disc)) / qa;
+                    float s = Vector3.Dot(ao + _dir * t, axis);
+                    if (t >= 0f && s >= 0f && s <= length && t < best) best = t;
+                }
+            }
+            if (best > _maxDistance) return false;
+            _distance = best;
+            Vector3 p = _origin + _dir * best;
+            _normal = (p - ClosestOnSegment(p, _a, _b)).normalized;
+            return true;
+        }
+
+        // The distance along a ray to a sphere from outside, or infinity.
+        static float RaySphere(Vector3 _origin, Vector3 _dir, Vector3 _center, float _r)
+        {
+            Vector3 oc = _origin - _center;
+            float b = Vector3.Dot(oc, _dir);
+            float disc = b * b - (Vector3.Dot(oc, oc) - _r * _r);
+            if (disc < 0f) return float.PositiveInfinity;
+            float t = -b - (float)Math.Sqrt(disc);
+            return t >= 0f ? t : float.PositiveInfinity;
+        }
+
+        static Vector3 ClosestOnSegment(Vector3 _p, Vector3 _a, Vector3 _b)
+        {
+            Vector3 ab = _b - _a;
+            float l2 = Vector3.Dot(ab, ab);
+            if (l2 < 1e-12f) return _a;
+            return _a + ab * Mathf.Clamp01(Vector3.Dot(_p - _a, ab) / l2);
         }
 
         // Ray against a triangle's front face (Unity's winding: Cross(b - a, c - a) faces the viewer);

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Rigidbody: keeps its settings; each physics step a non-kinematic, awake body
 // takes its forces and gravity into its velocity, loses some to drag, and moves by it (frozen axes
-// stay): it stops where it would run into a non-trigger collider and comes to rest on the one below.
+// stay): it stops in contact with a non-trigger collider in its way and comes to rest on the one below.
 // MovePosition/MoveRotation land at the next step. It falls asleep after resting a few steps. No
 // rotation, friction, pushing or joints.
 using System;
@@ -224,9 +224,9 @@ namespace UnityEngine
                     Vector3 low = new Vector3(min.x, min.y + lift, min.z);
                     if (_blocked(low + d, max + d, low, max))
                     {
-                        move[axis] = 0f;
+                        d = Clear(low, max, d, _blocked);
+                        move[axis] = d[axis];
                         v[axis] = 0f;
-                        continue;
                     }
                     min += d;
                     max += d;
@@ -236,7 +236,7 @@ namespace UnityEngine
                     Vector3 d = new Vector3(0f, move.y, 0f);
                     if (_blocked(min + d, max + d, min, max))
                     {
-                        move.y = 0f;
+                        move.y = Clear(min, max, d, _blocked).y;
                         v.y = 0f;
                     }
                 }
@@ -263,6 +263,21 @@ namespace UnityEngine
             {
                 rest_steps = 0;
             }
+        }
+
+        // The part of a blocked move _d that stays clear (halved down to a ten-thousandth of it), so
+        // that the body stops in contact with what blocks it.
+        static Vector3 Clear(Vector3 _min, Vector3 _max, Vector3 _d, Func<Vector3, Vector3, Vector3, Vector3, bool> _blocked)
+        {
+            float clear = 0f;
+            float blocked = 1f;
+            for (int i = 0; i < 14; i++)
+            {
+                float mid = (clear + blocked) * 0.5f;
+                if (_blocked(_min + _d * mid, _max + _d * mid, _min, _max)) blocked = mid;
+                else clear = mid;
+            }
+            return _d * clear;
         }
 
         // The highest surface within _drop below the box's bottom (or a little above it), or -infinity.

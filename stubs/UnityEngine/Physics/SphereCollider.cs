@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.SphereCollider: keeps center and radius (local); its world box is the
-// sphere of radius × the largest scale axis.
+// sphere of radius × the largest scale axis; rays hit the sphere itself.
 using System;
 
 namespace UnityEngine
@@ -26,6 +26,12 @@ namespace UnityEngine
             Vector3 c = world_position + world_rotation * Vector3.Scale(world_scale, sphere_center);
             float r = Math.Abs(sphere_radius) * Math.Max(Math.Abs(world_scale.x), Math.Max(Math.Abs(world_scale.y), Math.Abs(world_scale.z)));
             return new Bounds(c, Vector3.one * (2f * r));
+        }
+
+        internal override bool RayHit(Vector3 _origin, Vector3 _dir, float _maxDistance, out float _distance, out Vector3 _normal)
+        {
+            Bounds b = WorldBounds();
+            return PhysicsShapes.RayCapsule(_origin, _dir, _maxDistance, b.center, b.center, b.extents.x, out _distance, out _normal);
         }
     }
 }

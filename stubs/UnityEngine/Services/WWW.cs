@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.WWW: fetches the address on a background task (http/https through
 // HttpClient: GET, or POST when post data is given, with the given headers; file:// from disk); a
-// coroutine may yield it until done.
+// coroutine may yield it until done. A Unity frame lasts real time (about 1/60 s) and this loop's
+// frames do not: a frame that asks whether to keep waiting gives the download that long.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,6 +19,7 @@ namespace UnityEngine
         private readonly byte[] postData;
         private readonly Dictionary<string, string> requestHeaders;
         private volatile bool done;
+        private readonly Task fetching;
         private byte[] data;
         private string failure;
 
@@ -30,7 +32,7 @@ namespace UnityEngine
             address = url;
             this.postData = postData;
             requestHeaders = headers == null ? new Dictionary<string, string>() : new Dictionary<string, string>(headers);
-            Task.Run(() => Fetch());
+            fetching = Task.Run(() => Fetch());
         }
 
         public bool isDone
@@ -40,7 +42,14 @@ namespace UnityEngine
 
         public override bool keepWaiting
         {
-            get { return !done; }
+            get
+            {
+                if (!done)
+                {
+                    fetching.Wait(16);
+                }
+                return !done;
+            }
         }
 
         // Null while loading and after a successful load; the reason otherwise.

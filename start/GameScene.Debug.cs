@@ -1,0 +1,37 @@
+// The game scene's debug views (J40): the character debugger's canvas with its manager and the
+// texts it fills by name, the shore detector on the player's body and the steps detector with
+// their debug logging on (as the player prefab holds them for a debug view), and a debug-graph
+// renderer for each detector's graph. God mode's manager and panel are GameScene.cs's
+// (GodModeManager, GodModeUI, its canvas inactive): nothing in the code turns god mode on or
+// shows its panel (SGodModeUI.ShowGodModeUI has no caller).
+using UnityEngine;
+using Mystery.Graphing;
+
+namespace Start
+{
+    public static partial class GameScene
+    {
+        static partial void DebugParts()
+        {
+            // The debugger's canvas: SCharDebuggerUIManager takes the Canvas on its own object;
+            // SCharacterDebugger finds the texts by these names and disables the canvas in Start.
+            Canvas canvas = Kit.Canvas("CharDebuggerCanvas");
+            foreach (string name in new[] { "Gravity", "Collider", "RootMotion", "States", "StateQueue", "Rays", "Layers" })
+            {
+                Kit.Text(name, canvas.transform);
+            }
+            Kit.Add<SCharDebuggerUIManager>(canvas.gameObject, "char_debugger_canvas", canvas);
+            Kit.Add<SCharacterDebugger>(canvas.gameObject);
+
+            // The sensors' debug switches on: the shore detector logs its distances, the steps
+            // detector its feet heights, to the debug graphs.
+            GameObject body = GameObject.Find("character_base");
+            Kit.Add<SShoreDetector>(body, "debug_mode", true);
+            Kit.Set(body.GetComponent<SStepDetector>(), "debug", true);
+
+            // One renderer per graph, by the graph's name as the detectors log it.
+            Kit.Go("GraphShoreDistance").AddComponent<DebugGraphRenderer>().GraphName = "Distance";
+            Kit.Go("GraphStepRight").AddComponent<DebugGraphRenderer>().GraphName = "Right";
+        }
+    }
+}

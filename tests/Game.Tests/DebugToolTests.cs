@@ -1,0 +1,47 @@
+// J40: the debug views in the game scene. God mode is never turned on by the code (SGodModeManager's
+// is_in_god_mode starts false and nothing sets it), so its keys do nothing; the FPS text is still
+// refreshed every frame on its hidden panel. The character debugger's canvas is disabled in its Start
+// and its activation (ListenForDebuggerActivation) is empty, but its state texts fill on each state
+// change. The shore and steps detectors, with debug on, log to the debug graphs that the renderers read.
+using System.Linq;
+using Mystery.Graphing;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class DebugToolTests
+    {
+        [Fact]
+        public void DebugViewsFillFpsDebuggerTextsAndGraphs()
+        {
+            using (GameRun run = PlayerTests.EnterGame(new GameRun()))
+            {
+                // A walk, so the steps detector logs the feet.
+                run.Type("axis KeyboardVerticalMove 1", "wait 1", "axis KeyboardVerticalMove 0", "wait 0.2");
+
+                // The FPS counter is refreshed every frame on god mode's panel, which nothing shows.
+                Text fps = Singleton.Instance.GodModeUI.GetComponentsInChildren<Text>(true).Single(t => t.name == "TextFPS");
+                Assert.Matches(@"^FPS = \d+", fps.text);
+                Assert.DoesNotContain("[GodModeCanvas]", run.Screen());
+
+                // The debugger: canvas off (nothing turns it on), states and history filled.
+                Canvas debugger = Singleton.Instance.CharDebuggerUIManager.CharDebuggerCanvas;
+                Assert.False(debugger.enabled);
+                Text[] texts = debugger.GetComponentsInChildren<Text>();
+                Assert.Contains("<color=#ff0000>NORMAL</color>", texts.Single(t => t.name == "States").text);
+                Assert.Matches(@"<color=#ff0000>\d+ NORMAL</color>$", texts.Single(t => t.name == "StateQueue").text);
+
+                // The graphs: the renderers hold the detectors' graphs, with values logged.
+                DebugGraphRenderer[] renderers = Object.FindObjectsOfType<DebugGraphRenderer>();
+                IGraphConsole shore = renderers.Single(r => r.GraphName == "Distance").Graph;
+                Assert.NotEmpty(shore.GetValues(Color.white));
+                IGraphConsole steps = renderers.Single(r => r.GraphName == "Right").Graph;
+                Assert.NotEmpty(steps.GetValues(Color.red));
+                Assert.NotEmpty(steps.GetValues(Color.blue));
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+    }
+}
