@@ -410,7 +410,7 @@ public class SBoatManager : MonoBehaviour, SISaveElement
 		return current_state;
 	}
 	
-	public void OnInputFoldSailDown()
+	public void OnInputButtonBDown()
 	{
 		current_state.OnBoatBButton();
 	}

@@ -11,10 +11,10 @@ namespace Start
     {
         /// <summary>
         /// Mole holes under the first island's custom objects. Each holds the mole's animator, its
-        /// player detection (range 3, a chosen value, as the turtle's; the code's default is 2), its
-        /// love particles, its data (a mole, petted for the data's default time) and, below, the pet
-        /// interaction with its trigger (radius 1.5, a chosen value: the player's reach touches it
-        /// from beside the hole).
+        /// player detection (the code's default range, 2), its love particles, its data (a mole,
+        /// petted for the data's default time) and, below, the pet interaction with its trigger (on
+        /// the trigger layer, as the fish's; radius 1.5, a chosen value: the player's reach touches
+        /// it from beside the hole). The first island's top is about 5 units across, at height 20.
         /// </summary>
         public static SMoleHole[] PlaceMoleHoles(params Vector3[] _positions)
         {
@@ -37,12 +37,13 @@ namespace Start
                 GameObject go = Kit.Go("MoleHole", custom);
                 go.transform.position = _pos;
                 go.AddComponent<Animator>();
-                Kit.Add<SAIPlayerDetection>(go, "range_player", 3f);
+                go.AddComponent<SAIPlayerDetection>();
                 GameObject love = Kit.Go("love", go.transform);
                 SAnimalData data = ScriptableObject.CreateInstance<SAnimalData>();
                 data.animal_type = SAnimalData.ANIMALTYPE.MOLE;
                 hole = Kit.Add<SMoleHole>(go, "animal_data", data, "love_particles", love.AddComponent<ParticleSystem>());
                 GameObject interaction = Kit.Go("MoleInteraction", go.transform);
+                interaction.layer = LayerMask.NameToLayer("TriggerCollider");
                 SphereCollider trigger = interaction.AddComponent<SphereCollider>();
                 trigger.isTrigger = true;
                 trigger.radius = 1.5f;
@@ -61,18 +62,26 @@ namespace Start
             GameObject.Find("island_intro_01").GetComponent<SIslandMoleManager>().PlayerChangeIsland();
         }
 
-        /// <summary>A box-sized block where no object may be placed (it covers a mole hole).</summary>
-        public static GameObject PlaceBlock(Vector3 _pos)
+        /// <summary>
+        /// A box on the first island, as its levels hold them (a unit cube standing on its pivot, on
+        /// the layer where nothing may be placed, that the staff can pull and place).
+        /// </summary>
+        public static GameObject PlaceBox(Vector3 _pos)
         {
-            GameObject block = null;
+            Transform custom = GameObject.Find("island_intro_01").GetComponent<IslandGenerator>().parent_custom_objects.transform;
+            GameObject box = null;
             Host.Build(() =>
             {
-                block = Kit.Go("Block");
-                block.layer = LayerMask.NameToLayer("WalkableCantPlaceObjects");
-                block.transform.position = _pos;
-                block.AddComponent<BoxCollider>();
+                box = Kit.Go("Box", custom);
+                box.layer = LayerMask.NameToLayer("WalkableCantPlaceObjects");
+                box.transform.position = _pos;
+                box.AddComponent<MeshFilter>();
+                box.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+                box.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
+                box.AddComponent<Rigidbody>();
+                Kit.Add<SBaseBox>(box, "root_transform", box.transform);
             });
-            return block;
+            return box;
         }
 
         /// <summary>A block of island terrain between two corners (a dock, a shore).</summary>
@@ -91,11 +100,11 @@ namespace Start
 
         /// <summary>
         /// A fish event: its trigger (a 4-unit box, a chosen size) where the player walks by, the
-        /// fish's spawn pose in the water (its first child) and the puffer fish prefab it raises, with
-        /// the given flow (LOOK: it rises, looks at the player, can be petted, and dives after the
-        /// code's default 5 s; JUMP: it jumps over once).
+        /// fish's spawn pose in the water (its first child) and the puffer fish prefab it raises, in
+        /// the LOOK flow (it rises, looks at the player, can be petted, and dives after the code's
+        /// default 5 s).
         /// </summary>
-        public static SFishEvent PlaceFishEvent(Vector3 _trigger, Vector3 _spawn, SFishEvent.ANIM_TYPE _flow)
+        public static SFishEvent PlaceFishEvent(Vector3 _trigger, Vector3 _spawn)
         {
             SFishEvent fish = null;
             Host.Build(() =>
@@ -107,7 +116,7 @@ namespace Start
                 trigger.isTrigger = true;
                 trigger.size = new Vector3(4f, 4f, 4f);
                 go.AddComponent<SBasicTrigger>();
-                fish = Kit.Add<SFishEvent>(go, "animal_prefab", PufferFish(), "animation_type", _flow);
+                fish = Kit.Add<SFishEvent>(go, "animal_prefab", PufferFish(), "animation_type", SFishEvent.ANIM_TYPE.LOOK);
             });
             return fish;
         }
@@ -115,10 +124,10 @@ namespace Start
         /// <summary>
         /// The puffer fish: three skins (children 0 to 2, the first with its mesh), the helper body
         /// whose height marks the splashes, and an animator whose clips the event times itself by.
-        /// The clips are art we don't have: 1 s to rise and 2 s to jump over are chosen values; the
-        /// dive takes 4 s, since the touch frees the player 4 s after it from a routine on the fish,
-        /// which the dive's end destroys (0.5 s after the touch plus the clip), so the code implies a
-        /// dive of at least 3.5 s.
+        /// The clips are art we don't have: 1 s to rise is a chosen value; the dive takes 4 s, since
+        /// the touch frees the player 4 s after it from a routine on the fish, which the dive's end
+        /// destroys (0.5 s after the touch plus the clip), so the code implies a dive of at least
+        /// 3.5 s.
         /// </summary>
         static GameObject PufferFish()
         {
@@ -135,7 +144,6 @@ namespace Start
                 {
                     new KeyValuePair<string, float>("puffer_fish_go_up", 1f),
                     new KeyValuePair<string, float>("puffer_fish_go_down", 4f),
-                    new KeyValuePair<string, float>("puffer_fish_jump_over", 2f),
                 });
                 return go;
             });

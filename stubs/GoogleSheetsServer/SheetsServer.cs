@@ -8,9 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using System.Xml.Linq;
 
 namespace GoogleSheets
@@ -23,52 +21,24 @@ namespace GoogleSheets
         private static readonly XNamespace gsx = "http://schemas.google.com/spreadsheets/2006/extended";
 
         private readonly string folder;
-        private readonly HttpListener listener = new HttpListener();
-        private readonly Thread thread;
+        private readonly LocalServer local;
 
         /// <summary>Starts serving the sheets of the folder on a free port of 127.0.0.1.</summary>
         public SheetsServer(string _folder)
         {
             folder = _folder;
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Address = "http://127.0.0.1:" + port;
-            listener.Prefixes.Add(Address + "/");
-            listener.Start();
-            thread = new Thread(Serve);
-            thread.IsBackground = true;
-            thread.Start();
+            local = new LocalServer(Answer);
         }
 
         /// <summary>The server's address, for the GDATA_FEEDS_SERVER setting.</summary>
-        public string Address { get; private set; }
+        public string Address
+        {
+            get { return local.Address; }
+        }
 
         public void Dispose()
         {
-            listener.Close();
-        }
-
-        private void Serve()
-        {
-            while (true)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = listener.GetContext();
-                }
-                catch (HttpListenerException)
-                {
-                    return;
-                }
-                catch (ObjectDisposedException)
-                {
-                    return;
-                }
-                Answer(context);
-            }
+            local.Dispose();
         }
 
         private void Answer(HttpListenerContext _context)

@@ -19,11 +19,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
-using System.Threading;
+using GoogleSheets;
 using StbImageWriteSharp;
 
 namespace TwitterServer
@@ -48,8 +47,7 @@ namespace TwitterServer
         private readonly string consumer_key;
         private readonly string consumer_secret;
         private readonly string user_id = "1";
-        private readonly HttpListener listener = new HttpListener();
-        private readonly Thread thread;
+        private readonly LocalServer local;
         private readonly object gate = new object();
         private readonly Dictionary<string, RequestToken> request_tokens = new Dictionary<string, RequestToken>();
         private readonly Dictionary<string, string> access_tokens = new Dictionary<string, string>();
@@ -65,20 +63,14 @@ namespace TwitterServer
             consumer_secret = _consumer_secret;
             ScreenName = _screen_name;
             picture = Picture(48);
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Address = "http://127.0.0.1:" + port;
-            listener.Prefixes.Add(Address + "/");
-            listener.Start();
-            thread = new Thread(Serve);
-            thread.IsBackground = true;
-            thread.Start();
+            local = new LocalServer(Serve);
         }
 
         /// <summary>The server's address, for the TWITTER_API_URL setting.</summary>
-        public string Address { get; private set; }
+        public string Address
+        {
+            get { return local.Address; }
+        }
 
         /// <summary>The signed-in account's screen name.</summary>
         public string ScreenName { get; private set; }
@@ -97,30 +89,14 @@ namespace TwitterServer
 
         public void Dispose()
         {
-            listener.Close();
+            local.Dispose();
         }
 
-        private void Serve()
+        private void Serve(HttpListenerContext _context)
         {
-            while (true)
+            lock (gate)
             {
-                HttpListenerContext context;
-                try
-                {
-                    context = listener.GetContext();
-                }
-                catch (HttpListenerException)
-                {
-                    return;
-                }
-                catch (ObjectDisposedException)
-                {
-                    return;
-                }
-                lock (gate)
-                {
-                    Answer(context);
-                }
+                Answer(_context);
             }
         }
 

@@ -63,6 +63,24 @@ namespace Game.Tests
             return Kit.Add<SObjectParticleSingle>(go, "name", _name);
         }
 
+        /// <summary>
+        /// An animal whose fruit is an apple, 5 behind the player; once it has started (0.1 s later)
+        /// each state it changes to is added to _states.
+        /// </summary>
+        static SAIBasicAnimal PlaceAppleAnimal(GameRun _run, out List<SAiBaseState.AI_STATE> _states)
+        {
+            Transform player = Singleton.Instance.CharacterController.transform;
+            ObjectAsset fruit = ScriptableObject.CreateInstance<ObjectAsset>();
+            fruit.obj = new Inventory.ObjectInventory();
+            fruit.obj.fruit_emoji = "Apple";
+            SAIBasicAnimal animal = PlaceAnimal(player.position - player.forward * 5f, fruit);
+            List<SAiBaseState.AI_STATE> states = new List<SAiBaseState.AI_STATE>();
+            _run.Type("wait 0.1");
+            animal.OnChangeState.AddListener(() => states.Add(animal.MyStateEnum));
+            _states = states;
+            return animal;
+        }
+
         // J32: a turtle on the island hides in its shell when the player runs by within its range
         // (3, as a level sets it) and comes out a few seconds after the player has gone.
         [Fact]
@@ -104,14 +122,7 @@ namespace Game.Tests
             {
                 Inventory.InventoryManager inventory = Singleton.Instance.InventoryManager;
                 inventory.AddObjectToInventory(((ObjectAsset)Kit.GetField(inventory, "guitar_asset")).obj);
-                Transform player = Singleton.Instance.CharacterController.transform;
-                ObjectAsset fruit = ScriptableObject.CreateInstance<ObjectAsset>();
-                fruit.obj = new Inventory.ObjectInventory();
-                fruit.obj.fruit_emoji = "Apple";
-                SAIBasicAnimal animal = PlaceAnimal(player.position - player.forward * 5f, fruit);
-                List<SAiBaseState.AI_STATE> states = new List<SAiBaseState.AI_STATE>();
-                run.Type("wait 0.1");
-                animal.OnChangeState.AddListener(() => states.Add(animal.MyStateEnum));
+                SAIBasicAnimal animal = PlaceAppleAnimal(run, out _);
 
                 run.Type("tap Alpha2", "wait 0.5", "press Mouse1", "wait 0.3",
                     "axis KeyboardHorizontalMove -1", "wait 0.5",
@@ -144,13 +155,8 @@ namespace Game.Tests
             using (GameRun run = InteractionTests.EnterGame())
             {
                 Transform player = Singleton.Instance.CharacterController.transform;
-                ObjectAsset fruit = ScriptableObject.CreateInstance<ObjectAsset>();
-                fruit.obj = new Inventory.ObjectInventory();
-                fruit.obj.fruit_emoji = "Apple";
-                SAIBasicAnimal animal = PlaceAnimal(player.position - player.forward * 5f, fruit);
-                List<SAiBaseState.AI_STATE> states = new List<SAiBaseState.AI_STATE>();
-                run.Type("wait 0.1");
-                animal.OnChangeState.AddListener(() => states.Add(animal.MyStateEnum));
+                SAIBasicAnimal animal = PlaceAppleAnimal(run, out List<SAiBaseState.AI_STATE> states);
+                ObjectAsset fruit = animal.asset_fruit;
                 Vector3 start = animal.transform.position;
 
                 run.Type("wait 2");

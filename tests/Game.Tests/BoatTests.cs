@@ -92,6 +92,12 @@ namespace Game.Tests
                 Assert.True(navigation.GetSail.transform.localEulerAngles.y > 180f, "sail at " + navigation.GetSail.transform.localEulerAngles);
                 Assert.True(boat.transform.position.x > x + 2f, "boat at " + boat.transform.position);
                 Assert.Equal(SBoatState.BOATSTATE.SAILING, boat.Boat_State);
+                // B folds the sail and shows the boat tutorial's first hint; B again raises the sail.
+                run.Type("tap Joystick1Button1", "wait 0.1");
+                Assert.Equal("sail_down", AkSoundEngine.Switches[("SSail", navigation.gameObject)]);
+                Assert.True(GameObject.Find("BoatHintsCanvas") != null);
+                run.Type("tap Joystick1Button1", "wait 0.1");
+                Assert.Equal("sail_up", AkSoundEngine.Switches[("SSail", navigation.gameObject)]);
 
                 // Sailing into the dock's trigger docks the boat and puts the player ashore on the pier.
                 run.Type("wait 2", "axis Axis9InvertFalse 0", "wait 1.5");

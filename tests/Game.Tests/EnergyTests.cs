@@ -263,38 +263,9 @@ namespace Game.Tests
         {
             using (GameRun run = InteractionTests.EnterGame())
             {
-                Transform player = Singleton.Instance.CharacterController.transform;
-                Transform custom = Singleton.Instance.IslandsManager.IslandsCreated.Single().parent_custom_objects.transform;
-                SEnergyReceiverComponent energy = null;
                 GameObject islet = null;
-                Host.Build(() =>
+                TotemTests.PlaceTotem(1, launcher =>
                 {
-                    GameObject group = Kit.Go("Totem1", custom);
-                    GameObject rudder = Kit.Go("totem_rudder_colliders", group.transform);
-                    rudder.AddComponent<BoxCollider>().isTrigger = true;
-                    rudder.AddComponent<BoxCollider>().isTrigger = true;
-                    GameObject spot = Kit.Go("TotemSpot", group.transform);
-                    Kit.Go("QASpotHandler", spot.transform).AddComponent<SQASpotHandler>();
-                    GameObject go = Kit.Go("Totem", spot.transform);
-                    go.transform.position = player.position + player.right * 0.5f;
-                    go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
-                    GameObject mouth = Kit.Go("Mouth", go.transform);
-                    mouth.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
-                    energy = Kit.Add<SEnergyReceiverComponent>(Kit.Go("Energy", go.transform),
-                        "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
-                    SIOTotem totem = Kit.Add<SIOTotem>(go, "id_question", 1, "energy_component", energy, "totem_mouth", mouth);
-
-                    GameObject statue = Kit.Go("islandmech_emerge_handler", group.transform);
-                    statue.transform.position = player.position + player.forward * 3f;
-                    statue.AddComponent<Animator>();
-                    statue.AddComponent<STotemAnimationManager>();
-                    Kit.Go("rudder", statue.transform).AddComponent<SRotateAroundAxis>();
-                    GameObject left = Kit.Go("CharLeft", statue.transform);
-                    left.transform.localPosition = new Vector3(1.5f, 0f, 0f);
-                    GameObject right = Kit.Go("CharRight", statue.transform);
-                    right.transform.localPosition = new Vector3(-1.5f, 0f, 0f);
-                    GameObject launcher = Kit.Go("launcher", statue.transform);
-                    launcher.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
                     // The island's energy network powers the statue as it powers the totem.
                     Kit.Add<SEnergyReceiverComponent>(launcher, "has_energy", true,
                         "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
@@ -302,12 +273,7 @@ namespace Game.Tests
                     islet.transform.position = new Vector3(10f, -5f, 10f);
                     Kit.Add<SPuzzleEmerge>(launcher, "object_affected", islet, "pos_to_move", Vector3.zero);
                     launcher.AddComponent<SCameraTemplePuzzleBehaviour>();
-                    IOEmergeMechanicLauncher emerge = Kit.Add<IOEmergeMechanicLauncher>(launcher,
-                        "character_transform_left", left.transform, "character_transform_right", right.transform);
-                    totem.OnStartConversation.AddListener(emerge.CreateGhost);   // the ghost shows by the rudder
                 });
-                Host.Frame();
-                energy.ModifyEnergy(true);
                 run.Type("wait 0.5", "press E", "wait 1", "release E", "wait 3.5", "press Alpha2", "wait 1.2", "release Alpha2", "wait 5");
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.EMERGE, Singleton.Instance.CharacterManager.CharacterStateEnum);
                 Assert.Equal(-5f, islet.transform.position.y);

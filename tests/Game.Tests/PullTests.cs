@@ -114,7 +114,7 @@ namespace Game.Tests
         }
 
         /// <summary>A movable box as a level holds it: under the island's custom objects, on the boxes' layer, pivot at its base.</summary>
-        static GameObject Box(IslandGenerator _island, Vector3 _at, string _name)
+        internal static GameObject Box(IslandGenerator _island, Vector3 _at, string _name)
         {
             GameObject box = null;
             Host.Build(() =>

@@ -12,9 +12,10 @@ namespace Game.Tests
         /// <summary>
         /// A powered totem on the first island, at the player's right hand, as a level holds one: the
         /// totem with its mouth and energy receiver beside its spot handler, and the rudder colliders
-        /// among the island's custom objects.
+        /// among the island's custom objects. _launcher, if given, adds the parts of the mechanism's
+        /// launcher (its energy receiver and what it raises) in place of the plain ones.
         /// </summary>
-        static SIOTotem PlaceTotem(int _id)
+        internal static SIOTotem PlaceTotem(int _id, System.Action<GameObject> _launcher = null)
         {
             Transform player = Singleton.Instance.CharacterController.transform;
             Transform custom = GameObject.Find("island_intro_01").GetComponent<IslandGenerator>().parent_custom_objects.transform;
@@ -50,8 +51,15 @@ namespace Game.Tests
                 GameObject launcher = Kit.Go("launcher", handler.transform);
                 launcher.transform.localPosition = Vector3.zero;
                 launcher.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
-                Kit.Add<SEnergyReceiverComponent>(launcher, "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
-                Kit.Add<SPuzzleEmerge>(launcher, "object_affected", group);
+                if (_launcher != null)
+                {
+                    _launcher(launcher);
+                }
+                else
+                {
+                    Kit.Add<SEnergyReceiverComponent>(launcher, "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
+                    Kit.Add<SPuzzleEmerge>(launcher, "object_affected", group);
+                }
                 IOEmergeMechanicLauncher emerge = Kit.Add<IOEmergeMechanicLauncher>(launcher,
                     "character_transform_left", left.transform, "character_transform_right", right.transform);
                 // The level shows the lover's ghost by the rudder as the totem starts talking.

@@ -118,8 +118,8 @@ namespace Game.Tests
                 IslandGenerator island = Singleton.Instance.IslandsManager.IslandsCreated.Single();
                 Inventory.InventoryManager inventory = Singleton.Instance.InventoryManager;
                 inventory.AddObjectToInventory(((ObjectAsset)Start.Kit.GetField(inventory, "stick_object_asset")).obj);
-                GameObject box = Box(island, new Vector3(0f, 20f, 2f), "box_a");
-                GameObject other = Box(island, new Vector3(-2.5f, 20f, 3f), "box_b");
+                GameObject box = PullTests.Box(island, new Vector3(0f, 20f, 2f), "box_a");
+                GameObject other = PullTests.Box(island, new Vector3(-2.5f, 20f, 3f), "box_b");
                 Vector3 mark = other.transform.position + Vector3.right * 1.01f;
                 GameObject helper = null;
                 Host.Build(() =>
@@ -256,25 +256,6 @@ namespace Game.Tests
 
                 Assert.Empty(Host.Exceptions);
             }
-        }
-
-        /// <summary>A movable box on the island, as PullTests places one (under the island's custom objects, pivot at its base).</summary>
-        static GameObject Box(IslandGenerator _island, Vector3 _at, string _name)
-        {
-            GameObject box = null;
-            Host.Build(() =>
-            {
-                box = new GameObject(_name);
-                box.layer = LayerMask.NameToLayer("WalkableCantPlaceObjects");
-                box.transform.SetParent(_island.parent_custom_objects.transform, false);
-                box.transform.position = _at;
-                box.AddComponent<MeshFilter>();
-                box.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
-                box.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
-                box.AddComponent<Rigidbody>();
-                Start.Kit.Add<SBaseBox>(box, "root_transform", box.transform);
-            });
-            return box;
         }
 
         static Text Caption() { return GameObject.Find("UITutorialText").transform.Find("TutorialTextCanvas/TutorialPanel/TutorialText").GetComponent<Text>(); }

@@ -21,7 +21,7 @@ namespace Game.Tests
             using (GameRun run = InteractionTests.EnterGame())
             {
                 Transform player = Singleton.Instance.CharacterController.transform;
-                SMoleHole[] holes = GameScene.PlaceMoleHoles(player.position + player.forward * 4f, player.position - player.forward * 4f);
+                SMoleHole[] holes = GameScene.PlaceMoleHoles(player.position + player.forward * 3f, player.position - player.forward * 4f);
                 SMoleHole ahead = holes[0], behind = holes[1];
                 run.Type("wait 1");
                 GameScene.MolesSeePlayerArrive();
@@ -36,8 +36,8 @@ namespace Game.Tests
                 Assert.Same(behind, behind.IslandMoleManagerLinked.ActualMoleHole);
 
                 // A box on the hole ahead: the mole behind is now the only one and waits to be petted.
-                GameScene.PlaceBlock(ahead.transform.position);
-                run.Type("axis KeyboardVerticalMove -1", "wait 1", "axis KeyboardVerticalMove 0", "wait 1");
+                GameScene.PlaceBox(ahead.transform.position);
+                run.Type("axis KeyboardVerticalMove -1", "wait 1.2", "axis KeyboardVerticalMove 0", "wait 1");
                 Assert.True(behind.MoleIsOut);
                 run.Type("press E", "wait 2", "release E", "wait 0.5");
                 Assert.Equal(SMoleHole.MOLE_STATE.PET, behind.mole_state);
@@ -60,8 +60,7 @@ namespace Game.Tests
             {
                 Inventory.InventoryManager inventory = Singleton.Instance.InventoryManager;
                 inventory.AddObjectToInventory(((ObjectAsset)Kit.GetField(inventory, "guitar_asset")).obj);
-                Transform player = Singleton.Instance.CharacterController.transform;
-                SMoleHole[] holes = GameScene.PlaceMoleHoles(player.position + player.forward * 8f, player.position - player.forward * 2.5f);
+                SMoleHole[] holes = GameScene.PlaceMoleHoles(new Vector3(-2f, 20f, -3f), new Vector3(0f, 20f, 1.5f));
                 SMoleHole far = holes[0], near = holes[1];
                 run.Type("wait 1");
                 GameScene.MolesSeePlayerArrive();
@@ -81,6 +80,31 @@ namespace Game.Tests
             }
         }
 
+        // A box that the staff places on the mole's hole sends the mole digging to a free hole.
+        [Fact]
+        public void ABoxPlacedOnTheMolesHoleSendsItToAnother()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Inventory.InventoryManager inventory = Singleton.Instance.InventoryManager;
+                inventory.AddObjectToInventory(((ObjectAsset)Kit.GetField(inventory, "stick_object_asset")).obj);
+                SMoleHole[] holes = GameScene.PlaceMoleHoles(new Vector3(-1.5f, 20f, -3f), new Vector3(-1f, 20f, 3f));
+                GameObject box = GameScene.PlaceBox(new Vector3(0f, 20f, 2f));
+                run.Type("wait 1");
+                GameScene.MolesSeePlayerArrive();
+                run.Type("wait 0.5", "press Mouse1", "wait 0.5");
+                Assert.True(holes[0].MoleIsOut);
+                PullTests.AimAt(run, box.transform.position + Vector3.up * 0.5f);
+                run.Type("release Mouse1", "wait 1", "press Mouse1", "wait 0.5");
+                PullTests.AimAt(run, holes[0].transform.position);
+                run.Type("release Mouse1", "wait 2");
+                Assert.True(holes[0].IsBlockedByBox);
+                Assert.False(holes[0].MoleIsOut);
+                Assert.True(holes[1].MoleIsOut);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         // J32: a fish event by a dock on the sea. The player walks down the dock into its trigger:
         // the fish rises with a splash and looks at the player; once up, near the player, it can be
         // touched, and it dives with a splash and is gone, the player free again after the touch.
@@ -91,7 +115,7 @@ namespace Game.Tests
             {
                 GameScene.PlaceGround(new Vector3(-2f, -2f, 14f), new Vector3(2f, 0.35f, 20f));
                 Singleton.Instance.CharacterController.SetPosition(new Vector3(0f, 0.4f, 16f));
-                SFishEvent fish = GameScene.PlaceFishEvent(new Vector3(0f, 0.35f, 20.5f), new Vector3(0f, -0.5f, 22f), SFishEvent.ANIM_TYPE.LOOK);
+                SFishEvent fish = GameScene.PlaceFishEvent(new Vector3(0f, 0.35f, 20.5f), new Vector3(0f, -0.5f, 22f));
                 run.Type("wait 0.5", "axis KeyboardVerticalMove 1", "wait 1", "axis KeyboardVerticalMove 0", "wait 0.2");
                 Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "EFishOut");
                 Assert.True(fish.GetComponentInChildren<SkinnedMeshRenderer>().enabled);
