@@ -85,6 +85,18 @@ public class SCharacterDebugger : MonoBehaviour {
     }
 
     private void ListenForDebuggerActivation() {
+        alt_pressed = Input.GetKey(KeyCode.LeftAlt) || Input.GetKey(KeyCode.RightAlt);
+        c_pressed = Input.GetKey(KeyCode.C);
+        // Alt+C shows or hides the overlay, once for each press of the pair.
+        if (alt_pressed && c_pressed) {
+            if (!show_once) {
+                showing_canvas = !showing_canvas;
+                canvas_char_deb.enabled = showing_canvas;
+                show_once = true;
+            }
+        } else {
+            show_once = false;
+        }
     }
 
     private void UpdateCharProperties() {

@@ -1,8 +1,7 @@
 // J40: the debug views in the game scene. God mode is never turned on by the code (SGodModeManager's
 // is_in_god_mode starts false and nothing sets it), so its keys do nothing; the FPS text is still
 // refreshed every frame on its hidden panel. The character debugger's canvas is disabled in its Start
-// and its activation (ListenForDebuggerActivation) is empty, but its state texts fill on each state
-// change. The shore and steps detectors, with debug on, log to the debug graphs that the renderers read.
+// and Alt+C shows it; its state texts fill on each state change. The shore and steps detectors, with debug on, log to the debug graphs that the renderers read.
 using System.Linq;
 using Mystery.Graphing;
 using UnityEngine;
@@ -32,6 +31,12 @@ namespace Game.Tests
                 Text[] texts = debugger.GetComponentsInChildren<Text>();
                 Assert.Contains("<color=#ff0000>NORMAL</color>", texts.Single(t => t.name == "States").text);
                 Assert.Matches(@"<color=#ff0000>\d+ NORMAL</color>$", texts.Single(t => t.name == "StateQueue").text);
+                // Alt+C shows it, filling the body's flags each frame; Alt+C again hides it.
+                run.Type("press LeftAlt", "tap C", "release LeftAlt", "wait 0.1");
+                Assert.True(debugger.enabled);
+                Assert.Equal("Gravity: true", texts.Single(t => t.name == "Gravity").text);
+                run.Type("press LeftAlt", "tap C", "release LeftAlt", "wait 0.1");
+                Assert.False(debugger.enabled);
 
                 // The graphs: the renderers hold the detectors' graphs, with values logged.
                 DebugGraphRenderer[] renderers = Object.FindObjectsOfType<DebugGraphRenderer>();
