@@ -25,7 +25,7 @@ namespace Game.Tests
                 Assert.Matches(@"^FPS = \d+", fps.text);
                 Assert.DoesNotContain("[GodModeCanvas]", run.Screen());
 
-                // The debugger: canvas off (nothing turns it on), states and history filled.
+                // The debugger: canvas off until Alt+C, states and history filled.
                 Canvas debugger = Singleton.Instance.CharDebuggerUIManager.CharDebuggerCanvas;
                 Assert.False(debugger.enabled);
                 Text[] texts = debugger.GetComponentsInChildren<Text>();
