@@ -53,7 +53,7 @@ namespace Game.Tests
                 Vector3 dock = p - player.forward * 4f + Vector3.down;
                 IODockObjectFinalDecision final_dock = ArchipelagoScene.Dock<IODockObjectFinalDecision>("FinalDock", root.transform, dock, new Vector3(dock.x, 0f, dock.z) - player.forward * 2f, 3f);
                 final_dock.list_dock_places[0].transform.rotation = Quaternion.LookRotation(-player.forward);
-                LoverBoat(root.transform);
+                BoatPrefab.Lover(root.transform);
                 SBasicObjectData data = new SBasicObjectData();
                 data.is_blocked_data.is_blocked = true;
                 stage = Kit.Add<SMirrorPuzzle>(root,
@@ -65,23 +65,6 @@ namespace Game.Tests
                     "data_mirror", data);
             });
             return stage;
-        }
-
-        /// <summary>The lover's boat: its sail (with the wind's behaviour), the three riders, backpack and name.</summary>
-        static void LoverBoat(Transform _parent)
-        {
-            GameObject boat = Kit.Go("LoverBoat", _parent);
-            GameObject sail = Kit.Go("Sail", boat.transform);
-            Kit.Add<SSailWindBehaviour>(sail,
-                "my_cloth", Kit.Go("SailCloth", sail.transform).AddComponent<Cloth>(),
-                "far_sail_bone", Kit.Go("FarSailBone", sail.transform),
-                "close_sail_bone", Kit.Go("CloseSailBone", sail.transform));
-            Kit.Add<SBoatLover>(boat,
-                "male", Kit.Go("male", boat.transform),
-                "female", Kit.Go("female", boat.transform),
-                "nonbinary", Kit.Go("nonbinary", boat.transform),
-                "back_pack", Kit.Go("backpack", boat.transform),
-                "boat_name_text", Kit.Go("BoatName", boat.transform));
         }
 
         /// <summary>The final bench at the player's right hand, in the stage: its seat, the sit point and the camera's shot.</summary>

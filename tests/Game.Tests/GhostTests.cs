@@ -8,6 +8,32 @@ namespace Game.Tests
 {
     public class GhostTests
     {
+        /// <summary>
+        /// A level's ghost event beside the player: its root with the ghost's and the character's
+        /// places, the event's small trigger, its ghost created and the island entered, as the
+        /// islands-loaded and island-change events do for a level's event at load.
+        /// </summary>
+        static T PlaceGhostEvent<T>(GameRun _run, string _name) where T : SGhostEvent
+        {
+            Transform player = Singleton.Instance.CharacterController.transform;
+            IslandGenerator island = Singleton.Instance.IslandsManager.IslandsCreated.First();
+            T evt_script = null;
+            Host.Build(() =>
+            {
+                GameObject root = Child(_name, island.parent_custom_objects.transform, Vector3.zero);
+                root.transform.position = player.position + player.right * 0.5f;
+                Child("GhostTrans", root.transform, new Vector3(0.5f, 0f, 0f));
+                Child("CharInitTrans", root.transform, new Vector3(0f, 0f, 0.5f));
+                GameObject evt = Child("event", root.transform, Vector3.zero);
+                evt.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                evt_script = evt.AddComponent<T>();
+            });
+            _run.Type("wait 0.1");
+            evt_script.CreateGhost();
+            Singleton.Instance.CharacterManager.OnCurrentIslandChange.Invoke();
+            return evt_script;
+        }
+
         static GameObject Child(string _name, Transform _parent, Vector3 _local)
         {
             GameObject go = new GameObject(_name);
@@ -94,22 +120,7 @@ namespace Game.Tests
             using (GameRun run = InteractionTests.EnterGame())
             {
                 Transform player = Singleton.Instance.CharacterController.transform;
-                IslandGenerator island = Singleton.Instance.IslandsManager.IslandsCreated.First();
-                SSkyEvent sky = null;
-                Host.Build(() =>
-                {
-                    GameObject root = Child("sky_event", island.parent_custom_objects.transform, Vector3.zero);
-                    root.transform.position = player.position + player.right * 0.5f;
-                    Child("GhostTrans", root.transform, new Vector3(0.5f, 0f, 0f));
-                    Child("CharInitTrans", root.transform, new Vector3(0f, 0f, 0.5f));
-                    GameObject evt = Child("event", root.transform, Vector3.zero);
-                    evt.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
-                    sky = evt.AddComponent<SSkyEvent>();
-                });
-                run.Type("wait 0.1");
-                // As the islands-loaded and island-change events do for a level's event at load.
-                sky.CreateGhost();
-                Singleton.Instance.CharacterManager.OnCurrentIslandChange.Invoke();
+                SSkyEvent sky = PlaceGhostEvent<SSkyEvent>(run, "sky_event");
                 SGhostCharacter ghost = sky.transform.parent.GetComponentInChildren<SGhostCharacter>();
                 Assert.True(ghost.GhostAnimator.GetBool("Sky"));
 
@@ -137,22 +148,7 @@ namespace Game.Tests
             using (GameRun run = InteractionTests.EnterGame())
             {
                 Transform player = Singleton.Instance.CharacterController.transform;
-                IslandGenerator island = Singleton.Instance.IslandsManager.IslandsCreated.First();
-                SMeditationEvent meditation = null;
-                Host.Build(() =>
-                {
-                    GameObject root = Child("meditation_event", island.parent_custom_objects.transform, Vector3.zero);
-                    root.transform.position = player.position + player.right * 0.5f;
-                    Child("GhostTrans", root.transform, new Vector3(0.5f, 0f, 0f));
-                    Child("CharInitTrans", root.transform, new Vector3(0f, 0f, 0.5f));
-                    GameObject evt = Child("event", root.transform, Vector3.zero);
-                    evt.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
-                    meditation = evt.AddComponent<SMeditationEvent>();
-                });
-                run.Type("wait 0.1");
-                // As the islands-loaded and island-change events do for a level's event at load.
-                meditation.CreateGhost();
-                Singleton.Instance.CharacterManager.OnCurrentIslandChange.Invoke();
+                SMeditationEvent meditation = PlaceGhostEvent<SMeditationEvent>(run, "meditation_event");
                 Assert.True(meditation.transform.parent.GetComponentInChildren<SGhostCharacter>().GhostAnimator.GetBool("Meditation"));
                 Animator animator = Singleton.Instance.AnimatorManager.GetComponent<Animator>();
                 run.Type("tap E", "wait 2.5");
@@ -166,7 +162,7 @@ namespace Game.Tests
                 SIOBell bell = null;
                 Host.Build(() =>
                 {
-                    GameObject go = Child("bell", island.parent_custom_objects.transform, Vector3.zero);
+                    GameObject go = Child("bell", Singleton.Instance.IslandsManager.IslandsCreated.First().parent_custom_objects.transform, Vector3.zero);
                     go.transform.position = player.position + player.right * 0.5f;
                     go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
                     // The bell's animator: its base layer and the layer of the ghost's pull.

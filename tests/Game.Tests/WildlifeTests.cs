@@ -21,10 +21,10 @@ namespace Game.Tests
             using (GameRun run = InteractionTests.EnterGame())
             {
                 Transform player = Singleton.Instance.CharacterController.transform;
-                SMoleHole[] holes = GameScene.PlaceMoleHoles(player.position + player.forward * 3f, player.position - player.forward * 4f);
+                SMoleHole[] holes = WildlifeLevel.PlaceMoleHoles(player.position + player.forward * 3f, player.position - player.forward * 4f);
                 SMoleHole ahead = holes[0], behind = holes[1];
                 run.Type("wait 1");
-                GameScene.MolesSeePlayerArrive();
+                WildlifeLevel.MolesSeePlayerArrive();
                 run.Type("wait 0.5");
                 Assert.True(ahead.MoleIsOut);
                 Assert.False(behind.MoleIsOut);
@@ -36,7 +36,7 @@ namespace Game.Tests
                 Assert.Same(behind, behind.IslandMoleManagerLinked.ActualMoleHole);
 
                 // A box on the hole ahead: the mole behind is now the only one and waits to be petted.
-                GameScene.PlaceBox(ahead.transform.position);
+                PullTests.Box(Singleton.Instance.IslandsManager.IslandsCreated.First(), ahead.transform.position, "Box");
                 run.Type("axis KeyboardVerticalMove -1", "wait 1.2", "axis KeyboardVerticalMove 0", "wait 1");
                 Assert.True(behind.MoleIsOut);
                 run.Type("press E", "wait 2", "release E", "wait 0.5");
@@ -60,10 +60,10 @@ namespace Game.Tests
             {
                 Inventory.InventoryManager inventory = Singleton.Instance.InventoryManager;
                 inventory.AddObjectToInventory(((ObjectAsset)Kit.GetField(inventory, "guitar_asset")).obj);
-                SMoleHole[] holes = GameScene.PlaceMoleHoles(new Vector3(-2f, 20f, -3f), new Vector3(0f, 20f, 1.5f));
+                SMoleHole[] holes = WildlifeLevel.PlaceMoleHoles(new Vector3(-2f, 20f, -3f), new Vector3(0f, 20f, 1.5f));
                 SMoleHole far = holes[0], near = holes[1];
                 run.Type("wait 1");
-                GameScene.MolesSeePlayerArrive();
+                WildlifeLevel.MolesSeePlayerArrive();
                 run.Type("wait 0.5");
                 Assert.True(far.MoleIsOut);
 
@@ -88,10 +88,10 @@ namespace Game.Tests
             {
                 Inventory.InventoryManager inventory = Singleton.Instance.InventoryManager;
                 inventory.AddObjectToInventory(((ObjectAsset)Kit.GetField(inventory, "stick_object_asset")).obj);
-                SMoleHole[] holes = GameScene.PlaceMoleHoles(new Vector3(-1.5f, 20f, -3f), new Vector3(-1f, 20f, 3f));
-                GameObject box = GameScene.PlaceBox(new Vector3(0f, 20f, 2f));
+                SMoleHole[] holes = WildlifeLevel.PlaceMoleHoles(new Vector3(-1.5f, 20f, -3f), new Vector3(-1f, 20f, 3f));
+                GameObject box = PullTests.Box(Singleton.Instance.IslandsManager.IslandsCreated.First(), new Vector3(0f, 20f, 2f), "Box");
                 run.Type("wait 1");
-                GameScene.MolesSeePlayerArrive();
+                WildlifeLevel.MolesSeePlayerArrive();
                 run.Type("wait 0.5", "press Mouse1", "wait 0.5");
                 Assert.True(holes[0].MoleIsOut);
                 PullTests.AimAt(run, box.transform.position + Vector3.up * 0.5f);
@@ -113,9 +113,9 @@ namespace Game.Tests
         {
             using (GameRun run = InteractionTests.EnterGame())
             {
-                GameScene.PlaceGround(new Vector3(-2f, -2f, 14f), new Vector3(2f, 0.35f, 20f));
+                WildlifeLevel.PlaceGround(new Vector3(-2f, -2f, 14f), new Vector3(2f, 0.35f, 20f));
                 Singleton.Instance.CharacterController.SetPosition(new Vector3(0f, 0.4f, 16f));
-                SFishEvent fish = GameScene.PlaceFishEvent(new Vector3(0f, 0.35f, 20.5f), new Vector3(0f, -0.5f, 22f));
+                SFishEvent fish = WildlifeLevel.PlaceFishEvent(new Vector3(0f, 0.35f, 20.5f), new Vector3(0f, -0.5f, 22f));
                 run.Type("wait 0.5", "axis KeyboardVerticalMove 1", "wait 1", "axis KeyboardVerticalMove 0", "wait 0.2");
                 Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "EFishOut");
                 Assert.True(fish.GetComponentInChildren<SkinnedMeshRenderer>().enabled);
@@ -141,7 +141,7 @@ namespace Game.Tests
         {
             using (GameRun run = InteractionTests.EnterGame())
             {
-                SSpecialEventDolphin escort = GameScene.PlaceDolphinEvent(new Vector3(60f, 0f, 0f), new Vector3(140f, 0f, 4f));
+                SSpecialEventDolphin escort = WildlifeLevel.PlaceDolphinEvent(new Vector3(60f, 0f, 0f), new Vector3(140f, 0f, 4f));
                 SDolphinBehaviour dolphin = GameObject.Find("Dolphin").GetComponent<SDolphinBehaviour>();
                 run.Type(BOARD).Type("wait 1.5");
                 Assert.Equal(SPlayerStateMachine.PLAYERSTATE.ONBOAT, Singleton.Instance.PlayerStateMachine.PlayerState);
@@ -164,7 +164,7 @@ namespace Game.Tests
         {
             using (GameRun run = InteractionTests.EnterGame())
             {
-                SSpecialEventDolphin escort = GameScene.PlaceDolphinEvent(new Vector3(60f, 0f, 0f), new Vector3(-30f, 0f, -2f));
+                SSpecialEventDolphin escort = WildlifeLevel.PlaceDolphinEvent(new Vector3(60f, 0f, 0f), new Vector3(-30f, 0f, -2f));
                 SDolphinBehaviour dolphin = GameObject.Find("Dolphin").GetComponent<SDolphinBehaviour>();
                 run.Type(BOARD).Type("wait 5.5");
                 Assert.Equal(SDolphinBehaviour.STATE.IDLE, dolphin.current_state);
@@ -182,7 +182,7 @@ namespace Game.Tests
         {
             using (GameRun run = InteractionTests.EnterGame())
             {
-                SSeagullSteer[] gulls = GameScene.PlaceSeagulls(new Vector3(0f, 28f, 0f), 3);
+                SSeagullSteer[] gulls = WildlifeLevel.PlaceSeagulls(new Vector3(0f, 28f, 0f), 3);
                 Vector3 start = gulls[0].Position;
                 run.Type("wait 8");
                 Assert.True(Vector3.Distance(start, gulls[0].Position) > 3f);

@@ -3,11 +3,12 @@
 // island carries), a dock on the sea and a fish event by it, a dolphin escort on the boat's way (with
 // the special events' manager that a level with such events holds) and a flock of seagulls.
 using System.Collections.Generic;
+using Start;
 using UnityEngine;
 
-namespace Start
+namespace Game.Tests
 {
-    public static partial class GameScene
+    static class WildlifeLevel
     {
         /// <summary>
         /// Mole holes under the first island's custom objects. Each holds the mole's animator, its
@@ -16,7 +17,7 @@ namespace Start
         /// the trigger layer, as the fish's; radius 1.5, a chosen value: the player's reach touches
         /// it from beside the hole). The first island's top is about 5 units across, at height 20.
         /// </summary>
-        public static SMoleHole[] PlaceMoleHoles(params Vector3[] _positions)
+        internal static SMoleHole[] PlaceMoleHoles(params Vector3[] _positions)
         {
             SMoleHole[] holes = new SMoleHole[_positions.Length];
             for (int i = 0; i < holes.Length; i++)
@@ -57,35 +58,13 @@ namespace Start
         /// lands (the holes here come after the landing): the mole shows in the first free hole. As in
         /// a level, the holes have been up for their unblock routine's 0.75 s before this.
         /// </summary>
-        public static void MolesSeePlayerArrive()
+        internal static void MolesSeePlayerArrive()
         {
             GameObject.Find("island_intro_01").GetComponent<SIslandMoleManager>().PlayerChangeIsland();
         }
 
-        /// <summary>
-        /// A box on the first island, as its levels hold them (a unit cube standing on its pivot, on
-        /// the layer where nothing may be placed, that the staff can pull and place).
-        /// </summary>
-        public static GameObject PlaceBox(Vector3 _pos)
-        {
-            Transform custom = GameObject.Find("island_intro_01").GetComponent<IslandGenerator>().parent_custom_objects.transform;
-            GameObject box = null;
-            Host.Build(() =>
-            {
-                box = Kit.Go("Box", custom);
-                box.layer = LayerMask.NameToLayer("WalkableCantPlaceObjects");
-                box.transform.position = _pos;
-                box.AddComponent<MeshFilter>();
-                box.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
-                box.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
-                box.AddComponent<Rigidbody>();
-                Kit.Add<SBaseBox>(box, "root_transform", box.transform);
-            });
-            return box;
-        }
-
         /// <summary>A block of island terrain between two corners (a dock, a shore).</summary>
-        public static GameObject PlaceGround(Vector3 _min, Vector3 _max)
+        internal static GameObject PlaceGround(Vector3 _min, Vector3 _max)
         {
             GameObject ground = null;
             Host.Build(() =>
@@ -104,7 +83,7 @@ namespace Start
         /// the LOOK flow (it rises, looks at the player, can be petted, and dives after the code's
         /// default 5 s).
         /// </summary>
-        public static SFishEvent PlaceFishEvent(Vector3 _trigger, Vector3 _spawn)
+        internal static SFishEvent PlaceFishEvent(Vector3 _trigger, Vector3 _spawn)
         {
             SFishEvent fish = null;
             Host.Build(() =>
@@ -154,7 +133,7 @@ namespace Start
         /// across) and its dolphin where it waits, with the code's default speeds; the events'
         /// manager is added with the first event.
         /// </summary>
-        public static SSpecialEventDolphin PlaceDolphinEvent(Vector3 _trigger, Vector3 _dolphin)
+        internal static SSpecialEventDolphin PlaceDolphinEvent(Vector3 _trigger, Vector3 _dolphin)
         {
             SSpecialEventDolphin escort = null;
             Host.Build(() =>
@@ -182,7 +161,7 @@ namespace Start
         /// height is kept under 30 (a chosen ceiling over the first island) and it turns toward its
         /// way at 180 degrees a second (a chosen value; the code's default of 0 would never turn it).
         /// </summary>
-        public static SSeagullSteer[] PlaceSeagulls(Vector3 _center, int _count)
+        internal static SSeagullSteer[] PlaceSeagulls(Vector3 _center, int _count)
         {
             SSeagullSteer[] gulls = new SSeagullSteer[_count];
             Host.Build(() =>
