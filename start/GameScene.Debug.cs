@@ -4,6 +4,7 @@
 // renderer for each detector's graph. God mode's manager and panel are GameScene.cs's
 // (GodModeManager, GodModeUI, its canvas inactive): nothing in the code turns god mode on or
 // shows its panel (SGodModeUI.ShowGodModeUI has no caller).
+using System;
 using UnityEngine;
 using Mystery.Graphing;
 
@@ -11,6 +12,9 @@ namespace Start
 {
     public static partial class GameScene
     {
+        /// <summary>The setting GAME_DEVELOPMENT=1: the game scene is built as the makers' development scene, its debug canvases shown.</summary>
+        public static bool Development { get { return Environment.GetEnvironmentVariable("GAME_DEVELOPMENT") == "1"; } }
+
         static partial void DebugParts()
         {
             // The debugger's canvas: SCharDebuggerUIManager takes the Canvas on its own object;
