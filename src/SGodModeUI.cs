@@ -150,6 +150,7 @@ public class SGodModeUI : MonoBehaviour
         {
             GameObject new_button = Instantiate(prefab_button);
             new_button.transform.SetParent(prefab_button.transform.parent);
+            new_button.SetActive(true);
             new_button.AddComponent<SGodModeButtonSpawn>();
             new_button.GetComponent<SGodModeButtonSpawn>().Initialize(a, SendIndexSelectedToGodMode, list_objects_spawn[a].name);
 
@@ -161,12 +162,12 @@ public class SGodModeUI : MonoBehaviour
 
             new_button.GetComponent<RectTransform>().localScale = Vector3.one;
             new_button.GetComponent<RectTransform>().anchoredPosition3D = prefab_button.GetComponent<RectTransform>().anchoredPosition3D - vector_inc;
-            new_button.SetActive(true);
             list_buttons_spawn_objects.Add(new_button);
         }
 
         GameObject exit_button = Instantiate(prefab_button);
         exit_button.transform.SetParent(prefab_button.transform.parent);
+        exit_button.SetActive(true);
         exit_button.AddComponent<SGodModeButtonSpawn>();
         // The exit button always takes the last index, equal to the number of item buttons.
         exit_button.GetComponent<SGodModeButtonSpawn>().Initialize(list_buttons_spawn_objects.Count, SendIndexSelectedToGodMode, "X");
@@ -176,7 +177,6 @@ public class SGodModeUI : MonoBehaviour
 
         exit_button.GetComponent<RectTransform>().localScale = Vector3.one;
         exit_button.GetComponent<RectTransform>().anchoredPosition3D = prefab_button.GetComponent<RectTransform>().anchoredPosition3D - vector_inci;
-        exit_button.SetActive(true);
         list_buttons_spawn_objects.Add(exit_button);
 
         action_in_god_mode = _action_god_mode;

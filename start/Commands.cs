@@ -4,7 +4,8 @@
 //   pad NAME                            plugs in a pad of that name (`pad none` unplugs it)
 //   type TEXT                           types the text into the selected input field
 //   wait SECONDS                        runs frames for that long
-//   click NAME                          a pointer click on the active UI object of that name
+//   click NAME                          a pointer click on the active UI object of that name, or
+//                                       else on the active button whose label reads NAME
 //   screen                              prints what the UI shows
 //   quit                                ends the program
 // Each device change is followed by one frame, so the game sees it as Unity's input would.
@@ -69,7 +70,8 @@ namespace Start
 
         void Click(string _name)
         {
-            GameObject target = Host.LiveObjects().FirstOrDefault(g => g.name == _name && g.activeInHierarchy);
+            GameObject target = Host.LiveObjects().FirstOrDefault(g => g.name == _name && g.activeInHierarchy)
+                ?? Host.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.GetComponent<Button>() != null && g.GetComponentInChildren<Text>()?.text == _name);
             if ((object)target == null)
             {
                 output.WriteLine("no active object named " + _name);

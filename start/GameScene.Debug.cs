@@ -3,7 +3,8 @@
 // their debug logging on (as the player prefab holds them for a debug view), and a debug-graph
 // renderer for each detector's graph. God mode's manager and panel are GameScene.cs's
 // (GodModeManager, GodModeUI, its canvas inactive): nothing in the code turns god mode on or
-// shows its panel (SGodModeUI.ShowGodModeUI has no caller).
+// shows its panel (SGodModeUI.ShowGodModeUI has no caller); the development scene
+// (GAME_DEVELOPMENT=1) builds it shown, as the island tools' canvas (GameScene.Tool.cs).
 using System;
 using UnityEngine;
 using Mystery.Graphing;

@@ -1,7 +1,8 @@
 // The game scene's part for the inventory (J15): the inventory menu (SUIInventoryMenu) with its tab
 // headers and screens (tools, resources, processed, documents), the object display and the two
 // grids; the quick-equip wheel (UIQuickEquipp), the equipped-object icon (UIObjectEquipped), the
-// full-screen document viewer (SUIDocumentsObjects) and the reward manager that hands objects over.
+// full-screen document viewer (SUIDocumentsObjects), the reward manager that hands objects over, and
+// the prefabs the tools' assets (Resources ObjectAssets/Tools) point at.
 // The photo album tab (SPolaroidScreen) joins with the polaroid.
 // The menu's root is inactive until SUIInventoryMenu wakes, as in the scene: its Awake switches the
 // root on, which wakes the display before the grids and the buttons that ask for it.
@@ -24,17 +25,21 @@ namespace Start
             DocumentsViewer();
             Kit.Add<SRewardObjectManager>(Kit.Go("RewardObjectManager"));
 
-            // The spyglass's asset points at its prefab (art the data file cannot hold): the
-            // equippable that goes to the hand.
-            ObjectAsset spyglass = Resources.Load<ObjectAsset>("ObjectAssets/Tools/Spyglass");
-            spyglass.obj.linked_obj = Host.Asset(() =>
+            // The tools' assets point at their prefabs (art the data file cannot hold): the
+            // spyglass's is the equippable that goes to the hand, the guitar's and the camera's are
+            // their models (what god mode's "Create Object" places in front of the player).
+            foreach (string tool in new[] { "Spyglass", "Guitar", "Polaroid" })
             {
-                GameObject go = new GameObject("spyglass");
-                go.AddComponent<MeshFilter>();
-                go.AddComponent<MeshRenderer>();
-                go.AddComponent<BESpyglass>();
-                return go;
-            });
+                string name = tool.ToLowerInvariant();
+                Resources.Load<ObjectAsset>("ObjectAssets/Tools/" + tool).obj.linked_obj = Host.Asset(() =>
+                {
+                    GameObject go = new GameObject(name);
+                    go.AddComponent<MeshFilter>();
+                    go.AddComponent<MeshRenderer>();
+                    if (name == "spyglass") go.AddComponent<BESpyglass>();
+                    return go;
+                });
+            }
         }
 
         static void InventoryMenu()

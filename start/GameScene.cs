@@ -280,11 +280,11 @@ namespace Start
             Kit.Add<UIManager>(canvas.gameObject);
         }
 
-        /// <summary>The god-mode panel, hidden until god mode shows it: its command buttons are copies of the template button.</summary>
+        /// <summary>The god-mode panel, hidden until god mode shows it (shown in the development scene): its command buttons are copies of the template button.</summary>
         static void GodModeUI()
         {
             GameObject god = Kit.Go("GodModeUI");
-            Canvas canvas = Kit.Canvas("GodModeCanvas", god.transform, false);
+            Canvas canvas = Kit.Canvas("GodModeCanvas", god.transform, Development);
             Button template = Kit.Button("GodModeButton", canvas.transform, "");
             Text fps = Kit.Text("TextFPS", canvas.transform);
             Text timer = Kit.Text("TextTimer", canvas.transform);

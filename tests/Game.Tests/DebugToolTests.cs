@@ -2,6 +2,7 @@
 // is_in_god_mode starts false and nothing sets it), so its keys do nothing; the FPS text is still
 // refreshed every frame on its hidden panel. The character debugger's canvas is disabled in its Start
 // and Alt+C shows it; its state texts fill on each state change. The shore and steps detectors, with debug on, log to the debug graphs that the renderers read.
+using System.IO;
 using System.Linq;
 using Mystery.Graphing;
 using UnityEngine;
@@ -46,6 +47,40 @@ namespace Game.Tests
                 Assert.NotEmpty(steps.GetValues(Color.red));
                 Assert.NotEmpty(steps.GetValues(Color.blue));
                 Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J40: in the development scene (GAME_DEVELOPMENT=1) god mode's panel is shown, so its buttons
+        // carry their commands (the keys stay off): "Create Object" lists the tools' assets and places
+        // the chosen one's prefab in front of the player on the island, "Delete all save data" empties
+        // the save folder and "Go To Boat" puts the player on the boat.
+        [Fact]
+        public void TheDevelopmentScenesGodModePanelRunsItsCommands()
+        {
+            System.Environment.SetEnvironmentVariable("GAME_DEVELOPMENT", "1");
+            try
+            {
+                using (GameRun run = InteractionTests.EnterGame())
+                {
+                    run.Type("click Create Object - F7");
+                    Assert.Contains("text Text: Guitar", run.Screen());
+                    run.Type("click Guitar");
+                    Transform placed = Singleton.Instance.CharacterManager.CurrentIsland.GetComponent<IslandGenerator>().parent_custom_objects.transform;
+                    Assert.NotNull(placed.Find("guitar(Clone)"));
+
+                    string saves = Path.Combine(Application.persistentDataPath, "SaveData");
+                    Assert.NotEmpty(Directory.GetFiles(saves));
+                    run.Type("click Delete all save data - K");
+                    Assert.Empty(Directory.GetFiles(saves));
+
+                    run.Type("click Go To Boat - F11", "wait 1");
+                    Assert.Equal(SPlayerStateMachine.PLAYERSTATE.ONBOAT, Singleton.Instance.PlayerStateMachine.PlayerState);
+                    Assert.Empty(Host.Exceptions);
+                }
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("GAME_DEVELOPMENT", null);
             }
         }
     }

@@ -52,6 +52,32 @@ namespace Game.Tests
             }
         }
 
+        // J42: in the development scene (GAME_DEVELOPMENT=1) the island tools' canvas is shown from
+        // the start: "Create island" makes the islands and "Saved islands" lists the saved one.
+        [Fact]
+        public void TheDevelopmentSceneShowsTheIslandTools()
+        {
+            Environment.SetEnvironmentVariable("GAME_DEVELOPMENT", "1");
+            try
+            {
+                using (GameRun run = InteractionTests.EnterGame())
+                {
+                    IslandsManager manager = Singleton.Instance.IslandsManager;
+                    manager.number_of_islands = 1;
+                    manager.initial_size = 6;
+                    run.Type("click CreateIsland", "wait 6");
+                    Assert.Equal(5, manager.GetMainIsland().SIZE);
+                    run.Type("click SavedIslands");
+                    Assert.Contains("text Text: island_intro_01", run.Screen());
+                    Assert.Empty(Host.Exceptions);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_DEVELOPMENT", null);
+            }
+        }
+
         static int Tiles(int[,,] _terrain)
         {
             return _terrain.Cast<int>().Count(t => t != 0);
