@@ -1,8 +1,9 @@
 // The game scene's island tools (J42), as the makers' debug canvas holds them: the island manager's
 // island prefab (an IslandGenerator as the archipelago's islands are made, with no data of its own),
-// and, on a canvas that starts closed, UIHelpersButtons with its "Create island" and "Regenerate
-// islands" buttons, and ItemsLoadIsland, whose CreateButtons makes one ButtonLoadIsland per saved
-// island (Resources SavedIslands) from its button prefab when "Saved islands" is clicked.
+// and, on a canvas that starts closed (open in the development scene, GAME_DEVELOPMENT=1),
+// UIHelpersButtons with its "Create island" and "Regenerate islands" buttons, and ItemsLoadIsland,
+// whose CreateButtons makes one ButtonLoadIsland per saved island (Resources SavedIslands) from its
+// button prefab when "Saved islands" is clicked; then the text import's button (GameScene.Import).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,7 +16,7 @@ namespace Start
             IslandsManager islands = Object.FindObjectOfType<IslandsManager>();
             Kit.Set(islands, "island_gen_prefab", Host.Asset(() => ArchipelagoScene.Island("IslandGenerator", null).gameObject));
 
-            Canvas canvas = Kit.Canvas("IslandToolsCanvas", null, false);
+            Canvas canvas = Kit.Canvas("IslandToolsCanvas", null, Development);
             UIHelpersButtons helpers = Kit.Add<UIHelpersButtons>(Kit.UI("UIHelpersButtons", canvas.transform));
             Kit.Button("CreateIsland", canvas.transform, "Create island").onClick.AddListener(helpers.CreateIsland);
             Kit.Button("RegenerateIslands", canvas.transform, "Regenerate islands").onClick.AddListener(helpers.RegenerateIslands);
@@ -27,6 +28,7 @@ namespace Start
             });
             ItemsLoadIsland items = Kit.Add<ItemsLoadIsland>(Kit.UI("ItemsLoadIsland", canvas.transform), "prefab_button", button);
             Kit.Button("SavedIslands", canvas.transform, "Saved islands").onClick.AddListener(items.CreateButtons);
+            ImportParts(canvas.transform);
         }
     }
 }

@@ -3,8 +3,10 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
+using System.Xml.Linq;
 using Google.GData.Spreadsheets;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -65,6 +67,49 @@ namespace Game.Tests
                 Assert.Equal("Hello, sailor", texts.GetText("ui", "hello"));
                 Assert.Equal("Welcome", texts.GetText("conversations", "C1_Intro", "I1"));
                 Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J43 from the start: in the development scene (GAME_DEVELOPMENT=1) with GAME_SHEETS naming a
+        // folder of sheets (one per parser setter), "Import texts" on the tools canvas writes
+        // Assets/Scripts/Texts/new_file.xml under the working folder, an empty cell and a second
+        // language kept; with a sheet missing, the click logs the server's error.
+        [Fact]
+        public void ImportTextsFromTheDevelopmentSceneWritesTheXml()
+        {
+            using (GameRun run = new GameRun())
+            {
+                string sheets = Path.Combine(run.DataPath, "sheets");
+                Directory.CreateDirectory(sheets);
+                foreach (PropertyInfo list in typeof(SSpreadsheetParser).GetProperties().Where(p => p.PropertyType == typeof(ListFeed)))
+                {
+                    File.WriteAllText(Path.Combine(sheets, list.Name + ".csv"), "key,none,english,spanish\n");
+                }
+                File.WriteAllText(Path.Combine(sheets, "UIList.csv"), "key,none,english,spanish\nhello,,\"Hello, sailor\",Hola\n");
+                string folder = Directory.GetCurrentDirectory();
+                Environment.SetEnvironmentVariable("GAME_DEVELOPMENT", "1");
+                Environment.SetEnvironmentVariable("GAME_SHEETS", sheets);
+                try
+                {
+                    Directory.SetCurrentDirectory(run.DataPath);
+                    Singleton.Instance.IsInMainMenu = false;
+                    SceneManager.LoadScene(1);
+                    run.Type("wait 3", "click ImportTexts");
+                    XElement hello = XDocument.Load("Assets/Scripts/Texts/new_file.xml").Root.Element("ui").Element("hello");
+                    Assert.Equal(new[] { "", "Hello, sailor", "Hola" }, hello.Elements().Select(e => e.Value));
+                    Assert.Empty(Host.Exceptions);
+
+                    File.Delete(Path.Combine(sheets, "Credits.csv"));
+                    run.Type("click ImportTexts");
+                    Assert.Contains("/feeds/list/Credits/default/public/values (400): The spreadsheet at this URL could not be found", run.Log);
+                }
+                finally
+                {
+                    Directory.SetCurrentDirectory(folder);
+                    Environment.SetEnvironmentVariable("GAME_DEVELOPMENT", null);
+                    Environment.SetEnvironmentVariable("GAME_SHEETS", null);
+                    Environment.SetEnvironmentVariable(GoogleSheets.SheetsServer.SETTING, null);
+                }
             }
         }
     }
