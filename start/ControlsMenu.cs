@@ -1,6 +1,7 @@
 // The controls part of the options: the controls screen (the pad's control layout, with the buttons
-// that run the controller configurator, use the custom configuration or reset it) and the
-// configurator's overlay (SUIControllerConfigurator), which asks for each command in turn.
+// that run the controller configurator, use the custom configuration or reset it, and a remap item
+// (SRemapItem) per command, which binds the next axis or pad button to it) and the configurator's
+// overlay (SUIControllerConfigurator), which asks for each command in turn.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -25,6 +26,11 @@ namespace Start
             OptionsMenu.MenuButton("Configure", controls, "Configure controller", TYPE_SIMPLE_BUTTON.RUN_CONTROLLER_CONFIGURATOR);
             OptionsMenu.MenuButton("UseCustom", controls, "Use custom controller", TYPE_SIMPLE_BUTTON.APPLY_CUSTOM_CONTROLLER);
             OptionsMenu.MenuButton("ResetControls", controls, "Reset controller", TYPE_SIMPLE_BUTTON.RESET_CONTROLLER_CONFIGURATION);
+            foreach (string command in COMMANDS)
+            {
+                Button remap = Kit.Button("Remap" + command, controls, command);
+                Kit.Add<SRemapItem>(remap.gameObject, "command_to_remap", command, "text_input", Kit.Text("Input", remap.transform));
+            }
             return controls;
         }
 

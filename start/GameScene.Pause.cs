@@ -1,6 +1,8 @@
 // The game scene's pause menu (J10): SPauseMenuManager, and under a canvas its container
-// (SPauseMenuManagerUI) with the pause screen (resume, save, load, options, exit to menu, quit) and
-// the options' screens (OptionsMenu.BuildScreens; the scene's one SOptionsManager is GameScene's),
+// (SPauseMenuManagerUI) with the pause screen (resume, save, load, options, the control layout
+// (SUIControllerLayout, the loading screen's), exit to menu, quit) and
+// the options' screens (OptionsMenu.BuildScreens, and the appearance screen, OptionsMenu.AppearanceScreen;
+// the scene's one SOptionsManager is GameScene's),
 // the controller configurator's overlay, the confirmation screen that load, exit and quit ask
 // through, and the two screens the pause hides or reads: the speech bubbles (SSpeechBubbleManager,
 // with its white and black bubble) and the twitter window's manager (whose isTwitterOpen the pause
@@ -27,6 +29,7 @@ namespace Start
             GameObject container = Kit.UI("PauseMenuUI", canvas.transform);
             Kit.Add<SPauseMenuManagerUI>(container, "color_block_buttons", colors);
             OptionsMenu.BuildScreens(container.transform);
+            OptionsMenu.AppearanceScreen(container.transform);
             ControlsMenu.BuildConfigurator(canvas.transform);
 
             Transform pause = OptionsMenu.Screen<SPauseMenuScreen>("PauseMenu", container.transform, "Pause");
@@ -39,6 +42,7 @@ namespace Start
             save.onClick.AddListener(() => save_manager.Autosave(true));
             OptionsMenu.MenuButton("Load", pause, "Load", TYPE_SIMPLE_BUTTON.LOAD);
             OptionsMenu.Opener("Options", pause, "Options", container.transform.Find("GeneralOptions").GetChild(0));
+            OptionsMenu.MenuButton("ControlLayout", pause, "Controls", TYPE_SIMPLE_BUTTON.CONTROL_LAYOUT);
             OptionsMenu.MenuButton("ExitToMenu", pause, "Exit to menu", TYPE_SIMPLE_BUTTON.EXIT_MENU);
             OptionsMenu.MenuButton("Quit", pause, "Quit", TYPE_SIMPLE_BUTTON.EXIT_APPLICATION);
 

@@ -92,12 +92,13 @@ namespace Start
         }
 
         // ---- UI widgets ----
-        public static Canvas Canvas(string _name, Transform _parent = null, bool _active = true)
+        /// <summary>A canvas with its raycaster and (unless _group is false) a CanvasGroup of its own.</summary>
+        public static Canvas Canvas(string _name, Transform _parent = null, bool _active = true, bool _group = true)
         {
             GameObject go = UI(_name, _parent, _active);
             Canvas c = go.AddComponent<Canvas>();
             go.AddComponent<GraphicRaycaster>();
-            go.AddComponent<CanvasGroup>();
+            if (_group) go.AddComponent<CanvasGroup>();
             return c;
         }
 

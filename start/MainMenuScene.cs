@@ -157,7 +157,8 @@ namespace Start
         static SUIMainMenuBackButton BackButton()
         {
             GameObject ui = Kit.Go("BackButtonUI");
-            Canvas canvas = Kit.Canvas("BackCanvas", ui.transform, false);
+            // No group on the canvas: the modules read the first CanvasGroup under it, BackPanel's.
+            Canvas canvas = Kit.Canvas("BackCanvas", ui.transform, false, false);
             GameObject panel = Panel("BackPanel", canvas.transform, 0f);
             Button button = Kit.Button("Back", panel.transform);
             Label("Text", button.transform, "back");

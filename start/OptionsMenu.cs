@@ -5,7 +5,10 @@
 // 100), sensitivities 0..2.5 (SGameOptions maps 0.5..2.5 to orbit speed), brightness (gamma) 0..2.
 // The defaults and presets in src/Resources/DefaultOptions hold: sensitivity 1.15 (SGameOptions' own
 // initializer), volumes 100, English; graphics Medium, each preset raising every level with its tier.
-// For the pause menu, BuildScreens fills its own container (SPauseMenuManagerUI).
+// For the pause menu, BuildScreens fills its own container (SPauseMenuManagerUI), and AppearanceScreen
+// adds the appearance screen there (in game only: its appearance selector sets the player's meshes):
+// selectors (SOptionsSelector, with left and right SOptionSelectorButtons) of the player's gender,
+// appearance and loved one's gender, their items in SCharacterSelection.GENDER's order.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -77,6 +80,31 @@ namespace Start
             Slider("MusicVolume", sound, "Music volume", TYPE_SLIDER.MUSIC_VOLUME, 100f);
             Slider("SoundVolume", sound, "Effects volume", TYPE_SLIDER.SOUND_VOLUME, 100f);
             Toggle("Mute", sound, "Mute", TYPE_TOGGLE.MUTE);
+        }
+
+        /// <summary>The appearance screen under the container, opened from its general screen.</summary>
+        public static void AppearanceScreen(Transform _container)
+        {
+            Transform appearance = Screen<SAppeareanceMenuScreen>("AppearanceOptions", _container, "Appearance");
+            Opener("Appearance", _container.Find("GeneralOptions").GetChild(0), "Appearance", appearance);
+            List<string> genders = new List<string> { "male", "female", "non_binary" };
+            SOptionsSelector gender = Selector<SOptionsSelectorText>("Gender", appearance, "Gender", TYPE_SELECTOR.GENDER);
+            Kit.Set(gender, "text_selected", Kit.Text("Value", gender.transform), "list_items_strings", genders);
+            SOptionsSelector look = Selector<SOptionsSelectorImages>("Look", appearance, "Appearance", TYPE_SELECTOR.GENDER_APPEARANCE);
+            List<Sprite> looks = new List<Sprite> { new Sprite { name = "appearance_male" }, new Sprite { name = "appearance_female" }, new Sprite { name = "appearance_non_binary" } };
+            Kit.Set(look, "image_selected", Kit.Image("Value", look.transform), "list_items_sprites", looks);
+            SOptionsSelector lover = Selector<SOptionsSelectorText>("Lover", appearance, "Loved one", TYPE_SELECTOR.LOVE_APPEARANCE);
+            Kit.Set(lover, "text_selected", Kit.Text("Value", lover.transform), "list_items_strings", genders);
+        }
+
+        /// <summary>A selector with its label and its left and right arrows (named after it: GenderLeft, GenderRight).</summary>
+        static T Selector<T>(string _name, Transform _parent, string _label, TYPE_SELECTOR _type) where T : SOptionsSelector
+        {
+            GameObject go = Kit.UI(_name, _parent);
+            Text label = Kit.Text("Label", go.transform, _label);
+            SOptionSelectorButton left = Kit.Button(_name + "Left", go.transform, "<").gameObject.AddComponent<SOptionSelectorButton>();
+            SOptionSelectorButton right = Kit.Button(_name + "Right", go.transform, ">").gameObject.AddComponent<SOptionSelectorButton>();
+            return Kit.Add<T>(go, "type_selector", _type, "text_option_name", label, "left_button", left, "right_button", right);
         }
 
         /// <summary>A screen: the SUIScreen object and its canvas (inactive until the screen opens), with a title.</summary>

@@ -1,6 +1,6 @@
 // J6: the controls. The controller configurator, run from the options' controls screen, asks for each
 // command in turn and saves CustomInput/custom_input.bytes, which the custom configuration then uses;
-// the input type follows the connected pad.
+// the input type follows the connected pad; a remap item binds one command.
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -38,6 +38,20 @@ namespace Game.Tests
                 Assert.Contains("selected: Configure", run.Screen());
                 run.Type("axis Axis8InvertFalse 1", "axis Axis8InvertFalse 0");
                 Assert.Contains("selected: UseCustom", run.Screen());
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // A remap item of the controls screen binds the next pad button to its command and saves the file.
+        [Fact]
+        public void ARemapItemBindsThePressedButtonAndSaves()
+        {
+            using (GameRun run = new GameRun())
+            {
+                run.Type(OPEN_CONTROLS).Type("click RemapButtonA", "wait 0.2", "tap Joystick1Button3");
+                Assert.Contains("Keycode assign to ButtonA is JoystickButton3", run.Log);
+                Assert.True(File.Exists(Path.Combine(run.DataPath, "persistent", "CustomInput", "custom_input.bytes")));
+                Assert.False(Singleton.Instance.InputManager.BlockInput);
                 Assert.Empty(Host.Exceptions);
             }
         }

@@ -72,7 +72,8 @@ namespace Game.Tests
             }
         }
 
-        // The partner question shows the back button; going back re-asks the first question.
+        // The partner question shows the back button; going back re-asks the first question, and the
+        // partner question, asked again, shows the back button again (the panel's group is the one read).
         [Fact]
         public void BackFromThePartnerQuestionReturnsToTheFirst()
         {
@@ -85,6 +86,7 @@ namespace Game.Tests
                 run.Type("click Answer2", "wait 2.5");
                 Assert.Equal(SCharacterSelection.GENDER.MALE, Singleton.Instance.CharacterSelection.PlayerGender);
                 Assert.Contains("text Question: Who do you love?", run.Screen());
+                Assert.Contains("button Back", run.Screen());
                 Assert.Empty(Host.Exceptions);
             }
         }

@@ -1,5 +1,6 @@
 // J5: the options, from the main menu: settings change through their widgets, are saved to
-// OptionsData.solo on close and come back at the next start; graphics apply, cancel and reset.
+// OptionsData.solo on close and come back at the next start; graphics apply, cancel and reset; in the
+// pause menu, the appearance options.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -51,6 +52,27 @@ namespace Game.Tests
                     Assert.Contains("slider MasterVolume: " + master.ToString(System.Globalization.CultureInfo.InvariantCulture), screen);
                     Assert.Empty(Host.Exceptions);
                 }
+            }
+        }
+
+        // J5: the appearance options, in the pause menu: the selectors show the character selection and
+        // change it; the appearance switches the player's body and sends ChangeGenderFromMenu.
+        [Fact]
+        public void AppearanceSelectorsChangeTheCharacterSelection()
+        {
+            using (GameRun run = PauseTests.InGame())
+            {
+                run.Type("tap Escape", "wait 0.5", "click Options", "wait 0.5", "click Appearance", "wait 0.5");
+                Assert.Contains("text Value: Male", run.Screen());
+                run.Type("click GenderRight", "click LookRight", "click LoverLeft");
+                SCharacterSelection selection = Singleton.Instance.CharacterSelection;
+                Assert.Equal(SCharacterSelection.GENDER.FEMALE, selection.PlayerGender);
+                Assert.Equal(SCharacterSelection.GENDER.FEMALE, selection.PlayerAppearence);
+                Assert.Equal(SCharacterSelection.GENDER.NONBINARY, selection.LoverGender);
+                Assert.True(Singleton.Instance.CharacterManager.FemaleGO.activeSelf);
+                Assert.False(Singleton.Instance.CharacterManager.MaleGO.activeSelf);
+                Assert.Contains("Analytics.CustomEvent ChangeGenderFromMenu", run.Log);
+                Assert.Empty(Host.Exceptions);
             }
         }
 

@@ -1,5 +1,6 @@
 // J10: the pause menu in the game scene, through the start's scene 1 and typed commands: Escape stops
-// time and shows the menu; resume, save, options, load (with its confirmation), exit to menu and quit.
+// time and shows the menu; resume, save, options, load (with its confirmation), exit to menu and quit;
+// the control layout (J6).
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -10,7 +11,7 @@ namespace Game.Tests
     public class PauseTests
     {
         // Into the game (as New game ends) and past the loading screen and the intro: GAME_STATE NORMAL.
-        static GameRun InGame()
+        internal static GameRun InGame()
         {
             GameRun run = new GameRun();
             Singleton.Instance.IsInMainMenu = false;
@@ -61,6 +62,23 @@ namespace Game.Tests
                 Assert.Contains("text Question: Exit to the main menu?", run.Screen());
                 run.Type("tap Return", "wait 2");
                 Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J6: the control-layout button shows the controls in place of the menu; Escape closes them.
+        [Fact]
+        public void ControlLayoutShowsFromThePauseMenu()
+        {
+            using (GameRun run = InGame())
+            {
+                run.Type("tap Escape", "wait 0.5", "click ControlLayout", "wait 0.5");
+                Assert.Contains("[ControllerLayoutCanvas]", run.Screen());
+                Assert.DoesNotContain("text Title: Pause", run.Screen());
+                Assert.True(Singleton.Instance.CharacterManager.IsInputBlocked);
+                run.Type("tap Escape", "wait 0.5");
+                Assert.DoesNotContain("[ControllerLayoutCanvas]", run.Screen());
+                Assert.Contains("text Title: Pause", run.Screen());
                 Assert.Empty(Host.Exceptions);
             }
         }
