@@ -95,7 +95,8 @@ namespace Start
             // The steps detector, which the parachute tells when it glides (its feet: PlayerPrefab.Sound).
             Kit.Add<SStepDetector>(body);
             Kit.Add<SLevelDetector>(body);
-            Kit.Add<SEquipObjectManager>(body);
+            // The ground a carried object is put down on: the layers its ghost and placement check accept.
+            Kit.Add<SEquipObjectManager>(body, "valid_mask_placement", (LayerMask)LayerMask.GetMask("IslandTerrain", "WalkableCantPlaceObjects"));
             Kit.Add<SStrafeController>(body);
             SCameraTarget target = Kit.Add<SCameraTarget>(body);
 

@@ -113,6 +113,42 @@ namespace Game.Tests
             }
         }
 
+        // J16: a box carried by hand (E picks it up: its IOCarriableObject) shows its ghost on the
+        // ground in front of the player; E again puts it down there, under the ghost, and the player
+        // stays where they stand.
+        [Fact]
+        public void ABoxCarriedByHandIsPutDownUnderItsGhost()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                GameObject box = Box(Singleton.Instance.IslandsManager.IslandsCreated.Single(), player.position + player.right * 0.6f, "box_a");
+                Host.Build(() =>
+                {
+                    ObjectAsset asset = ScriptableObject.CreateInstance<ObjectAsset>();
+                    asset.obj = new Inventory.ObjectInventory();
+                    asset.obj.linked_obj = Host.Asset(() =>
+                    {
+                        GameObject carried = new GameObject("box_carried");
+                        carried.layer = box.layer;
+                        carried.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
+                        carried.AddComponent<BasicCarriableObject>();
+                        return carried;
+                    });
+                    Start.Kit.Add<IOCarriableObject>(box, "root_transform", box.transform, "asset_obj", asset);
+                });
+                Vector3 stand = player.position;
+                run.Type("wait 0.5", "tap E", "wait 1");
+                Assert.Equal(SCharacterEquipState.TYPE_EQUIPPED.CARRY, Singleton.Instance.CharacterManager.EquipManager.CharacterStateEnum);
+                Vector3 ghost = Singleton.Instance.CharacterController.ObjectPlacement.GhostPlacement.object_to_place.transform.position;
+                run.Type("tap E", "wait 1");
+                GameObject placed = GameObject.Find("box_carried(Clone)");
+                Assert.True(Vector3.Distance(ghost - Vector3.up * 0.1f, placed.transform.position) < 0.05f, "placed at " + placed.transform.position + ", ghost at " + ghost);
+                Assert.True(Vector3.Distance(stand, player.position) < 0.05f, "player at " + player.position);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         /// <summary>A movable box as a level holds it: under the island's custom objects, on the boxes' layer, pivot at its base.</summary>
         internal static GameObject Box(IslandGenerator _island, Vector3 _at, string _name)
         {
