@@ -1,7 +1,8 @@
 // The game scene's part for the inventory (J15): the inventory menu (SUIInventoryMenu) with its tab
 // headers and screens (tools, resources, processed, documents), the object display and the two
 // grids; the quick-equip wheel (UIQuickEquipp), the equipped-object icon (UIObjectEquipped), the
-// full-screen document viewer (SUIDocumentsObjects) and the reward manager that hands objects over.
+// full-screen document viewer (SUIDocumentsObjects), the reward manager that hands objects over and
+// the frame that shows an object received (SUIObjectReceived: its icon, outline and name).
 // The photo album tab (SPolaroidScreen) joins with the polaroid.
 // The menu's root is inactive until SUIInventoryMenu wakes, as in the scene: its Awake switches the
 // root on, which wakes the display before the grids and the buttons that ask for it.
@@ -22,6 +23,7 @@ namespace Start
             QuickEquipp();
             ObjectEquipped();
             DocumentsViewer();
+            ObjectReceived();
             Kit.Add<SRewardObjectManager>(Kit.Go("RewardObjectManager"));
 
             // The spyglass's asset points at its prefab (art the data file cannot hold): the
@@ -151,6 +153,17 @@ namespace Start
             Canvas canvas = Kit.Canvas("ObjectEquippedCanvas", equipped.transform);
             canvas.gameObject.AddComponent<AlphaTweens>();
             Kit.Add<UIObjectEquipped>(equipped, "icon_equipped", Kit.Image("IconEquipped", canvas.transform));
+        }
+
+        static void ObjectReceived()
+        {
+            GameObject received = Kit.Go("UIObjectReceived");
+            Canvas canvas = Kit.Canvas("ObjectReceivedCanvas", received.transform);
+            canvas.gameObject.AddComponent<AlphaTweens>();
+            Kit.Add<SUIObjectReceived>(received,
+                "img_obj", Kit.Image("ObjectIcon", canvas.transform),
+                "img_obj_outline", Kit.Image("ObjectIconOutline", canvas.transform),
+                "txt_name_obj", Kit.Text("ObjectName", canvas.transform));
         }
 
         /// <summary>The full-screen document viewer (UIDocuments): the paper viewer and the two arrows.</summary>

@@ -23,6 +23,28 @@ namespace Game.Tests
             });
         }
 
+        // J26: an object giver (SIOObjectGiver) that a level holds by the player: E gives its
+        // object to the inventory and the frame of an object received shows its name.
+        [Fact]
+        public void AnObjectGiverGivesItsObjectAndShowsIt()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                Host.Build(() =>
+                {
+                    GameObject go = new GameObject("ObjectGiver");
+                    go.transform.position = player.position + player.right * 0.5f;
+                    go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    Start.Kit.Add<SIOObjectGiver>(go, "object_to_give", Resources.Load<ObjectAsset>("ObjectAssets/Shell"));
+                });
+                run.Type("wait 0.5", "tap E", "wait 1.5");
+                Assert.Equal(new[] { "Shell" }, Names());
+                Assert.Contains("text ObjectName: Shell", run.Screen());
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         static string[] Names()
         {
             return Singleton.Instance.InventoryManager.ListAllObjects.Select(s => s.name_obj_inside).ToArray();
