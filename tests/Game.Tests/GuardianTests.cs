@@ -36,7 +36,7 @@ namespace Game.Tests
             return talker;
         }
 
-        static string Line()
+        internal static string Line()
         {
             return Singleton.Instance.UIConversation.panel_sentences_text.GetComponentInChildren<Text>(true).text;
         }

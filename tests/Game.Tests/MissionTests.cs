@@ -218,6 +218,41 @@ namespace Game.Tests
             }
         }
 
+        // J33: a mission character (SIOAISideMissionInteractable, its flower mission under it) by the
+        // player: E talks to it, it asks for its mission in its lines; E through them accepts the
+        // mission, and talking again gives its lines for a mission under way.
+        [Fact]
+        public void TalkingToTheMissionCharacterAcceptsItsMission()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                SSideMissionFlowers mission = null;
+                Host.Build(() =>
+                {
+                    GameObject body = Kit.Go("mission_character", Singleton.Instance.IslandsManager.IslandsCreated.Single().parent_custom_objects.transform);
+                    body.transform.position = player.position + player.right * 0.5f;
+                    body.AddComponent<Animator>();
+                    body.AddComponent<SkinnedMeshRenderer>().sharedMaterials = new[] { new Material((Shader)null), new Material((Shader)null) };
+                    body.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    mission = Kit.Add<SSideMissionFlowers>(Kit.Go("water_flowers_mission", body.transform), "mission_name", "WaterFlowers");
+                    // Its serialized line lists, empty as the scene holds them until the text table fills them.
+                    Kit.Add<SIOAISideMissionInteractable>(body, "incomplete_sentences", new List<string>(),
+                        "visited_sentences", new List<string>(), "completing_sentences", new List<string>());
+                });
+                run.Type("wait 0.5", "tap E", "wait 1.5");
+                Assert.Equal("My flowers are dry.", GuardianTests.Line());
+                run.Type("tap E", "wait 1.5");
+                Assert.Equal("Will you water them for me?", GuardianTests.Line());
+                run.Type("tap E", "wait 1.5");
+                Assert.Equal(SSideMissionBase.MISSIONSTATE.STARTED, mission.CurrentMissionState);
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.ActualState.MyState);
+                run.Type("tap E", "wait 1.5");
+                Assert.Equal("My flowers still need water.", GuardianTests.Line());
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         /// <summary>A ledge of island ground, 4 wide, 1 high and 3 deep, centred at _at.</summary>
         static void Ledge(string _name, Transform _parent, Vector3 _at)
         {
