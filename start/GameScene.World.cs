@@ -1,7 +1,7 @@
 // The world's parts of the game scene: the boat's end point for its first sail and the 3D intro
-// text it starts, the boat's thoughts (manager and bubble) and the dock's prompt, the screen between
-// archipelagos and the end-of-archipelago question, the caves' managers and the doors' prompt, the
-// weather and the cameras' effects that the environment switches.
+// text it starts, the boat's thoughts (manager, and bubble tweeted by the tweet input) and the dock's
+// prompt, the screen between archipelagos and the end-of-archipelago question, the caves' managers
+// and the doors' prompt, the weather and the cameras' effects that the environment switches.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -63,10 +63,13 @@ namespace Start
             bubble.AddComponent<SSpeechBubble>();
             GameObject tweet = Kit.UI("TweetButton", panel.transform);
             tweet.AddComponent<Image>().type = Image.Type.Filled;
-            Kit.Add<SUIBoatThoughtsManager>(canvas.gameObject,
+            SUIBoatThoughtsManager ui = Kit.Add<SUIBoatThoughtsManager>(canvas.gameObject,
                 "panel_thought", panel_alpha,
                 "thought_text", text,
                 "filled_button", tweet.AddComponent<SoloFilledButton>());
+            // The tweet input (T) tweets the thought while it shows: a persistent listener of the
+            // input manager's button events.
+            Object.FindObjectOfType<SInputButtonsEvents>().OnButtonTweetUp.AddListener(ui.TweetBoat);
         }
 
         static void TravelParts()

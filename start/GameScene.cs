@@ -162,7 +162,10 @@ namespace Start
             Kit.Add<SLoadScene>(Kit.Go("LoadScene"), "scene_field", SceneField(ArchipelagoScene.NAME));
         }
 
-        /// <summary>The input manager with the pad axes that the input configurations read.</summary>
+        /// <summary>
+        /// The input manager with the pad axes that the input configurations read, and beside it the
+        /// button events (SInputButtonsEvents) it hands every input to, whose listeners the scene wires.
+        /// </summary>
         public static InputManager InputManager()
         {
             List<string> axes = new List<string>();
@@ -171,9 +174,11 @@ namespace Start
                 axes.Add("Axis" + i + "InvertTrue");
                 axes.Add("Axis" + i + "InvertFalse");
             }
-            return Kit.Add<InputManager>(Kit.Go("InputManager"),
+            GameObject go = Kit.Go("InputManager");
+            return Kit.Add<InputManager>(go,
                 "list_axis", axes,
-                "list_button_inputs", new List<string>());
+                "list_button_inputs", new List<string>(),
+                "button_events", Kit.Add<SInputButtonsEvents>(go));
         }
 
         /// <summary>The parachute's key object: the parachute opens only with it in the inventory.</summary>

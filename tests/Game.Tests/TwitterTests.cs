@@ -30,8 +30,8 @@ namespace Game.Tests
         // the PIN and its browser opens the authorization page, which shows it; typed in and
         // accepted, the access token comes, the window shows the account's name and picture and the
         // follow button (the studio followed, then unfollowed); the tweet button posts the photo
-        // with the hashtag the field starts with; a boat thought's and a question's tweet links
-        // open in the browser (Application.OpenURL). The tokens are kept in tinfor.solo and tinfoa.solo
+        // with the hashtag the field starts with; a question's tweet link opens in the browser
+        // (Application.OpenURL). The tokens are kept in tinfor.solo and tinfoa.solo
         // and read back at the next start: the pause menu's twitter button names the account.
         [Fact]
         public void ThePhotoIsTweetedAfterThePinSignInAndTheAccountIsKeptForTheNextStart()
@@ -69,26 +69,33 @@ namespace Game.Tests
                 Assert.Equal(Screen.width, photo.width);
                 Assert.DoesNotContain("[TweetCanvas]", run.Screen());
 
-                // A boat thought's tweet link: once the boat has sailed its distance the thought
-                // shows; its hold-to-tweet (TweetBoat, which the scene wires) opens the link.
-                Singleton.Instance.BoatThoughtsManager.ShowThought();
-                Singleton.Instance.BoatManager.transform.position += Vector3.forward * 21f;
-                run.Type("wait 0.5");
-                Singleton.Instance.UIBoatThoughtsManager.TweetBoat();
-                run.Type("wait 1");
-                Assert.Equal("https://twitter.com/intent/tweet?text=The sea is wide, and I am small.", Application.OpenedURLs.Single());
-
                 // A question's tweet link: Q leaves the polaroid; at a reflection spot the question
                 // shows, and holding the pad's Select (the input its handler takes; the pad's first
                 // press only switches the input to the pad) fills its tweet bubble.
                 TotemTests.PlaceReflexion();
                 run.Type("tap Q", "wait 0.5", "press E", "wait 1", "release E", "wait 3.5", "pad Controller (Xbox 360 For Windows)",
                     "wait 0.1", "tap Joystick1Button6", "wait 0.2", "press Joystick1Button6", "wait 1", "release Joystick1Button6", "pad none");
-                Assert.Equal("https://twitter.com/intent/tweet?text=What do you hear in the quiet?", Application.OpenedURLs.Skip(1).Single());
+                Assert.Equal("https://twitter.com/intent/tweet?text=What do you hear in the quiet?", Application.OpenedURLs.Single());
 
                 SceneManager.LoadScene(1);
                 run.Type("wait 3", "tap Return", "wait 7", "tap Escape", "wait 0.5");
                 Assert.Contains("@player", run.Screen());
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J35: once the boat has sailed its distance its thought shows; the tweet input (T, whose
+        // button event the scene wires to the thought's tweet) fills the thought's tweet button and
+        // opens its tweet link in the browser (Application.OpenURL).
+        [Fact]
+        public void TheTweetInputOpensABoatThoughtsTweetLink()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Singleton.Instance.BoatThoughtsManager.ShowThought();
+                Singleton.Instance.BoatManager.transform.position += Vector3.forward * 21f;
+                run.Type("wait 0.5", "press T", "wait 0.2", "release T", "wait 1");
+                Assert.Equal("https://twitter.com/intent/tweet?text=The sea is wide, and I am small.", Application.OpenedURLs.Single());
                 Assert.Empty(Host.Exceptions);
             }
         }
