@@ -157,8 +157,9 @@ namespace Start
 
         static void ObjectReceived()
         {
+            // Its canvas is inactive in the scene: SUIObjectReceived's Awake switches it on and off.
             GameObject received = Kit.Go("UIObjectReceived");
-            Canvas canvas = Kit.Canvas("ObjectReceivedCanvas", received.transform);
+            Canvas canvas = Kit.Canvas("ObjectReceivedCanvas", received.transform, false);
             canvas.gameObject.AddComponent<AlphaTweens>();
             Kit.Add<SUIObjectReceived>(received,
                 "img_obj", Kit.Image("ObjectIcon", canvas.transform),
