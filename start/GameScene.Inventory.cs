@@ -1,8 +1,9 @@
 // The game scene's part for the inventory (J15): the inventory menu (SUIInventoryMenu) with its tab
 // headers and screens (tools, resources, processed, documents), the object display and the two
 // grids; the quick-equip wheel (UIQuickEquipp), the equipped-object icon (UIObjectEquipped), the
-// full-screen document viewer (SUIDocumentsObjects), the reward manager that hands objects over, and
-// the prefabs the tools' assets (Resources ObjectAssets/Tools) point at.
+// full-screen document viewer (SUIDocumentsObjects), the reward manager that hands objects over, the
+// frame that shows an object received (SUIObjectReceived: its icon, outline and name), and the
+// prefabs the tools' assets (Resources ObjectAssets/Tools) point at.
 // The photo album tab (SPolaroidScreen) joins with the polaroid.
 // The menu's root is inactive until SUIInventoryMenu wakes, as in the scene: its Awake switches the
 // root on, which wakes the display before the grids and the buttons that ask for it.
@@ -23,6 +24,7 @@ namespace Start
             QuickEquipp();
             ObjectEquipped();
             DocumentsViewer();
+            ObjectReceived();
             Kit.Add<SRewardObjectManager>(Kit.Go("RewardObjectManager"));
 
             // The tools' assets point at their prefabs (art the data file cannot hold): the
@@ -156,6 +158,18 @@ namespace Start
             Canvas canvas = Kit.Canvas("ObjectEquippedCanvas", equipped.transform);
             canvas.gameObject.AddComponent<AlphaTweens>();
             Kit.Add<UIObjectEquipped>(equipped, "icon_equipped", Kit.Image("IconEquipped", canvas.transform));
+        }
+
+        static void ObjectReceived()
+        {
+            // Its canvas is inactive in the scene: SUIObjectReceived's Awake switches it on and off.
+            GameObject received = Kit.Go("UIObjectReceived");
+            Canvas canvas = Kit.Canvas("ObjectReceivedCanvas", received.transform, false);
+            canvas.gameObject.AddComponent<AlphaTweens>();
+            Kit.Add<SUIObjectReceived>(received,
+                "img_obj", Kit.Image("ObjectIcon", canvas.transform),
+                "img_obj_outline", Kit.Image("ObjectIconOutline", canvas.transform),
+                "txt_name_obj", Kit.Text("ObjectName", canvas.transform));
         }
 
         /// <summary>The full-screen document viewer (UIDocuments): the paper viewer and the two arrows.</summary>
