@@ -143,6 +143,12 @@ namespace Start
         /// </summary>
         public static IslandGenerator Island(string _name, Transform _parent)
         {
+            return Island<SIslandLogic>(_name, _parent);
+        }
+
+        /// <summary>An island whose logic is T: SIslandLogic, or a kind of it (the final island's SIslandFinal).</summary>
+        public static IslandGenerator Island<T>(string _name, Transform _parent) where T : SIslandLogic
+        {
             GameObject go = Kit.Go(_name, _parent, "IslandGenerator");
             GameObject chunks = Kit.Go("Chunks", go.transform);
             GameObject enviro = Kit.Go("Enviroment", go.transform);
@@ -152,7 +158,7 @@ namespace Start
             // id there (kept in the scene; here the island's name, unique in its archipelago). Without
             // the id SIslandLogic.LoadElement reads nothing back, so Continue would not know the island
             // the player stood on. SIslandBounds and the other island parts come from AddScripts.
-            Kit.Add<SIslandLogic>(go);
+            Kit.Add<T>(go);
             Kit.Add<SGUID>(go, "UniqueId", _name);
             // The island's size as its data holds it (SIZE 1: 1 by 2 by 1 chunks); the chunk pool is
             // made from these before the data is read.

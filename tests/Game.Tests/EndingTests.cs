@@ -67,6 +67,25 @@ namespace Game.Tests
             return stage;
         }
 
+        /// <summary>The final island's scene, as far as arriving needs: a lone island's archipelago
+        /// whose island (SIslandFinal, off to the east) is built from the one saved island's data, with
+        /// the place where the player arrives on its top.</summary>
+        static void FinalIsland()
+        {
+            GameObject root = Kit.Go("island_final");
+            IslandGenerator island = ArchipelagoScene.Island<SIslandFinal>("island_final_01", root.transform);
+            island.transform.position = new Vector3(100f, 0f, 0f);
+            Kit.Set(island, "data_asset", Resources.Load<TextAsset>("SavedIslands/island_intro_01"));
+            Kit.Add<SCustomIslandPlacementPlayer>(Kit.Go("ArrivalPlace", island.parent_custom_objects.transform)).transform.position = new Vector3(100f, 21f, 0f);
+            Transform start = Kit.Go("InitialPosArchipelago", root.transform).transform;
+            Kit.Add<SArchipelago>(root,
+                "type_archipelago", TYPE_ARCHIPELAGO.SOLO_ISLAND,
+                "initial_state", SArchipelago.INITIAL_STATE_ARCHIPELAGO.NORMAL,
+                "initial_pos_archipelago", start,
+                "initial_pos_archipelago_boat", start,
+                "archipelago_data", new SArchipelagoData());
+        }
+
         /// <summary>The final bench at the player's right hand, in the stage: its seat, the sit point and the camera's shot.</summary>
         static SIOFinalBench FinalBench(SMirrorPuzzle _stage)
         {
@@ -91,12 +110,12 @@ namespace Game.Tests
         // walking, the twin copies the player mirrored. At the final bench the player sits, the
         // twin sits on the mirrored seat, and the final question shows; yes (hold 1) fades the
         // barrier and the twin comes closer; at the end of the sequence the screen fades to black,
-        // the twin is gone and the final island replaces the archipelago (an empty scene stands for
-        // that level here).
+        // the twin is gone and the final island replaces the archipelago; the player arrives on it,
+        // and the unloaded islands' listeners (their mole managers') are skipped, as Unity does.
         [Fact]
         public void TheFinalBenchsYesPlaysTheMirrorSequenceToTheFinalIsland()
         {
-            Host.RegisterScene(90, "island_final", () => { });
+            Host.RegisterScene(90, "island_final", FinalIsland);
             using (GameRun run = InteractionTests.EnterGame())
             {
                 Kit.SetField(Singleton.Instance.CharacterSelection, "loved_one_gender", SCharacterSelection.GENDER.FEMALE);
@@ -130,6 +149,8 @@ namespace Game.Tests
                 Assert.Equal(1f, GameObject.Find("FadeCanvas").GetComponent<CanvasGroup>().alpha);
                 Assert.True(SceneManager.GetSceneByName("island_final").isLoaded);
                 Assert.False(SceneManager.GetSceneByName("archipelago_intro").isLoaded);
+                run.Type("wait 1");
+                Assert.Equal("island_final_01", Singleton.Instance.CharacterManager.CurrentIsland.name);
                 Assert.Empty(Host.Exceptions);
             }
         }

@@ -54,6 +54,23 @@ namespace Game.Tests
             }
         }
 
+        // J5: the resolution bar steps through the display's modes (pad left from 1920 x 1080); Apply sets the chosen one.
+        [Fact]
+        public void ResolutionBarStepsAndApplies()
+        {
+            using (GameRun run = new GameRun())
+            {
+                run.Type(OPEN_OPTIONS);
+                run.Type("click Graphics", "wait 0.5", "pad Controller (Xbox 360 For Windows)", "tap Joystick1Button0", "wait 0.5",
+                    "axis Axis2InvertFalse 1", "axis Axis2InvertFalse 0", "axis Axis1InvertTrue 1", "axis Axis1InvertTrue 0");
+                Assert.Contains("text Value: 1600 x 900", run.Screen());
+                Assert.Equal(1920, Screen.width);
+                run.Type("click Apply", "wait 0.5");
+                Assert.Equal(1600, Screen.width);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         [Fact]
         public void GraphicsCancelApplyAndResetAct()
         {

@@ -140,5 +140,24 @@ namespace Game.Tests
                 Assert.Empty(Host.Exceptions);
             }
         }
+
+        // J12: seated on a swing, E (use) or Q (cancel) lets the player off once the chair is in
+        // SwingIdle (its animator's default state), back on foot.
+        [Fact]
+        public void EOrQLetsThePlayerOffTheSwing()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                TutorialTests.Swing(Singleton.Instance.CharacterController.transform);
+                foreach (string key in new[] { "E", "Q" })
+                {
+                    run.Type("wait 0.5", "press E", "wait 0.3", "release E", "wait 2");
+                    Assert.Equal(SCharacterBaseState.CHARACTER_STATE.BLOCKED, State);
+                    run.Type("tap " + key, "wait 2");
+                    Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, State);
+                }
+                Assert.Empty(Host.Exceptions);
+            }
+        }
     }
 }

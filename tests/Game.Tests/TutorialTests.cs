@@ -231,21 +231,7 @@ namespace Game.Tests
                 run.Type("tap F", "wait 0.5");
                 Assert.DoesNotContain("WaveTutorialText", run.Screen());
 
-                Host.Build(() =>
-                {
-                    GameObject root = new GameObject("Swing");
-                    root.transform.position = player.position + player.right * 0.5f;
-                    GameObject spot = Start.Kit.Go("SwingSpot", root.transform);
-                    spot.transform.position = root.transform.position;
-                    spot.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
-                    spot.AddComponent<SSwingInteraction>();
-                    Start.Kit.Go("AnimInitTrans", root.transform).transform.position = player.position;
-                    Start.Kit.Go("GhostTrans", root.transform);
-                    GameObject chair = Start.Kit.Go("spot_swing_chair_01", root.transform);
-                    chair.AddComponent<BoxCollider>();
-                    chair.AddComponent<Animator>();
-                    chair.AddComponent<SSwingController>();
-                });
+                Swing(player);
                 run.Type("wait 0.5", "press E", "wait 0.3", "release E", "wait 2");
                 Assert.Contains("text SwingTutorialText: Push the stick to swing", run.Screen());
                 run.Type("axis KeyboardVerticalMove 1", "wait 1");
@@ -256,6 +242,27 @@ namespace Game.Tests
 
                 Assert.Empty(Host.Exceptions);
             }
+        }
+
+        /// <summary>A level's swing at the player's right hand: its spot, where the player sits (where the
+        /// player stands) and the chair, whose animator starts in its controller's default state, SwingIdle.</summary>
+        internal static void Swing(Transform _player)
+        {
+            Host.Build(() =>
+            {
+                GameObject root = new GameObject("Swing");
+                root.transform.position = _player.position + _player.right * 0.5f;
+                GameObject spot = Start.Kit.Go("SwingSpot", root.transform);
+                spot.transform.position = root.transform.position;
+                spot.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                spot.AddComponent<SSwingInteraction>();
+                Start.Kit.Go("AnimInitTrans", root.transform).transform.position = _player.position;
+                Start.Kit.Go("GhostTrans", root.transform);
+                GameObject chair = Start.Kit.Go("spot_swing_chair_01", root.transform);
+                chair.AddComponent<BoxCollider>();
+                chair.AddComponent<Animator>().runtimeAnimatorController = RuntimeAnimatorController.Create("swing_chair", null, null, null, "SwingIdle");
+                chair.AddComponent<SSwingController>();
+            });
         }
 
         static Text Caption() { return GameObject.Find("UITutorialText").transform.Find("TutorialTextCanvas/TutorialPanel/TutorialText").GetComponent<Text>(); }

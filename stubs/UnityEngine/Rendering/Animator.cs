@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Animator: keeps its parameters (by name or by hash; a parameter the
 // controller did not declare is made on its first write, typed by that write), layer weights, speed
-// and, per layer, the state last entered through Play. A state's normalized time runs with Time.time
+// and, per layer, the state last entered through Play (the base layer starts in the controller's
+// default state, the other layers in an unnamed one). A state's normalized time runs with Time.time
 // (times speed) while the Animator is enabled on an active object, plus what Update(dt) adds; a state's
 // length is that of the controller's clip of the same name, or 1 s. No state machine or transition runs,
 // so triggers stay set until ResetTrigger, and no animation events or StateMachineBehaviours fire.
@@ -201,7 +202,11 @@ namespace UnityEngine
         {
             int layer = _layer < 0 ? 0 : _layer;
             LayerState s = State(layer);
-            if (s == null) return;
+            if (s != null) Enter(s, layer, _stateName, _normalizedTime);
+        }
+
+        void Enter(LayerState s, int layer, string _stateName, float _normalizedTime)
+        {
             string layer_name = GetLayerName(layer);
             s.name = _stateName ?? "";
             s.short_hash = StringToHash(s.name);
@@ -231,8 +236,8 @@ namespace UnityEngine
             foreach (LayerState s in layer_states) s.elapsed += _deltaTime * animator_speed;
         }
 
-        // Back to the start: parameters at their defaults (0 / false), every layer in its (unnamed)
-        // entry state, weights 0 beyond the base layer.
+        // Back to the start: parameters at their defaults (0 / false), the base layer in the controller's
+        // default state and the others in an unnamed one, weights 0 beyond the base layer.
         public void Rebind()
         {
             foreach (Parameter p in parameter_list) p.value = 0f;
@@ -245,6 +250,7 @@ namespace UnityEngine
             if (n > 0) layer_weights[0] = 1f;
             layer_states = new LayerState[n];
             for (int i = 0; i < n; i++) layer_states[i] = new LayerState();
+            if (n > 0 && controller.default_state != "") Enter(layer_states[0], 0, controller.default_state, 0f);
             last_time = Time.time;
         }
     }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.RuntimeAnimatorController: an animator controller asset. It holds what the
-// editor would have given it: its layers (at least "Base Layer"), declared parameters and clips. A
-// blank one (a Resources placeholder) has the base layer only. No state machine runs.
+// editor would have given it: its layers (at least "Base Layer"), declared parameters, clips and the
+// base layer's default state. A blank one (a Resources placeholder) has the base layer only, with an
+// unnamed default state. No state machine runs.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -11,6 +12,7 @@ namespace UnityEngine
         internal string[] layers = { "Base Layer" };
         internal AnimatorControllerParameter[] declared = new AnimatorControllerParameter[0];
         internal AnimationClip[] clips = new AnimationClip[0];
+        internal string default_state = "";
 
         protected RuntimeAnimatorController() { }
 
@@ -18,12 +20,14 @@ namespace UnityEngine
 
         /// <summary>
         /// Non-Unity, for the host: a controller with the given layers (the first is the base layer),
-        /// parameters and clips (name and length in seconds), as the editor would have built it.
+        /// parameters, clips (name and length in seconds) and the base layer's default state, as the
+        /// editor would have built it.
         /// </summary>
-        public static RuntimeAnimatorController Create(string _name, IEnumerable<string> _layers, IEnumerable<AnimatorControllerParameter> _parameters, IEnumerable<KeyValuePair<string, float>> _clips)
+        public static RuntimeAnimatorController Create(string _name, IEnumerable<string> _layers, IEnumerable<AnimatorControllerParameter> _parameters, IEnumerable<KeyValuePair<string, float>> _clips, string _defaultState = "")
         {
             RuntimeAnimatorController c = new RuntimeAnimatorController();
             c.name = _name ?? "";
+            c.default_state = _defaultState ?? "";
             string[] l = _layers == null ? new string[0] : _layers.ToArray();
             if (l.Length > 0) c.layers = l;
             if (_parameters != null) c.declared = _parameters.ToArray();

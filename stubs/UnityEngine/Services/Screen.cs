@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Screen: a 1920x1080 full-screen window until SetResolution changes it;
-// the display offers that one mode. Host.Reset goes back to that window.
+// the display offers a few modes, smallest first as Unity lists them, its own 1920x1080 the last.
+// Host.Reset goes back to that window.
 namespace UnityEngine
 {
     public sealed class Screen
@@ -33,10 +34,14 @@ namespace UnityEngine
         {
             get
             {
-                Resolution mode = new Resolution();
-                mode.width = 1920;
-                mode.height = 1080;
-                return new Resolution[] { mode };
+                int[,] sizes = { { 1280, 720 }, { 1600, 900 }, { 1920, 1080 } };
+                Resolution[] modes = new Resolution[sizes.GetLength(0)];
+                for (int i = 0; i < modes.Length; i++)
+                {
+                    modes[i].width = sizes[i, 0];
+                    modes[i].height = sizes[i, 1];
+                }
+                return modes;
             }
         }
 

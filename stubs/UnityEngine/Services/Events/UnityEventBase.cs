@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Events.UnityEventBase: keeps the runtime listeners of an event in order;
-// no persistent (serialized) calls.
+// no persistent (serialized) calls. As Unity does, a listener whose target UnityEngine.Object is
+// destroyed is skipped.
 using System;
 using System.Collections.Generic;
 
@@ -25,11 +26,15 @@ namespace UnityEngine.Events
             Listeners().RemoveAll(d => d.Equals(call));
         }
 
-        // A copy of the listeners as they stand, so a listener may add or remove listeners while the
-        // event runs.
-        protected Delegate[] Snapshot()
+        // The listeners as they stand (a copy, so a listener may add or remove listeners while the
+        // event runs), each skipped if its target object is destroyed by the time its turn comes.
+        protected IEnumerable<Delegate> Snapshot()
         {
-            return Listeners().ToArray();
+            foreach (Delegate d in Listeners().ToArray())
+            {
+                Object target = d.Target as Object;
+                if ((object)target == null || target != null) yield return d;
+            }
         }
 
         public void RemoveAllListeners()
