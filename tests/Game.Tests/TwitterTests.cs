@@ -32,7 +32,8 @@ namespace Game.Tests
         // follow button (the studio followed, then unfollowed); the tweet button posts the photo
         // with the hashtag the field starts with; a boat thought's and a question's tweet links
         // open in the browser (Application.OpenURL). The tokens are kept in tinfor.solo and tinfoa.solo
-        // and read back at the next start: the pause menu's twitter button names the account.
+        // and read back at the next start: the pause menu's twitter button names the account and the
+        // tweet window shows its picture.
         [Fact]
         public void ThePhotoIsTweetedAfterThePinSignInAndTheAccountIsKeptForTheNextStart()
         {
@@ -89,6 +90,11 @@ namespace Game.Tests
                 SceneManager.LoadScene(1);
                 run.Type("wait 3", "tap Return", "wait 7", "tap Escape", "wait 0.5");
                 Assert.Contains("@player", run.Screen());
+                // The tweet window shows the signed-in account's picture, downloaded frames after it opens.
+                Singleton.Instance.InventoryManager.AddObjectToInventory(Singleton.Instance.UIPolaroidManager.CameraAsset.obj);
+                run.Type("tap Escape", "wait 0.5", "tap Alpha1", "wait 0.5", "tap Mouse0", "wait 0.5", "press T", "wait 1", "release T", "wait 1");
+                Assert.Contains("[TweetCanvas]", run.Screen());
+                Assert.Equal(48, GameObject.Find("TwitterPicture").GetComponent<RawImage>().texture.width);
                 Assert.Empty(Host.Exceptions);
             }
         }

@@ -1,7 +1,8 @@
 // Stand-in for Unity's coroutines: each StartCoroutine runs at once to its first yield, then resumes
 // where Unity would (null: next Update; WaitForSeconds: scaled time; WaitForFixedUpdate: after the
 // fixed step; WaitForEndOfFrame: end of the frame; a nested IEnumerator, Coroutine or AsyncOperation:
-// when it ends). Deactivating or destroying the owner's GameObject stops them.
+// when it ends; a WWW: on a later frame once it is done). Deactivating or destroying the owner's
+// GameObject stops them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -99,6 +100,7 @@ namespace UnityEngine
             if (w is WaitForSeconds) return Time.time >= _c.resume_time;
             if (w is Coroutine) return ((Coroutine)w).finished;
             if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
+            if (w is WWW) return !((WWW)w).keepWaiting;
             return true;
         }
 
@@ -126,7 +128,7 @@ namespace UnityEngine
                     continue;
                 }
                 object current = top.Current;
-                if (current is IEnumerator)
+                if (current is IEnumerator && !(current is WWW))
                 {
                     _c.stack.Push((IEnumerator)current);
                     continue;

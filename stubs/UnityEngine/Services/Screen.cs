@@ -34,14 +34,12 @@ namespace UnityEngine
         {
             get
             {
-                int[,] sizes = { { 1280, 720 }, { 1600, 900 }, { 1920, 1080 } };
-                Resolution[] modes = new Resolution[sizes.GetLength(0)];
-                for (int i = 0; i < modes.Length; i++)
+                return new Resolution[]
                 {
-                    modes[i].width = sizes[i, 0];
-                    modes[i].height = sizes[i, 1];
-                }
-                return modes;
+                    new Resolution { width = 1280, height = 720 },
+                    new Resolution { width = 1600, height = 900 },
+                    new Resolution { width = 1920, height = 1080 }
+                };
             }
         }
 
