@@ -31,8 +31,9 @@ namespace Game.Tests
         // accepted, the access token comes, the window shows the account's name and picture and the
         // follow button (the studio followed, then unfollowed); the tweet button posts the photo
         // with the hashtag the field starts with; a question's tweet link opens in the browser
-        // (Application.OpenURL). The tokens are kept in tinfor.solo and tinfoa.solo
-        // and read back at the next start: the pause menu's twitter button names the account.
+        // (Application.OpenURL). The tokens are kept in tinfor.solo and tinfoa.solo and read back at
+        // the next start: the pause menu's twitter button names the account and the tweet window
+        // shows its picture.
         [Fact]
         public void ThePhotoIsTweetedAfterThePinSignInAndTheAccountIsKeptForTheNextStart()
         {
@@ -80,6 +81,11 @@ namespace Game.Tests
                 SceneManager.LoadScene(1);
                 run.Type("wait 3", "tap Return", "wait 7", "tap Escape", "wait 0.5");
                 Assert.Contains("@player", run.Screen());
+                // The tweet window shows the signed-in account's picture, downloaded frames after it opens.
+                Singleton.Instance.InventoryManager.AddObjectToInventory(Singleton.Instance.UIPolaroidManager.CameraAsset.obj);
+                run.Type("tap Escape", "wait 0.5", "tap Alpha1", "wait 0.5", "tap Mouse0", "wait 0.5", "press T", "wait 1", "release T", "wait 1");
+                Assert.Contains("[TweetCanvas]", run.Screen());
+                Assert.Equal(48, GameObject.Find("TwitterPicture").GetComponent<RawImage>().texture.width);
                 Assert.Empty(Host.Exceptions);
             }
         }

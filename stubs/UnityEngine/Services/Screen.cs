@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Screen: a 1920x1080 full-screen window until SetResolution changes it;
-// the display offers that one mode. Host.Reset goes back to that window.
+// the display offers a few modes, smallest first as Unity lists them, its own 1920x1080 the last.
+// Host.Reset goes back to that window.
 namespace UnityEngine
 {
     public sealed class Screen
@@ -33,10 +34,12 @@ namespace UnityEngine
         {
             get
             {
-                Resolution mode = new Resolution();
-                mode.width = 1920;
-                mode.height = 1080;
-                return new Resolution[] { mode };
+                return new Resolution[]
+                {
+                    new Resolution { width = 1280, height = 720 },
+                    new Resolution { width = 1600, height = 900 },
+                    new Resolution { width = 1920, height = 1080 }
+                };
             }
         }
 
