@@ -142,7 +142,7 @@ public class SAIBaseMovement : MonoBehaviour
                 break;
             case SAiBaseState.AI_STATE.GET_AROUND_SONG:
                 speed = 0f;
-                max_speed = speed;
+                max_speed = 1.3f;
                 break;
             case SAiBaseState.AI_STATE.DANCING_SONG:
                 speed = 0f;

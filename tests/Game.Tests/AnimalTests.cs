@@ -132,6 +132,9 @@ namespace Game.Tests
                     "axis KeyboardVerticalMove 0", "axis KeyboardHorizontalMove -1", "wait 2");
                 Assert.Equal(SAiBaseState.AI_STATE.GET_AROUND_SONG, animal.MyStateEnum);
                 Assert.True(Singleton.Instance.AnimalGroupManager.positions_around_player.ContainsValue(animal.gameObject));
+                // It walks to the place it took, ahead of the player, and so up to the player, who stands in its straight way.
+                run.Type("wait 4");
+                Assert.True(Vector3.Distance(Singleton.Instance.CharacterController.transform.position, animal.transform.position) < 1f);
                 run.Type("axis KeyboardHorizontalMove 0", "release Mouse1", "wait 0.5");
                 Assert.Equal(SAiBaseState.AI_STATE.IDLE, animal.MyStateEnum);
 
