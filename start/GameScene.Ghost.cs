@@ -26,8 +26,12 @@ namespace Start
             GameObject emojis = Kit.Go("EmojiManager");
             Kit.Canvas("EmojiCanvas", emojis.transform);
             Kit.Add<SEmojiManager>(emojis);
-            // The emoji that the game's code names (the partner sequences name theirs in the level).
-            Resources.Register("Emojis/Happy", () => Emoji("Happy"));
+            // The emojis that the game's code names (the guitar's in GameScene.Guitar; the partner
+            // sequences name theirs in the level).
+            foreach (string emoji in new[] { "Happy", "Scared", "Flamenco", "House", "Sad", "Love" })
+            {
+                Resources.Register("Emojis/" + emoji, () => Emoji(emoji));
+            }
             foreach (string bubble in new[] { "SpeechBubbleWHITE", "SpeechBubbleBLACK" })
             {
                 BubbleParts(GameObject.Find(bubble));

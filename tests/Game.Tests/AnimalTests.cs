@@ -141,6 +141,7 @@ namespace Game.Tests
                 run.Type("press Mouse1", "wait 0.3", "axis KeyboardHorizontalMove 1", "wait 2.5",
                     "axis KeyboardHorizontalMove -1", "wait 4.7");
                 Assert.Equal(SAiBaseState.AI_STATE.DANCING_SONG, animal.MyStateEnum);
+                Assert.DoesNotContain("is not a valid emoji", run.Log);
                 run.Type("axis KeyboardHorizontalMove 0", "release Mouse1", "wait 1");
                 Assert.Equal(SAiBaseState.AI_STATE.DANCING_SONG, animal.MyStateEnum);
                 run.Type("wait 3");
@@ -169,6 +170,7 @@ namespace Game.Tests
                 animal.transform.parent.position = player.position - player.forward * 2.5f;
                 run.Type("axis KeyboardVerticalMove -1", "wait 1", "axis KeyboardVerticalMove 0", "wait 2");
                 Assert.Contains(SAiBaseState.AI_STATE.FLEE, states);
+                Assert.DoesNotContain("is not a valid emoji", run.Log);
 
                 // The player takes the fruit in hand.
                 fruit.obj.linked_obj = Host.Asset(() => new GameObject("Fruit").AddComponent<BEFruit>().gameObject);

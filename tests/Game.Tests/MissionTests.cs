@@ -208,6 +208,8 @@ namespace Game.Tests
                 Assert.True(((SSideMissionTogetherData)path.DataToSave).is_completed);
                 Assert.True(moving == null && other == null);
                 Assert.True(island.GetComponent<SIslandLogic>().IsCompleted);
+                // Their emojis on the way (waiting: Sad and House, playing: Love) are the game's own.
+                Assert.DoesNotContain("is not a valid emoji", run.Log);
 
                 // Saved by its GUID and read back on load.
                 Singleton.Instance.ActualArchipelago.SaveElement();
