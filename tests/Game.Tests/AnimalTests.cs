@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Start;
 using UnityEngine;
 using UnityEngine.Events;
@@ -11,7 +12,7 @@ namespace Game.Tests
         /// <summary>
         /// An animal as a level holds one, on the first island: its body (Rigidbody on a capsule, A* Seeker,
         /// SAIBaseMovement) with the animated mesh, and under it the logic with its detection, its
-        /// particles and its GUID. The idle clip's end (an animation event) asks the logic to evaluate.
+        /// particles and its GUID. The idle clip's end (an animation event, at each loop while its state plays) asks the logic to evaluate.
         /// </summary>
         internal static SAIBasicAnimal PlaceAnimal(Vector3 _pos, ObjectAsset _fruit, string _guid = "animal-guid-1")
         {
@@ -36,7 +37,7 @@ namespace Game.Tests
                 anim.OnFinishIdle = new UnityEvent();
                 anim.OnFearFinished = new UnityEvent();
                 anim.OnRestFinished = new UnityEvent();
-                Kit.Add<AnimationClipEvent>(body, "clip_length", 1f, "function_name", "IdleFinished");
+                Kit.Add<AnimationClipEvent>(body, "clip_length", 1f, "function_name", "IdleFinished", "loop", true, "state", "Idle");
                 GameObject logic = Kit.Go("AnimalLogic", root.transform);
                 logic.AddComponent<SAIPlayerDetection>();
                 logic.AddComponent<SAIObjectDetection>();
@@ -123,6 +124,10 @@ namespace Game.Tests
                 Inventory.InventoryManager inventory = Singleton.Instance.InventoryManager;
                 inventory.AddObjectToInventory(((ObjectAsset)Kit.GetField(inventory, "guitar_asset")).obj);
                 SAIBasicAnimal animal = PlaceAppleAnimal(run, out _);
+                // It idles where it stands, to the player's left, clear of the player on its way to its place.
+                Transform player = Singleton.Instance.CharacterController.transform;
+                animal.AnimalData.probability_patrol_after_idle = 0f;
+                animal.transform.parent.position += player.right * -2f + player.forward * 7f;
 
                 run.Type("tap Alpha2", "wait 0.5", "press Mouse1", "wait 0.3",
                     "axis KeyboardHorizontalMove -1", "wait 0.5",
@@ -132,9 +137,10 @@ namespace Game.Tests
                     "axis KeyboardVerticalMove 0", "axis KeyboardHorizontalMove -1", "wait 2");
                 Assert.Equal(SAiBaseState.AI_STATE.GET_AROUND_SONG, animal.MyStateEnum);
                 Assert.True(Singleton.Instance.AnimalGroupManager.positions_around_player.ContainsValue(animal.gameObject));
-                // It walks to the place it took, ahead of the player, and so up to the player, who stands in its straight way.
-                run.Type("wait 4");
-                Assert.True(Vector3.Distance(Singleton.Instance.CharacterController.transform.position, animal.transform.position) < 1f);
+                // It walks to the place it took.
+                Vector3 place = Singleton.Instance.AnimalGroupManager.positions_around_player.First(p => p.Value == animal.gameObject).Key;
+                run.Type("wait 1");
+                Assert.True(Vector3.Distance(place, animal.transform.position) < 0.5f);
                 run.Type("axis KeyboardHorizontalMove 0", "release Mouse1", "wait 0.5");
                 Assert.Equal(SAiBaseState.AI_STATE.IDLE, animal.MyStateEnum);
 
@@ -163,8 +169,9 @@ namespace Game.Tests
                 ObjectAsset fruit = animal.asset_fruit;
                 Vector3 start = animal.transform.position;
 
-                run.Type("wait 2");
-                Assert.Contains(SAiBaseState.AI_STATE.PATROL, states);
+                // It wanders on, leg after leg: the idle clip's end comes each time the clip plays again.
+                run.Type("wait 3");
+                Assert.True(states.FindAll(s => s == SAiBaseState.AI_STATE.PATROL).Count > 1);
                 Assert.True(Vector3.Distance(start, animal.transform.position) > 0.5f);
 
                 animal.transform.parent.position = player.position - player.forward * 2.5f;
