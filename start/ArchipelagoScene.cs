@@ -1,7 +1,8 @@
 // The first archipelago scene, loaded additively by the game scene's SLoadScene (or by the save's
 // scene name on Continue): the SArchipelago root with its islands, the player's and boat's start
 // points, and the level objects of the world's jobs: the island's dock, the landing dock where the
-// boat's first sail ends, the end dock to the next archipelago, a cave door and a weather vane.
+// boat's first sail ends, the end dock to the next archipelago, a cave door and a weather vane. Each
+// of its save elements carries its SGUID, as the scene keeps it (Guids).
 // Each island is an IslandGenerator whose data is SavedIslands/<island name> under Resources,
 // written by the game's own island tools (IslandGenerator.SaveIslandButton).
 using UnityEngine;
@@ -95,6 +96,24 @@ namespace Start
                 "initial_pos_archipelago", pos_player.transform,
                 "initial_pos_archipelago_boat", pos_boat.transform,
                 "archipelago_data", new SArchipelagoData());
+            Guids(root);
+        }
+
+        /// <summary>
+        /// Gives each save element of a scene its SGUID, as the game's SGUIDCreatorManager tool does in
+        /// the editor (the id is kept in the scene; here the element's path in the scene, a plain name
+        /// unique in it); elements that have one keep it. Without it an element is saved with GUID
+        /// "NONE" and its LoadElement reads nothing back.
+        /// </summary>
+        public static void Guids(GameObject _root)
+        {
+            foreach (MonoBehaviour element in _root.GetComponentsInChildren<MonoBehaviour>(true))
+            {
+                if (!(element is SISaveElement || element is SISaveOnlyGUID) || element.GetComponent<SGUID>() != null) continue;
+                string id = element.name;
+                for (Transform t = element.transform.parent; t != null; t = t.parent) id = t.name + "/" + id;
+                Kit.Add<SGUID>(element.gameObject, "UniqueId", id);
+            }
         }
 
         /// <summary>

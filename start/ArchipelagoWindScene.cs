@@ -1,7 +1,8 @@
 // The second archipelago scene (WIND), loaded by name at the end of the first one (the end dock's
 // or a portal's next scene, SPortalManager.LoadArchipelago): the SArchipelago root with the
 // player's and the boat's start points and the dock where the boat is moored on arrival. It holds
-// no island yet (the islands manager reports all islands loaded after its wait).
+// no island yet (the islands manager reports all islands loaded after its wait). Its save elements
+// carry their SGUIDs (ArchipelagoScene.Guids).
 using UnityEngine;
 
 namespace Start
@@ -27,6 +28,7 @@ namespace Start
                 "initial_pos_archipelago", pos_player.transform,
                 "initial_pos_archipelago_boat", pos_boat.transform,
                 "archipelago_data", new SArchipelagoData());
+            ArchipelagoScene.Guids(root);
         }
     }
 }

@@ -1,7 +1,8 @@
 // The cave scene, loaded by name through the first archipelago's cave door (STeleportBase): the
 // SCavesLogic root with its door group (the way out, id 0, in front of which the player arrives),
 // the cave's floor and a box of its puzzle, whose state the cave saves in
-// SaveData/cave_intro_<ARCH>.savegame when the player leaves and restores on the next visit.
+// SaveData/cave_intro_<ARCH>.savegame when the player leaves and restores on the next visit. Its save
+// elements carry their SGUIDs (the box its own, the others from ArchipelagoScene.Guids).
 using UnityEngine;
 
 namespace Start
@@ -55,6 +56,7 @@ namespace Start
             Kit.Add<SBaseBox>(box, "root_transform", box.transform);
 
             Kit.Add<SCavesLogic>(root, "teleport_group", doors);
+            ArchipelagoScene.Guids(root);
         }
     }
 }

@@ -324,6 +324,10 @@ namespace Start
             GameObject save = Kit.Go("UISave");
             Canvas canvas = Kit.Canvas("AutosaveCanvas", save.transform);
             Kit.Image("AutosaveIcon", canvas.transform);
+            // The canvas's clip (the icon turning for 2 s) ends by turning the canvas off; each save
+            // turns it on again, which plays the clip over.
+            canvas.gameObject.AddComponent<Animator>();
+            Kit.Add<ClipTurnsOff>(canvas.gameObject, "clip_length", 2f);
             Kit.Add<SUISave>(save);
         }
     }

@@ -35,9 +35,12 @@ namespace Game.Tests
                 Singleton.Instance.SideMissionPhotoManager.AddPolaroidDataToList(new PolaroidData(new PolaroidShotMissionContainer(), new byte[] { 1, 2, 3 }));
                 // A button, the intro, control back and the intro's autosave, with its icon.
                 Assert.DoesNotContain("[AutosaveCanvas]", run.Screen());
-                run.Type("tap Return", "wait 8");
+                run.Type("tap Return", "wait 6");
                 Assert.Equal(GAME_STATE.NORMAL, Singleton.Instance.StateMachine.actual_state);
                 Assert.Contains("[AutosaveCanvas]", run.Screen());
+                // The icon's clip ends and hides it.
+                run.Type("wait 2");
+                Assert.DoesNotContain("[AutosaveCanvas]", run.Screen());
                 foreach (string file in FILES)
                 {
                     Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, file)), file);
@@ -68,6 +71,10 @@ namespace Game.Tests
                     Assert.Equal(SQABranchManager.BRANCHTYPE.HEARTBROKEN, Singleton.Instance.QABranchManager.branch_selected);
                     Assert.Equal("Bluebird", Singleton.Instance.BoatManager.boat_name_textMesh.text);
                     Assert.Equal(new byte[] { 1, 2, 3 }, Singleton.Instance.SideMissionPhotoManager.PolaroidDataList.Single().img_byte_array);
+                    // The scene's saved objects, the dock and its water ladder among them, read theirs back by their GUIDs.
+                    Assert.Same(Singleton.Instance.SaveManager.GetSaveDataFromGUID("archipelago_intro/Dock"), GameObject.Find("Dock").GetComponent<IODockObject>().DataToSave);
+                    Assert.Same(Singleton.Instance.SaveManager.GetSaveDataFromGUID("archipelago_intro/Dock/WaterLadder"), GameObject.Find("WaterLadder").GetComponent<IOWaterLadder>().DataToSave);
+                    Assert.DoesNotContain("Data received from load is null", next.Log);
                     Assert.Empty(Host.Exceptions);
                 }
             }
