@@ -1,8 +1,7 @@
 // The game scene's pause menu (J10): SPauseMenuManager, and under a canvas its container
 // (SPauseMenuManagerUI) with the pause screen (resume, save, load, options, the control layout
-// (SUIControllerLayout, the loading screen's), exit to menu, quit) and
-// the options' screens (OptionsMenu.BuildScreens, and the appearance screen, OptionsMenu.AppearanceScreen;
-// the scene's one SOptionsManager is GameScene's),
+// (SUIControllerLayout, the loading screen's), exit to menu, quit) and the options' screens
+// (OptionsMenu.BuildScreens and OptionsMenu.AppearanceScreen; the scene's one SOptionsManager is GameScene's),
 // the controller configurator's overlay, the confirmation screen that load, exit and quit ask
 // through, and the two screens the pause hides or reads: the speech bubbles (SSpeechBubbleManager,
 // with its white and black bubble) and the twitter window's manager (whose isTwitterOpen the pause
