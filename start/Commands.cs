@@ -6,7 +6,7 @@
 //   wait SECONDS                        runs frames for that long
 //   click NAME                          a pointer click on the active UI object of that name, or
 //                                       else on the active button whose label reads NAME
-//   screen                              prints what the UI shows
+//   screen                              prints what the UI shows (an image only past a blank placeholder's size)
 //   quit                                ends the program
 // Each device change is followed by one frame, so the game sees it as Unity's input would.
 using System;
@@ -103,10 +103,13 @@ namespace Start
                 foreach (Component c in canvas.GetComponentsInChildren<Component>())
                 {
                     if (Hidden(c.transform)) continue;
+                    // An image counts once it shows more than a blank placeholder's 2 x 2 (e.g. a downloaded picture).
+                    Texture t = !(c is Graphic) || !((Graphic)c).enabled ? null : c is RawImage ? ((RawImage)c).texture : c is Image && ((Image)c).sprite != null ? ((Image)c).sprite.texture : null;
                     if (c is Text && ((Text)c).enabled && !string.IsNullOrEmpty(((Text)c).text)) sb.AppendLine("  text " + c.name + ": " + ((Text)c).text.Replace("\n", " / "));
                     else if (c is Button) sb.AppendLine("  button " + c.name + (((Button)c).interactable ? "" : " (off)"));
                     else if (c is Toggle) sb.AppendLine("  toggle " + c.name + ": " + (((Toggle)c).isOn ? "on" : "off"));
                     else if (c is Slider) sb.AppendLine("  slider " + c.name + ": " + ((Slider)c).value.ToString(CultureInfo.InvariantCulture));
+                    else if (t != null && t.width * t.height > 4) sb.AppendLine("  image " + c.name + ": " + t.width + " x " + t.height);
                     else if (c is Scrollbar) sb.AppendLine("  scrollbar " + c.name + ": " + ((Scrollbar)c).value.ToString(CultureInfo.InvariantCulture));
                 }
             }

@@ -14,7 +14,9 @@
 //   GET  /1.1/friendships/show.json      whether the account follows target_screen_name
 // The access-token request is signed by the consumer alone (the client is not handed the request
 // token's secret); the PIN vouches for the user. The client reaches the server through the setting
-// TWITTER_API_URL (Address).
+// TWITTER_API_URL (Address). An access token's secret is derived from the token (HMAC-SHA1 with the
+// consumer secret), so a server started again for the same app still accepts the tokens it issued,
+// as Twitter keeps them across sessions.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -50,7 +52,6 @@ namespace TwitterServer
         private readonly LocalServer local;
         private readonly object gate = new object();
         private readonly Dictionary<string, RequestToken> request_tokens = new Dictionary<string, RequestToken>();
-        private readonly Dictionary<string, string> access_tokens = new Dictionary<string, string>();
         private readonly Dictionary<string, byte[]> media = new Dictionary<string, byte[]>();
         private readonly List<Tweet> tweets = new List<Tweet>();
         private readonly List<string> following = new List<string>();
@@ -173,18 +174,16 @@ namespace TwitterServer
                 }
                 request_tokens.Remove(oauth_token);
                 string token = user_id + "-" + Hex(20);
-                string secret = Hex(20);
-                access_tokens[token] = secret;
-                Text(_context, 200, "oauth_token=" + token + "&oauth_token_secret=" + secret + "&user_id=" + user_id + "&screen_name=" + ScreenName);
+                Text(_context, 200, "oauth_token=" + token + "&oauth_token_secret=" + Secret(token) + "&user_id=" + user_id + "&screen_name=" + ScreenName);
                 return;
             }
 
-            if (oauth_token == null || !access_tokens.ContainsKey(oauth_token))
+            if (oauth_token == null || !oauth_token.StartsWith(user_id + "-"))
             {
                 Error(_context, 401, 89, "Invalid or expired token.");
                 return;
             }
-            if (!Signed(request, oauth, query, form, access_tokens[oauth_token]))
+            if (!Signed(request, oauth, query, form, Secret(oauth_token)))
             {
                 Error(_context, 401, 32, "Could not authenticate you.");
                 return;
@@ -366,6 +365,12 @@ namespace TwitterServer
                 result[Uri.UnescapeDataString(name)] = Uri.UnescapeDataString(value);
             }
             return result;
+        }
+
+        // An access token's secret: the token keyed with the consumer secret.
+        private string Secret(string _token)
+        {
+            return Convert.ToHexString(HMACSHA1.HashData(Encoding.UTF8.GetBytes(consumer_secret), Encoding.UTF8.GetBytes(_token))).ToLowerInvariant();
         }
 
         private static string Hex(int _bytes)

@@ -32,8 +32,8 @@ namespace Game.Tests
         // follow button (the studio followed, then unfollowed); the tweet button posts the photo
         // with the hashtag the field starts with; a question's tweet link opens in the browser
         // (Application.OpenURL). The tokens are kept in tinfor.solo and tinfoa.solo and read back at
-        // the next start: the pause menu's twitter button names the account and the tweet window
-        // shows its picture.
+        // the next start, whose server is a new one: the pause menu's twitter button names the
+        // account and the tweet window shows its picture.
         [Fact]
         public void ThePhotoIsTweetedAfterThePinSignInAndTheAccountIsKeptForTheNextStart()
         {
@@ -79,13 +79,15 @@ namespace Game.Tests
                 Assert.Equal("https://twitter.com/intent/tweet?text=What do you hear in the quiet?", Application.OpenedURLs.Single());
 
                 SceneManager.LoadScene(1);
+                server.Dispose();
+                using TwitterServer.Server restarted = Serve();
                 run.Type("wait 3", "tap Return", "wait 7", "tap Escape", "wait 0.5");
                 Assert.Contains("@player", run.Screen());
                 // The tweet window shows the signed-in account's picture, downloaded frames after it opens.
                 Singleton.Instance.InventoryManager.AddObjectToInventory(Singleton.Instance.UIPolaroidManager.CameraAsset.obj);
                 run.Type("tap Escape", "wait 0.5", "tap Alpha1", "wait 0.5", "tap Mouse0", "wait 0.5", "press T", "wait 1", "release T", "wait 1");
                 Assert.Contains("[TweetCanvas]", run.Screen());
-                Assert.Equal(48, GameObject.Find("TwitterPicture").GetComponent<RawImage>().texture.width);
+                Assert.Contains("image TwitterPicture: 48 x 48", run.Screen());
                 Assert.Empty(Host.Exceptions);
             }
         }
