@@ -98,7 +98,7 @@ namespace Start
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             foreach (Canvas canvas in Host.Components<Canvas>())
             {
-                if (!canvas.enabled || Hidden(canvas.transform) || (object)canvas.transform.parent != null && canvas.transform.parent.GetComponentInParent<Canvas>() != null) continue;
+                if (!canvas.enabled || canvas.targetDisplay != 0 || Hidden(canvas.transform) || (object)canvas.transform.parent != null && canvas.transform.parent.GetComponentInParent<Canvas>() != null) continue;
                 sb.AppendLine("[" + canvas.name + "]");
                 foreach (Component c in canvas.GetComponentsInChildren<Component>())
                 {

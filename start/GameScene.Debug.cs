@@ -1,11 +1,13 @@
 // The game scene's debug views (J40): the character debugger's canvas with its manager and the
 // texts it fills by name, the shore detector on the player's body and the steps detector with
 // their debug logging on (as the player prefab holds them for a debug view), and a debug-graph
-// renderer for each detector's graph. God mode's manager and panel are GameScene.cs's
+// renderer for each detector's graph, and the UI's root that god mode's "Toggle UI" hides
+// (SDisableCanvasHack, over the scene's UI objects). God mode's manager and panel are GameScene.cs's
 // (GodModeManager, GodModeUI, its canvas inactive): nothing in the code turns god mode on or
 // shows its panel (SGodModeUI.ShowGodModeUI has no caller); the development scene
 // (GAME_DEVELOPMENT=1) builds it shown, as the island tools' canvas (GameScene.Tool.cs).
 using System;
+using System.Linq;
 using UnityEngine;
 using Mystery.Graphing;
 
@@ -37,6 +39,16 @@ namespace Start
             // One renderer per graph, by the graph's name as the detectors log it.
             Kit.Go("GraphShoreDistance").AddComponent<DebugGraphRenderer>().GraphName = "Distance";
             Kit.Go("GraphStepRight").AddComponent<DebugGraphRenderer>().GraphName = "Right";
+
+            // The UI's root (SDisableCanvasHack, god mode's "Toggle UI"): the scene's UI objects (those
+            // holding a canvas) are its children, all but god mode's panel, whose button shows them again.
+            GameObject ui = Kit.Go("UI");
+            foreach (GameObject go in Host.LiveObjects().Where(g => (object)g.transform.parent == null && g != ui && g.scene == ui.scene
+                && g.GetComponentInChildren<Canvas>(true) != null && g.GetComponent<SGodModeUI>() == null))
+            {
+                go.transform.SetParent(ui.transform, false);
+            }
+            Kit.Add<SDisableCanvasHack>(ui);
         }
     }
 }

@@ -53,7 +53,8 @@ namespace Game.Tests
         // J40: in the development scene (GAME_DEVELOPMENT=1) god mode's panel is shown, so its buttons
         // carry their commands (the keys stay off): "Create Object" lists the tools' assets and places
         // the chosen one's prefab in front of the player on the island, "Delete all save data" empties
-        // the save folder and "Go To Boat" puts the player on the boat.
+        // the save folder, "Go To Boat" puts the player on the boat and "Toggle UI" hides the scene's
+        // other canvases and shows them again (SDisableCanvasHack).
         [Fact]
         public void TheDevelopmentScenesGodModePanelRunsItsCommands()
         {
@@ -75,6 +76,12 @@ namespace Game.Tests
 
                     run.Type("click Go To Boat - F11", "wait 1");
                     Assert.Equal(SPlayerStateMachine.PLAYERSTATE.ONBOAT, Singleton.Instance.PlayerStateMachine.PlayerState);
+
+                    run.Type("click Toggle UI - Alpha0");
+                    Assert.DoesNotContain("[PauseCanvas]", run.Screen());
+                    Assert.Contains("[GodModeCanvas]", run.Screen());
+                    run.Type("click Toggle UI - Alpha0");
+                    Assert.Contains("[PauseCanvas]", run.Screen());
                     Assert.Empty(Host.Exceptions);
                 }
             }
