@@ -8,10 +8,10 @@ namespace Game.Tests
     public class BenchTests
     {
         /// <summary>
-        /// A reset bench beside the player on the first island, as a level holds one: the bench
-        /// (its collider and script), the point the player sits at and the ghost's place.
+        /// A bench beside the player on the first island, as a level holds one: the bench (its
+        /// collider and script), the point the player sits at and the ghost's place.
         /// </summary>
-        internal static T PlaceBench<T>(string _name = "bench") where T : SBasicBench
+        internal static T PlaceBench<T>(string _name = "bench") where T : IOBasicObject
         {
             IslandGenerator island = Singleton.Instance.IslandsManager.IslandsCreated.First();
             Transform player = Singleton.Instance.CharacterController.transform;
@@ -65,6 +65,33 @@ namespace Game.Tests
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
                 Assert.True(Vector3.Distance(seat.position + seat.forward / 2f, player.position) < 0.3f);
                 Assert.False(ghost.GetComponentInChildren<ParticleSystem>().isPlaying);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+            // J29: a beach bench (its seat's collider on the bench's root, as the level holds it):
+        // holding E seats the player and unlocks CAN_IT_WAIT; with no question to answer, a press
+        // of 1 stands them up at once; the bench then seats them again.
+        [Fact]
+        public void TheBeachBenchSeatsUnlocksAndAnyButtonStandsUp()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                SBeachBench bench = PlaceBench<SBeachBench>();
+                Host.Build(() => bench.transform.parent.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f));
+                Transform seat = bench.transform.parent.Find("AnimInitTrans");
+                Transform player = Singleton.Instance.CharacterController.transform;
+                run.Type("wait 0.5", "press E", "wait 1", "release E", "wait 3");
+                Assert.True(Vector3.Distance(seat.position, player.position) < 0.1f);
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.BLOCKED, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                bool achieved;
+                Steamworks.SteamUserStats.GetAchievement("CAN_IT_WAIT_1_0", out achieved);
+                Assert.True(achieved);
+
+                run.Type("press Alpha1", "wait 0.1", "release Alpha1", "wait 3");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.True(Vector3.Distance(seat.position + seat.forward / 2f, player.position) < 0.3f);
+                run.Type("axis KeyboardVerticalMove -1", "press S", "wait 0.3", "release S", "axis KeyboardVerticalMove 0", "press E", "wait 1", "release E", "wait 3");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.BLOCKED, Singleton.Instance.CharacterManager.CharacterStateEnum);
                 Assert.Empty(Host.Exceptions);
             }
         }
