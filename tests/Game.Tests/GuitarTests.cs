@@ -65,5 +65,32 @@ namespace Game.Tests
                 Assert.Empty(Host.Exceptions);
             }
         }
+
+        // J31: on the pad the left stick picks the chord (SGuitarChordSelector: four sectors round
+        // the stick): down, left, down, left is the rain song. Inside the dead zone (both axes under
+        // 0.4) no chord is picked, and a second later playing stops though the trigger is held.
+        [Fact]
+        public void ThePadsStickPicksChordsAndItsDeadZoneStopsPlaying()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Inventory.InventoryManager inventory = Singleton.Instance.InventoryManager;
+                inventory.AddObjectToInventory(((ObjectAsset)Start.Kit.GetField(inventory, "guitar_asset")).obj);
+                List<string> played = new List<string>();
+                Singleton.Instance.SongsManager.OnSongPlayed.AddListener(s => played.Add(s.name_song));
+                // The pad's A switches to it; down on the d-pad takes the guitar out; the right trigger held.
+                // The stick as the game reads it: HorizontalLeft on axis 1, VerticalLeft on axis 2 inverted.
+                run.Type("pad Controller (Xbox 360 For Windows)", "tap Joystick1Button0", "wait 1",
+                    "axis Axis7InvertTrue 1", "wait 0.1", "axis Axis7InvertTrue 0", "wait 0.5", "axis Axis10InvertFalse 1", "wait 0.3");
+                for (int i = 0; i < 2; i++)
+                    run.Type("axis Axis1InvertFalse 0", "axis Axis2InvertTrue -1", "wait 2", "axis Axis2InvertTrue 0", "axis Axis1InvertFalse -1", "wait 2");
+                Assert.Equal(new[] { "RainSong" }, played);
+                Assert.True(Singleton.Instance.GuitarManager.is_playing);
+
+                run.Type("axis Axis1InvertFalse 0.3", "axis Axis2InvertTrue 0.3", "wait 1.2");
+                Assert.False(Singleton.Instance.GuitarManager.is_playing);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
     }
 }

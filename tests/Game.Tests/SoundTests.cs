@@ -1,7 +1,9 @@
-// J11: the sound engine stand-in hears the game as it plays: the island's music state, footsteps with
-// the ground's switch, the pause menu's sounds and state, and the volume options' RTPCs.
+// J11: the sound engine stand-in hears the game as it plays: the island's music state and layers,
+// footsteps with the ground's switch, the pause menu's sounds and state, and the volume options' RTPCs.
 using System.Linq;
+using Start;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -48,6 +50,33 @@ namespace Game.Tests
                 Assert.InRange(music, 40f, 60f);
                 Assert.Equal(music, AkSoundEngine.RTPCs["Music_Vol_Slide"]);
                 Assert.Equal(100f, AkSoundEngine.RTPCs["Master_Vol_Slide"]);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J11: an island that rises (SPuzzleEmerge, launched by its powered mechanism) and holds its
+        // music layer (SIslandPlayMusicLayer) adds that layer: the stick tutorial's is ELayer1, on the
+        // audio manager's object.
+        [Fact]
+        public void ARisingIslandAddsItsMusicLayer()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                GameObject islet = null;
+                Host.Build(() =>
+                {
+                    islet = Kit.Go("islet");
+                    islet.transform.position = new Vector3(10f, -5f, 10f);
+                    Kit.Add<SIslandPlayMusicLayer>(islet, "island_music_layer", SIslandMusicLayers.CURRENT_ISLAND.STICK_TUTORIAL);
+                    GameObject launcher = Kit.Go("launcher");
+                    Kit.Add<SEnergyReceiverComponent>(launcher, "has_energy", true,
+                        "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
+                    Kit.Add<SPuzzleEmerge>(launcher, "object_affected", islet, "pos_to_move", Vector3.zero);
+                    Kit.Add<IOBasicMechanicLauncher>(launcher, "launch_automatic", true);
+                });
+                run.Type("wait 2.5");
+                Assert.Equal(new Vector3(10f, 0f, 10f), islet.transform.position);
+                Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "ELayer1" && e.GameObject == Singleton.Instance.AudioManager.gameObject);
                 Assert.Empty(Host.Exceptions);
             }
         }
