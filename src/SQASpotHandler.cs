@@ -279,19 +279,13 @@ public class SQASpotHandler : MonoBehaviour
 			Singleton.Instance.InputManager.DequeReceiver();
 			qa_ui_manager.HideAnswersExceptOne(_answer_type);
 
-			int totem_id;
+			int totem_id = 0;
 			int answer_number = 0;
 
 			//Cache the totem id I'm going to answer
 			if ((linked_qa_spot.GetComponent<SIOTotem>() != null))
 			{
 				totem_id = linked_qa_spot.GetComponent<SIOTotem>().TotemID;
-			}
-			else
-			{
-				// Any linked spot without SIOTotem must carry SIOQATest, or this dereferences
-				// null.
-				totem_id = linked_qa_spot.GetComponent<SIOQATest>().TotemID;
 			}
 
 			//Save the answer the user has selected

@@ -242,17 +242,26 @@ namespace Game.Tests
 
         // J27, a reflection spot: the player sits down by the lover's ghost and a random inside
         // question is asked, drawn from the inside questions that the texts count (the pool of
-        // ids was never filled, so the draw indexed an empty list).
+        // ids was never filled, so the draw indexed an empty list). Once the branch is chosen an
+        // answer there (no totem behind it) hides the ghost and gives control back (it read a
+        // totem id from a test spot's component that a reflection spot lacks).
         [Fact]
         public void AReflectionSpotAsksARandomInsideQuestion()
         {
             using (GameRun run = InteractionTests.EnterGame())
             {
+                Singleton.Instance.QABranchManager.SelectBranch(SQABranchManager.BRANCHTYPE.COUPLE);
                 PlaceReflexion();
                 run.Type("wait 0.5", "press E", "wait 1", "release E", "wait 3.5");
                 Assert.Equal("What do you hear in the quiet?", Text("QuestionBubble"));
                 Assert.Equal(new[] { "The sea.", "My heart.", "Nothing." }, new[] { Text("AnswerY"), Text("AnswerX"), Text("AnswerA") });
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.BLOCKED, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                run.Type("press Alpha2", "wait 1.2", "release Alpha2", "wait 3");
+                Assert.False(Object.FindObjectOfType<SGhostCharacter>().GetComponentInChildren<ParticleSystem>().isPlaying);
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Vector3 seat = Singleton.Instance.CharacterController.transform.position;
+                run.Type("axis KeyboardVerticalMove 1", "wait 0.5", "axis KeyboardVerticalMove 0");
+                Assert.True(Vector3.Distance(seat, Singleton.Instance.CharacterController.transform.position) > 0.5f);
                 Assert.Empty(Host.Exceptions);
             }
         }
