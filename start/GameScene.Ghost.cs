@@ -1,9 +1,10 @@
 // The game scene's parts for the story's ghosts and benches: the instruction system that walks the
-// player to a sit point, the lover's ghost generator (its models registered as prefabs under
-// Resources "GhostModels/..."), the benches' question panel (SUIBenchQuestion), the emojis
-// (SEmojiManager, with the emoji assets registered under Resources "Emojis/...") and what the pooled
-// speech bubbles (GameScene.Pause) need to show texts and emojis; the credits (SCreditsManager: the
-// in-game credits built from the "credits" texts, then the roll-up that ends in the main menu).
+// player to a sit point, the lover's ghost generator (its models and the first totem's birth sphere
+// registered as prefabs under Resources "GhostModels/..."), the benches' question panel
+// (SUIBenchQuestion), the emojis (SEmojiManager, with the emoji assets registered under Resources
+// "Emojis/...") and what the pooled speech bubbles (GameScene.Pause) need to show texts and emojis;
+// the credits (SCreditsManager: the in-game credits built from the "credits" texts, then the roll-up
+// that ends in the main menu).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -22,6 +23,14 @@ namespace Start
             {
                 Resources.Register("GhostModels/" + model, () => Host.Asset(() => GhostModel(model)));
             }
+            // The sphere the first totem's ghost is born in: its animator and its glowing shell.
+            Resources.Register("GhostModels/birth_sphere", () => Host.Asset(() =>
+            {
+                GameObject sphere = new GameObject("birth_sphere");
+                sphere.AddComponent<Animator>();
+                Kit.Go("sphere", sphere.transform).AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+                return sphere;
+            }));
             BenchQuestion();
             GameObject emojis = Kit.Go("EmojiManager");
             Kit.Canvas("EmojiCanvas", emojis.transform);

@@ -72,6 +72,64 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// The first totem, powered, 4 m ahead of the player as the first island holds it: the totem
+        /// (its trigger reaching 1.5 m round it, its mouth, eye and energy receiver) beside its spot
+        /// handler, the place 2.5 m ahead where its cinematic starts, the rudder's particles, and the
+        /// island's mechanism 3 m ahead (the rudder and the launcher with the player's and the ghost's
+        /// places).
+        /// </summary>
+        static void PlaceFirstTotem()
+        {
+            Transform player = Singleton.Instance.CharacterController.transform;
+            Transform custom = GameObject.Find("island_intro_01").GetComponent<IslandGenerator>().parent_custom_objects.transform;
+            Host.Build(() =>
+            {
+                GameObject group = Kit.Go("TotemBranch", custom);
+                GameObject spot = Kit.Go("TotemSpot", group.transform);
+                Kit.Go("QASpotHandler", spot.transform).AddComponent<SQASpotHandler>();
+                GameObject go = Kit.Go("Totem", spot.transform);
+                go.transform.position = player.position + player.forward * 4f;
+                BoxCollider reach = go.AddComponent<BoxCollider>();
+                reach.size = new Vector3(3f, 3f, 3f);
+                reach.isTrigger = true;
+                GameObject mouth = Kit.Go("Mouth", go.transform);
+                mouth.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+                GameObject eye = Kit.Go("Eye", go.transform);
+                eye.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+                eye.AddComponent<Animator>();
+                SEnergyReceiverComponent energy = Kit.Add<SEnergyReceiverComponent>(Kit.Go("Energy", go.transform),
+                    "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
+                GameObject start = Kit.Go("CinematicStart", group.transform);
+                start.transform.position = player.position + player.forward * 2.5f;
+                GameObject rudder_left = Kit.Go("RudderLeft", group.transform);
+                rudder_left.AddComponent<ParticleSystem>();
+                GameObject rudder_right = Kit.Go("RudderRight", group.transform);
+                rudder_right.AddComponent<ParticleSystem>();
+                Kit.Add<SIOTotemBranch>(go, "energy_component", energy, "totem_mouth", mouth,
+                    "particles_rudder_left", rudder_left.AddComponent<SObjectParticleSingle>(),
+                    "particles_rudder_right", rudder_right.AddComponent<SObjectParticleSingle>(),
+                    "list_eyes", new System.Collections.Generic.List<GameObject> { eye },
+                    "initial_player_pos", start.transform, "dist_limit_to_optimal_pos", 0.5f);
+                GameObject handler = Kit.Go("islandmech_emerge_handler", group.transform);
+                handler.transform.position = player.position + player.forward * 3f;
+                handler.AddComponent<Animator>();
+                handler.AddComponent<STotemAnimationManager>();
+                Kit.Go("rudder", handler.transform).AddComponent<SRotateAroundAxis>();
+                GameObject left = Kit.Go("CharLeft", handler.transform);
+                left.transform.localPosition = new Vector3(1.5f, 0f, 0f);
+                GameObject right = Kit.Go("CharRight", handler.transform);
+                right.transform.localPosition = new Vector3(-1.5f, 0f, 0f);
+                GameObject launcher = Kit.Go("launcher", handler.transform);
+                launcher.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                Kit.Add<SEnergyReceiverComponent>(launcher, "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
+                Kit.Add<SPuzzleEmerge>(launcher, "object_affected", group);
+                Kit.Add<IOEmergeMechanicLauncher>(launcher, "character_transform_left", left.transform, "character_transform_right", right.transform);
+            });
+            Host.Frame();
+            Object.FindObjectOfType<SIOTotemBranch>().GetComponentInChildren<SEnergyReceiverComponent>().ModifyEnergy(true);
+        }
+
+        /// <summary>
         /// The inquisition's totem beside the player, as the inquisition archipelago holds one (its
         /// tale told from the answers given in the first, CLASSIC, archipelago), and the manager of
         /// the inquisition's sinking modules.
@@ -262,6 +320,45 @@ namespace Game.Tests
                 Vector3 seat = Singleton.Instance.CharacterController.transform.position;
                 run.Type("axis KeyboardVerticalMove 1", "wait 0.5", "axis KeyboardVerticalMove 0");
                 Assert.True(Vector3.Distance(seat, Singleton.Instance.CharacterController.transform.position) > 0.5f);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J27, the first totem: walking up to it slows the player to the place where its cinematic
+        // starts; the totem wakes and tells its intro (E advances), asks the branch question, and
+        // the answer picks the branch; after its outro the lover's ghost is born in a sphere that
+        // fades, walks to the rudder, the player takes the other side, both turn it, and the game
+        // autosaves. (The intro and outro texts were missing, and the birth sphere had no animator.)
+        [Fact]
+        public void TheFirstTotemsCinematicPicksTheBranchAndBringsTheGhostToTheRudder()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                PlaceFirstTotem();
+                run.Type("axis KeyboardVerticalMove 1", "wait 2", "axis KeyboardVerticalMove 0");
+                Assert.True(Vector3.Distance(GameObject.Find("CinematicStart").transform.position, Singleton.Instance.CharacterController.transform.position) < 0.6f);
+                run.Type("wait 12");
+                Assert.Equal("You came at last, sailor.", Line());
+                run.Type("tap E", "wait 1.5");
+                Assert.Equal("Tell me why you sail.", Line());
+                run.Type("tap E", "wait 3.5");
+                Assert.Equal("Who do you sail for?", Text("QuestionBubble"));
+                run.Type("wait 2", "press Alpha3", "wait 1.2", "release Alpha3", "wait 3");
+                Assert.Equal(SQABranchManager.BRANCHTYPE.SOLO, Singleton.Instance.QABranchManager.branch_selected);
+                Assert.Equal("Then you will not sail alone.", Line());
+
+                run.Type("wait 2", "tap E", "wait 20");
+                Assert.NotNull(GameObject.Find("birth_sphere(Clone)"));
+                run.Type("wait 18");
+                Assert.Null(GameObject.Find("birth_sphere(Clone)"));
+                run.Type("wait 2");
+                IOEmergeMechanicLauncher emerge = Object.FindObjectOfType<IOEmergeMechanicLauncher>();
+                Assert.True(Vector3.Distance(emerge.CharacterTransformRight.position, Object.FindObjectOfType<SGhostCharacter>().transform.position) < 0.1f);
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.EMERGE, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.True(emerge.transform.parent.GetComponentInChildren<SRotateAroundAxis>().Rotate);
+                run.Type("wait 4");
+                Assert.Contains("[AutosaveCanvas]", run.Screen());
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
                 Assert.Empty(Host.Exceptions);
             }
         }
