@@ -116,7 +116,7 @@ public class SPuzzleRotatev2 : SBasicPuzzleMechanic {
                         // Turn speed grows as the angle shrinks so each step takes about the same
                         // time, for example speed 10 and 90 degrees gives 40. A zero angle divides
                         // by zero.
-                        turn_speed = speed / (degrees / 360f);
+                        turn_speed = speed / (Mathf.Abs(degrees) / 360f);
 
                         if (clockwise)
                         {

@@ -343,6 +343,141 @@ namespace Game.Tests
             }
         }
 
+        // J22: a checkpoint and its lift as a level holds them: the checkpoint on the island's top (its
+        // trigger and the animator of its jump clip, 1 s, whose end calls LogicAfterAnimPlatform) and by
+        // the island's side the elevator: its platform (with its collider), its base on a terrace 5 below,
+        // its column and its mole hole. Walking in unlocks the checkpoint: the mole comes out, the game
+        // autosaves, and after the jump the platform goes down to its base. From the terrace the player
+        // steps into the column and the platform lifts them to the top (1 under the island's ground).
+        [Fact]
+        public void ACheckpointUnlocksItsLiftWhichCarriesThePlayerUp()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                WildlifeLevel.PlaceGround(new Vector3(-3f, 14f, -12f), new Vector3(3f, 15f, -5.6f));
+                SMoleHole hole = WildlifeLevel.PlaceMoleHoles(new Vector3(1f, 20f, -8f))[0];
+                SCheckpoint checkpoint = null;
+                GameObject platform = null;
+                Host.Build(() =>
+                {
+                    GameObject root = Kit.Go("Checkpoint", hole.transform.parent);
+                    root.transform.position = new Vector3(0f, 20f, -3f);
+                    GameObject jump = Kit.Go("checkpoint", root.transform);
+                    jump.AddComponent<BoxCollider>().isTrigger = true;
+                    jump.AddComponent<SBasicTrigger>();
+                    jump.AddComponent<Animator>();
+                    Kit.Add<AnimationClipEvent>(jump, "function_name", "LogicAfterAnimPlatform", "state", "PlatformJump");
+                    GameObject lift = Kit.Go("elevator", root.transform);
+                    lift.transform.position = new Vector3(0f, 20f, -8f);
+                    platform = Kit.Go("platform", lift.transform);
+                    Kit.Go("checkpoint_platform_collider", platform.transform).AddComponent<BoxCollider>();
+                    GameObject down = Kit.Go("base", lift.transform);
+                    down.transform.position = new Vector3(0f, 14.48f, -8f);   // the platform's top at the terrace's
+                    BoxCollider column = Kit.Go("column", lift.transform).AddComponent<BoxCollider>();
+                    column.isTrigger = true;
+                    column.size = new Vector3(1f, 30f, 1f);
+                    hole.transform.SetParent(lift.transform);
+                    Kit.Set(hole, "is_mole_in_chekpoint", true);
+                    SCheckpointElevator elevator = Kit.Add<SCheckpointElevator>(lift, "platform", platform,
+                        "trigger_inside_platform_island", column, "base_platform", down,
+                        "go_platform_only", Kit.Go("platform_only", platform.transform),
+                        "go_platform_with_ladder", Kit.Go("platform_ladder", platform.transform),
+                        "particles_blocked", lift.AddComponent<ParticleSystem>(),
+                        "particles_unblocked", Kit.Go("unblocked", lift.transform).AddComponent<ParticleSystem>(),
+                        "particles_smoke", Kit.Go("smoke", lift.transform).AddComponent<ParticleSystem>());
+                    checkpoint = Kit.Add<SCheckpoint>(jump, "elevator_linked", elevator);
+                });
+                run.Type("wait 0.5");
+                Assert.False(checkpoint.IsUnblocked);
+                Assert.Equal(20.114f, platform.transform.position.y, 2);
+
+                run.Type("axis KeyboardVerticalMove -1", "wait 1", "axis KeyboardVerticalMove 0", "wait 0.2");
+                Assert.True(checkpoint.IsUnblocked);
+                Assert.True(hole.MoleIsOut);
+                Assert.Contains("[AutosaveCanvas]", run.Screen());
+                run.Type("wait 5");
+                Assert.Equal(14.48f, platform.transform.position.y, 1);
+
+                run.Type("axis KeyboardVerticalMove -1", "wait 1", "axis KeyboardVerticalMove 0", "wait 1.5");
+                Assert.Equal(15f, player.position.y, 1);
+                run.Type("axis KeyboardVerticalMove -1", "wait 0.35", "axis KeyboardVerticalMove 0", "wait 4");
+                Assert.Equal(19f, platform.transform.position.y, 1);
+                Assert.Equal(19.5f, player.position.y, 1);
+                Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "EPlatformUp");
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J22: a gate turned by a list of angles (SPuzzleRotatev2: 90 then 90, speed 100, a quarter
+        // second each): each use of its lever turns the next angle; past the list's end the gate turns
+        // all the way back to its first pose, and the next use starts the list again.
+        [Fact]
+        public void AGateTurnedByAListOfAnglesTurnsBackToItsFirstPoseAtTheListsEnd()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                GameObject gate = null;
+                Host.Build(() =>
+                {
+                    GameObject lever = Kit.Go("lever");
+                    lever.transform.position = player.position + player.right * 0.5f;
+                    lever.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    Kit.Add<SEnergyReceiverComponent>(lever, "has_energy", true,
+                        "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
+                    Kit.Add<IOBasicMechanicLauncher>(lever);
+                    gate = Kit.Go("gate");
+                    gate.transform.position = new Vector3(5f, 30f, 10f);
+                    Kit.Add<SPuzzleRotatev2>(lever, "object_affected", gate, "speed", 100f, "degrees_list", new List<float> { 90f, 90f });
+                });
+                foreach (float angle in new[] { 90f, 180f, 0f, 90f })
+                {
+                    run.Type("wait 0.5", "press E", "wait 0.3", "release E", "wait 1");
+                    Assert.Equal(angle, Quaternion.Angle(Quaternion.identity, gate.transform.rotation), 1);
+                }
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J22: a moving platform (SPuzzlePlatform) carries the player: standing on it as its path moves
+        // it 1.5 along, the player rides with it, held up without gravity; walking off, they are free.
+        [Fact]
+        public void AMovingPlatformCarriesThePlayerUntilTheyStepOff()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                Transform root = player.parent;
+                GameObject platform = null;
+                Vector3 start = player.position;
+                Host.Build(() =>
+                {
+                    platform = Kit.Go("platform");
+                    platform.transform.position = start;
+                    BoxCollider deck = platform.AddComponent<BoxCollider>();
+                    deck.isTrigger = true;
+                    deck.center = new Vector3(0f, 0.5f, 0f);
+                    platform.AddComponent<SPuzzlePlatform>();
+                    GameObject mechanism = Kit.Go("mechanism");
+                    Kit.Add<SEnergyReceiverComponent>(mechanism, "has_energy", true,
+                        "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
+                    Kit.Add<IOBasicMechanicLauncher>(mechanism, "launch_automatic", true);
+                    Kit.Add<SPuzzleRoundTripMovePath>(mechanism, "object_affected", platform,
+                        "list_of_positions", new List<Vector3> { start, start + Vector3.right * 1.5f });
+                });
+                run.Type("wait 4");
+                Assert.Same(platform.transform, root.parent);
+                Assert.False(player.GetComponent<Rigidbody>().useGravity);
+                Assert.Equal(start.x + 1.5f, player.position.x, 1);
+
+                run.Type("axis KeyboardHorizontalMove -1", "wait 1", "axis KeyboardHorizontalMove 0");
+                Assert.Null(root.parent);
+                Assert.True(player.GetComponent<Rigidbody>().useGravity);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         // A water box as the islands hold one: the box (its collider on the boxes' own layer) and its
         // inlet, a receiver of the given kind with its water rays.
         static GameObject WaterBox<T>(string _name, Transform _parent, Vector3 _at, float _yaw, bool _is_45, int _rays) where T : SRayReceiverObject

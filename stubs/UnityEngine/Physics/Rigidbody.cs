@@ -1,8 +1,9 @@
 // Stand-in for UnityEngine.Rigidbody: keeps its settings; each physics step a non-kinematic, awake body
 // takes its forces and gravity into its velocity, loses some to drag, and moves by it (frozen axes
-// stay): it stops in contact with a non-trigger collider in its way and comes to rest on the one below.
-// MovePosition/MoveRotation land at the next step. It falls asleep after resting a few steps. No
-// rotation, friction, pushing or joints.
+// stay): it stops in contact with a non-trigger collider in its way and comes to rest on the one below,
+// lifted on top of one that comes up into its feet (a rising platform). MovePosition/MoveRotation land
+// at the next step. It falls asleep after resting a few steps. No rotation, friction, sideways pushing
+// or joints.
 using System;
 using System.Collections.Generic;
 
@@ -197,8 +198,10 @@ namespace UnityEngine
 
             if (sleeping)
             {
-                // A sleeping body wakes when what held it is gone.
-                if (!useGravity || !have_box || SupportHeight(min, max, 0f, _support) > float.NegativeInfinity) return;
+                // A sleeping body wakes when what held it is gone or has come up into it.
+                if (!useGravity || !have_box) return;
+                float held = SupportHeight(min, max, 0f, _support);
+                if (held > float.NegativeInfinity && held <= min.y + TOLERANCE) return;
                 WakeUp();
             }
 
@@ -245,7 +248,8 @@ namespace UnityEngine
                     float top = SupportHeight(min, max, -move.y, _support);
                     if (top > float.NegativeInfinity)
                     {
-                        move.y = Math.Min(0f, top - min.y);
+                        // A surface that came up into the feet (a collider moved into the body) lifts it on top.
+                        move.y = top - min.y > TOLERANCE ? top - min.y : Math.Min(0f, top - min.y);
                         v.y = 0f;
                         landed = true;
                     }
@@ -280,14 +284,18 @@ namespace UnityEngine
             return _d * clear;
         }
 
-        // The highest surface within _drop below the box's bottom (or a little above it), or -infinity.
+        const float TOLERANCE = 0.02f;
+
+        // The highest surface within _drop below the box's bottom, or above it by less than the box's
+        // half width and height (one that came up into it: the engine pushes the body out the shortest
+        // way, here up), or -infinity.
         static float SupportHeight(Vector3 _min, Vector3 _max, float _drop, Func<Vector3, Vector3, float, float> _support)
         {
             const float INSET = 1e-3f;
-            const float TOLERANCE = 0.02f;
+            float rise = Math.Max(TOLERANCE, Math.Min(_max.y - _min.y, Math.Min(_max.x - _min.x, _max.z - _min.z)) * 0.5f);
             Vector3 foot_min = new Vector3(_min.x + INSET, _min.y - _drop - TOLERANCE, _min.z + INSET);
-            Vector3 foot_max = new Vector3(_max.x - INSET, _min.y + TOLERANCE, _max.z - INSET);
-            return _support(foot_min, foot_max, _min.y + TOLERANCE);
+            Vector3 foot_max = new Vector3(_max.x - INSET, _min.y + rise, _max.z - INSET);
+            return _support(foot_min, foot_max, _min.y + rise);
         }
 
         Vector3 Frozen(Vector3 _v)
