@@ -327,7 +327,7 @@ public class SAffectShaderPropertyLoveMeter : MonoBehaviour {
 			
 			yield return null;
 			
-			if (time_passed >= _time)
+			if (time_passed >= 1f)
 			{
 				_mat.SetFloat(_shader_keyword, _value_to_lerp_to);
 				break;
@@ -351,7 +351,7 @@ public class SAffectShaderPropertyLoveMeter : MonoBehaviour {
 			
 			yield return null;
 			
-			if (time_passed >= _time)
+			if (time_passed >= 1f)
 			{
 				_mat.SetColor(_shader_keyword, _value_to_lerp_to);
 				break;

@@ -242,7 +242,7 @@ public class SAffectVariableLoveMeter : MonoBehaviour {
 
 			yield return null;
 
-			if (time_passed >= _time)
+			if (time_passed >= 1f)
 			{
 				_myfieldinfo.SetValue(_mono, _love_meter_value);
 				break;
@@ -267,7 +267,7 @@ public class SAffectVariableLoveMeter : MonoBehaviour {
 			
 			yield return null;
 			
-			if (time_passed >= _time)
+			if (time_passed >= 1f)
 			{
 				_myfieldinfo.SetValue(_mono, _love_meter_value, null);
 				break;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Start;
 using UnityEngine;
@@ -294,6 +295,126 @@ namespace Game.Tests
                 Assert.Equal(25.6f, GameObject.Find("LoveMeterMark").GetComponent<RectTransform>().anchoredPosition.x, 3);
                 Assert.False(flowers.activeSelf);
                 Assert.Equal(SDecisionManager.LOVESTATE.GUILTY, Singleton.Instance.DecisionManager.current_love_state);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J27, what else follows the love meter: at 20 the petals (playing above 33) stop, and the
+        // windmill's speed (a member named in the level) and the rock's glow blend to the mood's
+        // value over their half second (they jumped to it halfway, the blend's end being checked
+        // in seconds against its fraction); at 90 the petals play and the windmill turns.
+        [Fact]
+        public void WhatFollowsTheLoveMeterBlendsOverItsTime()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform custom = GameObject.Find("island_intro_01").GetComponent<IslandGenerator>().parent_custom_objects.transform;
+                ParticleSystem petals = null;
+                SRotateAroundAxis mill = null;
+                MeshRenderer rock = null;
+                Host.Build(() =>
+                {
+                    petals = Kit.Go("petals", custom).AddComponent<ParticleSystem>();
+                    Kit.Go("petals_love", custom).AddComponent<SAffectParticlesLoveMeter>().particle_list.Add(petals);
+                    mill = Kit.Go("windmill", custom).AddComponent<SRotateAroundAxis>();
+                    Kit.Add<SAffectVariableLoveMeter>(Kit.Go("windmill_love", custom), "DECIDED_value", 10f, "lerp_time", 0.5f,
+                        "Comoponent_list", new List<Component> { mill, mill }, "Property_name", new List<string> { "Speed", "Rotate" });
+                    Material moss = new Material((Shader)null) { name = "moss" };
+                    moss.SetFloat("_Glow", 0f);
+                    rock = Kit.Go("rock", custom).AddComponent<MeshRenderer>();
+                    rock.sharedMaterial = moss;
+                    Kit.Add<SAffectShaderPropertyLoveMeter>(rock.gameObject, "mat_to_affect", new List<Material> { moss },
+                        "property_name", "_Glow", "DECIDED_value", 10f, "lerp_time", 0.5f);
+                });
+                run.Type("click LoveMeterField", "type 30", "click LoveMeterMinus", "wait 0.3");
+                Assert.False(petals.isPlaying);
+                Assert.InRange(mill.Speed, 1.2f, 1.9f);
+                Assert.InRange(rock.material.GetFloat("_Glow"), 0.5f, 1.9f);
+                run.Type("wait 0.5");
+                Assert.Equal(new[] { 2f, 2f }, new[] { mill.Speed, rock.material.GetFloat("_Glow") });
+                Assert.False(mill.Rotate);
+                run.Type("click LoveMeterField", "type 70", "click LoveMeterPlus", "wait 1");
+                Assert.True(petals.isPlaying);
+                Assert.True(mill.Rotate);
+                Assert.Equal(new[] { 9f, 9f }, new[] { mill.Speed, rock.material.GetFloat("_Glow") });
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J27, a test totem (SIOQATest): before the branch is chosen it asks the branch question,
+        // whose answer picks the branch; 2 s later it waits again, and asked again it asks that
+        // branch's question of its id; the answer is not kept (only story totems keep theirs) and
+        // control comes back.
+        [Fact]
+        public void ATestTotemAsksAgainWithTheBranchsQuestion()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                Transform custom = GameObject.Find("island_intro_01").GetComponent<IslandGenerator>().parent_custom_objects.transform;
+                Host.Build(() =>
+                {
+                    GameObject spot = Kit.Go("TotemSpot", Kit.Go("TotemTest", custom).transform);
+                    Kit.Go("QASpotHandler", spot.transform).AddComponent<SQASpotHandler>();
+                    GameObject go = Kit.Go("Totem", spot.transform);
+                    go.transform.position = player.position + player.right * 0.5f;
+                    go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    Kit.Add<SIOQATest>(go, "id_question", 2);
+                });
+                run.Type("wait 0.5", "press E", "wait 1", "release E", "wait 3.5");
+                Assert.Equal("Who do you sail for?", Text("QuestionBubble"));
+                run.Type("press Alpha2", "wait 1.2", "release Alpha2", "wait 3");
+                Assert.Equal(SQABranchManager.BRANCHTYPE.COUPLE, Singleton.Instance.QABranchManager.branch_selected);
+                run.Type("wait 0.5", "press E", "wait 1", "release E", "wait 3.5");
+                Assert.Equal("What do you carry for them?", Text("QuestionBubble"));
+                run.Type("press Alpha2", "wait 1.2", "release Alpha2", "wait 3");
+                Assert.Empty(Singleton.Instance.QAManager.AnswerDataList);
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J27, an object with an answer list (SIOObjectAnswers and its SPrototypeAnswersManager):
+        // holding E fades the list in, the first answer marked, and holds the player; S marks the
+        // next one; the pad's A (its first press switches the input to the pad) picks it, the list
+        // fades out and the player and the object are free again.
+        [Fact]
+        public void AnAnswerListIsOpenedByAnObjectAndAnsweredWithThePad()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                Transform custom = GameObject.Find("island_intro_01").GetComponent<IslandGenerator>().parent_custom_objects.transform;
+                SIOObjectAnswers asker = null;
+                Image[] arrows = new Image[3];
+                Host.Build(() =>
+                {
+                    GameObject root = Kit.Go("AnswersManager", custom);
+                    Canvas canvas = Kit.Canvas("AnswersCanvas", root.transform);
+                    canvas.gameObject.AddComponent<AlphaTweens>();
+                    List<SAnswerLogic> answers = new List<SAnswerLogic>();
+                    for (int i = 0; i < 3; i++)
+                    {
+                        GameObject answer = Kit.UI("Answer" + i, canvas.transform);
+                        answer.AddComponent<Animator>();
+                        arrows[i] = Kit.Image("Arrow", answer.transform);
+                        answers.Add(Kit.Add<SAnswerLogic>(answer, "arrow_img", arrows[i]));
+                    }
+                    GameObject go = Kit.Go("AnswersObject", custom);
+                    go.transform.position = player.position + player.right * 0.5f;
+                    go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    asker = Kit.Add<SIOObjectAnswers>(go, "answer_manager", Kit.Add<SPrototypeAnswersManager>(root, "list_answers", answers));
+                });
+                run.Type("wait 0.5", "press E", "wait 1", "release E", "wait 1.5");
+                Assert.Contains("[AnswersCanvas]", run.Screen());
+                Assert.True(Singleton.Instance.CharacterManager.IsMovementBlocked);
+                run.Type("tap S", "wait 0.2");
+                Assert.Equal(new[] { false, true, false }, arrows.Select(a => a.enabled));
+                run.Type("pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 1.5");
+                Assert.Contains("Answer is 1", run.Log);
+                Assert.DoesNotContain("[AnswersCanvas]", run.Screen());
+                Assert.False(Singleton.Instance.CharacterManager.IsMovementBlocked);
+                Assert.True(asker.CanInteract);
                 Assert.Empty(Host.Exceptions);
             }
         }
