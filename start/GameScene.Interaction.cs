@@ -1,7 +1,8 @@
 // The game scene's interaction prompts: UIManager (GameScene.HUD) finds its prompts through the
 // SInteractButton children of its canvas, one per TYPE_UI_INTERACT, each a SoloFilledButton with its
 // canvas group, animator ("Blob", "Complete") and the filled ring that a hold fills. Here the pick
-// prompt (resources and documents); other areas add the prompts of their own objects with Prompt().
+// prompt (resources and documents) and the plain one (e.g. a broken object's part); other areas add
+// the prompts of their own objects with Prompt().
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -12,6 +13,7 @@ namespace Start
         static partial void InteractionParts()
         {
             Prompt(TYPE_UI_INTERACT.PICK);
+            Prompt(TYPE_UI_INTERACT.NORMAL);
             // The sprite that empty inventory and quick-equip slots show.
             GameObject.Find("UIManager").GetComponent<UIManager>().empty =
                 Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));

@@ -120,9 +120,11 @@ namespace Start
                 "high_quality_distance_culling", Culling(1f));
             Kit.Add<SCameraController>(cam, "ActualTarget", target, "CharacterTarget", target);
             cam.AddComponent<IntroClipCamera>();
-            // The shake (the energy stick cinematic plays its animator).
+            // The shake (the energy stick cinematic plays its animator and shakes for its clip's
+            // length; the clip is art we don't have, so its length is a chosen value).
             GameObject shake = Kit.Go("CameraShake", cam.transform);
-            shake.AddComponent<Animator>();
+            shake.AddComponent<Animator>().runtimeAnimatorController = RuntimeAnimatorController.Create("camera_shake", null, null,
+                new[] { new KeyValuePair<string, float>("cinematic_stick_camera_shake", 2f) });
             Kit.Add<SCameraShake>(shake);
 
             SoundParts(body);

@@ -478,6 +478,185 @@ namespace Game.Tests
             }
         }
 
+        // J22: a receiver's feedback as a pillar holds it: a laser powers it; its glow child
+        // (SEnergyFeedbackActivator under SEnergyFeedback) shows, its particles (SEnergyParticles) play, its
+        // material turns the "on" colour (SEnergyParticleColorFeedback), and its SEnergyTransmitter passes
+        // the energy on to a door's receiver, whose launcher lights a lamp. A block cuts the beam: all undone.
+        [Fact]
+        public void AReceiversFeedbackShowsItsEnergyAndItsTransmitterPassesItOn()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                GameObject lamp = null, glow = null, place = null;
+                Material glass = null;
+                Host.Build(() =>
+                {
+                    GameObject emitter = Kit.Go("laser_emitter");
+                    emitter.transform.position = new Vector3(0f, 60f, 0f);
+                    emitter.transform.rotation = Quaternion.Euler(0f, 90f, 0f);   // fires along +x
+                    emitter.AddComponent<LineRenderer>();
+                    SRay emitted = Kit.Add<SRay>(emitter, "active", true, "layer_to_hit", (LayerMask)(-1));
+                    Kit.Add<SPuzzleLaserEmitter>(emitter, "ray_emitted", emitted, "ray_transform", emitter.transform);
+
+                    GameObject pillar = Kit.Go("pillar");
+                    pillar.transform.position = new Vector3(5f, 60f, 0f);
+                    pillar.AddComponent<BoxCollider>();
+                    glass = new Material((Shader)null);
+                    glass.SetColor("_EmissionColor", Color.black);   // the shader's colour property
+                    pillar.AddComponent<MeshFilter>();
+                    pillar.AddComponent<MeshRenderer>().sharedMaterial = glass;
+                    SEnergyReceiverComponent energy = Kit.Add<SEnergyReceiverComponent>(pillar, "type_energy_affected", TYPE_ENERGY.RAY,
+                        "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
+                    glow = Kit.Go("glow", pillar.transform);
+                    glow.AddComponent<SEnergyFeedbackActivator>();
+                    Kit.Add<SEnergyFeedback>(pillar, "energy_component", energy);
+                    Kit.Add<SEnergyParticleColorFeedback>(pillar, "energy_component", energy,
+                        "variable_in_shader", "_EmissionColor", "color_on", Color.cyan, "color_off", Color.black);
+                    place = Kit.Go("particles_place", pillar.transform);
+                    Kit.Add<SEnergyParticles>(pillar, "particles", Host.Asset(() => new GameObject("energy_particles")), "place_particles", place.transform);
+
+                    GameObject door = Kit.Go("door");
+                    SEnergyReceiverComponent door_energy = Kit.Add<SEnergyReceiverComponent>(door, "type_energy_affected", TYPE_ENERGY.RAY,
+                        "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
+                    Kit.Add<IOBasicMechanicLauncher>(door);
+                    lamp = Kit.Go("lamp");
+                    Kit.Add<SPuzzleActivator>(door, "list_go_to_active", new List<GameObject> { lamp });
+                    Kit.Add<SEnergyTransmitter>(pillar, "other_launcher_energy", door_energy);
+                });
+                Renderer pillar_renderer = place.transform.parent.GetComponent<Renderer>();
+                run.Type("wait 1");
+                Assert.True(glow.activeSelf);
+                Assert.True(place.transform.GetChild(0).gameObject.activeSelf);
+                Assert.Equal(Color.cyan, pillar_renderer.material.GetColor("_EmissionColor"));
+                Assert.True(lamp.activeSelf);
+
+                Host.Build(() => Kit.Go("block").AddComponent<BoxCollider>().transform.position = new Vector3(2.5f, 60f, 0f));
+                run.Type("wait 0.5");
+                Assert.False(glow.activeSelf);
+                Assert.False(place.transform.GetChild(0).gameObject.activeSelf);
+                Assert.Equal(Color.black, pillar_renderer.material.GetColor("_EmissionColor"));
+                Assert.False(lamp.activeSelf);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J22: the energy stick's cinematic as an island holds it (the island's starfall, a beam with
+        // its trigger, the manager with its particles, its ambient and the stick's prefab, whose reward
+        // clip is 2 s): the player walks into the beam and stops at it; the cinematic blocks them, shakes
+        // the camera (its clip read from the camera shake's animator), and after the beam's burst (8 s)
+        // and the stick's clip the flash gives the stick; 2 s after the flash the player is free.
+        [Fact]
+        public void StoppingAtTheBeamPlaysTheStickCinematicWhichGivesTheEnergyStick()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                IslandGenerator island = Singleton.Instance.IslandsManager.IslandsCreated.Single();
+                Host.Build(() =>
+                {
+                    Kit.Add<SStarfallIslandBehaviour>(island.gameObject, "boxes_on_island", new SBaseBox[0]);
+                    GameObject stick = Host.Asset(() => new GameObject("energy_stick_reward"));
+                    Kit.Go("stick_model", stick.transform).AddComponent<Animator>().runtimeAnimatorController = RuntimeAnimatorController.Create(
+                        "energy_stick", null, null, new[] { new KeyValuePair<string, float>("energystick_reward_02", 2f) });
+                    GameObject beam = Kit.Go("Beam", island.parent_custom_objects.transform);
+                    beam.transform.position = player.position + player.forward * 1.5f;
+                    GameObject trigger = Kit.Go("trigger", beam.transform);
+                    trigger.AddComponent<BoxCollider>().isTrigger = true;
+                    trigger.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+                    trigger.AddComponent<SBasicTrigger>();
+                    SCinematicBeam cinematic_beam = Kit.Add<SCinematicBeam>(beam,
+                        "beam", Kit.Go("beam", beam.transform).AddComponent<ParticleSystem>(),
+                        "burst_beam", Kit.Go("burst", beam.transform).AddComponent<ParticleSystem>(),
+                        "burst_end", Kit.Go("end", beam.transform).AddComponent<ParticleSystem>());
+                    GameObject go = Kit.Go("EnergyStickCinematic", island.parent_custom_objects.transform);
+                    Kit.Add<SLateStartAmbient>(go, "event_name", "EAmbientStick");
+                    Kit.Add<SEnergyStickCinematicManager>(go, "energy_stick_prefab", stick, "cinematic_beam", cinematic_beam,
+                        "star_particles", Kit.Go("stars", go.transform).AddComponent<ParticleSystem>(),
+                        "ring_particles", Kit.Go("ring", go.transform).AddComponent<ParticleSystem>(),
+                        "after_burst_particles", Kit.Go("after", go.transform).AddComponent<ParticleSystem>(),
+                        "reward_asset", Resources.Load<ObjectAsset>("ObjectAssets/EnergyStick"));
+                });
+                run.Type("wait 0.5", "axis KeyboardVerticalMove 1", "wait 2", "axis KeyboardVerticalMove 0");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.BLOCKED, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "EReceiveStickCinematicStart");
+                Assert.Empty(Singleton.Instance.InventoryManager.ListAllObjects);
+
+                run.Type("wait 10");
+                Assert.Equal("energy_stick", Singleton.Instance.InventoryManager.ListAllObjects.Single().name_obj_inside);
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.BLOCKED, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                run.Type("wait 6");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J22: a stick post (SIOPutStick) before a door that bars the way: without the energy stick E
+        // does nothing; with it, E fades the door out over a second, and only then its collider opens.
+        [Fact]
+        public void PuttingTheStickInItsPostFadesTheDoorAndOpensIt()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                ObjectAsset stick = Resources.Load<ObjectAsset>("ObjectAssets/EnergyStick");
+                GameObject door = null;
+                Host.Build(() =>
+                {
+                    door = Kit.Go("block_door");
+                    door.transform.position = player.position + player.forward * 3f;
+                    door.AddComponent<MeshFilter>();
+                    door.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+                    door.AddComponent<BoxCollider>();
+                    GameObject post = Kit.Go("stick_post");
+                    post.transform.position = player.position + player.right * 0.5f;
+                    post.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    Kit.Add<SIOPutStick>(post, "block_door", door, "object_needed_to_interact", stick);
+                });
+                Material fade = door.GetComponent<MeshRenderer>().sharedMaterial;
+                run.Type("wait 0.5", "press E", "wait 0.3", "release E", "wait 1.5");
+                Assert.False(fade.HasProperty("_Opacity"));
+                Assert.True(door.GetComponent<Collider>().enabled);
+
+                Singleton.Instance.InventoryManager.AddObjectToInventory(stick.obj);
+                run.Type("press E", "wait 0.3", "release E", "wait 0.2");
+                fade = door.GetComponent<MeshRenderer>().sharedMaterial;
+                Assert.InRange(fade.GetFloat("_Opacity"), 0.1f, 0.9f);
+                Assert.True(door.GetComponent<Collider>().enabled);
+                run.Type("wait 1");
+                Assert.Equal(0f, fade.GetFloat("_Opacity"));
+                Assert.False(door.GetComponent<Collider>().enabled);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J22: an activated checkpoint post (SIOCheckPoint) carries the player, on E, to its target
+        // (the target's marker turned green), where they land and walk on.
+        [Fact]
+        public void AnActivatedCheckpointPostCarriesThePlayerToItsTarget()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                GameObject target = null;
+                Host.Build(() =>
+                {
+                    target = Kit.Go("move_to");
+                    target.transform.position = new Vector3(0f, 21f, 2f);
+                    target.AddComponent<MeshFilter>();
+                    target.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+                    GameObject post = Kit.Go("checkpoint_post");
+                    post.transform.position = player.position + player.right * 0.5f;
+                    post.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    Kit.Add<SIOCheckPoint>(post, "move_to_pos", target.transform).ActivateCheckPoint();
+                });
+                run.Type("wait 0.5", "press E", "wait 0.3", "release E", "wait 1");
+                Assert.Equal(new Vector3(0f, 20f, 2f), player.position);
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.Equal(Color.green, target.GetComponent<Renderer>().material.color);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         // A water box as the islands hold one: the box (its collider on the boxes' own layer) and its
         // inlet, a receiver of the given kind with its water rays.
         static GameObject WaterBox<T>(string _name, Transform _parent, Vector3 _at, float _yaw, bool _is_45, int _rays) where T : SRayReceiverObject

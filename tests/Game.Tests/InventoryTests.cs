@@ -45,6 +45,44 @@ namespace Game.Tests
             }
         }
 
+        // J15: the parts of a broken object (SIOPartBrokenObject) lying by the player: holding E on
+        // one (its plain prompt fills) puts the broken object in the inventory with that part, and the
+        // part takes no more interaction; the last part completes it, and the repaired object takes its
+        // place.
+        [Fact]
+        public void CollectingEveryPartOfABrokenObjectRepairsIt()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                ObjectAsset oar = ScriptableObject.CreateInstance<ObjectAsset>();
+                oar.obj = new Inventory.ObjectInventory { name_object = "Oar" };
+                ObjectAsset broken = ScriptableObject.CreateInstance<ObjectAsset>();
+                broken.obj = new Inventory.ObjectInventory { name_object = "BrokenOar", is_broken_object = true, total_parts = 2, completed_object = oar };
+                SIOPartBrokenObject[] parts = new SIOPartBrokenObject[2];
+                for (int i = 0; i < 2; i++)
+                {
+                    Host.Build(() =>
+                    {
+                        GameObject go = new GameObject("oar_part");
+                        go.transform.position = player.position + player.right * 0.5f;
+                        go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                        parts[i] = Start.Kit.Add<SIOPartBrokenObject>(go, "broken_object_linked", broken, "number_of_part", i + 1);
+                    });
+                    run.Type("wait 0.5", "press E", "wait 1", "release E", "wait 0.5");
+                    Assert.False(parts[i].CanInteract);
+                    if (i == 0)
+                    {
+                        Assert.Equal(new[] { "BrokenOar" }, Names());
+                        Assert.Equal(1, Singleton.Instance.InventoryManager.ListAllObjects[0].ObjectInside.GetPartsCollected());
+                        Host.Build(() => parts[0].gameObject.SetActive(false));
+                    }
+                }
+                Assert.Equal(new[] { "Oar" }, Names());
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         static string[] Names()
         {
             return Singleton.Instance.InventoryManager.ListAllObjects.Select(s => s.name_obj_inside).ToArray();
