@@ -1,7 +1,8 @@
 // The game scene's interaction prompts: UIManager (GameScene.HUD) finds its prompts through the
 // SInteractButton children of its canvas, one per TYPE_UI_INTERACT, each a SoloFilledButton with its
-// canvas group, animator ("Blob", "Complete") and the filled ring that a hold fills. Here the pick
-// prompt (resources and documents); other areas add the prompts of their own objects with Prompt().
+// canvas group, animator ("Blob", "Complete"), the button's icon (by the input type) and the filled
+// ring that a hold fills. Here the pick prompt (resources and documents); other areas add the prompts
+// of their own objects with Prompt().
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -24,7 +25,11 @@ namespace Start
             GameObject prompt = Kit.UI("Prompt" + _type, panel);
             prompt.AddComponent<CanvasGroup>();
             prompt.AddComponent<Animator>();
-            Kit.Image("ButtonIcon", prompt.transform);
+            // The button to hold: the mouse's click, or the pad's A (UIManager starts the hold on
+            // either, by the input type); blank sprites named after them.
+            Kit.Add<SUIChangeImageSpriteByInput>(Kit.Image("ButtonIcon", prompt.transform).gameObject,
+                "sprite_keyboard", new Sprite { name = "button_click" },
+                "sprite_gamepad", new Sprite { name = "button_a" });
             Image ring = Kit.Image("FillRing", prompt.transform);
             ring.type = Image.Type.Filled;
             Kit.Add<SInteractButton>(prompt, "my_type_interact", _type);

@@ -1,5 +1,5 @@
 // Scene 1, the game: the managers that register themselves in Singleton.Instance and that start-up
-// reaches, the in-game UI (fade, loading screen, controls layout, intro sentences, autosave icon, HUD),
+// reaches, the in-game UI (fade, loading screen, controls layout, intro sentences, autosave icon, HUD, swim hints),
 // the player (PlayerPrefab) and the boat (BoatPrefab). On Awake SLoadScene loads the first archipelago
 // (ArchipelagoScene) additively; its islands are built, the loading screen ends, a button starts the
 // intro, and the intro gives control back (GAME_STATE NORMAL).
@@ -299,7 +299,7 @@ namespace Start
                 "text_timer", timer);
         }
 
-        /// <summary>The swim hints that follow the player on screen: the swim tutorial and the boost button's ring.</summary>
+        /// <summary>The swim hints that follow the player on screen: the swim tutorial, the boost button's ring and the nearest ladder's marker and arrow.</summary>
         static void SwimUI()
         {
             Canvas canvas = Kit.Canvas("SwimCanvas");
@@ -322,6 +322,20 @@ namespace Start
                 "bg_fill_keyboard", Kit.Image("FillKeyboard", ring.transform),
                 "bg_button_gamepad", Kit.Image("ButtonGamepad", ring.transform),
                 "bg_button_keyboard", Kit.Image("ButtonKeyboard", ring.transform));
+
+            // The nearest ladder's marker (it follows the ladder on screen) and, when the ladder is
+            // off screen, the arrow on a ring round the player that points to it.
+            Canvas ladders = Kit.Canvas("LadderCanvas", null, true, false);
+            GameObject marker = Kit.UI("LadderMarker", Kit.UI("NearestLadder", ladders.transform).transform);
+            marker.AddComponent<CanvasGroup>();
+            Kit.Add<SUIFollowTarget>(marker);
+            Kit.Image("LadderMarkerIcon", marker.transform);
+            Kit.Add<SUINearestLadder>(marker.transform.parent.gameObject);
+            Canvas direction = Kit.Canvas("LadderDirectionCanvas", null, true, false);
+            GameObject arrow = Kit.UI("LadderArrow", direction.transform);
+            arrow.AddComponent<CanvasGroup>().alpha = 0f;
+            Kit.Image("LadderArrowIcon", arrow.transform);
+            Kit.Add<SUIDirectionLadder>(direction.gameObject);
         }
 
         static void Autosave()

@@ -82,5 +82,24 @@ namespace Game.Tests
                 Assert.Empty(Host.Exceptions);
             }
         }
+
+        // J6/J14: in the game, the interaction prompt's button icon follows the device in use: the
+        // mouse's click on keyboard and mouse, the pad's A once a pad button is pressed, and back.
+        [Fact]
+        public void ThePromptsButtonIconFollowsTheInputType()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                UnityEngine.UI.Image icon = GameObject.Find("PromptPICK").transform.Find("ButtonIcon").GetComponent<UnityEngine.UI.Image>();
+                Assert.Equal("button_click", icon.sprite.name);
+                Input.SetJoystickNames("Controller (Xbox 360 For Windows)");
+                run.Type("wait 0.1", "tap Joystick1Button0", "wait 0.2");
+                Assert.Equal("button_a", icon.sprite.name);
+                Input.SetJoystickNames();
+                run.Type("tap LeftShift", "wait 0.1");
+                Assert.Equal("button_click", icon.sprite.name);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
     }
 }

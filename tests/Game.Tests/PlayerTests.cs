@@ -159,5 +159,37 @@ namespace Game.Tests
                 Assert.Empty(Host.Exceptions);
             }
         }
+
+        // J12: swimming, the player is shown the way to the nearest ladder: its marker while the
+        // ladder is on screen, else (behind the camera) the arrow round the player.
+        [Fact]
+        public void SwimmingTheNearestLadderIsMarkedOrPointedTo()
+        {
+            using (GameRun run = EnterGame(new GameRun()))
+            {
+                GameObject ladder = null;
+                Host.Build(() =>
+                {
+                    ladder = Start.Kit.Go("WaterLadder");
+                    ladder.transform.position = new Vector3(0f, 0.35f, 30f);
+                    ladder.AddComponent<IOWaterLadder>();
+                });
+                Transform player = Singleton.Instance.CharacterController.transform;
+                CanvasGroup marker = GameObject.Find("LadderMarker").GetComponent<CanvasGroup>();
+                CanvasGroup arrow = GameObject.Find("LadderArrow").GetComponent<CanvasGroup>();
+                // Dropped into the sea, short of the ladder, the player swims.
+                player.position = new Vector3(0f, 1f, 25f);
+                run.Type("wait 2");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.SWIM, State);
+                Assert.Equal(1f, marker.alpha);
+                Assert.Equal(0f, arrow.alpha);
+                // Behind the camera: the arrow instead.
+                ladder.transform.position = new Vector3(0f, 0.35f, -40f);
+                run.Type("wait 1");
+                Assert.Equal(0f, marker.alpha);
+                Assert.Equal(1f, arrow.alpha);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
     }
 }
