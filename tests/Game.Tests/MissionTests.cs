@@ -275,6 +275,54 @@ namespace Game.Tests
             return collider;
         }
 
+        // J33 (IOPlantSpot): with the seed in hand, the player's use at a plant spot puts the seed in the
+        // ground (the hand is emptied, the spot blocked), the seed swells and goes, and the ground under
+        // the spot rises a level (0.5).
+        [Fact(Skip = "The start's island chunks are unscaled; the code's cells are 3 by 0.5 by 3 (chunk prefab scale), so the raised cell falls outside the island")]
+        public void ASeedPlantedAtItsSpotRaisesTheGround()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                ObjectAsset seed = ScriptableObject.CreateInstance<ObjectAsset>();
+                seed.obj = new Inventory.ObjectInventory();
+                seed.obj.carry_object = Host.Asset(() =>
+                {
+                    GameObject go = new GameObject("seed");
+                    go.AddComponent<BasicCarriableObject>();
+                    go.AddComponent<IOSeed>();
+                    return go;
+                });
+                Vector3 at = player.position + player.right * 0.5f;
+                IOPlantSpot spot = null;
+                Host.Build(() =>
+                {
+                    GameObject go = new GameObject("PlantSpot");
+                    go.transform.position = at;
+                    BoxCollider box = go.AddComponent<BoxCollider>();
+                    box.isTrigger = true;
+                    box.size = new Vector3(0.5f, 0.5f, 0.5f);
+                    spot = go.AddComponent<IOPlantSpot>();
+                    spot.object_needed = seed;
+                });
+                System.Func<float> ground = () =>
+                {
+                    Physics.Raycast(at + Vector3.up * 10f, Vector3.down, out RaycastHit hit, 100f, 1 << LayerMask.NameToLayer("IslandTerrain"));
+                    return hit.point.y;
+                };
+                float before = ground();
+                Singleton.Instance.CharacterManager.EquipManager.EquipObject(seed);
+                run.Type("wait 0.5", "tap E", "wait 1");
+                Assert.False(Singleton.Instance.CharacterManager.EquipManager.HasObjectEquipped);
+                Assert.NotNull(GameObject.Find("seed(Clone)"));
+                Assert.False(spot.CanInteract);
+                run.Type("wait 4");
+                Assert.Null(GameObject.Find("seed(Clone)"));
+                Assert.Equal(before + 0.5f, ground(), 2);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         /// <summary>A withered plant as a level holds one: its model (animator with the open and destroy
         /// clips of 1 s, a skinned mesh whose material has tone and saturation 1) and, on a child, the plant
         /// logic with its star and destroy particles.</summary>

@@ -81,6 +81,32 @@ namespace Game.Tests
             }
         }
 
+        // J11: a level's sound zone (SSoundEventByTrigger on an SBasicTrigger) posts its event, named
+        // by SCustomEventName with ARCH read as the archipelago's kind, when the player walks in.
+        [Fact]
+        public void ASoundZonePostsItsEventWhenThePlayerWalksIn()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                GameObject zone = null;
+                Host.Build(() =>
+                {
+                    zone = Kit.Go("SoundZone");
+                    zone.transform.position = Singleton.Instance.CharacterController.transform.position + Vector3.forward * 3f;
+                    zone.AddComponent<BoxCollider>().isTrigger = true;
+                    zone.AddComponent<SBasicTrigger>();
+                    Kit.Add<SCustomEventName>(zone, "custom_name_event", "EZone_ARCH");
+                    zone.AddComponent<SSoundEventByTrigger>();
+                });
+                string name = "EZone_" + Singleton.Instance.ActualArchipelago.TypeArchipelago;
+                run.Type("wait 0.5");
+                Assert.DoesNotContain(AkSoundEngine.PostedEvents, e => e.EventName == name);
+                run.Type("axis KeyboardVerticalMove 1", "wait 1.5", "axis KeyboardVerticalMove 0");
+                Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == name && e.GameObject == zone);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         // A thin floor across the island's middle, its top just above the ground at 20.
         static void Floor(string _name, float _z, SGroundTypeDetector.GROUND_TYPES _type)
         {
