@@ -262,7 +262,11 @@ namespace Start
             Canvas canvas = Kit.Canvas("ControllerLayoutCanvas", screen.transform);
             canvas.gameObject.AddComponent<AlphaTweens>();
             Image bg = Kit.Image("Background", canvas.transform);
-            Kit.Image("Controls", canvas.transform);
+            // The controls' picture: the pad's or the keyboard's, by the device in use.
+            GameObject controls = Kit.UI("Controls", canvas.transform);
+            Kit.Add<SUIChangeBetweenObjectsByInput>(controls,
+                "go_gamepad", Kit.Image("ControlsGamepad", controls.transform).gameObject,
+                "go_keyboard", Kit.Image("ControlsKeyboard", controls.transform).gameObject);
             Kit.Add<SUIControllerLayout>(screen, "img_bg", bg);
         }
 

@@ -83,21 +83,28 @@ namespace Game.Tests
             }
         }
 
-        // J6/J14: in the game, the interaction prompt's button icon follows the device in use: the
-        // mouse's click on keyboard and mouse, the pad's A once a pad button is pressed, and back.
+        // J6/J14: in the game, the hints follow the device in use: the interaction prompt's button
+        // icon (the mouse's click, or the pad's A once a pad button is pressed) and the controls
+        // layout's picture (the keyboard's or the pad's), and back.
         [Fact]
-        public void ThePromptsButtonIconFollowsTheInputType()
+        public void TheHintsFollowTheInputType()
         {
             using (GameRun run = InteractionTests.EnterGame())
             {
                 UnityEngine.UI.Image icon = GameObject.Find("PromptPICK").transform.Find("ButtonIcon").GetComponent<UnityEngine.UI.Image>();
+                Transform controls = GameObject.Find("ControllerLayout").transform.Find("ControllerLayoutCanvas/Controls");
                 Assert.Equal("button_click", icon.sprite.name);
+                Assert.True(controls.Find("ControlsKeyboard").gameObject.activeSelf);
+                Assert.False(controls.Find("ControlsGamepad").gameObject.activeSelf);
                 Input.SetJoystickNames("Controller (Xbox 360 For Windows)");
                 run.Type("wait 0.1", "tap Joystick1Button0", "wait 0.2");
                 Assert.Equal("button_a", icon.sprite.name);
+                Assert.False(controls.Find("ControlsKeyboard").gameObject.activeSelf);
+                Assert.True(controls.Find("ControlsGamepad").gameObject.activeSelf);
                 Input.SetJoystickNames();
                 run.Type("tap LeftShift", "wait 0.1");
                 Assert.Equal("button_click", icon.sprite.name);
+                Assert.True(controls.Find("ControlsKeyboard").gameObject.activeSelf);
                 Assert.Empty(Host.Exceptions);
             }
         }

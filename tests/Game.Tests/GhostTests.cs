@@ -55,6 +55,51 @@ namespace Game.Tests
         // an emoji bubble shows; at the end the ghost fades. Then a ghost event speaks the
         // sentence that the story branch (couple) and the answer to totem 1 (the second) choose,
         // once the player walks into its range.
+        // J28 (SIOFont): a level's fountain on the island shows the partner's ghost once the islands
+        // have loaded; E at the fountain walks the player to its spot and drinks (EFontDrink, a ghost
+        // met for the achievement), the ghost goes, and the player has control back after the drink.
+        [Fact]
+        public void DrinkingAtTheFountainHidesItsGhost()
+        {
+            using (GameRun run = new GameRun())
+            {
+                SIOFont font = null;
+                UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> level = (_scene, _mode) =>
+                {
+                    if (_scene.name != "archipelago_intro") return;
+                    Host.Build(() =>
+                    {
+                        IslandGenerator island = GameObject.Find("island_intro_01").GetComponent<IslandGenerator>();
+                        GameObject root = Child("Font", island.parent_custom_objects.transform, Vector3.zero);
+                        root.transform.position = new Vector3(1.5f, 20f, 0f);
+                        Child("init_position", root.transform, new Vector3(-0.6f, 0f, 0f));
+                        Child("ghost_position", root.transform, new Vector3(0.6f, 0f, 0f));
+                        SphereCollider reach = Child("collider", root.transform, Vector3.zero).AddComponent<SphereCollider>();
+                        reach.isTrigger = true;
+                        reach.radius = 1.5f;
+                        root.AddComponent<Rigidbody>().isKinematic = true;
+                        font = root.AddComponent<SIOFont>();
+                    });
+                };
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded += level;
+                PlayerTests.EnterGame(run);
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded -= level;
+                SGhostCharacter ghost = font.GetComponentInChildren<SGhostCharacter>();
+                ParticleSystem aura = (ParticleSystem)Start.Kit.GetField(ghost, "aura");
+                Assert.True(aura.isPlaying);
+                int met = SAchievementsManager.GhostPartnersInteracted;
+
+                run.Type("tap E", "wait 3");
+                Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "EFontDrink");
+                Assert.True(Vector3.Distance(new Vector3(0.9f, 20f, 0f), Singleton.Instance.CharacterController.transform.position) < 0.1f, "at " + Singleton.Instance.CharacterController.transform.position);
+                Assert.False(aura.isPlaying);
+                Assert.Equal(met + 1, SAchievementsManager.GhostPartnersInteracted);
+                run.Type("wait 4");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.ActualState.MyState);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         [Fact]
         public void TheGhostAppearsWalksAndSpeaks()
         {
