@@ -1,8 +1,8 @@
 // Scene 1, the game: the managers that register themselves in Singleton.Instance and that start-up
-// reaches, the in-game UI (fade, loading screen, controls layout, intro sentences, autosave icon, HUD, swim hints),
-// the player (PlayerPrefab) and the boat (BoatPrefab). On Awake SLoadScene loads the first archipelago
-// (ArchipelagoScene) additively; its islands are built, the loading screen ends, a button starts the
-// intro, and the intro gives control back (GAME_STATE NORMAL).
+// reaches, the in-game UI (fade, loading screen, controls layout, intro sentences, autosave icon, HUD,
+// swim hints), the player (PlayerPrefab) and the boat (BoatPrefab). On Awake SLoadScene loads the first
+// archipelago (ArchipelagoScene) additively; its islands are built, the loading screen ends, a button
+// starts the intro, and the intro gives control back (GAME_STATE NORMAL).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -303,7 +303,8 @@ namespace Start
                 "text_timer", timer);
         }
 
-        /// <summary>The swim hints that follow the player on screen: the swim tutorial, the boost button's ring and the nearest ladder's marker and arrow.</summary>
+        /// <summary>The swim hints that follow the player on screen: the swim tutorial, the boost button's
+        /// ring, and the nearest ladder's marker and arrow.</summary>
         static void SwimUI()
         {
             Canvas canvas = Kit.Canvas("SwimCanvas");
