@@ -1,6 +1,6 @@
-// The boat as its prefab holds it: SBoatManager and SBoatNavigation with the boat's rigidbody, the
-// camera target, the reach sphere, the name text, the wake particles, the sail with its cloth, the
-// wind vane and pennant, the rider (the player at the boat in the three appearances, with its
+// The boat as its prefab holds it: SBoatManager and SBoatNavigation with the boat's rigidbody, its
+// floating and its idle animator (SBoatAnimatorManager), the camera target, the reach sphere, the
+// name text, the wake particles, the sail with its cloth, the wind vane and pennant, the rider (the player at the boat in the three appearances, with its
 // steering animator) and the companion tagged "PimpolloBoat"; and the lover's boat (SBoatLover), with
 // the same sail, that a mirror stage holds.
 using UnityEngine;
@@ -17,6 +17,10 @@ namespace Start
             rb.useGravity = false;
             rb.constraints = RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezeRotation;
             root.AddComponent<BoxCollider>().size = new Vector3(2f, 1f, 4f);
+            // The sea's lift, and the boat's idle clip, which holds the moored boat until it sails
+            // (SBoatAnimatorManager turns the lift off and the body kinematic meanwhile).
+            Kit.Add<SFloatingObject>(root, "in_water", true);
+            Kit.Add<SBoatAnimatorManager>(root, "boat_anim_manager", root.AddComponent<Animator>());
 
             // The reach of the boat's interactions (the boat manager's first sphere): 5 units, a
             // chosen value that reaches a dock's trigger from the sea.

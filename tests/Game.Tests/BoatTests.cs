@@ -10,7 +10,8 @@ namespace Game.Tests
         // rider, the camera follows the boat); the first sail holds the right trigger, so the sail
         // swings and the boat sails on its own, the stick turns it, a thought shows over the boat
         // once it has sailed a little, and at the sail's end point the boat docks and puts the player
-        // ashore on the landing dock.
+        // ashore on the landing dock. The moored boat is held by its idle clip (kinematic, its floating
+        // off) until the first sail gives it back to physics.
         [Fact]
         public void TheBoatIsBoardedSailsToItsEndPointWithAThoughtAndDocksThePlayerAshore()
         {
@@ -21,6 +22,8 @@ namespace Game.Tests
                 run.Type("wait 3", "tap Return", "wait 9");
                 SBoatManager boat = Singleton.Instance.BoatManager;
                 Assert.Equal(new Vector3(9f, 0f, -2f), boat.transform.position);
+                Assert.True(boat.GetComponent<Rigidbody>().isKinematic);
+                Assert.False(boat.GetComponent<SFloatingObject>().enabled);
 
                 // The player walks onto the island's dock (to the right of the camera).
                 run.Type("axis KeyboardHorizontalMove 1", "wait 0.45", "axis KeyboardHorizontalMove 0", "wait 0.5", "pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 1.5");
@@ -31,6 +34,8 @@ namespace Game.Tests
                 Assert.True(boat.PlayerAtBoat.activeSelf);
                 Assert.False(Singleton.Instance.CharacterController.gameObject.activeSelf);
                 Assert.Equal(SBoatState.BOATSTATE.FIRSTSAIL, boat.Boat_State);
+                Assert.False(boat.GetComponent<Rigidbody>().isKinematic);
+                Assert.True(boat.GetComponent<SFloatingObject>().enabled);
 
                 run.Type("wait 2");
                 Assert.True(boat.GetBoatNavigation().GetSail.transform.localEulerAngles.y < 110f, "sail at " + boat.GetBoatNavigation().GetSail.transform.localEulerAngles);
@@ -106,6 +111,32 @@ namespace Game.Tests
                 Assert.Equal(new Vector3(160f, 0f, -6f), boat.transform.position);
                 Assert.True(Vector3.Distance(new Vector3(160f, 1f, -2f), Singleton.Instance.CharacterController.transform.position) < 0.5f, "player at " + Singleton.Instance.CharacterController.transform.position);
                 Assert.False(boat.PlayerAtBoat.activeSelf);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J17, an island's zone of influence (SBoatIslandInfluence): sailing into it caps the boat's
+        // speed and turn and raises its friction; sailing out gives back the values it had.
+        [Fact]
+        public void AnIslandsZoneSlowsTheBoatWhileItSailsThrough()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                SBoatNavigation navigation = Singleton.Instance.BoatManager.GetBoatNavigation();
+                Host.Build(() =>
+                {
+                    GameObject zone = Start.Kit.Go("IslandInfluence");
+                    zone.transform.position = new Vector3(27f, 0f, -2f);
+                    BoxCollider box = zone.AddComponent<BoxCollider>();
+                    box.isTrigger = true;
+                    box.size = new Vector3(6f, 10f, 10f);
+                    zone.AddComponent<SBoatIslandInfluence>();
+                });
+                run.Type("axis KeyboardHorizontalMove 1", "wait 0.45", "axis KeyboardHorizontalMove 0", "wait 0.5", "pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0");
+                while (navigation.transform.position.x < 25f) run.Type("wait 0.1");
+                Assert.Equal((3f, 20f, 0.1f), (navigation.ForwardMaxSpeed, navigation.TurnSpeed, navigation.SlowDownFriction));
+                while (navigation.transform.position.x < 33f) run.Type("wait 0.1");
+                Assert.Equal((20f, 10f, 0.05f), (navigation.ForwardMaxSpeed, navigation.TurnSpeed, navigation.SlowDownFriction));
                 Assert.Empty(Host.Exceptions);
             }
         }

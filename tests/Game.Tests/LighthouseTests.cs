@@ -202,5 +202,64 @@ namespace Game.Tests
                 Assert.Empty(Host.Exceptions);
             }
         }
+
+        // J24, into the lighthouse: its entrance by the player takes the player (E) through its
+        // doors, which open, into the tower and up to its top, where the doors close and the camera
+        // holds the upper view; then the player is free. The trapdoor at the top (E) takes the
+        // player back down: out of the tower's foot, facing away from it, to the entrance.
+        [Fact]
+        public void TheLighthouseTakesThePlayerUpAndTheTrapdoorBringsThemDown()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                Vector3 p = player.position, r = player.right;
+                Animator door = null;
+                Transform up_final = null, down_init = null;
+                Host.Build(() =>
+                {
+                    GameObject lighthouse = Start.Kit.Go("lighthouse");
+                    lighthouse.transform.position = p + r * 0.5f;
+                    lighthouse.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    door = Start.Kit.Go("door_left", lighthouse.transform).AddComponent<Animator>();
+                    SLighthouseAnimationManager doors = Start.Kit.Add<SLighthouseAnimationManager>(lighthouse,
+                        "left_door_animator", door, "right_door_animator", Start.Kit.Go("door_right", lighthouse.transform).AddComponent<Animator>());
+                    // The markers, found by name: the entrance, the tower's foot, and the top (10 up) with its floor.
+                    string[] names = { "char_down_init", "char_down_final", "char_up_final", "char_up_init", "cam_up_position", "cam_down_position" };
+                    Vector3[] at = { p + r, p + r * 5f, p + r * 5f + Vector3.up * 10f, p + r * 6f + Vector3.up * 10f, p + r * 6f + Vector3.up * 14f, p + r * 6f + Vector3.up * 4f };
+                    for (int i = 0; i < names.Length; i++)
+                    {
+                        Start.Kit.Go(names[i], lighthouse.transform).transform.position = at[i];
+                    }
+                    up_final = lighthouse.transform.Find("char_up_final");
+                    down_init = lighthouse.transform.Find("char_down_init");
+                    GameObject top = Start.Kit.Go("top", lighthouse.transform);
+                    top.transform.position = p + r * 5f + Vector3.up * 9.5f;
+                    top.AddComponent<BoxCollider>().size = new Vector3(8f, 1f, 8f);
+                    GameObject trapdoor = Start.Kit.Go("trapdoor", lighthouse.transform);
+                    trapdoor.transform.position = up_final.position + r * 0.5f;
+                    trapdoor.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    trapdoor.AddComponent<SIOTrapdoorLighthouse>();
+                    Start.Kit.Add<SIOTeleportCharacter>(lighthouse, "lh_anim_manager", doors);
+                });
+                run.Type("wait 0.5", "press E", "wait 1", "release E");
+                Assert.True(door.GetBool("open"));
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.SCRIPT, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                run.Type("wait 2");
+                Assert.True(Vector3.Distance(up_final.position, player.position) < 0.3f, "player at " + player.position);
+                Assert.True(door.GetBool("close"));
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.BLOCKED, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                run.Type("wait 3");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+
+                run.Type("press E", "wait 1", "release E", "wait 6");
+                Assert.True(Vector3.Distance(down_init.position, player.position) < 0.3f, "player at " + player.position);
+                Assert.True(Vector3.Dot(player.forward, r) < -0.9f, "facing " + player.forward);
+                Assert.True(door.GetBool("close"));
+                run.Type("wait 3");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
     }
 }

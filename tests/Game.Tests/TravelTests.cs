@@ -85,5 +85,55 @@ namespace Game.Tests
                 Assert.Empty(Host.Exceptions);
             }
         }
+
+        // J18, the last archipelago's lighthouse totem (SIOPortalLastArchipelago), once its puzzle has
+        // unblocked it: held E gives it the player's energy and starts its cinematic, which opens its
+        // door, blocks the player and takes them into the totem inside a bubble; then the screen fades,
+        // the archipelago is unloaded and the next one loaded, where the player stands at its start.
+        [Fact]
+        public void TheLastLighthouseTotemTakesThePlayerToTheNextArchipelago()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                SIOPortalLastArchipelago totem = null;
+                Animator door = null;
+                Transform inside = null;
+                Host.Build(() =>
+                {
+                    GameObject go = Start.Kit.Go("LastLighthouseTotem", GameObject.Find("archipelago_intro").transform);
+                    go.transform.position = player.position - player.right * 1.3f;
+                    go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    GameObject glass = Start.Kit.Go("powerglass", go.transform);
+                    glass.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+                    door = Start.Kit.Go("door", go.transform).AddComponent<Animator>();
+                    inside = Start.Kit.Go("inside", go.transform).transform;
+                    inside.position = go.transform.position + Vector3.up;
+                    totem = Start.Kit.Add<SIOPortalLastArchipelago>(go, "powerglass", glass, "animator_door", door, "inside_point", inside,
+                        "archipelago_to_load", Start.GameScene.SceneField(Start.ArchipelagoWindScene.NAME),
+                        "prefab_sphere", Host.Asset(() => { GameObject bubble = new GameObject("Bubble"); bubble.AddComponent<Animator>(); return bubble; }),
+                        "curveX", new AnimationCurve { keys = new[] { new Keyframe { time = 0f, value = 0f, outTangent = 1f }, new Keyframe { time = 1f, value = 1f, inTangent = 1f } } });
+                });
+                run.Type("wait 0.5");
+                totem.UnblockActivator();
+                // The player walks up to it (to the left).
+                run.Type("axis KeyboardHorizontalMove -1", "wait 0.45", "axis KeyboardHorizontalMove 0", "wait 0.5");
+                run.Type("press E", "wait 1.5", "release E", "wait 4");
+                Assert.True(door.GetBool("OpenDoor"));
+                run.Type("wait 7");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.BLOCKED, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.True(Vector3.Distance(inside.position, player.position) < 0.01f, "player at " + player.position);
+                Assert.NotNull(GameObject.Find("Bubble(Clone)"));
+
+                run.Type("wait 14");
+                Assert.False(SceneManager.GetSceneByName("archipelago_intro").IsValid());
+                Assert.True(SceneManager.GetSceneByName("archipelago_wind").isLoaded);
+                Assert.Equal(TYPE_ARCHIPELAGO.WIND, Singleton.Instance.ActualArchipelago.TypeArchipelago);
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.True(Vector3.Distance(new Vector3(0f, 1f, 0f), player.position) < 0.5f, "player at " + player.position);
+                Assert.False(Singleton.Instance.PortalManager.IsLoadingArchipelago);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
     }
 }
