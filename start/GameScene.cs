@@ -115,6 +115,8 @@ namespace Start
             Kit.Add<SPortalManager>(Kit.Go("PortalManager"));
             Kit.Add<IslandsManager>(Kit.Go("IslandsManager"),
                 "palettes", Resources.Load<PaletteItems>("Palettes/ListPalettes"));
+            // The islands' palettes, by name (an archipelago's complete palette) or drawn at random.
+            Kit.Add<SIslandPalettesManager>(Kit.Go("PalettesManager"));
             Kit.Add<PoolInstantiator>(Kit.Go("PoolInstantiator"));
             Kit.Add<SPlayerStateMachine>(Kit.Go("PlayerStateMachine"));
             // Managers that the player's states and camera hold on to from their construction.

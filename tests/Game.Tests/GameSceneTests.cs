@@ -49,5 +49,29 @@ namespace Game.Tests
                 Assert.Empty(Host.Exceptions);
             }
         }
+
+        // J8, a fixed island (SIslandFixed) of an archipelago that names its complete palette: once
+        // the islands are loaded, the island blends to that palette (read from the palettes'
+        // manager) and is handed to the completed islands' optimisation.
+        [Fact]
+        public void AFixedIslandTakesTheArchipelagosPaletteAndCountsAsCompleted()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Host.RegisterScene(2, Start.ArchipelagoScene.NAME, () =>
+                {
+                    Start.ArchipelagoScene.Build();
+                    GameObject.Find("island_intro_01").AddComponent<SIslandFixed>();
+                    Start.Kit.Set(GameObject.Find(Start.ArchipelagoScene.NAME).GetComponent<SArchipelago>(), "name_palette_complete", "Rose");
+                });
+                Singleton.Instance.IsInMainMenu = false;
+                SceneManager.LoadScene(1);
+                run.Type("wait 4");
+                IslandGenerator island = Singleton.Instance.IslandsManager.IslandsCreated.Single();
+                Assert.Equal(new Color(0.85f, 0.5f, 0.55f, 1f), ((ColorComplementary)Start.Kit.GetField(island, "island_color")).GetComplementary(0));
+                Assert.Contains("Island completed and ready to be added to optimize island_intro_01", run.Log);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
     }
 }
