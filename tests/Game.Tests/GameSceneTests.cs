@@ -73,5 +73,43 @@ namespace Game.Tests
                 Assert.Empty(Host.Exceptions);
             }
         }
+
+        // J8, the intro island (SIslandIntro): when the intro starts, the intro manager places the
+        // player on that island, on its bench if it has one: seated there, where the intro ends.
+        [Fact]
+        public void TheIntroSeatsThePlayerOnTheIntroIslandsBench()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Transform seat = null;
+                Host.RegisterScene(2, Start.ArchipelagoScene.NAME, () =>
+                {
+                    GameObject root = Start.Kit.Go(Start.ArchipelagoScene.NAME);
+                    IslandGenerator island = Start.ArchipelagoScene.Island<SIslandIntro>("island_intro_01", root.transform);
+                    GameObject bench = Start.Kit.Go("bench", island.parent_custom_objects.transform);
+                    bench.transform.position = new Vector3(1f, 20f, 1f);
+                    Start.Kit.Go("reset_bench_01", bench.transform).AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    seat = Start.Kit.Go("AnimInitTrans", bench.transform).transform;
+                    seat.localPosition = new Vector3(0f, 0f, 0.5f);
+                    Start.Kit.Go("PosGhost", bench.transform, "PosGhost");
+                    bench.transform.Find("reset_bench_01").gameObject.AddComponent<SIOResetIslandBench>();
+                    GameObject start = Start.Kit.Go("InitialPosArchipelago", root.transform);
+                    start.transform.position = new Vector3(0f, 22f, 0f);
+                    Start.Kit.Add<SArchipelago>(root, "type_archipelago", TYPE_ARCHIPELAGO.CLASSIC,
+                        "initial_pos_archipelago", start.transform, "initial_pos_archipelago_boat", start.transform,
+                        "archipelago_data", new SArchipelagoData());
+                });
+                Singleton.Instance.IsInMainMenu = false;
+                SceneManager.LoadScene(1);
+                run.Type("wait 3", "tap Return", "wait 1");
+                Assert.Equal(GAME_STATE.INTRO, Singleton.Instance.StateMachine.actual_state);
+                Assert.True(Vector3.Distance(seat.position, Singleton.Instance.CharacterController.transform.position) < 0.1f);
+                run.Type("wait " + Start.GameAssets.INTRO_LENGTH);
+                Assert.Equal(GAME_STATE.NORMAL, Singleton.Instance.StateMachine.actual_state);
+                Assert.True(Vector3.Distance(seat.position, Singleton.Instance.CharacterController.transform.position) < 0.1f);
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.BLOCKED, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
     }
 }
