@@ -1,8 +1,8 @@
 // The boat as its prefab holds it: SBoatManager and SBoatNavigation with the boat's rigidbody, its
 // floating and its idle animator (SBoatAnimatorManager), the camera target, the reach sphere, the
-// name text, the wake particles, the sail with its cloth, the wind vane and pennant, the rider (the player at the boat in the three appearances, with its
-// steering animator) and the companion tagged "PimpolloBoat"; and the lover's boat (SBoatLover), with
-// the same sail, that a mirror stage holds.
+// name text, the wake particles, the sail with its cloth, the wind vane and pennant, the rider (the
+// player at the boat in the three appearances, with its steering animator) and the companion tagged
+// "PimpolloBoat"; and the lover's boat (SBoatLover), with the same sail, that a mirror stage holds.
 using UnityEngine;
 
 namespace Start
