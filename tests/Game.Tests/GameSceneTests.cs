@@ -49,5 +49,67 @@ namespace Game.Tests
                 Assert.Empty(Host.Exceptions);
             }
         }
+
+        // J8, a fixed island (SIslandFixed) of an archipelago that names its complete palette: once
+        // the islands are loaded, the island blends to that palette (read from the palettes'
+        // manager) and is handed to the completed islands' optimisation.
+        [Fact]
+        public void AFixedIslandTakesTheArchipelagosPaletteAndCountsAsCompleted()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Host.RegisterScene(2, Start.ArchipelagoScene.NAME, () =>
+                {
+                    Start.ArchipelagoScene.Build();
+                    GameObject.Find("island_intro_01").AddComponent<SIslandFixed>();
+                    Start.Kit.Set(GameObject.Find(Start.ArchipelagoScene.NAME).GetComponent<SArchipelago>(), "name_palette_complete", "Rose");
+                });
+                Singleton.Instance.IsInMainMenu = false;
+                SceneManager.LoadScene(1);
+                run.Type("wait 4");
+                IslandGenerator island = Singleton.Instance.IslandsManager.IslandsCreated.Single();
+                Assert.Equal(new Color(0.85f, 0.5f, 0.55f, 1f), ((ColorComplementary)Start.Kit.GetField(island, "island_color")).GetComplementary(0));
+                Assert.Contains("Island completed and ready to be added to optimize island_intro_01", run.Log);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J8, the intro island (SIslandIntro): when the intro starts, the intro manager places the
+        // player on that island, on its bench if it has one: seated there, where the intro ends.
+        [Fact]
+        public void TheIntroSeatsThePlayerOnTheIntroIslandsBench()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Transform seat = null;
+                Host.RegisterScene(2, Start.ArchipelagoScene.NAME, () =>
+                {
+                    GameObject root = Start.Kit.Go(Start.ArchipelagoScene.NAME);
+                    IslandGenerator island = Start.ArchipelagoScene.Island<SIslandIntro>("island_intro_01", root.transform);
+                    GameObject bench = Start.Kit.Go("bench", island.parent_custom_objects.transform);
+                    bench.transform.position = new Vector3(1f, 20f, 1f);
+                    Start.Kit.Go("reset_bench_01", bench.transform).AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    seat = Start.Kit.Go("AnimInitTrans", bench.transform).transform;
+                    seat.localPosition = new Vector3(0f, 0f, 0.5f);
+                    Start.Kit.Go("PosGhost", bench.transform, "PosGhost");
+                    bench.transform.Find("reset_bench_01").gameObject.AddComponent<SIOResetIslandBench>();
+                    GameObject start = Start.Kit.Go("InitialPosArchipelago", root.transform);
+                    start.transform.position = new Vector3(0f, 22f, 0f);
+                    Start.Kit.Add<SArchipelago>(root, "type_archipelago", TYPE_ARCHIPELAGO.CLASSIC,
+                        "initial_pos_archipelago", start.transform, "initial_pos_archipelago_boat", start.transform,
+                        "archipelago_data", new SArchipelagoData());
+                });
+                Singleton.Instance.IsInMainMenu = false;
+                SceneManager.LoadScene(1);
+                run.Type("wait 3", "tap Return", "wait 1");
+                Assert.Equal(GAME_STATE.INTRO, Singleton.Instance.StateMachine.actual_state);
+                Assert.True(Vector3.Distance(seat.position, Singleton.Instance.CharacterController.transform.position) < 0.1f);
+                run.Type("wait " + Start.GameAssets.INTRO_LENGTH);
+                Assert.Equal(GAME_STATE.NORMAL, Singleton.Instance.StateMachine.actual_state);
+                Assert.True(Vector3.Distance(seat.position, Singleton.Instance.CharacterController.transform.position) < 0.1f);
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.BLOCKED, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
     }
 }
