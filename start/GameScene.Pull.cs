@@ -68,14 +68,22 @@ namespace Start
             Kit.Set(GameObject.Find("InventoryManager").GetComponent<Inventory.InventoryManager>(), "stick_object_asset", stick);
         }
 
-        /// <summary>A ghost (a see-through unit box, drawn only: no collider).</summary>
-        public static GameObject Ghost(string _name)
+        /// <summary>
+        /// A ghost (a see-through unit box, drawn only: no collider); with a special logic, its first
+        /// child is the additional ghost that the logic shows and hides (what the box would make).
+        /// </summary>
+        public static GameObject Ghost(string _name, System.Type _logic = null)
         {
             return Host.Asset(() =>
             {
                 GameObject go = new GameObject(_name);
                 go.AddComponent<MeshFilter>();
                 go.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+                if (_logic != null)
+                {
+                    Kit.Go("additional_ghost", go.transform).AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+                    go.AddComponent(_logic);
+                }
                 return go;
             });
         }

@@ -1,5 +1,6 @@
 // The player's part for the pull staff and the boxes (J16): the staff in the hand (the controller
-// shows it while aiming), the ghost of each box kind (SGhostBoxManager), the ghost of a carried
+// shows it while aiming), the ghost of each box kind (SGhostBoxManager; the wind box's shows its wind
+// in a water ray, the bridge box's its bridge while upright), the ghost of a carried
 // object (SGhostObjectPlacement, beside SObjectPlacement), and the keeper of the last ground the
 // player stood on, where a box that fell in the water comes back (SRelocateBoxManager).
 using UnityEngine;
@@ -18,11 +19,11 @@ namespace Start
 
             Kit.Add<SGhostBoxManager>(_body,
                 "default_ghost_box", GameScene.Ghost("ghost_box_default"),
-                "wind_ghost_box", GameScene.Ghost("ghost_box_wind"),
+                "wind_ghost_box", GameScene.Ghost("ghost_box_wind", typeof(SGhostBoxWindLogic)),
                 "water_ghost_box_45", GameScene.Ghost("ghost_box_water_45"),
                 "water_ghost_box_90", GameScene.Ghost("ghost_box_water_90"),
                 "magnet_ghost_box", GameScene.Ghost("ghost_box_magnet"),
-                "bridge_ghost_box", GameScene.Ghost("ghost_box_bridge"),
+                "bridge_ghost_box", GameScene.Ghost("ghost_box_bridge", typeof(SGhostBoxBridgeLogic)),
                 "fire_ghost_box", GameScene.Ghost("ghost_box_fire"),
                 "lighthouse_end", GameScene.Ghost("ghost_lighthouse_end"),
                 "lighthouse_line", GameScene.Ghost("ghost_lighthouse_line"),

@@ -156,6 +156,140 @@ namespace Game.Tests
             }
         }
 
+        // J28, a partner sequence started by walking into it: the ghost turns to the step's facing,
+        // plays the step's clip for its length, waves for its seconds, then waits until the player
+        // walks into the step's trigger before it speaks.
+        [Fact]
+        public void ASequenceTurnsAnimatesWavesAndWaitsForThePlayer()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                SWifeSequence sequence = null;
+                Host.Build(() =>
+                {
+                    GameObject root = Child("wife_sequence", Singleton.Instance.IslandsManager.IslandsCreated.First().parent_custom_objects.transform, Vector3.zero);
+                    root.transform.position = player.position + Vector3.left;
+                    root.AddComponent<BoxCollider>().isTrigger = true;
+                    GameObject look = Child("look", root.transform, Vector3.zero);
+                    look.transform.rotation = Quaternion.LookRotation(Vector3.right);
+                    look.AddComponent<SWifeLookToPos>();
+                    SWifeAnimSO anim = ScriptableObject.CreateInstance<SWifeAnimSO>();
+                    anim.anim_clip = RuntimeAnimatorController.Create("ghost", new[] { "Base Layer" }, null, new[] { new System.Collections.Generic.KeyValuePair<string, float>("SPoint", 1f) }).animationClips[0];
+                    Start.Kit.Add<SWifeAnimAction>(Child("anim", root.transform, Vector3.zero), "wife_anim", anim);
+                    Start.Kit.Add<SWifeWaitSecondsAction>(Child("wait", root.transform, Vector3.zero), "seconds_to_wait", 1f);
+                    GameObject trigger = Child("trigger", root.transform, Vector3.left * 3f);
+                    trigger.AddComponent<BoxCollider>().isTrigger = true;
+                    trigger.AddComponent<SWifeTriggerAction>();
+                    Start.Kit.Add<SWifeSpeechBubble>(Child("say", root.transform, Vector3.zero), "text_to_show", "You came!");
+                    sequence = root.AddComponent<SWifeSequence>();
+                });
+                run.Type("axis KeyboardHorizontalMove -1", "wait 0.3", "axis KeyboardHorizontalMove 0", "wait 0.6");
+                SGhostCharacter ghost = sequence.WifeGhostSequence;
+                Assert.NotNull(ghost);
+                run.Type("wait 0.6");
+                Assert.True(Vector3.Angle(Vector3.right, ghost.transform.forward) < 1f, "facing " + ghost.transform.forward);
+                Assert.True(ghost.GhostAnimator.GetBool("SPoint"));
+                run.Type("wait 1");
+                Assert.False(ghost.GhostAnimator.GetBool("SPoint"));
+                Assert.True(ghost.GhostAnimator.GetBool("SWaving"));
+                run.Type("wait 1");
+                Assert.False(ghost.GhostAnimator.GetBool("SWaving"));
+                run.Type("wait 2");
+                // No bubble yet: the speech bubbles' canvas is still off.
+                Assert.Null(GameObject.Find("SpeechBubbleCanvas"));
+                run.Type("axis KeyboardHorizontalMove -1", "wait 1", "axis KeyboardHorizontalMove 0", "wait 0.5");
+                Assert.Contains("You came!", Bubbles());
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J28, a partner in place: walking into its trigger shows the ghost turned to the player
+        // with its clip's bool on, and after the delay the player answers with an emoji and a
+        // text (once); walking out hides the ghost.
+        [Fact]
+        public void APartnerInPlaceShowsWhileThePlayerIsInside()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                SWifeEventInPlace evt = null;
+                Host.Build(() =>
+                {
+                    GameObject go = Child("wife_in_place", Singleton.Instance.IslandsManager.IslandsCreated.First().parent_custom_objects.transform, Vector3.zero);
+                    go.transform.position = player.position + Vector3.left * 1.5f;
+                    go.AddComponent<BoxCollider>().isTrigger = true;
+                    SWifeAnimSO anim = ScriptableObject.CreateInstance<SWifeAnimSO>();
+                    anim.anim_clip = RuntimeAnimatorController.Create("ghost", new[] { "Base Layer" }, null, new[] { new System.Collections.Generic.KeyValuePair<string, float>("SSit", 1f) }).animationClips[0];
+                    evt = Start.Kit.Add<SWifeEventInPlace>(go, "emoji_to_show", Resources.Load<SEnumEmoji>("Emojis/Love"), "text_to_speechbubble", "There you are.",
+                        "wife_anim", anim, "has_to_look_player", true, "delay_response", 0.5f);
+                });
+                run.Type("axis KeyboardHorizontalMove -1", "wait 0.5", "axis KeyboardHorizontalMove 0", "wait 0.2");
+                SGhostCharacter ghost = (SGhostCharacter)Start.Kit.GetField(evt, "wife_ghost");
+                Assert.True(((ParticleSystem)Start.Kit.GetField(ghost, "aura")).isPlaying);
+                Assert.True(ghost.GhostAnimator.GetBool("SSit"));
+                Vector3 to_player = player.position - ghost.transform.position;
+                to_player.y = 0f;
+                Assert.True(Vector3.Angle(to_player, ghost.transform.forward) < 5f, "facing " + ghost.transform.forward);
+                run.Type("wait 1");
+                Assert.Contains("There you are.", Bubbles());
+                Assert.Contains(GameObject.Find("SpeechBubbleCanvas").GetComponentsInChildren<Image>(), i => i.name.StartsWith("Emoji") && i.gameObject.activeInHierarchy);
+                run.Type("axis KeyboardHorizontalMove 1", "wait 1.5", "axis KeyboardHorizontalMove 0", "wait 0.5");
+                Assert.False(((ParticleSystem)Start.Kit.GetField(ghost, "aura")).isPlaying);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J28, the tree fruit: the partner shows on the event's island; with the fruit it asks for
+        // in hand, the use key walks the player up to the ghost, the ghost goes (met for the
+        // achievement, the event done) and the fruit leaves the hand and falls free.
+        [Fact]
+        public void GivingTheAskedFruitToThePartnerDropsIt()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                ObjectAsset fruit = ScriptableObject.CreateInstance<ObjectAsset>();
+                fruit.obj = new Inventory.ObjectInventory();
+                fruit.obj.linked_obj = Host.Asset(() =>
+                {
+                    GameObject go = new GameObject("Fruit");
+                    // Its collider is a trigger while held (the drop makes it solid).
+                    SphereCollider collider = go.AddComponent<SphereCollider>();
+                    collider.radius = 0.1f;
+                    collider.isTrigger = true;
+                    go.AddComponent<BEFruit>();
+                    return go;
+                });
+                Singleton.Instance.CharacterManager.EquipManager.EquipObject(fruit);
+                SIWifeEventTreeFruit tree = null;
+                Host.Build(() =>
+                {
+                    GameObject go = Child("tree_fruit", Singleton.Instance.IslandsManager.IslandsCreated.First().parent_custom_objects.transform, Vector3.zero);
+                    go.transform.position = player.position + player.right * 0.5f;
+                    go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    tree = Start.Kit.Add<SIWifeEventTreeFruit>(go, "root_transform", go.transform, "event_asset_needed", fruit);
+                });
+                run.Type("wait 0.1");
+                Singleton.Instance.CharacterManager.OnCurrentIslandChange.Invoke();
+                SGhostCharacter ghost = (SGhostCharacter)Start.Kit.GetField(tree, "wife_ghost");
+                ParticleSystem aura = (ParticleSystem)Start.Kit.GetField(ghost, "aura");
+                Assert.True(aura.isPlaying);
+                int met = SAchievementsManager.GhostPartnersInteracted;
+
+                run.Type("wait 0.5", "tap E", "wait 2.5");
+                Assert.True(Mathf.Abs(Vector3.Distance(ghost.transform.position, player.position) - 0.75f) < 0.1f, "at " + player.position);
+                Assert.False(aura.isPlaying);
+                Assert.Equal(met + 1, SAchievementsManager.GhostPartnersInteracted);
+                run.Type("wait 2.5");
+                GameObject dropped = GameObject.Find("Fruit(Clone)");
+                Assert.NotNull(dropped.GetComponent<Rigidbody>());
+                Assert.Null(Singleton.Instance.CharacterManager.EquipManager.AssetEquipped);
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         // J28, the sky event: by the ghost that sits looking at the sky, the use key walks the
         // player to its place and sits them; the player points at the sky and back; the stick
         // stands the player up and gives control back.

@@ -149,6 +149,38 @@ namespace Game.Tests
             }
         }
 
+        // J16: a bridge box carried by hand shows the bridge box's ghost in front of the player,
+        // and with it, while the box stands upright, the ghost of the bridge it would open.
+        [Fact]
+        public void ACarriedBridgeBoxShowsItsBridgeGhostWhileUpright()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                GameObject box = Box(Singleton.Instance.IslandsManager.IslandsCreated.Single(), player.position + player.right * 0.6f, "bridge_box");
+                Host.Build(() =>
+                {
+                    ObjectAsset asset = ScriptableObject.CreateInstance<ObjectAsset>();
+                    asset.obj = new Inventory.ObjectInventory();
+                    // The box as placed (a bridge box) and as carried in the hands.
+                    asset.obj.linked_obj = Host.Asset(() => new GameObject("bridge_box_placed").AddComponent<SBridgeBoxLogic>().gameObject);
+                    asset.obj.carry_object = Host.Asset(() =>
+                    {
+                        GameObject carried = new GameObject("bridge_box_carried");
+                        carried.AddComponent<BasicCarriableObject>();
+                        return carried;
+                    });
+                    Start.Kit.Add<IOCarriableObject>(box, "root_transform", box.transform, "asset_obj", asset);
+                });
+                run.Type("wait 0.5", "tap E", "wait 1");
+                GameObject ghost = Singleton.Instance.CharacterController.ObjectPlacement.GhostPlacement.object_to_place;
+                Assert.Same(Singleton.Instance.CharacterManager.GhostBoxManager.GetGhostBox(SGhostBoxManager.GHOSTBOXTYPE.BRIDGE), ghost);
+                Assert.True(ghost.activeInHierarchy);
+                Assert.True(ghost.transform.GetChild(0).gameObject.activeSelf);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         /// <summary>A movable box as a level holds it: under the island's custom objects, on the boxes' layer, pivot at its base.</summary>
         internal static GameObject Box(IslandGenerator _island, Vector3 _at, string _name)
         {
