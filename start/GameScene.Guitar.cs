@@ -1,5 +1,6 @@
 // The game scene's parts for the guitar: SGuitarManager with its chord clock (SGuitarChordsLogic) and
-// the colour grading of songs (SGuitarColorsManager), the chord panel (SGuitarUI with its compass),
+// the colour grading of songs (SGuitarColorsManager), the chord panel (SGuitarUI with its compass,
+// and the row of the chords played, SGuitarSongDisplay),
 // the guitar's inventory asset (Resources ObjectAssets/Tools/Guitar) and the guitar in the player's
 // hand. The songs are data (Resources Songs); the colour set of a song (SongsColors) holds a song and
 // a LUT texture, which JSON cannot point at, so it is registered here.
@@ -79,6 +80,11 @@ namespace Start
                 "parent_chords_ui", chords,
                 "chord_selector", Kit.Image("Selector", panel.transform).transform,
                 "radius_chord_selector", 50f);
+            // The row of the chords played (SGuitarSongDisplay): its arrow, cloned eight times.
+            GameObject played = Kit.UI("ChordsPlayed", panel.transform);
+            Kit.Add<SGuitarSongDisplay>(played,
+                "sprite_chord_arrow", Kit.Image("ChordArrow", played.transform).gameObject,
+                "parent_chords", played.transform);
         }
     }
 }

@@ -14,8 +14,8 @@ namespace Game.Tests
         /// the player (P, facing F, right R): the start trigger about the player; the player's start
         /// point at P and the twin's at P + 3R, mirrored across the axis at P + 1.5R that runs along
         /// F; the end trigger across the axis 5 m ahead; the barrier on the axis; the dock with the
-        /// final decision 4 m behind, its boat place heading out to sea; the lover's boat (off until
-        /// the stage starts); the final island scene to load at the end.
+        /// final decision 4 m behind, its boat place heading out to sea, and the dock's camera rail;
+        /// the lover's boat (off until the stage starts); the final island scene to load at the end.
         /// </summary>
         static SMirrorPuzzle MirrorStage()
         {
@@ -54,6 +54,16 @@ namespace Game.Tests
                 IODockObjectFinalDecision final_dock = ArchipelagoScene.Dock<IODockObjectFinalDecision>("FinalDock", root.transform, dock, new Vector3(dock.x, 0f, dock.z) - player.forward * 2f, 3f);
                 final_dock.list_dock_places[0].transform.rotation = Quaternion.LookRotation(-player.forward);
                 BoatPrefab.Lover(root.transform);
+                // The dock's camera (saved off, on when the stage starts): its trigger on the way to
+                // the dock, 1 to 3 m behind P, and its rail 3 m to the side and 2 up.
+                GameObject dock_cam = Kit.Go("CameraFinalDock", root.transform, null, false);
+                dock_cam.transform.SetPositionAndRotation(p - player.forward * 2f, facing);
+                BoxCollider dock_area = dock_cam.AddComponent<BoxCollider>();
+                dock_area.isTrigger = true;
+                dock_area.size = new Vector3(4f, 3f, 2f);
+                Transform rail = Kit.Go("Rail", dock_cam.transform).transform;
+                rail.localPosition = new Vector3(3f, 2f, 0f);
+                Kit.Add<SCameraFinalDockLogic>(dock_cam, "rail_transform", rail);
                 SBasicObjectData data = new SBasicObjectData();
                 data.is_blocked_data.is_blocked = true;
                 stage = Kit.Add<SMirrorPuzzle>(root,
@@ -226,6 +236,33 @@ namespace Game.Tests
                 Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
                 run.Type("wait 5");
                 Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J30, the dock's camera: once the stage has started, walking toward the dock takes the
+        // camera (its controller blocked) onto the dock's rail, turned to look from the player to
+        // the twin; walking on (forward is now the rail camera's) out of the trigger eases it back,
+        // gives the camera back to its controller and turns the dock's camera off.
+        [Fact]
+        public void TheDocksCameraRidesItsRailWhileThePlayerWalksToTheDock()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                SMirrorPuzzle stage = MirrorStage();
+                run.Type("wait 5.5", "axis KeyboardVerticalMove -1", "wait 0.6", "axis KeyboardVerticalMove 0", "wait 1.5");
+                Transform player = Singleton.Instance.CharacterController.transform;
+                Transform twin = Singleton.Instance.MirrorManager.MirrorCharacter.CharacterController.transform;
+                Transform cam = Singleton.Instance.CameraManager.GetCurrentCamera().transform;
+                Transform rail = stage.transform.Find("CameraFinalDock/Rail");
+                Assert.IsType<SCameraStateBlocked>(Singleton.Instance.CameraController.ActualState);
+                Vector3 on_rail = rail.InverseTransformPoint(cam.position);
+                Assert.True(Mathf.Abs(on_rail.x) < 0.01f && Mathf.Abs(on_rail.y) < 0.01f, "camera at " + on_rail);
+                Assert.True(Vector3.Angle(twin.position - player.position, cam.forward) < 1f, "camera faces " + cam.forward);
+
+                run.Type("axis KeyboardVerticalMove 1", "wait 2", "axis KeyboardVerticalMove 0", "wait 1.5");
+                Assert.IsType<SCameraStateNormal>(Singleton.Instance.CameraController.ActualState);
+                Assert.False(rail.parent.gameObject.activeSelf);
                 Assert.Empty(Host.Exceptions);
             }
         }

@@ -92,5 +92,40 @@ namespace Game.Tests
                 Assert.Empty(Host.Exceptions);
             }
         }
+
+        // J31, what songs change: the chord panel's row shows an arrow a chord played, turned to
+        // it (Left unturned, Up -90, Right -180); a stone on the island whose song event waits for
+        // the sun song flashes red when it is played and fades back to white.
+        [Fact]
+        public void TheRowShowsTheChordsPlayedAndTheSunSongFlashesItsStone()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Inventory.InventoryManager inventory = Singleton.Instance.InventoryManager;
+                inventory.AddObjectToInventory(((ObjectAsset)Start.Kit.GetField(inventory, "guitar_asset")).obj);
+                MeshRenderer stone = null;
+                Host.Build(() =>
+                {
+                    GameObject go = Start.Kit.Go("stone", Singleton.Instance.CharacterManager.CurrentIsland);
+                    stone = go.AddComponent<MeshRenderer>();
+                    stone.sharedMaterial = new Material((Shader)null);
+                    Start.Kit.Add<SGuitarSongPlayedEvent>(go, "song_to_play", Resources.Load<SSong>("Songs/SunSong"));
+                    Start.Kit.Add<SChangeColorByGuitarSong>(go, "speed_change", 2f);
+                });
+                run.Type("tap Alpha2", "wait 0.5", "press Mouse1", "wait 0.3", "axis KeyboardVerticalMove 1", "wait 0.5",
+                    "axis KeyboardVerticalMove 0", "axis KeyboardHorizontalMove 1", "wait 2",
+                    "axis KeyboardHorizontalMove 0", "axis KeyboardVerticalMove 1", "wait 2",
+                    "axis KeyboardVerticalMove 0", "axis KeyboardHorizontalMove 1", "wait 1.5");
+                Assert.Equal(Color.red, stone.material.color);
+                RectTransform[] arrows = GameObject.Find("ChordsPlayed").GetComponentsInChildren<RectTransform>().Skip(1).ToArray();
+                Assert.Equal(4, arrows.Length);
+                float[] z = { -90f, -180f, -90f, -180f };
+                for (int i = 0; i < 4; i++)
+                    Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 0f, z[i]), arrows[i].localRotation) < 0.1f, "arrow " + i + " at " + arrows[i].localEulerAngles.z);
+                run.Type("axis KeyboardHorizontalMove 0", "release Mouse1", "wait 4");
+                Assert.Equal(Color.white, stone.material.color);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
     }
 }

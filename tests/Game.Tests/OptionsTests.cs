@@ -76,6 +76,36 @@ namespace Game.Tests
             }
         }
 
+        // J5, what the appearance changes in a level: an island's statues (SStatueModelChoicesBased,
+        // one of the player, one of the lover) show the model of the chosen gender, and follow the
+        // appearance options: the player's turns female, the lover's nonbinary.
+        [Fact]
+        public void StatuesFollowTheAppearanceOptions()
+        {
+            using (GameRun run = PauseTests.InGame())
+            {
+                GameObject[] models = new GameObject[6];
+                Host.Build(() =>
+                {
+                    Transform island = Singleton.Instance.IslandsManager.IslandsCreated.First().parent_custom_objects.transform;
+                    for (int i = 0; i < 2; i++)
+                    {
+                        GameObject statue = Start.Kit.Go("Statue" + i, island);
+                        for (int g = 0; g < 3; g++)
+                            models[i * 3 + g] = Start.Kit.Go("model" + g, statue.transform);
+                        Start.Kit.Add<SStatueModelChoicesBased>(statue, "statue_role", i == 0 ? CHARACTER_ROLE.PLAYER : CHARACTER_ROLE.LOVER,
+                            "statue_male", models[i * 3], "statue_female", models[i * 3 + 1], "statue_non_binary", models[i * 3 + 2]);
+                    }
+                });
+                run.Type("wait 0.5");
+                Assert.Equal(new[] { true, false, false, true, false, false }, models.Select(m => m.activeSelf));
+                run.Type("tap Escape", "wait 0.5", "click Options", "wait 0.5", "click Appearance", "wait 0.5",
+                    "click GenderRight", "click LookRight", "click LoverLeft");
+                Assert.Equal(new[] { false, true, false, false, false, true }, models.Select(m => m.activeSelf));
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         // J5: the resolution bar steps through the display's modes (pad left from 1920 x 1080); Apply sets the chosen one.
         [Fact]
         public void ResolutionBarStepsAndApplies()

@@ -12,7 +12,7 @@ namespace Game.Tests
     {
         /// <summary>
         /// A powered totem on the first island, at the player's right hand, as a level holds one: the
-        /// totem with its mouth and energy receiver beside its spot handler, and the rudder colliders
+        /// totem with its mouth and energy receiver beside its spot handler and turning head, and the rudder colliders
         /// among the island's custom objects. _launcher, if given, adds the parts of the mechanism's
         /// launcher (its energy receiver and what it raises) in place of the plain ones.
         /// </summary>
@@ -38,6 +38,7 @@ namespace Game.Tests
                     "OnEnergyReceivedEvent", new UnityEvent(),
                     "OnEnergyLostEvent", new UnityEvent());
                 totem = Kit.Add<SIOTotem>(go, "id_question", _id, "energy_component", energy, "totem_mouth", mouth);
+                Kit.Go("Head", spot.transform).AddComponent<STotemLook>().transform.position = go.transform.position;
                 // The island's mechanism in front of the player: the rudder that turns, the launcher
                 // with the places the player and the ghost take on either side of it.
                 GameObject handler = Kit.Go("islandmech_emerge_handler", group.transform);
@@ -480,6 +481,39 @@ namespace Game.Tests
                 run.Type("wait 4");
                 Assert.Contains("[AutosaveCanvas]", run.Screen());
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J27, the totem's look: while the player is in a powered totem's long-distance area (the
+        // level's trigger, wired to LongDistanceEnters/Exits) its head turns toward the player with
+        // its stone sound; once the player has walked out of it, the head turns back to its rest.
+        [Fact]
+        public void ATotemsHeadTurnsToThePlayerInItsAreaAndBackOnceLeft()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                SIOTotem totem = PlaceTotem(1);
+                Transform head = totem.transform.parent.Find("Head");
+                Host.Build(() =>
+                {
+                    GameObject area = Kit.Go("LongDistance", totem.transform.parent);
+                    area.transform.position = totem.transform.position;
+                    SphereCollider reach = area.AddComponent<SphereCollider>();
+                    reach.radius = 3f;
+                    reach.isTrigger = true;
+                    SBasicTrigger trigger = area.AddComponent<SBasicTrigger>();
+                    trigger.OnTriggerEnterEvent.AddListener(totem.LongDistanceEnters);
+                    trigger.OnTriggerExitEvent.AddListener(totem.LongDistanceExits);
+                });
+                run.Type("wait 3");
+                Transform player = Singleton.Instance.CharacterController.transform;
+                Vector3 to_player = player.position - head.position;
+                to_player.y = 0f;
+                Assert.True(Vector3.Angle(to_player, head.forward) < 2f, "head faces " + head.forward + ", player at " + to_player);
+                Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "ETotemLook");
+                run.Type("axis KeyboardVerticalMove -1", "wait 3", "axis KeyboardVerticalMove 0", "wait 3");
+                Assert.True(Vector3.Angle(Vector3.forward, head.forward) < 2f, "head faces " + head.forward);
                 Assert.Empty(Host.Exceptions);
             }
         }
