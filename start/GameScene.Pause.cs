@@ -7,7 +7,8 @@
 // with its white and black bubble) and the twitter window's manager (whose isTwitterOpen the pause
 // reads on each input; its canvases stay closed).
 // Resume and save are SSimpleMenuButtons of the type SAVE (the default), which has no action of its
-// own, and whose click the scene wires: resume closes the menu, save is the autosave with its icon.
+// own, and whose click the scene wires: resume closes the menu, save is the autosave with its icon
+// (locked on the final island: SBlockOptionInFinalIsland).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -39,6 +40,8 @@ namespace Start
             Kit.Add<SSimpleMenuButton>(save.gameObject, "type_button", TYPE_SIMPLE_BUTTON.SAVE);
             SSaveManager save_manager = Object.FindObjectOfType<SSaveManager>();
             save.onClick.AddListener(() => save_manager.Autosave(true));
+            // Saving is locked on the final island (SBlockOptionInFinalIsland, checked as the menu opens).
+            save.gameObject.AddComponent<SBlockOptionInFinalIsland>();
             OptionsMenu.MenuButton("Load", pause, "Load", TYPE_SIMPLE_BUTTON.LOAD);
             OptionsMenu.Opener("Options", pause, "Options", container.transform.Find("GeneralOptions").GetChild(0));
             OptionsMenu.MenuButton("ControlLayout", pause, "Controls", TYPE_SIMPLE_BUTTON.CONTROL_LAYOUT);

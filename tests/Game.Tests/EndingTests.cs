@@ -161,6 +161,9 @@ namespace Game.Tests
                 Assert.False(SceneManager.GetSceneByName("archipelago_intro").isLoaded);
                 run.Type("wait 1");
                 Assert.Equal("island_final_01", Singleton.Instance.CharacterManager.CurrentIsland.name);
+                // On the final island the pause menu's Save is locked.
+                run.Type("wait 3", "tap Escape", "wait 0.5");
+                Assert.False(GameObject.Find("Save").GetComponent<Button>().interactable);
                 Assert.Empty(Host.Exceptions);
             }
         }
