@@ -250,6 +250,7 @@ namespace Game.Tests
         // the flash brings the lover's ghost (male, the default) sat at its place; at the end
         // (30.3 s) the player is free, the portal, the end plaza and the mirror's start trigger
         // (raised to the portal's height) appear, the door opens and the shrine is saved as done.
+        // Loaded from that save, a shrine is rebuilt done at once: its ghost, stick, door and portal.
         [Fact]
         public void StoppingAtTheShrinesBeamPlacesTheStickAndBringsTheGhost()
         {
@@ -257,61 +258,79 @@ namespace Game.Tests
             {
                 Transform player = Singleton.Instance.CharacterController.transform;
                 IslandGenerator island = Singleton.Instance.IslandsManager.IslandsCreated.Single();
-                GameObject root = null, stick = null, portal = null, plaza = null, mirror = null;
-                Host.Build(() =>
+                Vector3 at = player.position + player.forward * 4f, beam_at = player.position + player.forward * 1.5f;
+                System.Func<GameObject> shrine = () =>
                 {
-                    root = Start.Kit.Go("StickPlacement", island.parent_custom_objects.transform);
-                    root.transform.position = player.position + player.forward * 4f;
-                    Start.Kit.Add<SGUID>(root, "UniqueId", "island_intro_01_stick_placement");
-                    GameObject beam = Start.Kit.Go("Beam", root.transform);
-                    beam.transform.position = player.position + player.forward * 1.5f;
-                    GameObject trigger = Start.Kit.Go("trigger", beam.transform);
-                    trigger.AddComponent<BoxCollider>().isTrigger = true;
-                    trigger.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
-                    trigger.AddComponent<SBasicTrigger>();
-                    Start.Kit.Add<SCinematicBeam>(beam,
-                        "beam", Start.Kit.Go("beam", beam.transform).AddComponent<ParticleSystem>(),
-                        "burst_beam", Start.Kit.Go("burst", beam.transform).AddComponent<ParticleSystem>(),
-                        "burst_end", Start.Kit.Go("end", beam.transform).AddComponent<ParticleSystem>());
-                    stick = Start.Kit.Go("energystick", root.transform);
-                    Start.Kit.Go("stick_model", stick.transform).AddComponent<Animator>();
-                    GameObject smoke = Start.Kit.Go("smoke", root.transform);
-                    smoke.AddComponent<ParticleSystem>();
-                    GameObject star = Start.Kit.Go("star", root.transform);
-                    star.AddComponent<ParticleSystem>();
-                    portal = Start.Kit.Go("portal", root.transform);
-                    portal.transform.position = root.transform.position + Vector3.up * 2f;
-                    plaza = Start.Kit.Go("end_plaza", root.transform);
-                    mirror = Start.Kit.Go("start_mirror_trigger", root.transform);
-                    GameObject door = Start.Kit.Go("door", root.transform);
-                    door.AddComponent<Animator>().enabled = false;
-                    Start.Kit.Add<SCinematicStickPlacementLogic>(root,
-                        "stick_asset", Resources.Load<ObjectAsset>("ObjectAssets/EnergyStick"),
-                        "door", door, "start_mirror_trigger", mirror, "portal", portal, "end_plaza", plaza,
-                        "energystick_to_place", stick,
-                        "smoke_particle", smoke.AddComponent<SObjectParticleSingle>(),
-                        "star_explosion_particle", star.AddComponent<SObjectParticleSingle>(),
-                        "trail_particle_go", Start.Kit.Go("trail", root.transform, null, false),
-                        "ghost_character_transform", Start.Kit.Go("ghost_place", root.transform).transform);
-                });
+                    GameObject root = null;
+                    Host.Build(() =>
+                    {
+                        root = Start.Kit.Go("StickPlacement", island.parent_custom_objects.transform);
+                        root.transform.position = at;
+                        Start.Kit.Add<SGUID>(root, "UniqueId", "island_intro_01_stick_placement");
+                        GameObject beam = Start.Kit.Go("Beam", root.transform);
+                        beam.transform.position = beam_at;
+                        GameObject trigger = Start.Kit.Go("trigger", beam.transform);
+                        trigger.AddComponent<BoxCollider>().isTrigger = true;
+                        trigger.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+                        trigger.AddComponent<SBasicTrigger>();
+                        Start.Kit.Add<SCinematicBeam>(beam,
+                            "beam", Start.Kit.Go("beam", beam.transform).AddComponent<ParticleSystem>(),
+                            "burst_beam", Start.Kit.Go("burst", beam.transform).AddComponent<ParticleSystem>(),
+                            "burst_end", Start.Kit.Go("end", beam.transform).AddComponent<ParticleSystem>());
+                        GameObject stick = Start.Kit.Go("energystick", root.transform);
+                        Start.Kit.Go("stick_model", stick.transform).AddComponent<Animator>();
+                        GameObject smoke = Start.Kit.Go("smoke", root.transform);
+                        smoke.AddComponent<ParticleSystem>();
+                        GameObject star = Start.Kit.Go("star", root.transform);
+                        star.AddComponent<ParticleSystem>();
+                        GameObject portal = Start.Kit.Go("portal", root.transform);
+                        portal.transform.position = at + Vector3.up * 2f;
+                        GameObject door = Start.Kit.Go("door", root.transform);
+                        door.AddComponent<Animator>().enabled = false;
+                        Start.Kit.Add<SCinematicStickPlacementLogic>(root,
+                            "stick_asset", Resources.Load<ObjectAsset>("ObjectAssets/EnergyStick"),
+                            "door", door, "portal", portal, "end_plaza", Start.Kit.Go("end_plaza", root.transform),
+                            "start_mirror_trigger", Start.Kit.Go("start_mirror_trigger", root.transform),
+                            "energystick_to_place", stick,
+                            "smoke_particle", smoke.AddComponent<SObjectParticleSingle>(),
+                            "star_explosion_particle", star.AddComponent<SObjectParticleSingle>(),
+                            "trail_particle_go", Start.Kit.Go("trail", root.transform, null, false),
+                            "ghost_character_transform", Start.Kit.Go("ghost_place", root.transform).transform);
+                    });
+                    return root;
+                };
+                GameObject first = shrine();
+                GameObject placed = first.transform.Find("energystick").gameObject, gate = first.transform.Find("portal").gameObject;
                 run.Type("wait 0.5");
-                Assert.False(stick.activeSelf);
-                Assert.False(portal.activeSelf);
+                Assert.False(placed.activeSelf);
+                Assert.False(gate.activeSelf);
                 run.Type("axis KeyboardVerticalMove 1", "wait 2", "axis KeyboardVerticalMove 0", "wait 1");
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.BLOCKED, Singleton.Instance.CharacterManager.CharacterStateEnum);
-                Assert.True(stick.GetComponentInChildren<Animator>().GetBool("place_energystick"));
+                Assert.True(placed.GetComponentInChildren<Animator>().GetBool("place_energystick"));
                 Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "EGiveStickCinematicStart");
                 run.Type("wait 27");
-                SGhostCharacter ghost = root.GetComponentInChildren<SGhostCharacter>();
+                SGhostCharacter ghost = first.GetComponentInChildren<SGhostCharacter>();
                 Assert.Equal("Male", ghost.name);
                 Assert.True(ghost.GhostAnimator.GetBool("GhostShrineSit"));
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.BLOCKED, Singleton.Instance.CharacterManager.CharacterStateEnum);
                 run.Type("wait 3");
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
-                Assert.True(portal.activeSelf && plaza.activeSelf && mirror.activeSelf);
-                Assert.Equal(portal.transform.position.y, mirror.transform.position.y);
-                Assert.True(root.transform.Find("door").GetComponent<Animator>().enabled);
-                Assert.True(((SCinematicStickPlacementData)root.GetComponent<SCinematicStickPlacementLogic>().DataToSave).is_completed);
+                Transform mirror = first.transform.Find("start_mirror_trigger");
+                Assert.True(gate.activeSelf && first.transform.Find("end_plaza").gameObject.activeSelf && mirror.gameObject.activeSelf);
+                Assert.Equal(gate.transform.position.y, mirror.position.y);
+                Assert.True(first.transform.Find("door").GetComponent<Animator>().enabled);
+                Assert.True(((SCinematicStickPlacementData)first.GetComponent<SCinematicStickPlacementLogic>().DataToSave).is_completed);
+
+                Object.Destroy(first);
+                GameObject second = shrine();
+                run.Type("wait 0.5");
+                Singleton.Instance.ActualArchipelago.LoadElement();
+                run.Type("wait 0.5");
+                Assert.True(second.GetComponentInChildren<SGhostCharacter>().GhostAnimator.GetBool("GhostShrineSit"));
+                Assert.True(second.transform.Find("energystick").GetComponentInChildren<Animator>().GetBool("place_energystick"));
+                Assert.True(second.transform.Find("portal").gameObject.activeSelf);
+                Assert.True(second.transform.Find("door").GetComponent<Animator>().enabled);
+                Assert.False(second.transform.Find("Beam").gameObject.activeSelf);
                 Assert.Empty(Host.Exceptions);
             }
         }

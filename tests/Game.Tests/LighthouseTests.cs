@@ -261,5 +261,32 @@ namespace Game.Tests
                 Assert.Empty(Host.Exceptions);
             }
         }
+
+        // J24, the lighthouse's end: walking into its finish trigger (SLighthouseFinish) fades the
+        // screen to black over a second, then loads the first scene, the main menu.
+        [Fact]
+        public void TheLighthousesFinishFadesToTheMainMenu()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                Host.Build(() =>
+                {
+                    GameObject finish = Start.Kit.Go("LighthouseFinish");
+                    finish.transform.position = player.position + player.forward * 2f;
+                    BoxCollider area = finish.AddComponent<BoxCollider>();
+                    area.isTrigger = true;
+                    area.size = new Vector3(2f, 3f, 1f);
+                    finish.AddComponent<SBasicTrigger>();
+                    finish.AddComponent<SLighthouseFinish>();
+                });
+                run.Type("wait 0.5", "axis KeyboardVerticalMove 1", "wait 0.5", "axis KeyboardVerticalMove 0", "wait 0.2");
+                Assert.InRange(GameObject.Find("FadeCanvas").GetComponent<CanvasGroup>().alpha, 0.05f, 0.95f);
+                Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+                run.Type("wait 1.5");
+                Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
     }
 }
