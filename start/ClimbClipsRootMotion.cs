@@ -4,7 +4,9 @@
 // the highest ledge the level detector climbs, and carries it 0.5 forward onto the ledge; the water
 // ladder clip (the ClimbLadder bool) lifts it 0.7 and carries it 1 forward, from where the ladder
 // manager starts it (0.7 under and 0.5 out from the ladder's top) onto the deck. Each motion is spread
-// evenly over the part of the clip that plays, 1 s (PlayerPrefab.CLIPS); these are plain values.
+// evenly over the part of the clip that plays, 1 s (PlayerPrefab.CLIPS). The dive clip of a ghost's jump
+// event (the JumpWater bool) carries the body 1 forward and 10 down a second, over the edge and into
+// the sea, until the event turns it off in the water. These are plain values.
 using UnityEngine;
 
 namespace Start
@@ -16,6 +18,9 @@ namespace Start
 
         [SerializeField]
         Vector2 ladder_climb = new Vector2(0.7f, 1f);
+
+        [SerializeField]
+        Vector2 dive = new Vector2(-10f, 1f);
 
         [SerializeField]
         float duration = 1f;
@@ -35,6 +40,11 @@ namespace Start
             if (!animator.applyRootMotion)
             {
                 playing = false;
+                return;
+            }
+            if (animator.GetBool("JumpWater"))
+            {
+                transform.position += (Vector3.up * dive.x + transform.forward * dive.y) * Time.deltaTime;
                 return;
             }
             if (!playing)

@@ -95,11 +95,12 @@ namespace Start
             Kit.Set(_bubble.GetComponent<SSpeechBubble>(), "parent_list_emojis", row.transform);
         }
 
-        /// <summary>A ghost model: its animator, the scale animator that appears and fades it, its aura, level detector and mesh.</summary>
+        /// <summary>A ghost model: its animator with its animation events' linker, the scale animator that appears and fades it, its aura, level detector and mesh.</summary>
         static GameObject GhostModel(string _name)
         {
             GameObject ghost = new GameObject(_name);
             ghost.AddComponent<Animator>();
+            ghost.AddComponent<SAnimationEventLinker>();
             Kit.Go("scale", ghost.transform).AddComponent<Animator>();
             Kit.Go("woman_fade_system", ghost.transform).AddComponent<ParticleSystem>();
             ghost.AddComponent<SLevelDetector>();

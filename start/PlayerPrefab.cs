@@ -1,8 +1,9 @@
 // The player as its prefab holds it: SCharacterManager at the root, the body "character_base" (the
 // controller, its rigidbody and colliders, the level detector, the equipment and the camera target),
 // the animator, the skinned mesh, the named and tagged children that SCharacterManager and its
-// states look up, the swim boost, the parachute with its shadow and landing marker, the swim and
-// parachute particles, and the character camera (tag MainCamera) with its controller and shake.
+// states look up, the swim boost, the parachute (it tilts with the speed) with its shadow and
+// landing marker, the swim and parachute particles, and the character camera (tag MainCamera) with
+// its controller and shake.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -68,6 +69,7 @@ namespace Start
             GameObject swim_particles = Particle("SwimParticles", "swim", body.transform);
             GameObject parachute = Kit.Go("Parachute", body.transform, null, false);
             parachute.AddComponent<Animator>();
+            parachute.AddComponent<SParachuteBehaviour>();
             Kit.Add<SObjectParticleGroup>(parachute, "particle_list", new List<SObjectParticleSingle>
             {
                 Particle("OpenParachuteParticles", "open_parachute", body.transform).GetComponent<SObjectParticleSingle>(),

@@ -100,6 +100,32 @@ namespace Game.Tests
             }
         }
 
+        // J28 (SJumpEvent): a level's dive event, its spot at the island's edge; its ghost (with its
+        // animation event linker) appears and dives after 2 s. E walks the player to the spot, a
+        // ghost met, and the player dives off the edge into the sea, where control comes back,
+        // swimming.
+        [Fact]
+        public void TheJumpEventsGhostDivesAndThePlayerDivesAfterIt()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                SJumpEvent jump = PlaceGhostEvent<SJumpEvent>(run, "JumpEvent");
+                jump.char_init_trans.position = new Vector3(0.5f, 20f, 4.5f);   // the island's edge
+                SGhostCharacter ghost = jump.GetComponentInParent<IslandGenerator>().GetComponentInChildren<SGhostCharacter>();
+                run.Type("wait 2.5");
+                Assert.True(ghost.GhostAnimator.GetBool("JumpWater"));
+                int met = SAchievementsManager.GhostPartnersInteracted;
+                run.Type("tap E", "wait 3.5");
+                Assert.Equal(met + 1, SAchievementsManager.GhostPartnersInteracted);
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.BLOCKED, Singleton.Instance.CharacterManager.ActualState.MyState);
+                run.Type("wait 3");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.SWIM, Singleton.Instance.CharacterManager.ActualState.MyState);
+                Assert.True(Singleton.Instance.CharacterController.transform.position.z > 6f, "at " + Singleton.Instance.CharacterController.transform.position);
+                Assert.True(Singleton.Instance.CharacterController.MyRigibody.useGravity);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         [Fact]
         public void TheGhostAppearsWalksAndSpeaks()
         {

@@ -115,6 +115,9 @@ namespace Game.Tests
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.PARACHUTE, State);
                 Assert.InRange(from.y - player.position.y, 2f, 4f);
                 Assert.InRange(player.position.z - from.z, 2f, 4f);
+                // The open parachute (SParachuteBehaviour) tilts on from its opening 10 degrees as
+                // the glide's speed asks (90 at 7 m/s).
+                Assert.InRange(player.GetComponent<SCharacterController>().parachute.transform.localEulerAngles.z, 20f, 45f);
 
                 // Space again closes it: the player falls into the sea and swims.
                 states = Watch(run, "tap Space", 2.5f);
