@@ -149,6 +149,86 @@ namespace Game.Tests
             }
         }
 
+        // J16 (SCharacterEquipElevatorPlace): a placeable in hand (BasicPlaceableObject) shows its
+        // ghost in front of the player and lets the player climb only low levels; E puts its prefab
+        // down under the ghost, the hands are empty again and every level can be climbed.
+        [Fact]
+        public void APlaceableIsPutDownAsItsPrefabUnderItsGhost()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                ObjectAsset asset = ScriptableObject.CreateInstance<ObjectAsset>();
+                asset.obj = new Inventory.ObjectInventory();
+                asset.obj.linked_obj = Host.Asset(() =>
+                {
+                    GameObject held = new GameObject("plank_held");
+                    held.AddComponent<BasicPlaceableObject>().prefab_to_place = Host.Asset(() =>
+                    {
+                        GameObject plank = new GameObject("plank");
+                        plank.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
+                        return plank;
+                    });
+                    return held;
+                });
+                SEquipObjectManager equip = Singleton.Instance.CharacterManager.EquipManager;
+                SLevelDetector levels = Singleton.Instance.CharacterController.LevelDetector;
+                equip.EquipObject(asset);
+                run.Type("wait 1");
+                Assert.Equal(SCharacterEquipState.TYPE_EQUIPPED.PLACEABLE, equip.CharacterStateEnum);
+                Assert.Equal(SLevelDetector.LevelDetectedType.LOW, Start.Kit.GetField(levels, "LevelsCanClimb"));
+                Vector3 ghost = Singleton.Instance.CharacterController.ObjectPlacement.GhostPlacement.object_to_place.transform.position;
+                run.Type("tap E", "wait 1");
+                GameObject placed = GameObject.Find("plank(Clone)");
+                Assert.True(Vector3.Distance(ghost - Vector3.up * 0.5f, placed.transform.position) < 0.05f, "placed at " + placed.transform.position + ", ghost at " + ghost);
+                Assert.Equal(SCharacterEquipState.TYPE_EQUIPPED.NONE, equip.CharacterStateEnum);
+                Assert.Equal(SLevelDetector.LevelDetectedType.ALL, Start.Kit.GetField(levels, "LevelsCanClimb"));
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J16 (SCustomClampedPosBrokenBridge): a level's broken bridge on the player's island, a
+        // wall of the island 0.8 to its right, gives the ghosts its snap points once the player is
+        // on its island: one a unit around it and half a unit under it, one under each child, and
+        // ground points a unit apart from the wall leftwards, as long as the ground lasts.
+        [Fact]
+        public void ABrokenBridgeGivesSnapPointsAroundItAndAlongItsWall()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                IslandGenerator island = Singleton.Instance.IslandsManager.IslandsCreated.Single();
+                Host.Build(() =>
+                {
+                    GameObject bridge = new GameObject("BrokenBridge");
+                    bridge.transform.SetParent(island.parent_custom_objects.transform, false);
+                    bridge.transform.position = new Vector3(0f, 20.5f, 2f);
+                    GameObject end = new GameObject("end");
+                    end.transform.SetParent(bridge.transform, false);
+                    end.transform.localPosition = new Vector3(0f, 0f, 1f);
+                    GameObject wall = new GameObject("wall");
+                    wall.layer = LayerMask.NameToLayer("IslandTerrain");
+                    wall.transform.SetParent(island.parent_custom_objects.transform, false);
+                    wall.transform.position = new Vector3(0.8f, 20.5f, 2f);
+                    wall.AddComponent<BoxCollider>().size = new Vector3(0.2f, 3f, 3f);
+                    bridge.AddComponent<SCustomClampedPosBrokenBridge>();
+                });
+                run.Type("wait 0.1");
+                Assert.Empty(Singleton.Instance.CustomClampedPositions.ReturnAllCustomClampedPositions());
+                Singleton.Instance.CharacterManager.OnCurrentIslandChange.Invoke();
+                Vector3[] points = Singleton.Instance.CustomClampedPositions.ReturnAllCustomClampedPositions().Select(p => p.clamped_pos).ToArray();
+                Assert.Equal(new[]
+                {
+                    new Vector3(0f, 21.5f, 2f), new Vector3(-1f, 20.5f, 2f), new Vector3(1f, 20.5f, 2f),
+                    new Vector3(0f, 20.5f, 3f), new Vector3(0f, 20.5f, 1f), new Vector3(0f, 20f, 2f)
+                }, points.Take(6));
+                // From the wall's face (0.7) half a unit back, leftwards while the ground lasts; the
+                // child's point comes last.
+                Assert.True(Vector3.Distance(new Vector3(0.2f, 20f, 2f), points[6]) < 0.01f, "at " + points[6]);
+                Assert.True(Vector3.Distance(new Vector3(-0.8f, 20f, 2f), points[7]) < 0.01f, "at " + points[7]);
+                Assert.Equal(new Vector3(0f, 20f, 3f), points.Last());
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         /// <summary>A movable box as a level holds it: under the island's custom objects, on the boxes' layer, pivot at its base.</summary>
         internal static GameObject Box(IslandGenerator _island, Vector3 _at, string _name)
         {
