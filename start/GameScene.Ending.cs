@@ -3,7 +3,8 @@
 // twin (SMirrorInstructionSystem), the white flash (SUIFlashManager) that hides the jump to the
 // stage's start points, the two final questions (SUIFinalDecision: the final bench's and the
 // dock's), and the end of the player's astonished look (the state's SABInquisitionAstonished) that
-// gives control back after the flash. The stage itself (SMirrorPuzzle with its triggers, the final
+// gives control back after the flash, and the end of the touch through the mirror (the player's and
+// the twin's SABTouchMirror). The stage itself (SMirrorPuzzle with its triggers, the final
 // bench, the dock with IODockObjectFinalDecision, the lover's boat) is a level object. The credits
 // that the dock's decision starts are in GameScene.Ghost.cs.
 using UnityEngine;
@@ -22,6 +23,9 @@ namespace Start
                 "layer", "InquisitionAstonished",
                 "clip_length", 4f,
                 "behaviour", ScriptableObject.CreateInstance<SABInquisitionAstonished>());
+            // The mirror stage's touch clip (art we don't have: 2 s), the player's and the twin's
+            // (MirrorCharacter): its end hands both back (SABTouchMirror).
+            TouchClip(GameObject.Find("character_base"), "Touch");
             Kit.Set(GameObject.Find("MirrorManager").GetComponent<SMirrorManager>(),
                 "prefab_mirror_character", Host.Asset(() => MirrorCharacter().gameObject));
             Kit.Add<SMirrorInstructionSystem>(Kit.Go("MirrorInstructionSystem"));
@@ -29,6 +33,13 @@ namespace Start
             Flash();
             FinalDecision("UIFinalDecisionBench", SUIFinalDecision.TYPE_FINAL_DECISION.BENCH, "final_bench_question");
             FinalDecision("UIFinalDecisionBoat", SUIFinalDecision.TYPE_FINAL_DECISION.BOAT, "final_boat_question");
+        }
+
+        /// <summary>The touch clip's end on a character's animator, once its bool is set.</summary>
+        static void TouchClip(GameObject _body, string _bool)
+        {
+            Kit.Set(_body.AddComponent<StateExitClip>(), "trigger", _bool, "is_bool", true, "layer", "MirrorInteraction",
+                "clip_length", 2f, "behaviour", ScriptableObject.CreateInstance<SABTouchMirror>());
         }
 
         /// <summary>
@@ -87,6 +98,7 @@ namespace Start
             Kit.Add<SLevelDetector>(root);
             Kit.Add<SEquipObjectManager>(root);
             Kit.Add<SCharacterController>(root, "rotation_speed", 9f);
+            TouchClip(root, "MirrorTouch");
             return Kit.Add<SCharacterManager>(root,
                 "is_main_character", false,
                 "player_follow", root.transform,

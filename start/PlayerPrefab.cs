@@ -3,7 +3,7 @@
 // the animator, the skinned mesh, the named and tagged children that SCharacterManager and its
 // states look up, the swim boost, the parachute (it tilts with the speed) with its shadow and
 // landing marker, the swim and parachute particles, and the character camera (tag MainCamera) with
-// its controller and shake.
+// its controller, terrain collision and shake.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -121,6 +121,11 @@ namespace Start
                 "medium_quality_distance_culling", Culling(0.75f),
                 "high_quality_distance_culling", Culling(1f));
             Kit.Add<SCameraController>(cam, "ActualTarget", target, "CharacterTarget", target);
+            // Its terrain collision (SCameraCollisionDetector, the one that adds the controller's
+            // collision offsets): a trigger sphere, with a kinematic body for its trigger contacts.
+            cam.AddComponent<SphereCollider>().isTrigger = true;
+            cam.AddComponent<Rigidbody>().isKinematic = true;
+            cam.AddComponent<SCameraCollisionDetector>();
             cam.AddComponent<IntroClipCamera>();
             // The shake (the energy stick cinematic plays its animator and shakes for its clip's
             // length; the clip is art we don't have, so its length is a chosen value).

@@ -1,6 +1,6 @@
-// The host's part for an animator state that a trigger enters and that leaves when its clip ends,
-// with a StateMachineBehaviour on it (the Animator stand-in runs no state machine): once the trigger
-// is set on the Animator of this object, the trigger is used up (as Unity's transition does), and
+// The host's part for an animator state that a trigger (or a bool) enters and that leaves when its
+// clip ends, with a StateMachineBehaviour on it (the Animator stand-in runs no state machine): once
+// it is set on the Animator of this object, a trigger is used up (as Unity's transition does), and
 // after the clip's length the behaviour's OnStateExit is called with the state's layer.
 using UnityEngine;
 
@@ -16,6 +16,10 @@ namespace Start
 
         [SerializeField]
         float clip_length = 1f;
+
+        // A bool stays set through the clip: the behaviour clears it.
+        [SerializeField]
+        bool is_bool = false;
 
         [SerializeField]
         StateMachineBehaviour behaviour = null;
@@ -33,7 +37,7 @@ namespace Start
             if (played < 0f)
             {
                 if (!animator.GetBool(trigger)) return;
-                animator.ResetTrigger(trigger);
+                if (!is_bool) animator.ResetTrigger(trigger);
                 played = 0f;
                 return;
             }

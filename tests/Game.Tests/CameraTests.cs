@@ -1,6 +1,7 @@
 // J13: the camera. Its culling distances follow the graphics option; the right stick orbits it around
 // the player; it follows the player's states: aiming while the staff pulls, the boat's camera on board,
 // blocked for the frame in which a dock's move places it behind.
+// Terrain between the player and the camera pulls the camera in front of it.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -101,6 +102,36 @@ namespace Game.Tests
                     Assert.Same(camera.CharacterTarget, camera.ActualTarget);
                     Assert.Empty(Host.Exceptions);
                 }
+            }
+        }
+
+        // J13: terrain between the player and the camera pulls the camera in front of it (its
+        // collision offset), and letting the terrain go hands the camera back.
+        [Fact]
+        public void TerrainBehindThePlayerPullsTheCameraInFrontOfIt()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                // The camera eases (over seconds) to where it rests behind the player.
+                Transform cam = Singleton.Instance.CameraController.transform;
+                Vector3 look = Singleton.Instance.CameraController.ActualTarget.GetTargetLookScreen();
+                Vector3 before = Singleton.Instance.CameraController.FinalPosition;
+                BoxCollider rock = null;
+                Host.Build(() =>
+                {
+                    GameObject go = Start.Kit.Go("Rock");
+                    go.layer = LayerMask.NameToLayer("IslandTerrain");
+                    go.transform.position = before;
+                    rock = go.AddComponent<BoxCollider>();
+                    rock.size = Vector3.one * 8f;
+                });
+                run.Type("wait 16");
+                Assert.False(rock.bounds.Contains(cam.position));
+                Assert.True(Vector3.Distance(cam.position, look) < Vector3.Distance(before, look) - 3f);
+                Object.Destroy(rock.gameObject);
+                run.Type("wait 16");
+                Assert.True(Vector3.Distance(cam.position, before) < 0.5f);
+                Assert.Empty(Host.Exceptions);
             }
         }
     }

@@ -269,5 +269,36 @@ namespace Game.Tests
                 Assert.Empty(Host.Exceptions);
             }
         }
+            // J30, the mirror stage's touch (SIOMirrorInteractionAnimation): using it blocks the player
+        // while both play the touch; at its end both are handed back and the twin mirrors again.
+        [Fact]
+        public void TouchingThroughTheMirrorHandsBothBackAtTheClipsEnd()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                SMirrorPuzzle stage = MirrorStage();
+                run.Type("wait 5.5");
+                Transform player = Singleton.Instance.CharacterController.transform;
+                Host.Build(() =>
+                {
+                    GameObject go = Kit.Go("MirrorTouch", stage.transform);
+                    go.transform.position = player.position + player.right * 0.5f;
+                    go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                    go.AddComponent<SIOMirrorInteractionAnimation>();
+                });
+                SCharacterManager twin = Singleton.Instance.MirrorManager.MirrorCharacter;
+                run.Type("wait 0.5", "press E", "wait 1", "release E");
+                Assert.True(player.GetComponent<Animator>().GetBool("Touch"));
+                Assert.True(twin.CharacterController.GetComponent<Animator>().GetBool("MirrorTouch"));
+                Assert.NotEqual(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.ActualState.MyState);
+                run.Type("wait 2.5");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.ActualState.MyState);
+                Vector3 at = player.position;
+                run.Type("axis KeyboardVerticalMove -1", "wait 0.5", "axis KeyboardVerticalMove 0", "wait 0.5");
+                Assert.True(Vector3.Distance(at, player.position) > 0.3f);
+                Assert.True(Vector3.Distance(Mirrored(player.position), twin.CharacterController.transform.position) < 0.01f);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
     }
 }
