@@ -1,3 +1,4 @@
+using Start;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -51,6 +52,32 @@ namespace Game.Tests
                 Assert.Equal(GameObject.Find("LandingDock").GetComponent<IODockObject>().list_dock_places[0].transform.position, boat.transform.position);
                 Assert.True(Vector3.Distance(new Vector3(140f, 1f, 5f), Singleton.Instance.CharacterController.transform.position) < 0.5f);
                 Assert.False(boat.PlayerAtBoat.activeSelf);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J17: the sea's surface effect (SWaterFollowBehaviour) stays under the player on foot, at its own
+        // height, and under the boat once the player boards it.
+        [Fact]
+        public void TheSeasSurfaceFollowsThePlayerThenTheBoatTheyBoard()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Singleton.Instance.IsInMainMenu = false;
+                SceneManager.LoadScene(1);
+                run.Type("wait 3", "tap Return", "wait 9");
+                Transform surface = null;
+                Host.Build(() => surface = Kit.Go("water_surface").AddComponent<SWaterFollowBehaviour>().transform);
+                run.Type("wait 0.1");
+                Transform player = Singleton.Instance.CharacterController.transform;
+                Assert.Equal(new Vector3(player.position.x, 0f, player.position.z), surface.position);
+
+                run.Type("axis KeyboardHorizontalMove 1", "wait 0.45", "axis KeyboardHorizontalMove 0", "wait 0.5", "pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 1.5");
+                Transform boat = Singleton.Instance.BoatManager.transform;
+                Assert.Equal(SPlayerStateMachine.PLAYERSTATE.ONBOAT, Singleton.Instance.PlayerStateMachine.PlayerState);
+                Assert.Equal(boat.position.x, surface.position.x, 3);
+                Assert.Equal(boat.position.z, surface.position.z, 3);
+                Assert.Equal(0f, surface.position.y);
                 Assert.Empty(Host.Exceptions);
             }
         }

@@ -254,6 +254,41 @@ namespace Game.Tests
             }
         }
 
+        // J22: a mirror box (SBoxRReceiver90) turned 135 degrees mirrors the water poured along +x about
+        // its facing, sending it on along +z to a receiver, which gets the energy.
+        [Fact]
+        public void AMirrorBoxTurnsTheWaterAboutItsFacingToItsReceiver()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Singleton.Instance.IsInMainMenu = false;
+                SceneManager.LoadScene(1);
+                run.Type("wait 3");
+                Transform parent = Singleton.Instance.IslandsManager.IslandsCreated.Single().parent_custom_objects.transform;
+                SRayEmitterObject mirrored = null;
+                SEnergyReceiverComponent energy = null;
+                Host.Build(() =>
+                {
+                    GameObject source = Kit.Go("water_source", parent);
+                    source.transform.position = new Vector3(-5f, 20.5f, 2.5f);
+                    Kit.Add<SBoxRayEmitter>(source);
+                    WaterRay(source.transform, Quaternion.Euler(0f, 90f, 0f));   // pours along +x
+                });
+                run.Type("tap Return", "wait 7");
+                Host.Build(() =>
+                {
+                    mirrored = WaterBox<SBoxRReceiver90>("water_box_mirror", parent, new Vector3(-3f, 20f, 2.5f), 135f, false, 1)
+                        .GetComponentInChildren<SRayEmitterObject>();
+                    energy = Receiver(parent, new Vector3(-3f, 20.5f, 5.5f));
+                });
+                run.Type("wait 1");
+                Assert.Equal(1f, mirrored.Direction.z, 3);                  // along +z
+                Assert.Equal(2.5f, mirrored.RayLength, 3);   // from the box's middle to the receiver's face
+                Assert.True(energy.HasEnergy);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         // J22: the emerge statue by a powered totem: once the totem's question is answered, its
         // after-talk walks the player to the statue's rudder, where player and lover's ghost turn it;
         // the statue's camera sequence (SCameraTemplePuzzleBehaviour) then launches its mechanism, and
@@ -653,6 +688,84 @@ namespace Game.Tests
                 Assert.Equal(new Vector3(0f, 20f, 2f), player.position);
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
                 Assert.Equal(Color.green, target.GetComponent<Renderer>().material.color);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J22: a laser powers a pillar whose launcher raises two islets at once: one with the lift that
+        // lowers it again when the energy goes (SPuzzleActiveEmerge, its energy-lost event wired to
+        // DeActivateMechanic), one with the round trip (SPuzzleRoundTripEmerge, rising on the first
+        // launch, back on the next). The pillar's looks follow the energy: its shader values tween on
+        // (SChangeShaderValueForEnergyChanges under SEnergyFeedback, SChangeShaderValueHasEnergy,
+        // SControlEmissive, SFloatValueFeedback) and back off when a block cuts the beam.
+        [Fact]
+        public void APoweredPillarRaisesItsIsletsAndLightsUpAndCuttingTheBeamUndoesIt()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                GameObject lift = null, trip = null;
+                Renderer looks = null;
+                Host.Build(() =>
+                {
+                    GameObject emitter = Kit.Go("laser_emitter");
+                    emitter.transform.position = new Vector3(0f, 60f, 0f);
+                    emitter.transform.rotation = Quaternion.Euler(0f, 90f, 0f);   // fires along +x
+                    emitter.AddComponent<LineRenderer>();
+                    SRay emitted = Kit.Add<SRay>(emitter, "active", true, "layer_to_hit", (LayerMask)(-1));
+                    Kit.Add<SPuzzleLaserEmitter>(emitter, "ray_emitted", emitted, "ray_transform", emitter.transform);
+
+                    GameObject pillar = Kit.Go("pillar");
+                    pillar.transform.position = new Vector3(5f, 60f, 0f);
+                    pillar.AddComponent<BoxCollider>();
+                    Material look = new Material((Shader)null);   // the shader's float properties, all off
+                    foreach (string property in new[] { "_Glow", "_Desaturate", "_EmissiveIntensity", "_Saturation" })
+                        look.SetFloat(property, 0f);
+                    pillar.AddComponent<MeshFilter>();
+                    looks = pillar.AddComponent<MeshRenderer>();
+                    looks.sharedMaterial = look;
+                    SEnergyReceiverComponent energy = Kit.Add<SEnergyReceiverComponent>(pillar, "type_energy_affected", TYPE_ENERGY.RAY,
+                        "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
+                    Kit.Add<IOBasicMechanicLauncher>(pillar, "launch_automatic", true);
+                    lift = Kit.Go("lift_islet");
+                    lift.transform.position = new Vector3(10f, -5f, 10f);
+                    SPuzzleActiveEmerge active = Kit.Add<SPuzzleActiveEmerge>(pillar, "object_affected", lift, "speed", 10f,
+                        "pos_to_move", Vector3.zero, "pos_initial", new Vector3(0f, -5f, 0f));
+                    active.OnEnergyLostEvent.AddListener(active.DeActivateMechanic);
+                    trip = Kit.Go("trip_islet");
+                    trip.transform.position = new Vector3(20f, -5f, 10f);
+                    Kit.Go("rock", trip.transform).AddComponent<BoxCollider>();
+                    trip.AddComponent<SDeactivateColliders>();
+                    Kit.Add<SPuzzleRoundTripEmerge>(pillar, "object_affected", trip, "pos_to_move", Vector3.zero,
+                        "initial_pos", new Vector3(0f, -5f, 0f));
+                    Kit.Add<SEnergyFeedback>(pillar, "energy_component", energy);
+                    Kit.Add<SChangeShaderValueForEnergyChanges>(pillar, "variable_in_shader", "_Glow", "on_value", 1f, "lerpTime", 1f);
+                    Kit.Add<SChangeShaderValueHasEnergy>(pillar, "energy_component", energy);
+                    Kit.Add<SControlEmissive>(pillar, "my_launcher", energy);
+                    Kit.Add<SFloatValueFeedback>(pillar, "energy_component", energy);
+                });
+                run.Type("wait 3");
+                Material shown = looks.material;   // the pillar's own copy, which its components tween
+                Assert.Equal(0f, lift.transform.position.y, 2);
+                Assert.Equal(0f, trip.transform.position.y, 2);
+                Assert.True(trip.GetComponentInChildren<Rigidbody>().isKinematic);
+                Assert.Equal(1f, shown.GetFloat("_Glow"), 2);
+                Assert.True(shown.GetFloat("_Desaturate") > 0.9f);
+                Assert.Equal(1f, shown.GetFloat("_EmissiveIntensity"), 2);
+                Assert.InRange(shown.GetFloat("_Saturation"), 1.24f, 1.25f);   // it stops within 0.01
+
+                Host.Build(() => Kit.Go("block").AddComponent<BoxCollider>().transform.position = new Vector3(2.5f, 60f, 0f));
+                run.Type("wait 3");
+                Assert.Equal(-5f, lift.transform.position.y, 2);
+                Assert.Equal(0f, trip.transform.position.y, 2);   // the round trip waits for the next launch
+                Assert.Equal(0f, shown.GetFloat("_Glow"), 2);
+                Assert.True(shown.GetFloat("_Desaturate") < 0.1f);
+                Assert.Equal(0f, shown.GetFloat("_EmissiveIntensity"), 2);
+                Assert.InRange(shown.GetFloat("_Saturation"), 0f, 0.01f);
+
+                Host.Build(() => Object.Destroy(GameObject.Find("block")));
+                run.Type("wait 3");
+                Assert.Equal(0f, lift.transform.position.y, 2);
+                Assert.Equal(-5f, trip.transform.position.y, 2);   // the next launch takes it back down
                 Assert.Empty(Host.Exceptions);
             }
         }

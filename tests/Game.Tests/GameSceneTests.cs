@@ -74,6 +74,56 @@ namespace Game.Tests
             }
         }
 
+        // J8, what the first archipelago's islands hold: a crate held still until every island is
+        // built (SActivatePhysicsAfterLoad gives it gravity then); props shown only while the player
+        // is on their island (SCullIfNotActualIsland: the intro island's shown once the player lands
+        // there, an islet's hidden); the intro island's light ray (SIntroIslandRay), hidden until
+        // the intro's camera starts, then shining.
+        [Fact]
+        public void TheArchipelagosIslandObjectsWakeWithItsIslandsAndTheIntro()
+        {
+            using (GameRun run = new GameRun())
+            {
+                ParticleSystem ray = null;
+                Rigidbody crate = null;
+                Renderer prop = null, islet_prop = null;
+                Host.RegisterScene(2, Start.ArchipelagoScene.NAME, () =>
+                {
+                    Start.ArchipelagoScene.Build();
+                    Transform island = GameObject.Find("island_intro_01").transform;
+                    GameObject go = Start.Kit.Go("intro_island_ray", island);
+                    ray = go.AddComponent<ParticleSystem>();
+                    go.AddComponent<SObjectParticleSingle>();
+                    go.AddComponent<SIntroIslandRay>();
+                    crate = Start.Kit.Go("crate", island).AddComponent<Rigidbody>();
+                    crate.useGravity = false;
+                    crate.gameObject.AddComponent<SActivatePhysicsAfterLoad>();
+                    prop = Start.Kit.Go("flowers", island).AddComponent<MeshRenderer>();
+                    prop.gameObject.AddComponent<SCullIfNotActualIsland>();
+                    GameObject islet = Start.Kit.Go("islet");
+                    islet.transform.position = new Vector3(200f, 0f, 200f);
+                    islet.AddComponent<SIslandLogic>();
+                    islet_prop = Start.Kit.Go("rocks", islet.transform).AddComponent<MeshRenderer>();
+                    islet_prop.gameObject.AddComponent<SCullIfNotActualIsland>();
+                });
+                Singleton.Instance.IsInMainMenu = false;
+                SceneManager.LoadScene(1);
+                run.Type("wait 3");
+                Assert.True(crate.useGravity);
+                Assert.False(ray.gameObject.activeSelf);
+                run.Type("tap Return", "wait 1");
+                Assert.Equal(GAME_STATE.INTRO, Singleton.Instance.StateMachine.actual_state);
+                Assert.True(ray.gameObject.activeSelf);
+                Assert.True(ray.isPlaying);
+                run.Type("wait " + Start.GameAssets.INTRO_LENGTH);
+                Assert.Equal(GAME_STATE.NORMAL, Singleton.Instance.StateMachine.actual_state);
+                Assert.Equal("island_intro_01", Singleton.Instance.CharacterManager.CurrentIsland.name);
+                Assert.True(prop.enabled);
+                Assert.False(islet_prop.enabled);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         // J8, the intro island (SIslandIntro): when the intro starts, the intro manager places the
         // player on that island, on its bench if it has one: seated there, where the intro ends.
         [Fact]

@@ -82,7 +82,8 @@ namespace Game.Tests
         }
 
         // J11: a level's sound zone (SSoundEventByTrigger on an SBasicTrigger) posts its event, named
-        // by SCustomEventName with ARCH read as the archipelago's kind, when the player walks in.
+        // by SCustomEventName with ARCH read as the archipelago's kind, when the player walks in; its
+        // STriggerSetState then sets the archipelago's music state that SCustomSetState names.
         [Fact]
         public void ASoundZonePostsItsEventWhenThePlayerWalksIn()
         {
@@ -97,12 +98,16 @@ namespace Game.Tests
                     zone.AddComponent<SBasicTrigger>();
                     Kit.Add<SCustomEventName>(zone, "custom_name_event", "EZone_ARCH");
                     zone.AddComponent<SSoundEventByTrigger>();
+                    Kit.Add<SCustomSetState>(zone, "is_archipelago_group_state", true, "switch_value", "MusicZone");
+                    zone.AddComponent<STriggerSetState>();
                 });
                 string name = "EZone_" + Singleton.Instance.ActualArchipelago.TypeArchipelago;
                 run.Type("wait 0.5");
                 Assert.DoesNotContain(AkSoundEngine.PostedEvents, e => e.EventName == name);
+                Assert.NotEqual("MusicZone", AkSoundEngine.States["ARCH_CLASSIC"]);
                 run.Type("axis KeyboardVerticalMove 1", "wait 1.5", "axis KeyboardVerticalMove 0");
                 Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == name && e.GameObject == zone);
+                Assert.Equal("MusicZone", AkSoundEngine.States["ARCH_CLASSIC"]);
                 Assert.Empty(Host.Exceptions);
             }
         }
