@@ -1,8 +1,8 @@
 // The game scene's parts for the story's ghosts and benches: the instruction system that walks the
-// player to a sit point, the lover's ghost generator (its models and the first totem's birth sphere
-// registered as prefabs under Resources "GhostModels/..."), the benches' question panel
-// (SUIBenchQuestion), the emojis (SEmojiManager, with the emoji assets registered under Resources
-// "Emojis/...") and what the pooled speech bubbles (GameScene.Pause) need to show texts and emojis;
+// player to a sit point, the lover's ghost generator (its models, each with its close-range trigger,
+// and the first totem's birth sphere registered as prefabs under Resources "GhostModels/..."), the
+// benches' question panel (SUIBenchQuestion), the emojis (SEmojiManager, with the emoji assets
+// registered under Resources "Emojis/...") and what the pooled speech bubbles (GameScene.Pause) need to show texts and emojis;
 // the credits (SCreditsManager: the in-game credits built from the "credits" texts, then the roll-up
 // that ends in the main menu).
 using UnityEngine;
@@ -106,6 +106,16 @@ namespace Start
             ghost.AddComponent<SLevelDetector>();
             Kit.Go("Character", ghost.transform).AddComponent<SkinnedMeshRenderer>().sharedMaterial =
                 Resources.Load<Material>("GhostModels/Materials/character_" + _name.Replace("_prefab", ""));
+            // Its close range (1.5 round it): the player coming in and going out tells the ghost, which
+            // hands it on to the partner sequence's running action (e.g. one waiting for the player).
+            SGhostCharacter character = ghost.AddComponent<SGhostCharacter>();
+            GameObject close = Kit.Go("CloseRange", ghost.transform);
+            SphereCollider range = close.AddComponent<SphereCollider>();
+            range.isTrigger = true;
+            range.radius = 1.5f;
+            SBasicTrigger trigger = close.AddComponent<SBasicTrigger>();
+            trigger.OnTriggerEnterEvent.AddListener(character.PlayerEnterCloseRange);
+            trigger.OnTriggerExitEvent.AddListener(character.PlayerExitCloseRange);
             return ghost;
         }
 

@@ -230,6 +230,38 @@ namespace Game.Tests
             }
         }
 
+        // J28, a partner sequence that waits for the player (SWaitPlayerAction, ENTER): the ghost
+        // waves, turned toward the player, until the player comes close to it, then goes on to speak.
+        [Fact]
+        public void ASequenceWavesUntilThePlayerComesClose()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                SWifeSequence sequence = null;
+                Host.Build(() =>
+                {
+                    GameObject root = Child("wife_sequence", Singleton.Instance.IslandsManager.IslandsCreated.First().parent_custom_objects.transform, Vector3.zero);
+                    root.transform.position = player.position + Vector3.left * 4f;
+                    root.AddComponent<BoxCollider>().isTrigger = true;
+                    root.GetComponent<BoxCollider>().size = new Vector3(6f, 4f, 6f);
+                    Start.Kit.Add<SWaitPlayerAction>(Child("wait_player", root.transform, Vector3.zero), "has_to_look_player", true);
+                    Start.Kit.Add<SWifeSpeechBubble>(Child("say", root.transform, Vector3.zero), "text_to_show", "You came!");
+                    sequence = root.AddComponent<SWifeSequence>();
+                });
+                run.Type("axis KeyboardHorizontalMove -1", "wait 0.6", "axis KeyboardHorizontalMove 0", "wait 2");
+                SGhostCharacter ghost = sequence.WifeGhostSequence;
+                Assert.True(ghost.GhostAnimator.GetBool("SWaving"));
+                Assert.True(Vector3.Angle(Vector3.right, ghost.transform.forward) < 5f, "facing " + ghost.transform.forward);
+                Assert.Null(GameObject.Find("SpeechBubbleCanvas"));
+                run.Type("axis KeyboardHorizontalMove -1", "wait 0.6", "axis KeyboardHorizontalMove 0", "wait 0.5");
+                Assert.True(Vector3.Distance(player.position, ghost.transform.position) < 1.5f, player.position + " ghost " + ghost.transform.position);
+                Assert.False(ghost.GhostAnimator.GetBool("SWaving"));
+                Assert.Contains("You came!", Bubbles());
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         // J28, a partner in place: walking into its trigger shows the ghost turned to the player
         // with its clip's bool on, and after the delay the player answers with an emoji and a
         // text (once); walking out hides the ghost.
