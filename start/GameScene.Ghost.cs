@@ -2,9 +2,9 @@
 // player to a sit point, the lover's ghost generator (its models, each with its close-range trigger,
 // and the first totem's birth sphere registered as prefabs under Resources "GhostModels/..."), the
 // benches' question panel (SUIBenchQuestion), the emojis (SEmojiManager, with the emoji assets
-// registered under Resources "Emojis/...") and what the pooled speech bubbles (GameScene.Pause) need to show texts and emojis;
-// the credits (SCreditsManager: the in-game credits built from the "credits" texts, then the roll-up
-// that ends in the main menu).
+// registered under Resources "Emojis/...") and what the pooled speech bubbles (GameScene.Pause) need
+// to show texts and emojis; the credits (SCreditsManager: the in-game credits built from the
+// "credits" texts, then the roll-up that ends in the main menu).
 using UnityEngine;
 using UnityEngine.UI;
 

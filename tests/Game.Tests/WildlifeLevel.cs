@@ -175,6 +175,12 @@ namespace Game.Tests
                     Kit.Add<SSteerLogic>(gull, "steer_data", data);
                     gulls[i] = Kit.Add<SSeagullSteer>(gull, "clamp_height", true, "MAX_HEIGHT_ALLOWED", 30f,
                         "speed_rotate", 180f, "do_wander", i == 0, "leader", i == 0 ? null : gulls[0]);
+                    // Its model: the flight clip's event (each 2 s, a chosen length) opens the beak.
+                    GameObject model = Kit.Go("model", gull.transform);
+                    model.AddComponent<Animator>();
+                    model.AddComponent<SAnimationEventLinker>();
+                    model.AddComponent<SSeagullBeakSound>();
+                    Kit.Add<AnimationClipEvent>(model, "clip_length", 2f, "function_name", "EventInvoke", "loop", true);
                 }
             });
             return gulls;

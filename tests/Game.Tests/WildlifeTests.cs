@@ -175,8 +175,34 @@ namespace Game.Tests
             }
         }
 
+        // J32: butterflies by the path (SButterflyBehaviour): while the player stands in their
+        // trigger their swarm grows, and once the player leaves it shrinks back.
+        [Fact]
+        public void ButterfliesSwarmWiderWhileThePlayerIsAmongThem()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform swarm = null;
+                Host.Build(() =>
+                {
+                    GameObject go = Kit.Go("butterflies");
+                    go.transform.position = Singleton.Instance.CharacterController.transform.position + Vector3.left * 2f;
+                    go.AddComponent<BoxCollider>().isTrigger = true;
+                    swarm = Kit.Go("butterfly_particles", go.transform).transform;
+                    go.AddComponent<SButterflyBehaviour>();
+                });
+                run.Type("axis KeyboardHorizontalMove -1", "wait 0.5", "axis KeyboardHorizontalMove 0", "wait 2");
+                Assert.InRange(swarm.localScale.x, 3f, 10f);
+                float widest = swarm.localScale.x;
+                run.Type("axis KeyboardHorizontalMove 1", "wait 1", "axis KeyboardHorizontalMove 0", "wait 2");
+                Assert.InRange(swarm.localScale.x, 1f, widest - 2f);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         // J32: a flock of seagulls over the first island: the leader wanders off, the others keep
-        // close behind it, and none flies over the flock's ceiling.
+        // close behind it, and none flies over the flock's ceiling; near the player they squawk
+        // (SSeagullBeakSound, on their flight clip's event).
         [Fact]
         public void SeagullsFlyInAFlockAfterTheirLeader()
         {
@@ -189,6 +215,7 @@ namespace Game.Tests
                 Assert.All(gulls.Skip(1), g => Assert.InRange(Vector3.Distance(g.Position, gulls[0].Position), 0f, 6f));
                 Assert.All(gulls.Skip(1), g => Assert.True(Vector3.Dot(g.Position - gulls[0].Position, gulls[0].ActualVelocity) < 0f));
                 Assert.All(gulls, g => Assert.True(g.Position.y <= 30f));
+                Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "ESeagullTalk" && e.GameObject.transform.parent == gulls[0].transform);
                 Assert.Empty(Host.Exceptions);
             }
         }
