@@ -282,7 +282,7 @@ namespace Game.Tests
                     energy = Receiver(parent, new Vector3(-3f, 20.5f, 5.5f));
                 });
                 run.Type("wait 1");
-                Assert.Equal(1f, mirrored.Direction.z, 3);                  // along +z
+                Assert.Equal(1f, mirrored.Direction.z, 3);      // along +z
                 Assert.Equal(2.5f, mirrored.RayLength, 3);   // from the box's middle to the receiver's face
                 Assert.True(energy.HasEnergy);
                 Assert.Empty(Host.Exceptions);
