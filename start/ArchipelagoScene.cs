@@ -27,30 +27,30 @@ namespace Start
                 Island(ISLANDS[i], root.transform).transform.position = ISLAND_POSITIONS[i];
             }
 
-            // Start points: above the middle of the first island, whose ground is there at 20 (the
+            // Start points: above the middle of the first island, whose ground is there at 10 (the
             // character drops onto it), and the boat at sea beside it.
             GameObject pos_player = Kit.Go("InitialPosArchipelago", root.transform);
-            pos_player.transform.position = new Vector3(0f, 22f, 0f);
+            pos_player.transform.position = new Vector3(0f, 12f, 0f);
             GameObject pos_boat = Kit.Go("InitialPosArchipelagoBoat", root.transform);
             pos_boat.transform.position = new Vector3(20f, 0f, 0f);
 
             // The island's dock, on its east edge: the boat is moored at its place in the sea
             // (SPlaceBoatAtSpecificDock) and the player boards there. The landing dock stands in
             // the sea where the boat's first sail ends (GameScene.END_POINT).
-            IODockObject dock = Dock<IODockObject>("Dock", root.transform, new Vector3(3f, 18.5f, -2f), new Vector3(9f, 0f, -2f), 4f);
+            IODockObject dock = Dock<IODockObject>("Dock", root.transform, new Vector3(9f, 9.25f, -6f), new Vector3(27f, 0f, -6f), 4f);
             Kit.Add<SPlaceBoatAtSpecificDock>(dock.gameObject, "dock_to_place", dock, "start_placed", true);
             // The dock's water ladder, at the sea end of its lower landing (beside the moored boat):
             // the way out of the sea. The game keeps at least one ladder in each archipelago: a swim
             // starts SWaterLadderManager's nearest-ladder check, which reads the nearest one (and
             // brings a drowning player back beside it).
             GameObject landing = Kit.Go("LadderLanding", dock.transform);
-            landing.transform.position = new Vector3(8.5f, -0.8f, -6f);
+            landing.transform.position = new Vector3(26.5f, -0.8f, -10f);
             landing.AddComponent<BoxCollider>().size = new Vector3(2f, 2.3f, 2f);
-            WaterLadder("WaterLadder", dock.transform, new Vector3(9.5f, 0.35f, -6f), Vector3.right);
+            WaterLadder("WaterLadder", dock.transform, new Vector3(27.5f, 0.35f, -10f), Vector3.right);
             Dock<IODockObject>("LandingDock", root.transform, GameScene.END_POINT + new Vector3(0f, 1f, 5f), GameScene.END_POINT + new Vector3(4f, 0f, 0f), 10f);
             // The end of this archipelago: a dock on the island's north ledge whose question, once
             // answered yes, sends the boat on to the next archipelago. Its companion waits beside it.
-            IODockEndOfArchipelago end = Dock<IODockEndOfArchipelago>("EndDock", root.transform, new Vector3(1f, 15f, 4f), new Vector3(9f, 0f, 2f), 4f);
+            IODockEndOfArchipelago end = Dock<IODockEndOfArchipelago>("EndDock", root.transform, new Vector3(3f, 7.5f, 12f), new Vector3(27f, 0f, 6f), 4f);
             Kit.Set(end,
                 "scene_next_archipelago", GameScene.SceneField(ArchipelagoWindScene.NAME),
                 "pimpollo_dock", Kit.Go("PimpolloDock", end.transform));
@@ -70,13 +70,13 @@ namespace Start
             // cave scene and, on the way back, places them in front of it.
             GameObject entrance = Kit.Go("CaveEntrance", root.transform);
             GameObject door = Kit.Go("CaveDoor", entrance.transform);
-            door.transform.position = new Vector3(-3f, 20f, -3f);
+            door.transform.position = new Vector3(-9f, 10f, -9f);
             BoxCollider door_trigger = door.AddComponent<BoxCollider>();
             door_trigger.isTrigger = true;
             door_trigger.size = new Vector3(2f, 3f, 2f);
             door_trigger.center = new Vector3(0f, 1.5f, 0f);
             GameObject in_front = Kit.Go("InFront", door.transform);
-            in_front.transform.position = new Vector3(-3f, 20.5f, -1.5f);
+            in_front.transform.position = new Vector3(-9f, 10.5f, -7.5f);
             STeleportBase cave_door = Kit.Add<STeleportBase>(door,
                 "type_enviro_to_teleport", TYPE_ENVIRO.CAVES,
                 "scene_field", GameScene.SceneField(CaveScene.NAME),
@@ -86,7 +86,7 @@ namespace Start
 
             // A weather vane on the island's top.
             GameObject vane = Kit.Go("WeatherVane", root.transform);
-            vane.transform.position = new Vector3(-1f, 21f, 1f);
+            vane.transform.position = new Vector3(-3f, 11f, 3f);
             vane.AddComponent<SWeatherVane>();
 
             // TYPE_ARCHIPELAGO CLASSIC: the first archipelago (SArchipelago.Start loads its bank).
@@ -195,7 +195,11 @@ namespace Start
                 "initial_layer", Kit.Set(new LayerGeneration(), "Center", true));
         }
 
-        /// <summary>The chunk prefab: IslandChunk (with the mesh, renderer and collider it requires) on the terrain layer.</summary>
+        /// <summary>
+        /// The chunk prefab: IslandChunk (with the mesh, renderer and collider it requires) on the terrain
+        /// layer, scaled 3 x 0.5 x 3 as the game's cell maths reads a chunk (TGScriptUtils.RayHitToTilePos,
+        /// IslandGenerator.GetValidTilePosition): cell (x, y, z) of an island stands at (3x, y/2, 3z).
+        /// </summary>
         public static GameObject ChunkPrefab()
         {
             return Host.Asset(() =>
@@ -203,6 +207,7 @@ namespace Start
                 GameObject go = new GameObject("IslandChunk");
                 go.tag = "IslandChunk";
                 go.layer = LayerMask.NameToLayer("IslandTerrain");
+                go.transform.localScale = new Vector3(3f, 0.5f, 3f);
                 go.AddComponent<IslandChunk>();
                 return go;
             });

@@ -1,9 +1,10 @@
 // The game scene's island tools (J42), as the makers' debug canvas holds them: the island manager's
 // island prefab (an IslandGenerator as the archipelago's islands are made, with no data of its own),
 // and, on a canvas that starts closed (open in the development scene, GAME_DEVELOPMENT=1),
-// UIHelpersButtons with its "Create island" and "Regenerate islands" buttons, and ItemsLoadIsland,
-// whose CreateButtons makes one ButtonLoadIsland per saved island (Resources SavedIslands) from its
-// button prefab when "Saved islands" is clicked; then the text import's button (GameScene.Import).
+// UIHelpersButtons with its "Create island", "Regenerate islands", "Respawn player" and "Respawn boat"
+// buttons, and ItemsLoadIsland, whose CreateButtons makes one ButtonLoadIsland per saved island
+// (Resources SavedIslands) from its button prefab when "Saved islands" is clicked; then the text
+// import's button (GameScene.Import).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -20,6 +21,8 @@ namespace Start
             UIHelpersButtons helpers = Kit.Add<UIHelpersButtons>(Kit.UI("UIHelpersButtons", canvas.transform));
             Kit.Button("CreateIsland", canvas.transform, "Create island").onClick.AddListener(helpers.CreateIsland);
             Kit.Button("RegenerateIslands", canvas.transform, "Regenerate islands").onClick.AddListener(helpers.RegenerateIslands);
+            Kit.Button("RespawnPlayer", canvas.transform, "Respawn player").onClick.AddListener(helpers.RespawnPlayer);
+            Kit.Button("RespawnBoat", canvas.transform, "Respawn boat").onClick.AddListener(helpers.RespawnBoat);
             GameObject button = Host.Asset(() =>
             {
                 Button load = Kit.Button("ButtonLoadIsland", null, "");

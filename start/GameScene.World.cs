@@ -67,9 +67,11 @@ namespace Start
                 "panel_thought", panel_alpha,
                 "thought_text", text,
                 "filled_button", tweet.AddComponent<SoloFilledButton>());
-            // The tweet input (T) tweets the thought while it shows: a persistent listener of the
-            // input manager's button events.
-            Object.FindObjectOfType<SInputButtonsEvents>().OnButtonTweetUp.AddListener(ui.TweetBoat);
+            // The tweet input (T, or the pad's Select, which the thought's button shows) tweets the
+            // thought while it shows: persistent listeners of the input manager's button events.
+            SInputButtonsEvents events = Object.FindObjectOfType<SInputButtonsEvents>();
+            events.OnButtonTweetUp.AddListener(ui.TweetBoat);
+            events.OnButtonSelectUp.AddListener(ui.TweetBoat);
         }
 
         static void TravelParts()

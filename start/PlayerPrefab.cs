@@ -32,6 +32,8 @@ namespace Start
             body.AddComponent<SAnimatorManager>();
             body.AddComponent<SPlayerEventManager>();
             body.AddComponent<ClimbClipsRootMotion>();
+            // The island tools' respawn (UIHelpersButtons.RespawnPlayer) drops the body on the main island.
+            body.AddComponent<SpawnPlayer>();
             GameObject mesh = Kit.Go("character_01", body.transform);
             mesh.AddComponent<SkinnedMeshRenderer>();
             GameObject male = Kit.Go("male", mesh.transform);
