@@ -37,20 +37,20 @@ namespace Start
             // The island's dock, on its east edge: the boat is moored at its place in the sea
             // (SPlaceBoatAtSpecificDock) and the player boards there. The landing dock stands in
             // the sea where the boat's first sail ends (GameScene.END_POINT).
-            IODockObject dock = Dock<IODockObject>("Dock", root.transform, new Vector3(9f, 9.25f, -6f), new Vector3(27f, 0f, -6f), 4f);
+            IODockObject dock = Dock<IODockObject>("Dock", root.transform, new Vector3(9f, 9.25f, -6f), new Vector3(24f, 0f, -6f), 4f);
             Kit.Add<SPlaceBoatAtSpecificDock>(dock.gameObject, "dock_to_place", dock, "start_placed", true);
             // The dock's water ladder, at the sea end of its lower landing (beside the moored boat):
             // the way out of the sea. The game keeps at least one ladder in each archipelago: a swim
             // starts SWaterLadderManager's nearest-ladder check, which reads the nearest one (and
             // brings a drowning player back beside it).
             GameObject landing = Kit.Go("LadderLanding", dock.transform);
-            landing.transform.position = new Vector3(26.5f, -0.8f, -10f);
+            landing.transform.position = new Vector3(23.5f, -0.8f, -10f);
             landing.AddComponent<BoxCollider>().size = new Vector3(2f, 2.3f, 2f);
-            WaterLadder("WaterLadder", dock.transform, new Vector3(27.5f, 0.35f, -10f), Vector3.right);
+            WaterLadder("WaterLadder", dock.transform, new Vector3(24.5f, 0.35f, -10f), Vector3.right);
             Dock<IODockObject>("LandingDock", root.transform, GameScene.END_POINT + new Vector3(0f, 1f, 5f), GameScene.END_POINT + new Vector3(4f, 0f, 0f), 10f);
             // The end of this archipelago: a dock on the island's north ledge whose question, once
             // answered yes, sends the boat on to the next archipelago. Its companion waits beside it.
-            IODockEndOfArchipelago end = Dock<IODockEndOfArchipelago>("EndDock", root.transform, new Vector3(3f, 7.5f, 12f), new Vector3(27f, 0f, 6f), 4f);
+            IODockEndOfArchipelago end = Dock<IODockEndOfArchipelago>("EndDock", root.transform, new Vector3(3f, 7.5f, 12f), new Vector3(18f, 0f, 12f), 4f);
             Kit.Set(end,
                 "scene_next_archipelago", GameScene.SceneField(ArchipelagoWindScene.NAME),
                 "pimpollo_dock", Kit.Go("PimpolloDock", end.transform));
