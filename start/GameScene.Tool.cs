@@ -15,7 +15,14 @@ namespace Start
         static partial void ToolParts()
         {
             IslandsManager islands = Object.FindObjectOfType<IslandsManager>();
-            Kit.Set(islands, "island_gen_prefab", Host.Asset(() => ArchipelagoScene.Island("IslandGenerator", null).gameObject));
+            // The prefab holds the starfall part that the editor's AddScripts gave it, its box list
+            // empty as Unity serializes an unset array (a made island has no boxes to show).
+            Kit.Set(islands, "island_gen_prefab", Host.Asset(() =>
+            {
+                IslandGenerator island = ArchipelagoScene.Island("IslandGenerator", null);
+                Kit.Add<SStarfallIslandBehaviour>(island.gameObject, "boxes_on_island", new SBaseBox[0]);
+                return island.gameObject;
+            }));
 
             Canvas canvas = Kit.Canvas("IslandToolsCanvas", null, Development);
             UIHelpersButtons helpers = Kit.Add<UIHelpersButtons>(Kit.UI("UIHelpersButtons", canvas.transform));

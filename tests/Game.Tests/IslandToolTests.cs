@@ -53,7 +53,9 @@ namespace Game.Tests
         }
 
         // J42: in the development scene (GAME_DEVELOPMENT=1) the island tools' canvas is shown from
-        // the start: "Create island" makes the islands and "Saved islands" lists the saved one.
+        // the start: "Respawn player" does nothing while no island is made; "Create island" makes the
+        // islands, "Respawn player" drops the player 20 above an edge cell of the main island onto
+        // its ground, "Respawn boat" puts them on the boat, and "Saved islands" lists the saved one.
         [Fact]
         public void TheDevelopmentSceneShowsTheIslandTools()
         {
@@ -65,8 +67,26 @@ namespace Game.Tests
                     IslandsManager manager = Singleton.Instance.IslandsManager;
                     manager.number_of_islands = 1;
                     manager.initial_size = 6;
+                    Transform player = Singleton.Instance.CharacterController.transform;
+                    Vector3 start = player.position;
+                    run.Type("click RespawnPlayer", "wait 1");
+                    Assert.Equal(start, player.position);
                     run.Type("click CreateIsland", "wait 6");
                     Assert.Equal(5, manager.GetMainIsland().SIZE);
+                    // The makers' island scene holds no archipelago: the intro island, centred where the
+                    // generated one is, is moved aside, so the drop ends on the generated island.
+                    GameObject.Find("island_intro_01").transform.position = new Vector3(0f, 0f, 1000f);
+                    run.Type("click RespawnPlayer", "wait 0.1");
+                    Vector3 dropped = player.position;
+                    run.Type("wait 4");
+                    RaycastHit ground;
+                    Assert.True(Physics.Raycast(player.position + Vector3.up, Vector3.down, out ground, 2f, LayerMask.GetMask("IslandTerrain")), "at " + player.position);
+                    Assert.Same(manager.GetMainIsland(), ground.transform.parent.parent.GetComponent<IslandGenerator>());
+                    Assert.True(dropped.y - player.position.y > 15f, dropped + " to " + player.position);
+                    Assert.Equal(SPlayerStateMachine.PLAYERSTATE.NORMAL, Singleton.Instance.PlayerStateMachine.PlayerState);
+                    run.Type("click RespawnBoat", "wait 1");
+                    Assert.Equal(SPlayerStateMachine.PLAYERSTATE.ONBOAT, Singleton.Instance.PlayerStateMachine.PlayerState);
+                    Assert.Equal(CAMERA_STATE.BOAT, Singleton.Instance.CameraController.ActualState.MyState);
                     run.Type("click SavedIslands");
                     Assert.Contains("text Text: island_intro_01", run.Screen());
                     Assert.Empty(Host.Exceptions);

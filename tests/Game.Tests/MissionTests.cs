@@ -79,6 +79,50 @@ namespace Game.Tests
             }
         }
 
+        // J33, a plant spot: with its seed in hand, E plants it (the seed swells, then goes) and the
+        // island's cell under the spot rises levels_to_raise times, one cell (0.5) a time.
+        [Fact]
+        public void APlantSpotPlantsTheCarriedSeedAndRaisesTheIslandUnderIt()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                ObjectAsset seed = ScriptableObject.CreateInstance<ObjectAsset>();
+                seed.obj = new Inventory.ObjectInventory();
+                seed.obj.carry_object = Host.Asset(() =>
+                {
+                    GameObject go = new GameObject("SeedCarried");
+                    go.AddComponent<BasicCarriableObject>();
+                    return go;
+                });
+                Singleton.Instance.CharacterManager.EquipManager.EquipObject(seed);
+                IOPlantSpot spot = null;
+                Host.Build(() =>
+                {
+                    GameObject go = Kit.Go("PlantSpot", Singleton.Instance.IslandsManager.IslandsCreated.Single().parent_custom_objects.transform);
+                    go.transform.position = player.position + player.right * 0.5f;
+                    BoxCollider trigger = go.AddComponent<BoxCollider>();
+                    trigger.isTrigger = true;
+                    trigger.size = new Vector3(1f, 1f, 1f);
+                    spot = Kit.Add<IOPlantSpot>(go, "object_needed", seed, "levels_to_raise", 2);
+                });
+                System.Func<float> ground = () =>
+                {
+                    RaycastHit hit;
+                    Physics.Raycast(spot.transform.position + Vector3.up * 10f, Vector3.down, out hit, 100f, LayerMask.GetMask("IslandTerrain"));
+                    return hit.point.y;
+                };
+                float before = ground();
+                run.Type("wait 0.5", "tap E", "wait 1");
+                Assert.NotNull(GameObject.Find("SeedCarried(Clone)"));
+                Assert.Null(Singleton.Instance.CharacterManager.EquipManager.AssetEquipped);
+                run.Type("wait 3.5");
+                Assert.Null(GameObject.Find("SeedCarried(Clone)"));
+                Assert.Equal(before + 1f, ground(), 3);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         // The plant mission (SSideMissionMain) counts the plants that register with it; a plant is
         // watered by hand while the player, in range and facing it, pours the can (picked up from its
         // stand with the use key, poured with the right mouse button). Both plants bloom, the mission

@@ -92,9 +92,10 @@ namespace Game.Tests
             }
         }
 
-        // J35: once the boat has sailed its distance its thought shows; the tweet input (T, whose
-        // button event the scene wires to the thought's tweet) fills the thought's tweet button and
-        // opens its tweet link in the browser (Application.OpenURL).
+        // J35: once the boat has sailed its distance its thought shows; the pad's Select (the button
+        // the thought's prompt shows) and the keyboard's tweet input (T), whose button events the
+        // scene wires to the thought's tweet, fill the thought's tweet button and open its tweet link
+        // in the browser (Application.OpenURL).
         [Fact]
         public void TheTweetInputOpensABoatThoughtsTweetLink()
         {
@@ -102,8 +103,10 @@ namespace Game.Tests
             {
                 Singleton.Instance.BoatThoughtsManager.ShowThought();
                 Singleton.Instance.BoatManager.transform.position += Vector3.forward * 21f;
-                run.Type("wait 0.5", "press T", "wait 0.2", "release T", "wait 1");
+                run.Type("pad Controller (Xbox 360 For Windows)", "wait 0.5", "press Joystick1Button6", "wait 0.3", "release Joystick1Button6", "wait 1");
                 Assert.Equal("https://twitter.com/intent/tweet?text=The sea is wide, and I am small.", Application.OpenedURLs.Single());
+                run.Type("pad none", "wait 0.5", "press T", "wait 0.2", "release T", "wait 1");
+                Assert.Equal(2, Application.OpenedURLs.Count(u => u == "https://twitter.com/intent/tweet?text=The sea is wide, and I am small."));
                 Assert.Empty(Host.Exceptions);
             }
         }
