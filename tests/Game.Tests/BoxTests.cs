@@ -21,19 +21,19 @@ namespace Game.Tests
                 Singleton.Instance.IsInMainMenu = false;
                 SceneManager.LoadScene(1);
                 IslandGenerator island = WhileIslandsLoad();
-                GameObject box = Box(island, new Vector3(0f, 23f, 2f), "box_a", "guid-box-a");
+                GameObject box = Box(island, new Vector3(0f, 13f, 2f), "box_a", "guid-box-a");
                 Rigidbody body = box.GetComponent<Rigidbody>();
                 run.Type("wait 0.5");
                 Assert.True(body.isKinematic);
-                Assert.Equal(23f, box.transform.position.y);
+                Assert.Equal(13f, box.transform.position.y);
 
                 run.Type("wait 2.5", "tap Return", "wait 9");
                 Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "EBoxFall");   // the star
                 Assert.True(box.activeSelf);
                 Assert.True(body.useGravity);
-                Near(new Vector3(0f, 20f, 2f), box.transform.position);
+                Near(new Vector3(0f, 10f, 2f), box.transform.position);
 
-                GameObject other = Box(island, new Vector3(-2f, 20f, -2f), "box_b", "guid-box-b");
+                GameObject other = Box(island, new Vector3(-2f, 10f, -2f), "box_b", "guid-box-b");
                 Inventory.InventoryManager inventory = Singleton.Instance.InventoryManager;
                 inventory.AddObjectToInventory(((ObjectAsset)Start.Kit.GetField(inventory, "stick_object_asset")).obj);
                 run.Type("wait 0.5", "press Mouse1", "wait 0.5");
@@ -45,7 +45,7 @@ namespace Game.Tests
                 run.Type("release Mouse1", "wait 3");
                 SStickyBox a = box.GetComponent<SStickyBox>();
                 SStickyBox b = other.GetComponent<SStickyBox>();
-                Near(new Vector3(-1f, 20f, -2f), box.transform.position);
+                Near(new Vector3(-1f, 10f, -2f), box.transform.position);
                 Assert.Contains(b, a.ListBoxesStickedToMe);
                 Assert.Contains(a, b.ListBoxesStickedToMe);
                 Assert.True(a.IsStickedToBox && b.IsStickedToBox);
@@ -58,11 +58,11 @@ namespace Game.Tests
                 using (GameRun next = new GameRun(_dataPath: run.DataPath))
                 {
                     next.Type("wait 3.2", "tap Return", "wait 2", "click Continue");
-                    GameObject again = Box(WhileIslandsLoad(), new Vector3(0f, 23f, 2f), "box_a", "guid-box-a");
+                    GameObject again = Box(WhileIslandsLoad(), new Vector3(0f, 13f, 2f), "box_a", "guid-box-a");
                     next.Type("wait 5", "tap Return", "wait 2");
                     SBaseBoxData data = (SBaseBoxData)Start.Kit.GetField(again.GetComponent<SStickyBox>(), "box_data");
                     Assert.Same(Singleton.Instance.SaveManager.GetSaveDataFromGUID("guid-box-a"), data);
-                    Near(new Vector3(-1f, 20f, -2f), (Vector3)data.transform_data.pos_element);
+                    Near(new Vector3(-1f, 10f, -2f), (Vector3)data.transform_data.pos_element);
                     Assert.Equal(SBaseBox.BOX_STATE.NORMAL, data.box_state);
                     Assert.True(again.activeSelf);
                     Assert.Empty(Host.Exceptions);
@@ -87,7 +87,7 @@ namespace Game.Tests
                     GameObject wind = new GameObject("wind_box");
                     wind.layer = LayerMask.NameToLayer("WalkableCantPlaceObjects");
                     wind.transform.SetParent(island.parent_custom_objects.transform, false);
-                    wind.transform.position = new Vector3(2f, 20f, -2f);
+                    wind.transform.position = new Vector3(2f, 10f, -2f);
                     wind.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
                     wind.AddComponent<Rigidbody>();
                     GameObject column = new GameObject("wind_area");
@@ -115,7 +115,7 @@ namespace Game.Tests
                     box = new GameObject("box_on_wind");
                     box.layer = LayerMask.NameToLayer("WalkableCantPlaceObjects");
                     box.transform.SetParent(island.parent_custom_objects.transform, false);
-                    box.transform.position = new Vector3(2f, 21f, -2f);
+                    box.transform.position = new Vector3(2f, 11f, -2f);
                     box.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
                     box.AddComponent<Rigidbody>();
                     Start.Kit.Add<SBaseBox>(box, "root_transform", box.transform);
@@ -123,26 +123,26 @@ namespace Game.Tests
                 run.Type("wait 4");
                 SBaseBox lifted = box.GetComponent<SBaseBox>();
                 Assert.Equal(SBaseBox.BOX_STATE.AFFECTED_BY_WIND, lifted.actual_state);
-                Near(new Vector3(2f, 23f, -2f), box.transform.position);
+                Near(new Vector3(2f, 13f, -2f), box.transform.position);
 
                 // Taken out of the column the box is let go; the player stepping on the wind box
                 // is lifted to the same height, gliding.
-                box.transform.position = new Vector3(-2f, 20f, 2f);
+                box.transform.position = new Vector3(-2f, 10f, 2f);
                 SCharacterController player = Singleton.Instance.CharacterController;
-                player.SetPosition(new Vector3(2f, 21f, -2f));
+                player.SetPosition(new Vector3(2f, 11f, -2f));
                 run.Type("wait 3");
                 Assert.Equal(SBaseBox.BOX_STATE.NORMAL, lifted.actual_state);
-                Near(new Vector3(-2f, 20f, 2f), box.transform.position);
+                Near(new Vector3(-2f, 10f, 2f), box.transform.position);
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.PARACHUTE, Singleton.Instance.CharacterManager.ActualState.MyState);
                 Assert.True(player.AffectedByWindBox);
-                Assert.Equal(23f, player.transform.position.y, 1);
+                Assert.Equal(13f, player.transform.position.y, 1);
                 // Steered left past the column's edge, the player is let go and glides down to the
                 // ground beside it.
                 run.Type("axis KeyboardHorizontalMove -1", "wait 1", "axis KeyboardHorizontalMove 0", "wait 2");
                 Assert.False(player.AffectedByWindBox);
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.ActualState.MyState);
                 Assert.True(player.transform.position.x < 1.4f, "at " + player.transform.position);
-                Assert.Equal(20f, player.transform.position.y, 1);
+                Assert.Equal(10f, player.transform.position.y, 1);
                 Assert.Empty(Host.Exceptions);
             }
         }
@@ -163,8 +163,8 @@ namespace Game.Tests
                 SIronBox iron = null;
                 Host.Build(() =>
                 {
-                    magnet = Magnet<SMagneticBox>(island, new Vector3(1f, 20f, -2f), "magnet_box");
-                    iron = Magnet<SIronBox>(island, new Vector3(2.8f, 20f, -2f), "iron_box");
+                    magnet = Magnet<SMagneticBox>(island, new Vector3(1f, 10f, -2f), "magnet_box");
+                    iron = Magnet<SIronBox>(island, new Vector3(2.8f, 10f, -2f), "iron_box");
                 });
                 run.Type("wait 3", "tap Return", "wait 7");
                 run.Type("wait 3");
@@ -263,12 +263,12 @@ namespace Game.Tests
                     GameObject ahead = new GameObject("box_ahead");
                     ahead.layer = LayerMask.NameToLayer("WalkableCantPlaceObjects");
                     ahead.transform.SetParent(island.parent_custom_objects.transform, false);
-                    ahead.transform.position = new Vector3(0f, 20f, 5.5f);
+                    ahead.transform.position = new Vector3(0f, 10f, 5.5f);
                     ahead.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
                     GameObject go = new GameObject("bridge_box");
                     go.layer = LayerMask.NameToLayer("WalkableCantPlaceObjects");
                     go.transform.SetParent(island.parent_custom_objects.transform, false);
-                    go.transform.position = new Vector3(0f, 20f, 2f);
+                    go.transform.position = new Vector3(0f, 10f, 2f);
                     go.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
                     go.AddComponent<Rigidbody>();
                     // The tile hangs from the box's front face, one unit long at scale 1.

@@ -140,8 +140,8 @@ namespace Game.Tests
                 Singleton.Instance.IsInMainMenu = false;
                 UnityEngine.SceneManagement.SceneManager.LoadScene(1);
                 run.Type("wait 3");
-                // The level is there before the player lands (at about (0, 20, 0), facing +z): two
-                // ledges 1 high across a gap at z 4 (its floor at y 20), a box on the ground to the
+                // The level is there before the player lands (at about (0, 10, 0), facing +z): two
+                // ledges 1 high across a gap at z 4 (its floor at y 10), a box on the ground to the
                 // right, the two animals.
                 IslandGenerator island = Singleton.Instance.IslandsManager.IslandsCreated.Single();
                 Transform objects = island.parent_custom_objects.transform;
@@ -150,25 +150,25 @@ namespace Game.Tests
                 Transform house = null;
                 Host.Build(() =>
                 {
-                    Ledge("ledge_start", objects, new Vector3(0f, 20.5f, 6.05f));
-                    Ledge("ledge_reach", objects, new Vector3(0f, 20.5f, 1.95f));
+                    Ledge("ledge_start", objects, new Vector3(0f, 10.5f, 6.05f));
+                    Ledge("ledge_reach", objects, new Vector3(0f, 10.5f, 1.95f));
                     // The gap's floor, 1 below the ledges' tops.
                     GameObject floor = Kit.Go("gap_floor", objects);
                     floor.layer = LayerMask.NameToLayer("IslandTerrain");
-                    floor.transform.position = new Vector3(0f, 19.5f, 4f);
+                    floor.transform.position = new Vector3(0f, 9.5f, 4f);
                     floor.AddComponent<BoxCollider>().size = new Vector3(4f, 1f, 1.1f);
                     GameObject controller = Kit.Go("together_mission", objects);
                     controller.AddComponent<SSideMissionTogetherController>();
                     GameObject mission = Kit.Go("together_path", controller.transform);
                     house = Kit.Go("house_inside", mission.transform).transform;
-                    house.position = new Vector3(-1.5f, 21f, 0.9f);
+                    house.position = new Vector3(-1.5f, 11f, 0.9f);
                     Kit.Add<SGUID>(mission, "UniqueId", "together-01");
                     path = Kit.Add<SSideMissionTogether>(mission, "is_final_path", true, "house_inside_point", house,
-                        "start_zone_colliders", new List<BoxCollider> { Zone(mission.transform, new Vector3(0f, 21f, 6.05f)) },
-                        "reach_zone_colliders", new List<BoxCollider> { Zone(mission.transform, new Vector3(0f, 21f, 1.95f)) });
+                        "start_zone_colliders", new List<BoxCollider> { Zone(mission.transform, new Vector3(0f, 11f, 6.05f)) },
+                        "reach_zone_colliders", new List<BoxCollider> { Zone(mission.transform, new Vector3(0f, 11f, 1.95f)) });
                     box = Kit.Go("box", objects);
                     box.layer = LayerMask.NameToLayer("WalkableCantPlaceObjects");
-                    box.transform.position = new Vector3(3f, 20f, 1f);
+                    box.transform.position = new Vector3(3f, 10f, 1f);
                     box.AddComponent<MeshFilter>();
                     box.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
                     box.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
@@ -178,8 +178,8 @@ namespace Game.Tests
                 ObjectAsset fruit = ScriptableObject.CreateInstance<ObjectAsset>();
                 fruit.obj = new Inventory.ObjectInventory();
                 fruit.obj.fruit_emoji = "Apple";
-                SAIBasicAnimal moving = AnimalTests.PlaceAnimal(new Vector3(1f, 21f, 6.5f), fruit, "shiter-moving");
-                SAIBasicAnimal other = AnimalTests.PlaceAnimal(new Vector3(1f, 21f, 2f), fruit, "shiter-other");
+                SAIBasicAnimal moving = AnimalTests.PlaceAnimal(new Vector3(1f, 11f, 6.5f), fruit, "shiter-moving");
+                SAIBasicAnimal other = AnimalTests.PlaceAnimal(new Vector3(1f, 11f, 2f), fruit, "shiter-other");
                 moving.IsTogetherMission = true;
                 other.IsTogetherMission = true;
                 path.moving_shiter = moving.transform.parent;
@@ -195,9 +195,9 @@ namespace Game.Tests
                 run.Type("release Mouse1", "wait 1", "press Mouse1", "wait 0.5");
                 // The gap's floor is hidden behind the near ledge: aimed at the far ledge's face, the
                 // box goes in front of it, into the gap.
-                PullTests.AimAt(run, new Vector3(0f, 20.4f, 4.54f));
+                PullTests.AimAt(run, new Vector3(0f, 10.4f, 4.54f));
                 run.Type("release Mouse1", "wait 2");
-                Assert.True(Vector3.Distance(new Vector3(0f, 20f, 4f), box.transform.position) < 0.1f, "placed at " + box.transform.position);
+                Assert.True(Vector3.Distance(new Vector3(0f, 10f, 4f), box.transform.position) < 0.1f, "placed at " + box.transform.position);
                 Assert.Equal(SAIBaseGetTogether.TOGETHERSTATE.CROSSING_PATH, moving.GetComponent<SAIBaseGetTogether>().CurrentTogetherState);
 
                 // They cross, meet and play (2 s), walk to the house and into it.

@@ -24,9 +24,9 @@ namespace Game.Tests
                 IslandGenerator island = Singleton.Instance.IslandsManager.IslandsCreated.Single();
                 Inventory.InventoryManager inventory = Singleton.Instance.InventoryManager;
                 inventory.AddObjectToInventory(((ObjectAsset)Start.Kit.GetField(inventory, "stick_object_asset")).obj);
-                // The player stands at (0, 20, 0) on the island's top; the boxes go on the ground beside.
-                GameObject box = Box(island, new Vector3(0f, 20f, 2f), "box_a");
-                GameObject other = Box(island, new Vector3(-2f, 20f, -2f), "box_b");
+                // The player stands at (0, 10, 0) on the island's top; the boxes go on the ground beside.
+                GameObject box = Box(island, new Vector3(0f, 10f, 2f), "box_a");
+                GameObject other = Box(island, new Vector3(-2f, 10f, -2f), "box_b");
                 SPullManager pull = Singleton.Instance.PullManager;
                 GameObject staff = Singleton.Instance.CharacterController.staff;
 
@@ -38,7 +38,7 @@ namespace Game.Tests
                 run.Type("release Mouse1", "wait 1");
                 Assert.Equal(SPullManager.PULL_STATE.AIM_TO_PUSH, pull.ActualState);
                 Assert.Equal("ParentObjectAttract", box.transform.parent.name);
-                Assert.True(box.transform.position.y > 20.4f, "carried at " + box.transform.position);
+                Assert.True(box.transform.position.y > 10.4f, "carried at " + box.transform.position);
 
                 // Aimed a little beside the other box's face, the ghost snaps onto that face.
                 Vector3 face = other.transform.position + Vector3.right * 1.01f;
@@ -62,11 +62,11 @@ namespace Game.Tests
 
                 // A box beyond the island's edge falls into the sea and is put back on the ground near
                 // where the player stood (1.5 away in a random direction, or the snap point nearest it).
-                GameObject fallen = Box(island, new Vector3(0f, 20f, 8f), "box_c");
+                GameObject fallen = Box(island, new Vector3(0f, 10f, 24f), "box_c");
                 run.Type("wait 3.5");
                 Assert.Contains("box_cout of queue.", run.Log);   // the manager's log as it takes the box
                 Vector3 back = fallen.transform.position;
-                Assert.True(Mathf.Abs(back.y - 20f) < 0.05f && new Vector2(back.x, back.z).magnitude < 2.5f, "back at " + back);
+                Assert.True(Mathf.Abs(back.y - 10f) < 0.05f && new Vector2(back.x, back.z).magnitude < 2.5f, "back at " + back);
                 Assert.False(fallen.GetComponent<SBaseBox>().UnderWater);
                 Assert.Empty(Host.Exceptions);
             }
@@ -85,8 +85,8 @@ namespace Game.Tests
                 run.Type("wait 3", "tap Return", "wait 7");
                 Inventory.InventoryManager inventory = Singleton.Instance.InventoryManager;
                 inventory.AddObjectToInventory(((ObjectAsset)Start.Kit.GetField(inventory, "stick_object_asset")).obj);
-                GameObject box = Box(Singleton.Instance.IslandsManager.IslandsCreated.Single(), new Vector3(0f, 20f, 2f), "box_a");
-                Vector3 spot = new Vector3(-1f, 20f, -1f);
+                GameObject box = Box(Singleton.Instance.IslandsManager.IslandsCreated.Single(), new Vector3(0f, 10f, 2f), "box_a");
+                Vector3 spot = new Vector3(-1f, 10f, -1f);
                 Host.Build(() =>
                 {
                     GameObject zone = new GameObject("BlockerCantPlace");
@@ -232,14 +232,14 @@ namespace Game.Tests
                 {
                     GameObject bridge = new GameObject("BrokenBridge");
                     bridge.transform.SetParent(island.parent_custom_objects.transform, false);
-                    bridge.transform.position = new Vector3(0f, 20.5f, 2f);
+                    bridge.transform.position = new Vector3(0f, 10.5f, 2f);
                     GameObject end = new GameObject("end");
                     end.transform.SetParent(bridge.transform, false);
                     end.transform.localPosition = new Vector3(0f, 0f, 1f);
                     GameObject wall = new GameObject("wall");
                     wall.layer = LayerMask.NameToLayer("IslandTerrain");
                     wall.transform.SetParent(island.parent_custom_objects.transform, false);
-                    wall.transform.position = new Vector3(0.8f, 20.5f, 2f);
+                    wall.transform.position = new Vector3(0.8f, 10.5f, 2f);
                     wall.AddComponent<BoxCollider>().size = new Vector3(0.2f, 3f, 3f);
                     bridge.AddComponent<SCustomClampedPosBrokenBridge>();
                 });
@@ -249,14 +249,14 @@ namespace Game.Tests
                 Vector3[] points = Singleton.Instance.CustomClampedPositions.ReturnAllCustomClampedPositions().Select(p => p.clamped_pos).ToArray();
                 Assert.Equal(new[]
                 {
-                    new Vector3(0f, 21.5f, 2f), new Vector3(-1f, 20.5f, 2f), new Vector3(1f, 20.5f, 2f),
-                    new Vector3(0f, 20.5f, 3f), new Vector3(0f, 20.5f, 1f), new Vector3(0f, 20f, 2f)
+                    new Vector3(0f, 11.5f, 2f), new Vector3(-1f, 10.5f, 2f), new Vector3(1f, 10.5f, 2f),
+                    new Vector3(0f, 10.5f, 3f), new Vector3(0f, 10.5f, 1f), new Vector3(0f, 10f, 2f)
                 }, points.Take(6));
                 // From the wall's face (0.7) half a unit back, leftwards while the ground lasts; the
                 // child's point comes last.
-                Assert.True(Vector3.Distance(new Vector3(0.2f, 20f, 2f), points[6]) < 0.01f, "at " + points[6]);
-                Assert.True(Vector3.Distance(new Vector3(-0.8f, 20f, 2f), points[7]) < 0.01f, "at " + points[7]);
-                Assert.Equal(new Vector3(0f, 20f, 3f), points.Last());
+                Assert.True(Vector3.Distance(new Vector3(0.2f, 10f, 2f), points[6]) < 0.01f, "at " + points[6]);
+                Assert.True(Vector3.Distance(new Vector3(-0.8f, 10f, 2f), points[7]) < 0.01f, "at " + points[7]);
+                Assert.Equal(new Vector3(0f, 10f, 3f), points.Last());
                 Assert.Empty(Host.Exceptions);
             }
         }
