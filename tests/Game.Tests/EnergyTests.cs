@@ -135,7 +135,7 @@ namespace Game.Tests
                 Host.Build(() =>
                 {
                     GameObject source = Kit.Go("water_source", parent);
-                    source.transform.position = new Vector3(0f, 20.5f, -2f);
+                    source.transform.position = new Vector3(0f, 10.5f, -2f);
                     Kit.Add<SBoxRayEmitter>(source);
                     pour = WaterRay(source.transform, Quaternion.identity);   // pours along +z
                 });
@@ -146,7 +146,7 @@ namespace Game.Tests
                 {
                     box = Kit.Go("water_box_90", parent);
                     box.layer = LayerMask.NameToLayer("WalkableCantPlaceObjects");
-                    box.transform.position = new Vector3(0f, 20f, 2f);
+                    box.transform.position = new Vector3(0f, 10f, 2f);
                     box.AddComponent<MeshFilter>();
                     box.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
                     box.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
@@ -159,7 +159,7 @@ namespace Game.Tests
                     turned = WaterRay(inlet.transform, Quaternion.Euler(0f, -90f, 0f));   // turns the water to -x
 
                     GameObject end = Kit.Go("final_receiver", parent);
-                    end.transform.position = new Vector3(-3f, 20.5f, 2f);
+                    end.transform.position = new Vector3(-3f, 10.5f, 2f);
                     end.AddComponent<BoxCollider>();
                     SFinalReceiver final = Kit.Add<SFinalReceiver>(end);
                     // Its events feed the mechanism launcher's energy, which launches at once: a gate
@@ -188,7 +188,7 @@ namespace Game.Tests
                 Host.Build(() =>
                 {
                     GameObject block = Kit.Go("block", parent);
-                    block.transform.position = new Vector3(0f, 20.5f, 1f);
+                    block.transform.position = new Vector3(0f, 10.5f, 1f);
                     block.AddComponent<BoxCollider>();
                 });
                 run.Type("wait 0.5");
@@ -221,24 +221,24 @@ namespace Game.Tests
                 Host.Build(() =>
                 {
                     GameObject source = Kit.Go("water_source", parent);
-                    source.transform.position = new Vector3(-5f, 20.5f, 2.5f);
+                    source.transform.position = new Vector3(-5f, 10.5f, 2.5f);
                     Kit.Add<SBoxRayEmitter>(source);
                     WaterRay(source.transform, Quaternion.Euler(0f, 90f, 0f));   // pours along +x
                 });
                 run.Type("tap Return", "wait 7");
                 Host.Build(() =>
                 {
-                    GameObject divide = WaterBox<SBoxRayReceiverDivide>("water_box_divide", parent, new Vector3(-3f, 20f, 2.5f), 90f, false, 2);
+                    GameObject divide = WaterBox<SBoxRayReceiverDivide>("water_box_divide", parent, new Vector3(-3f, 10f, 2.5f), 90f, false, 2);
                     split = divide.GetComponentsInChildren<SRayEmitterObject>();
-                    GameObject box45 = WaterBox<SBoxRayReceiver45>("water_box_45", parent, new Vector3(-1.5f, 20f, 4f), 45f, true, 1);
+                    GameObject box45 = WaterBox<SBoxRayReceiver45>("water_box_45", parent, new Vector3(-1.5f, 10f, 4f), 45f, true, 1);
                     lifted = box45.GetComponentInChildren<SRayEmitterObject>();
                     islet = Kit.Go("islet");
                     islet.transform.position = new Vector3(-10f, -5f, 10f);
-                    islet_energy = Receiver(parent, new Vector3(-1.5f, 20.5f, 1f));
+                    islet_energy = Receiver(parent, new Vector3(-1.5f, 10.5f, 1f));
                     Kit.Add<SPuzzleEmerge>(islet_energy.gameObject, "object_affected", islet, "pos_to_move", Vector3.zero);
                     gate = Kit.Go("gate");
                     gate.transform.position = new Vector3(5f, 30f, 10f);
-                    gate_energy = Receiver(parent, new Vector3(0.5f, 23.828f, 6f));
+                    gate_energy = Receiver(parent, new Vector3(0.5f, 13.828f, 6f));
                     Kit.Add<SPuzzleRotatev2>(gate_energy.gameObject, "object_affected", gate, "speed", 100f);
                 });
                 run.Type("wait 1");
@@ -270,16 +270,16 @@ namespace Game.Tests
                 Host.Build(() =>
                 {
                     GameObject source = Kit.Go("water_source", parent);
-                    source.transform.position = new Vector3(-5f, 20.5f, 2.5f);
+                    source.transform.position = new Vector3(-5f, 10.5f, 2.5f);
                     Kit.Add<SBoxRayEmitter>(source);
                     WaterRay(source.transform, Quaternion.Euler(0f, 90f, 0f));   // pours along +x
                 });
                 run.Type("tap Return", "wait 7");
                 Host.Build(() =>
                 {
-                    mirrored = WaterBox<SBoxRReceiver90>("water_box_mirror", parent, new Vector3(-3f, 20f, 2.5f), 135f, false, 1)
+                    mirrored = WaterBox<SBoxRReceiver90>("water_box_mirror", parent, new Vector3(-3f, 10f, 2.5f), 135f, false, 1)
                         .GetComponentInChildren<SRayEmitterObject>();
-                    energy = Receiver(parent, new Vector3(-3f, 20.5f, 5.5f));
+                    energy = Receiver(parent, new Vector3(-3f, 10.5f, 5.5f));
                 });
                 run.Type("wait 1");
                 Assert.Equal(1f, mirrored.Direction.z, 3);      // along +z
@@ -390,25 +390,25 @@ namespace Game.Tests
             using (GameRun run = InteractionTests.EnterGame())
             {
                 Transform player = Singleton.Instance.CharacterController.transform;
-                WildlifeLevel.PlaceGround(new Vector3(-3f, 14f, -12f), new Vector3(3f, 15f, -5.6f));
-                SMoleHole hole = WildlifeLevel.PlaceMoleHoles(new Vector3(1f, 20f, -8f))[0];
+                WildlifeLevel.PlaceGround(new Vector3(-9f, 4f, -36f), new Vector3(9f, 5f, -16.8f));
+                SMoleHole hole = WildlifeLevel.PlaceMoleHoles(new Vector3(1f, 10f, -24f))[0];
                 SCheckpoint checkpoint = null;
                 GameObject platform = null;
                 Host.Build(() =>
                 {
                     GameObject root = Kit.Go("Checkpoint", hole.transform.parent);
-                    root.transform.position = new Vector3(0f, 20f, -3f);
+                    root.transform.position = new Vector3(0f, 10f, -3f);
                     GameObject jump = Kit.Go("checkpoint", root.transform);
                     jump.AddComponent<BoxCollider>().isTrigger = true;
                     jump.AddComponent<SBasicTrigger>();
                     jump.AddComponent<Animator>();
                     Kit.Add<AnimationClipEvent>(jump, "function_name", "LogicAfterAnimPlatform", "state", "PlatformJump");
                     GameObject lift = Kit.Go("elevator", root.transform);
-                    lift.transform.position = new Vector3(0f, 20f, -8f);
+                    lift.transform.position = new Vector3(0f, 10f, -24f);
                     platform = Kit.Go("platform", lift.transform);
                     Kit.Go("checkpoint_platform_collider", platform.transform).AddComponent<BoxCollider>();
                     GameObject down = Kit.Go("base", lift.transform);
-                    down.transform.position = new Vector3(0f, 14.48f, -8f);   // the platform's top at the terrace's
+                    down.transform.position = new Vector3(0f, 4.48f, -24f);   // the platform's top at the terrace's
                     BoxCollider column = Kit.Go("column", lift.transform).AddComponent<BoxCollider>();
                     column.isTrigger = true;
                     column.size = new Vector3(1f, 30f, 1f);
@@ -425,20 +425,20 @@ namespace Game.Tests
                 });
                 run.Type("wait 0.5");
                 Assert.False(checkpoint.IsUnblocked);
-                Assert.Equal(20.114f, platform.transform.position.y, 2);
+                Assert.Equal(10.114f, platform.transform.position.y, 2);
 
                 run.Type("axis KeyboardVerticalMove -1", "wait 1", "axis KeyboardVerticalMove 0", "wait 0.2");
                 Assert.True(checkpoint.IsUnblocked);
                 Assert.True(hole.MoleIsOut);
                 Assert.Contains("[AutosaveCanvas]", run.Screen());
                 run.Type("wait 5");
-                Assert.Equal(14.48f, platform.transform.position.y, 1);
+                Assert.Equal(4.48f, platform.transform.position.y, 1);
 
-                run.Type("axis KeyboardVerticalMove -1", "wait 1", "axis KeyboardVerticalMove 0", "wait 1.5");
-                Assert.Equal(15f, player.position.y, 1);
-                run.Type("axis KeyboardVerticalMove -1", "wait 0.35", "axis KeyboardVerticalMove 0", "wait 4");
-                Assert.Equal(19f, platform.transform.position.y, 1);
-                Assert.Equal(19.5f, player.position.y, 1);
+                run.Type("axis KeyboardVerticalMove -1", "wait 5.5", "axis KeyboardVerticalMove 0", "wait 1.5");
+                Assert.Equal(5f, player.position.y, 1);
+                run.Type("axis KeyboardVerticalMove -1", "wait 0.65", "axis KeyboardVerticalMove 0", "wait 4");
+                Assert.Equal(9f, platform.transform.position.y, 1);
+                Assert.Equal(9.5f, player.position.y, 1);
                 Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "EPlatformUp");
                 Assert.Empty(Host.Exceptions);
             }
@@ -676,7 +676,7 @@ namespace Game.Tests
                 Host.Build(() =>
                 {
                     target = Kit.Go("move_to");
-                    target.transform.position = new Vector3(0f, 21f, 2f);
+                    target.transform.position = new Vector3(0f, 11f, 2f);
                     target.AddComponent<MeshFilter>();
                     target.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
                     GameObject post = Kit.Go("checkpoint_post");
@@ -685,7 +685,7 @@ namespace Game.Tests
                     Kit.Add<SIOCheckPoint>(post, "move_to_pos", target.transform).ActivateCheckPoint();
                 });
                 run.Type("wait 0.5", "press E", "wait 0.3", "release E", "wait 1");
-                Assert.Equal(new Vector3(0f, 20f, 2f), player.position);
+                Assert.Equal(new Vector3(0f, 10f, 2f), player.position);
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
                 Assert.Equal(Color.green, target.GetComponent<Renderer>().material.color);
                 Assert.Empty(Host.Exceptions);

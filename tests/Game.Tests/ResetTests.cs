@@ -25,7 +25,7 @@ namespace Game.Tests
                 Singleton.Instance.IsInMainMenu = false;
                 SceneManager.LoadScene(1);
                 IslandGenerator island = BoxTests.WhileIslandsLoad();
-                GameObject box = BoxTests.Box(island, new Vector3(0f, 20f, 2f), "box_reset", "guid-box-reset");
+                GameObject box = BoxTests.Box(island, new Vector3(0f, 10f, 2f), "box_reset", "guid-box-reset");
                 GameObject block = null;
                 Host.Build(() =>
                 {
@@ -43,7 +43,7 @@ namespace Game.Tests
                 Assert.True(box.activeSelf);
                 BenchTests.PlaceBench<SIOResetIslandBench>();
                 run.Type("wait 0.5");
-                box.transform.position = new Vector3(-2f, 20f, 2f);
+                box.transform.position = new Vector3(-2f, 10f, 2f);
                 block.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
 
                 Assert.Equal(0.8f, GameObject.Find("PromptRESET_ISLAND").GetComponent<CanvasGroup>().alpha);
@@ -62,7 +62,7 @@ namespace Game.Tests
                 run.Type("wait 2");
                 GameObject back = island.parent_custom_objects.GetComponentsInChildren<SStickyBox>()
                     .Single(b => b.name == "box_reset").gameObject;
-                Assert.Equal(new Vector3(0f, 20f, 2f), back.transform.position);
+                Assert.Equal(new Vector3(0f, 10f, 2f), back.transform.position);
                 Assert.True(AkSoundEngine.PostedEvents.Count(e => e.EventName == "EBoxFall") > stars);
                 Assert.Empty(Host.Exceptions);
             }

@@ -118,8 +118,8 @@ namespace Game.Tests
                 IslandGenerator island = Singleton.Instance.IslandsManager.IslandsCreated.Single();
                 Inventory.InventoryManager inventory = Singleton.Instance.InventoryManager;
                 inventory.AddObjectToInventory(((ObjectAsset)Start.Kit.GetField(inventory, "stick_object_asset")).obj);
-                GameObject box = PullTests.Box(island, new Vector3(0f, 20f, 2f), "box_a");
-                GameObject other = PullTests.Box(island, new Vector3(-2.5f, 20f, 3f), "box_b");
+                GameObject box = PullTests.Box(island, new Vector3(0f, 10f, 2f), "box_a");
+                GameObject other = PullTests.Box(island, new Vector3(-2.5f, 10f, 3f), "box_b");
                 Vector3 mark = other.transform.position + Vector3.right * 1.01f;
                 GameObject helper = null;
                 Host.Build(() =>
@@ -195,7 +195,7 @@ namespace Game.Tests
                 CanvasGroup swim = GameObject.Find("SwimTutorial").GetComponent<CanvasGroup>();
                 Assert.Equal(0f, swim.alpha);
                 // Off the island's front, over the sea: the player drops in and swims.
-                Singleton.Instance.CharacterController.transform.position = new Vector3(0f, 1f, 12f);
+                Singleton.Instance.CharacterController.transform.position = new Vector3(0f, 1f, 36f);
                 run.Type("wait 2");
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.SWIM, State);
                 Assert.Equal(1f, swim.alpha);
