@@ -113,8 +113,11 @@ namespace Start
             Kit.Add<SSaveManager>(Kit.Go("SaveManager"));
             Kit.Add<SSceneLoaderManager>(Kit.Go("SceneLoader"));
             Kit.Add<SPortalManager>(Kit.Go("PortalManager"));
+            // The islands it makes (the island tools): one of SIZE 5 (the defaults make five of SIZE 15,
+            // which take minutes), at sea level as the archipelagos' islands stand.
             Kit.Add<IslandsManager>(Kit.Go("IslandsManager"),
-                "palettes", Resources.Load<PaletteItems>("Palettes/ListPalettes"));
+                "palettes", Resources.Load<PaletteItems>("Palettes/ListPalettes"),
+                "number_of_islands", 1, "initial_size", 6, "height_islands", 0f);
             // The islands' palettes, by name (an archipelago's complete palette) or drawn at random.
             Kit.Add<SIslandPalettesManager>(Kit.Go("PalettesManager"));
             Kit.Add<PoolInstantiator>(Kit.Go("PoolInstantiator"));

@@ -9,8 +9,7 @@ namespace Game.Tests
     public class IslandToolTests
     {
         // J42: on the island tools' canvas, "Create island" makes a random island (IslandsManager
-        // CreateAll; one island of SIZE 5 here, set as the inspector would: the scene's defaults
-        // make five islands of SIZE 15, too slow for a test). Its data is saved as the editor's
+        // CreateAll; the scene's one island of SIZE 5). Its data is saved as the editor's
         // button does (IslandGenerator.SaveIslandButton, BinaryFormatter) in SavedIslands/
         // island_intro_01.bytes under the data folder; "Regenerate islands" makes the island again
         // with new random values; "Saved islands" lists the saved islands as buttons (Resources
@@ -22,8 +21,6 @@ namespace Game.Tests
             using (GameRun run = InteractionTests.EnterGame())
             {
                 IslandsManager manager = Singleton.Instance.IslandsManager;
-                manager.number_of_islands = 1;
-                manager.initial_size = 6;
                 Host.LiveObjects().First(g => g.name == "IslandToolsCanvas").SetActive(true);
 
                 run.Type("click CreateIsland", "wait 6");
@@ -65,8 +62,6 @@ namespace Game.Tests
                 using (GameRun run = InteractionTests.EnterGame())
                 {
                     IslandsManager manager = Singleton.Instance.IslandsManager;
-                    manager.number_of_islands = 1;
-                    manager.initial_size = 6;
                     Transform player = Singleton.Instance.CharacterController.transform;
                     Vector3 start = player.position;
                     run.Type("click RespawnPlayer", "wait 1");
