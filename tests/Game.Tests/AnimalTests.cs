@@ -168,6 +168,12 @@ namespace Game.Tests
                 SAIBasicAnimal animal = PlaceAppleAnimal(run, out List<SAiBaseState.AI_STATE> states);
                 ObjectAsset fruit = animal.asset_fruit;
                 Vector3 start = animal.transform.position;
+                // Its pace on the island's wide top, as its level's data sets it: a patrol leg, and a
+                // flight, goes to a random spot up to 15 m away (SAIBasicPatrol's radius, SAiBasicFlee's
+                // longest flight, which the island's top allows), so at 20 m/s even the longest leg
+                // takes under a second: two legs in 3 s, and a flight over well before the fruit.
+                animal.AnimalData.speed_patrol = 20f;
+                animal.AnimalData.speed_flee = 20f;
 
                 // It wanders on, leg after leg: the idle clip's end comes each time the clip plays again.
                 run.Type("wait 3");

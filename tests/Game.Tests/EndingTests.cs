@@ -86,7 +86,7 @@ namespace Game.Tests
             IslandGenerator island = ArchipelagoScene.Island<SIslandFinal>("island_final_01", root.transform);
             island.transform.position = new Vector3(100f, 0f, 0f);
             Kit.Set(island, "data_asset", Resources.Load<TextAsset>("SavedIslands/island_intro_01"));
-            Kit.Add<SCustomIslandPlacementPlayer>(Kit.Go("ArrivalPlace", island.parent_custom_objects.transform)).transform.position = new Vector3(100f, 21f, 0f);
+            Kit.Add<SCustomIslandPlacementPlayer>(Kit.Go("ArrivalPlace", island.parent_custom_objects.transform)).transform.position = new Vector3(100f, 11f, 0f);
             Transform start = Kit.Go("InitialPosArchipelago", root.transform).transform;
             Kit.Add<SArchipelago>(root,
                 "type_archipelago", TYPE_ARCHIPELAGO.SOLO_ISLAND,

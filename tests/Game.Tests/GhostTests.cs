@@ -71,7 +71,7 @@ namespace Game.Tests
                     {
                         IslandGenerator island = GameObject.Find("island_intro_01").GetComponent<IslandGenerator>();
                         GameObject root = Child("Font", island.parent_custom_objects.transform, Vector3.zero);
-                        root.transform.position = new Vector3(1.5f, 20f, 0f);
+                        root.transform.position = new Vector3(1.5f, 10f, 0f);
                         Child("init_position", root.transform, new Vector3(-0.6f, 0f, 0f));
                         Child("ghost_position", root.transform, new Vector3(0.6f, 0f, 0f));
                         SphereCollider reach = Child("collider", root.transform, Vector3.zero).AddComponent<SphereCollider>();
@@ -91,7 +91,7 @@ namespace Game.Tests
 
                 run.Type("tap E", "wait 3");
                 Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "EFontDrink");
-                Assert.True(Vector3.Distance(new Vector3(0.9f, 20f, 0f), Singleton.Instance.CharacterController.transform.position) < 0.1f, "at " + Singleton.Instance.CharacterController.transform.position);
+                Assert.True(Vector3.Distance(new Vector3(0.9f, 10f, 0f), Singleton.Instance.CharacterController.transform.position) < 0.1f, "at " + Singleton.Instance.CharacterController.transform.position);
                 Assert.False(aura.isPlaying);
                 Assert.Equal(met + 1, SAchievementsManager.GhostPartnersInteracted);
                 run.Type("wait 4");
@@ -110,17 +110,18 @@ namespace Game.Tests
             using (GameRun run = InteractionTests.EnterGame())
             {
                 SJumpEvent jump = PlaceGhostEvent<SJumpEvent>(run, "JumpEvent");
-                jump.char_init_trans.position = new Vector3(0.5f, 20f, 4.5f);   // the island's edge
+                jump.char_init_trans.position = new Vector3(0.5f, 10f, 13.5f);   // the island's edge (the sea from z 13.75)
                 SGhostCharacter ghost = jump.GetComponentInParent<IslandGenerator>().GetComponentInChildren<SGhostCharacter>();
                 run.Type("wait 2.5");
                 Assert.True(ghost.GhostAnimator.GetBool("JumpWater"));
                 int met = SAchievementsManager.GhostPartnersInteracted;
-                run.Type("tap E", "wait 3.5");
+                // The walk to the spot (13.5 m at 2 m/s), then the dive.
+                run.Type("tap E", "wait 7.5");
                 Assert.Equal(met + 1, SAchievementsManager.GhostPartnersInteracted);
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.BLOCKED, Singleton.Instance.CharacterManager.ActualState.MyState);
                 run.Type("wait 3");
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.SWIM, Singleton.Instance.CharacterManager.ActualState.MyState);
-                Assert.True(Singleton.Instance.CharacterController.transform.position.z > 6f, "at " + Singleton.Instance.CharacterController.transform.position);
+                Assert.True(Singleton.Instance.CharacterController.transform.position.z > 14.5f, "at " + Singleton.Instance.CharacterController.transform.position);
                 Assert.True(Singleton.Instance.CharacterController.MyRigibody.useGravity);
                 Assert.Empty(Host.Exceptions);
             }
@@ -137,7 +138,8 @@ namespace Game.Tests
                 Host.Build(() =>
                 {
                     GameObject root = Child("wife_sequence", island.parent_custom_objects.transform, Vector3.zero);
-                    root.transform.position = player.position + Vector3.right * 2f;
+                    // Its walk on the island's top, short of the step down to the ledge at 9.5 (from x 1.75).
+                    root.transform.position = player.position + Vector3.right * 1f;
                     GameObject walk = Child("walk", root.transform, Vector3.zero);
                     walk.AddComponent<SWifeMovementAction>();
                     Child("point0", walk.transform, Vector3.zero).AddComponent<SWifeMovePosition>();

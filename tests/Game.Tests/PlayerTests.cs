@@ -12,7 +12,7 @@ namespace Game.Tests
     public class PlayerTests
     {
         /// <summary>Into the game as New game's end does, through the loading and the intro: the player
-        /// stands on island_intro_01 at about (0, 20, 0) facing +z, the camera behind it.</summary>
+        /// stands on island_intro_01 at about (0, 10, 0) facing +z, the camera behind it.</summary>
         public static GameRun EnterGame(GameRun _run)
         {
             Singleton.Instance.IsInMainMenu = false;
@@ -67,13 +67,13 @@ namespace Game.Tests
             {
                 Host.Build(() =>
                 {
-                    Block("HighLedge", new Vector3(-2f, 20f, -4f), new Vector3(2f, 21f, -2.5f));
-                    Block("LowLedge", new Vector3(-2f, 20f, 1.5f), new Vector3(2f, 20.5f, 4.5f));
-                    Block("Dock", new Vector3(-2f, -2f, 18f), new Vector3(2f, 0.35f, 20f));
+                    Block("HighLedge", new Vector3(-2f, 10f, -4f), new Vector3(2f, 11f, -2.5f));
+                    Block("LowLedge", new Vector3(-2f, 10f, 1.5f), new Vector3(2f, 10.5f, 13.5f));
+                    Block("Dock", new Vector3(-2f, -2f, 27f), new Vector3(2f, 0.35f, 29f));
                     // The ladder's top at the dock's edge: its up axis out to the sea, its forward up.
                     GameObject ladder = Start.Kit.Go("WaterLadder");
                     ladder.layer = LayerMask.NameToLayer("TriggerCollider");
-                    ladder.transform.position = new Vector3(0f, 0.35f, 18f);
+                    ladder.transform.position = new Vector3(0f, 0.35f, 27f);
                     ladder.transform.rotation = Quaternion.LookRotation(Vector3.up, Vector3.back);
                     BoxCollider reach = ladder.AddComponent<BoxCollider>();
                     reach.isTrigger = true;
@@ -92,24 +92,24 @@ namespace Game.Tests
                 states.AddRange(Watch(run, null, 1.5f));
                 states.AddRange(Watch(run, "axis KeyboardVerticalMove 0", 0.5f));
                 Assert.Equal("NORMAL > CLIMB > NORMAL", Path(states));
-                Assert.Equal(21f, player.position.y, 1);
+                Assert.Equal(11f, player.position.y, 1);
 
                 // Forward: off the ledge's front the player falls back to the island, walks on and
-                // fast-climbs the low ledge.
+                // fast-climbs the low ledge (which runs on to the island's edge, at z 13.5).
                 states = Watch(run, "axis KeyboardVerticalMove 1", 2f);
                 Assert.Equal("NORMAL > FALL > NORMAL > FASTCLIMB > NORMAL", Path(states));
-                Assert.Equal(20.5f, player.position.y, 1);
+                Assert.Equal(10.5f, player.position.y, 1);
                 run.Type("axis KeyboardVerticalMove 0", "wait 0.3");
 
-                // Space opens the parachute; its shadow lies on the ledge. Off the island's edge the
-                // player glides: in 1.5 s a few metres down and on, not the free fall's 11.
+                // Space opens the parachute; its shadow lies on the ledge. Along the ledge and off the
+                // island's edge the player glides: in 1.5 s a few metres down and on, not the free fall's 11.
                 run.Type("tap Space");
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.PARACHUTE, State);
                 GameObject shadow = player.root.Find("ParachuteShadow").gameObject;
                 run.Type("wait 0.1");
                 Assert.True(shadow.activeSelf);
-                Assert.Equal(20.55f, shadow.transform.position.y, 2);
-                run.Type("axis KeyboardVerticalMove 1", "wait 1");
+                Assert.Equal(10.55f, shadow.transform.position.y, 2);
+                run.Type("axis KeyboardVerticalMove 1", "wait 3");
                 from = player.position;
                 run.Type("wait 1.5");
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.PARACHUTE, State);
@@ -134,7 +134,7 @@ namespace Game.Tests
                 states.AddRange(Watch(run, "axis KeyboardVerticalMove 0", 2f));
                 Assert.Equal("SWIM > CLIMB_LADDER > NORMAL", Path(states));
                 Assert.Equal(0.35f, player.position.y, 1);
-                Assert.InRange(player.position.z, 18f, 20f);
+                Assert.InRange(player.position.z, 27f, 29f);
 
                 // On the dock, off any island, looking for the island underfoot (god mode's island
                 // reset does) finds none.

@@ -112,11 +112,11 @@ namespace Game.Tests
             }
         }
 
-        // A thin floor across the island's middle, its top just above the ground at 20.
+        // A thin floor across the island's middle, its top just above the ground at 10.
         static void Floor(string _name, float _z, SGroundTypeDetector.GROUND_TYPES _type)
         {
             GameObject floor = new GameObject(_name);
-            floor.transform.position = new Vector3(0f, 19.97f, _z);
+            floor.transform.position = new Vector3(0f, 9.97f, _z);
             floor.AddComponent<BoxCollider>().size = new Vector3(2f, 0.1f, 1f);
             floor.AddComponent<SDetectableGround>().ground_type = _type;
         }
