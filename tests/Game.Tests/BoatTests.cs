@@ -7,6 +7,11 @@ namespace Game.Tests
 {
     public class BoatTests
     {
+        // From the start, back then right along the island's top onto its dock (east edge, z -6).
+        internal static readonly string[] WalkToDock = {
+            "axis KeyboardVerticalMove -1", "wait 1.2", "axis KeyboardVerticalMove 0", "axis KeyboardHorizontalMove 1",
+            "wait 2.2", "axis KeyboardHorizontalMove 0", "wait 0.5" };
+
         // J17: at the island's dock the pad's A boards the boat (the player's body gives way to the
         // rider, the camera follows the boat); the first sail holds the right trigger, so the sail
         // swings and the boat sails on its own, the stick turns it, a thought shows over the boat
@@ -22,12 +27,13 @@ namespace Game.Tests
                 SceneManager.LoadScene(1);
                 run.Type("wait 3", "tap Return", "wait 9");
                 SBoatManager boat = Singleton.Instance.BoatManager;
-                Assert.Equal(new Vector3(9f, 0f, -2f), boat.transform.position);
+                Assert.Equal(new Vector3(24f, 0f, -6f), boat.transform.position);
                 Assert.True(boat.GetComponent<Rigidbody>().isKinematic);
                 Assert.False(boat.GetComponent<SFloatingObject>().enabled);
 
-                // The player walks onto the island's dock (to the right of the camera).
-                run.Type("axis KeyboardHorizontalMove 1", "wait 0.45", "axis KeyboardHorizontalMove 0", "wait 0.5", "pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 1.5");
+                // The player walks onto the island's dock (back, then to the right of the camera).
+                run.Type(WalkToDock);
+                run.Type("pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 1.5");
                 Assert.Equal(SPlayerStateMachine.PLAYERSTATE.ONBOAT, Singleton.Instance.PlayerStateMachine.PlayerState);
                 Assert.Equal(CAMERA_STATE.BOAT, Singleton.Instance.CameraController.ActualState.MyState);
                 Assert.Same(Singleton.Instance.CameraManager.GetCameraType(SCameraManager.CAMERATYPE.BOAT_CAM), Singleton.Instance.CameraManager.GetCurrentCamera());
@@ -40,13 +46,13 @@ namespace Game.Tests
 
                 run.Type("wait 2");
                 Assert.True(boat.GetBoatNavigation().GetSail.transform.localEulerAngles.y < 110f, "sail at " + boat.GetBoatNavigation().GetSail.transform.localEulerAngles);
-                Assert.True(boat.transform.position.x > 20f);
+                Assert.True(boat.transform.position.x > 35f, "boat at " + boat.transform.position);
                 run.Type("axis Axis1InvertFalse 1", "wait 0.3");
                 Assert.True(boat.transform.eulerAngles.y > 92f, "heading " + boat.transform.eulerAngles);
                 run.Type("axis Axis1InvertFalse -1", "wait 0.3", "axis Axis1InvertFalse 0");
                 Assert.Contains("text ThoughtText: The sea is wide, and I am small.", run.Screen());
 
-                run.Type("wait 8");
+                run.Type("wait 10.5");
                 Assert.Equal(SPlayerStateMachine.PLAYERSTATE.NORMAL, Singleton.Instance.PlayerStateMachine.PlayerState);
                 Assert.Equal(SBoatState.BOATSTATE.DOCKED, boat.Boat_State);
                 Assert.Equal(GameObject.Find("LandingDock").GetComponent<IODockObject>().list_dock_places[0].transform.position, boat.transform.position);
@@ -72,7 +78,8 @@ namespace Game.Tests
                 Transform player = Singleton.Instance.CharacterController.transform;
                 Assert.Equal(new Vector3(player.position.x, 0f, player.position.z), surface.position);
 
-                run.Type("axis KeyboardHorizontalMove 1", "wait 0.45", "axis KeyboardHorizontalMove 0", "wait 0.5", "pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 1.5");
+                run.Type(WalkToDock);
+                run.Type("pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 1.5");
                 Transform boat = Singleton.Instance.BoatManager.transform;
                 Assert.Equal(SPlayerStateMachine.PLAYERSTATE.ONBOAT, Singleton.Instance.PlayerStateMachine.PlayerState);
                 Assert.Equal(boat.position.x, surface.position.x, 3);
@@ -101,7 +108,7 @@ namespace Game.Tests
                 SBoatManager boat = Singleton.Instance.BoatManager;
                 SBoatNavigation navigation = boat.GetBoatNavigation();
 
-                run.Type("axis KeyboardVerticalMove 1", "wait 0.6", "axis KeyboardVerticalMove 0", "wait 1.5", "press Alpha1", "wait 1.5", "release Alpha1", "wait 1");
+                run.Type("axis KeyboardVerticalMove 1", "wait 3", "axis KeyboardVerticalMove 0", "axis KeyboardHorizontalMove 1", "wait 0.6", "axis KeyboardHorizontalMove 0", "wait 1.5", "press Alpha1", "wait 1.5", "release Alpha1", "wait 1");
                 Assert.Equal(SBoatState.BOATSTATE.AUTOSAIL, boat.Boat_State);
                 run.Type("wait 22");
                 Assert.True(SceneManager.GetSceneByName(SOLO).isLoaded);
@@ -135,8 +142,8 @@ namespace Game.Tests
                 run.Type("wait 2", "axis Axis9InvertFalse 0", "wait 1.5");
                 Assert.Equal(SBoatState.BOATSTATE.DOCKED, boat.Boat_State);
                 Assert.Equal(SPlayerStateMachine.PLAYERSTATE.NORMAL, Singleton.Instance.PlayerStateMachine.PlayerState);
-                Assert.Equal(new Vector3(160f, 0f, -6f), boat.transform.position);
-                Assert.True(Vector3.Distance(new Vector3(160f, 1f, -2f), Singleton.Instance.CharacterController.transform.position) < 0.5f, "player at " + Singleton.Instance.CharacterController.transform.position);
+                Assert.Equal(new Vector3(175f, 0f, -6f), boat.transform.position);
+                Assert.True(Vector3.Distance(new Vector3(175f, 1f, -2f), Singleton.Instance.CharacterController.transform.position) < 0.5f, "player at " + Singleton.Instance.CharacterController.transform.position);
                 Assert.False(boat.PlayerAtBoat.activeSelf);
                 Assert.Empty(Host.Exceptions);
             }
@@ -153,16 +160,21 @@ namespace Game.Tests
                 Host.Build(() =>
                 {
                     GameObject zone = Start.Kit.Go("IslandInfluence");
-                    zone.transform.position = new Vector3(27f, 0f, -2f);
+                    // Across the boat's way just east of its mooring (24, 0, -6), before the first sail slows.
+                    zone.transform.position = new Vector3(30f, 0f, -2f);
                     BoxCollider box = zone.AddComponent<BoxCollider>();
                     box.isTrigger = true;
                     box.size = new Vector3(6f, 10f, 10f);
                     zone.AddComponent<SBoatIslandInfluence>();
                 });
-                run.Type("axis KeyboardHorizontalMove 1", "wait 0.45", "axis KeyboardHorizontalMove 0", "wait 0.5", "pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0");
-                while (navigation.transform.position.x < 25f) run.Type("wait 0.1");
+                run.Type(WalkToDock);
+                run.Type("pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0");
+                // Each wait is bounded (at most 20 s of sailing), so a boat that never gets there fails instead of hanging.
+                for (int i = 0; i < 200 && navigation.transform.position.x < 28f; i++) run.Type("wait 0.1");
+                Assert.True(navigation.transform.position.x >= 28f, "boat at " + navigation.transform.position);
                 Assert.Equal((3f, 20f, 0.1f), (navigation.ForwardMaxSpeed, navigation.TurnSpeed, navigation.SlowDownFriction));
-                while (navigation.transform.position.x < 33f) run.Type("wait 0.1");
+                for (int i = 0; i < 200 && navigation.transform.position.x < 35f; i++) run.Type("wait 0.1");
+                Assert.True(navigation.transform.position.x >= 35f, "boat at " + navigation.transform.position);
                 Assert.Equal((20f, 10f, 0.05f), (navigation.ForwardMaxSpeed, navigation.TurnSpeed, navigation.SlowDownFriction));
                 Assert.Empty(Host.Exceptions);
             }
@@ -179,10 +191,10 @@ namespace Game.Tests
         static void SoloArchipelago()
         {
             GameObject root = Start.Kit.Go(SOLO);
-            IODockObject dock = Start.ArchipelagoScene.Dock<IODockObject>("Dock", root.transform, new Vector3(160f, 1f, -2f), new Vector3(160f, 0f, -6f), 10f);
+            IODockObject dock = Start.ArchipelagoScene.Dock<IODockObject>("Dock", root.transform, new Vector3(175f, 1f, -2f), new Vector3(175f, 0f, -6f), 10f);
             dock.gameObject.AddComponent<SBasicTriggerBoat>().OnTriggerEnterEvent.AddListener(dock.InteractWithBoat);
             GameObject start = Start.Kit.Go("InitialPosArchipelago", root.transform);
-            start.transform.position = new Vector3(160f, 3f, -2f);
+            start.transform.position = new Vector3(175f, 3f, -2f);
             Start.Kit.Add<SArchipelago>(root,
                 "type_archipelago", TYPE_ARCHIPELAGO.SOLO_ISLAND,
                 "initial_pos_archipelago", start.transform,

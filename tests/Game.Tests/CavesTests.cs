@@ -11,8 +11,8 @@ namespace Game.Tests
         /// <summary>From the island's middle to its cave door, as the camera stands after the intro.</summary>
         public static readonly string[] WALK_TO_CAVE =
         {
-            "axis KeyboardHorizontalMove -1", "axis KeyboardVerticalMove -1", "wait 1.1",
-            "axis KeyboardHorizontalMove 0", "axis KeyboardVerticalMove 0", "wait 1"
+            "axis KeyboardVerticalMove -1", "wait 1.7", "axis KeyboardVerticalMove 0",
+            "axis KeyboardHorizontalMove -1", "wait 2.4", "axis KeyboardHorizontalMove 0", "wait 1"
         };
 
         // J19: holding E at the island's cave door loads the cave scene, the player arrives in front
@@ -30,7 +30,7 @@ namespace Game.Tests
                 Transform player = Singleton.Instance.CharacterController.transform;
                 string save = Path.Combine(Singleton.Instance.SaveManager.SavedataPath, "cave_intro_CLASSIC.savegame");
 
-                // The player walks to the cave door (back and to the left of the camera).
+                // The player walks to the cave door (back, then to the left of the camera).
                 run.Type(WALK_TO_CAVE);
                 run.Type("press E", "wait 1", "release E", "wait 2");
                 Assert.Equal("cave_intro", SceneManager.GetActiveScene().name);
@@ -48,7 +48,7 @@ namespace Game.Tests
                 Assert.False(SceneManager.GetSceneByName("cave_intro").IsValid());
                 Assert.Equal("Game", SceneManager.GetActiveScene().name);
                 Assert.Null(Singleton.Instance.CavesManager.ActualCave);
-                Assert.True(Vector3.Distance(new Vector3(-3f, 20f, -1.5f), player.position) < 0.6f, "player at " + player.position);
+                Assert.True(Vector3.Distance(new Vector3(-9f, 10f, -7.5f), player.position) < 0.6f, "player at " + player.position);
                 Assert.Contains("SetState IN_OUT_CAVE = OUT", run.Log);
 
                 // The second visit reads the cave's save: the box's record holds where it was left,

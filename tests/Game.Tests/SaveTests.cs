@@ -62,7 +62,7 @@ namespace Game.Tests
                     SIslandData island = (SIslandData)Singleton.Instance.SaveManager.GetSaveDataFromGUID("island_intro_01");
                     Assert.True(island.is_actual_island);
                     Assert.True(GameObject.Find("island_intro_01").GetComponent<SIslandLogic>().IsActualIsland);
-                    Assert.True(Vector3.Distance(new Vector3(0f, 20f, 0f), Singleton.Instance.CharacterController.transform.position) < 0.5f);
+                    Assert.True(Vector3.Distance(new Vector3(0f, 10f, 0f), Singleton.Instance.CharacterController.transform.position) < 0.5f);
                     Assert.Equal(new Vector3(30f, 0f, 8f), Singleton.Instance.BoatManager.transform.position);
                     // The inventory, the narrative choices and the photo.
                     Assert.Equal("Shell", Singleton.Instance.InventoryManager.ListAllObjects.Single().ObjectInside.name_object);

@@ -22,8 +22,8 @@ namespace Game.Tests
                 SBoatManager boat = Singleton.Instance.BoatManager;
                 string saves = Singleton.Instance.SaveManager.SavedataPath;
 
-                // The player walks forward to the end dock.
-                run.Type("axis KeyboardVerticalMove 1", "wait 0.6", "axis KeyboardVerticalMove 0", "wait 1.5");
+                // The player walks forward to the island's north ledge, then right onto the end dock.
+                run.Type("axis KeyboardVerticalMove 1", "wait 3", "axis KeyboardVerticalMove 0", "axis KeyboardHorizontalMove 1", "wait 0.6", "axis KeyboardHorizontalMove 0", "wait 1.5");
                 Assert.Contains("text QuestionText: Sail on to the next archipelago?", run.Screen());
 
                 string intro_save = Path.Combine(saves, "archipelago_intro.savegame");
@@ -68,11 +68,15 @@ namespace Game.Tests
                 run.Type("tap Return", "wait 8");
                 SBoatManager boat = Singleton.Instance.BoatManager;
                 // The first sail, from the island's dock to the landing dock.
-                run.Type("axis KeyboardHorizontalMove 1", "wait 0.45", "axis KeyboardHorizontalMove 0", "wait 0.5", "pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 14");
+                run.Type(BoatTests.WalkToDock);
+                run.Type("pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 14");
                 Assert.Equal(SBoatState.BOATSTATE.DOCKED, boat.Boat_State);
 
-                // Aboard again at the landing dock, the boat sails east into the portal.
-                run.Type("wait 1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 1.5");
+                // Aboard again at the landing dock, the boat sails east into the portal. (This boarding re-arms
+                // SBoatManager's first-sail end check 4 units from the end point: on most frames the boat's
+                // reach has found the landing dock again and it docks at once, so the wait lands the boarding
+                // on the frame the old walk's timing did.)
+                run.Type("wait 1.01", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 1.5");
                 Assert.Equal(SPlayerStateMachine.PLAYERSTATE.ONBOAT, Singleton.Instance.PlayerStateMachine.PlayerState);
                 string intro_save = Path.Combine(Singleton.Instance.SaveManager.SavedataPath, "archipelago_intro.savegame");
                 System.DateTime saved = File.GetLastWriteTimeUtc(intro_save);

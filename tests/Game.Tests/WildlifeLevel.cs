@@ -15,7 +15,7 @@ namespace Game.Tests
         /// player detection (the code's default range, 2), its love particles, its data (a mole,
         /// petted for the data's default time) and, below, the pet interaction with its trigger (on
         /// the trigger layer, as the fish's; radius 1.5, a chosen value: the player's reach touches
-        /// it from beside the hole). The first island's top is about 5 units across, at height 20.
+        /// it from beside the hole). The first island's top is about 40 units across, at height 10.
         /// </summary>
         internal static SMoleHole[] PlaceMoleHoles(params Vector3[] _positions)
         {

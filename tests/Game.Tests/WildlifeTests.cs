@@ -7,10 +7,9 @@ namespace Game.Tests
 {
     public class WildlifeTests
     {
-        // On the first island, the player walks onto the dock and boards the boat with the pad's A
-        // (as in BoatTests); the boat's first sail then takes it east to the landing dock.
-        static readonly string[] BOARD = { "axis KeyboardHorizontalMove 1", "wait 0.45", "axis KeyboardHorizontalMove 0", "wait 0.5",
-            "pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0" };
+        // On the first island, after the walk onto the dock (BoatTests.WalkToDock), the player boards
+        // the boat with the pad's A; the boat's first sail then takes it east to the landing dock.
+        static readonly string[] BOARD = { "pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0" };
 
         // J32: the first island holds two mole holes, one ahead of the player and one behind. The
         // mole shows in the first; when the player comes near, it digs to the other hole. With a box
@@ -60,7 +59,7 @@ namespace Game.Tests
             {
                 Inventory.InventoryManager inventory = Singleton.Instance.InventoryManager;
                 inventory.AddObjectToInventory(((ObjectAsset)Kit.GetField(inventory, "guitar_asset")).obj);
-                SMoleHole[] holes = WildlifeLevel.PlaceMoleHoles(new Vector3(-2f, 20f, -3f), new Vector3(0f, 20f, 1.5f));
+                SMoleHole[] holes = WildlifeLevel.PlaceMoleHoles(new Vector3(-2f, 10f, -3f), new Vector3(0f, 10f, 1.5f));
                 SMoleHole far = holes[0], near = holes[1];
                 run.Type("wait 1");
                 WildlifeLevel.MolesSeePlayerArrive();
@@ -88,8 +87,8 @@ namespace Game.Tests
             {
                 Inventory.InventoryManager inventory = Singleton.Instance.InventoryManager;
                 inventory.AddObjectToInventory(((ObjectAsset)Kit.GetField(inventory, "stick_object_asset")).obj);
-                SMoleHole[] holes = WildlifeLevel.PlaceMoleHoles(new Vector3(-1.5f, 20f, -3f), new Vector3(-1f, 20f, 3f));
-                GameObject box = PullTests.Box(Singleton.Instance.IslandsManager.IslandsCreated.First(), new Vector3(0f, 20f, 2f), "Box");
+                SMoleHole[] holes = WildlifeLevel.PlaceMoleHoles(new Vector3(-1.5f, 10f, -3f), new Vector3(-1f, 10f, 3f));
+                GameObject box = PullTests.Box(Singleton.Instance.IslandsManager.IslandsCreated.First(), new Vector3(0f, 10f, 2f), "Box");
                 run.Type("wait 1");
                 WildlifeLevel.MolesSeePlayerArrive();
                 run.Type("wait 0.5", "press Mouse1", "wait 0.5");
@@ -143,11 +142,12 @@ namespace Game.Tests
             {
                 SSpecialEventDolphin escort = WildlifeLevel.PlaceDolphinEvent(new Vector3(60f, 0f, 0f), new Vector3(140f, 0f, 4f));
                 SDolphinBehaviour dolphin = GameObject.Find("Dolphin").GetComponent<SDolphinBehaviour>();
+                run.Type(BoatTests.WalkToDock);
                 run.Type(BOARD).Type("wait 1.5");
                 Assert.Equal(SPlayerStateMachine.PLAYERSTATE.ONBOAT, Singleton.Instance.PlayerStateMachine.PlayerState);
                 run.Type("wait 5");
                 Assert.Equal(SDolphinBehaviour.STATE.IDLE, dolphin.current_state);
-                run.Type("wait 14");
+                run.Type("wait 16");
                 Assert.Equal(SDolphinBehaviour.STATE.FINISH, dolphin.current_state);
                 Assert.Equal(4, Object.FindObjectsOfType<SDolphinBehaviour>().Length);
                 run.Type("wait 11");
@@ -164,8 +164,9 @@ namespace Game.Tests
         {
             using (GameRun run = InteractionTests.EnterGame())
             {
-                SSpecialEventDolphin escort = WildlifeLevel.PlaceDolphinEvent(new Vector3(60f, 0f, 0f), new Vector3(-30f, 0f, -2f));
+                SSpecialEventDolphin escort = WildlifeLevel.PlaceDolphinEvent(new Vector3(60f, 0f, 0f), new Vector3(-45f, 0f, -6f));
                 SDolphinBehaviour dolphin = GameObject.Find("Dolphin").GetComponent<SDolphinBehaviour>();
+                run.Type(BoatTests.WalkToDock);
                 run.Type(BOARD).Type("wait 5.5");
                 Assert.Equal(SDolphinBehaviour.STATE.IDLE, dolphin.current_state);
                 run.Type("wait 5");
