@@ -37,9 +37,9 @@ namespace Start
             // The island's dock, on its east edge: the boat is moored at its place in the sea
             // (SPlaceBoatAtSpecificDock) and the player boards there. The landing dock stands in
             // the sea where the boat's first sail ends (GameScene.END_POINT).
-            IODockObject dock = Dock<IODockObject>("Dock", root.transform, new Vector3(9f, 9.25f, -6f), new Vector3(24f, 0f, -6f), 4f);
+            IODockObject dock = Dock<IODockObject>("Dock", root.transform, new Vector3(9f, 9.25f, -6f), new Vector3(18f, 0f, 2f), 4f);
             Kit.Add<SPlaceBoatAtSpecificDock>(dock.gameObject, "dock_to_place", dock, "start_placed", true);
-            // The dock's water ladder, at the sea end of its lower landing (beside the moored boat):
+            // The dock's water ladder, at the sea end of its lower landing by the island's ledge:
             // the way out of the sea. The game keeps at least one ladder in each archipelago: a swim
             // starts SWaterLadderManager's nearest-ladder check, which reads the nearest one (and
             // brings a drowning player back beside it).

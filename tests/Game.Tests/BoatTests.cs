@@ -27,7 +27,7 @@ namespace Game.Tests
                 SceneManager.LoadScene(1);
                 run.Type("wait 3", "tap Return", "wait 9");
                 SBoatManager boat = Singleton.Instance.BoatManager;
-                Assert.Equal(new Vector3(24f, 0f, -6f), boat.transform.position);
+                Assert.Equal(new Vector3(18f, 0f, 2f), boat.transform.position);
                 Assert.True(boat.GetComponent<Rigidbody>().isKinematic);
                 Assert.False(boat.GetComponent<SFloatingObject>().enabled);
 

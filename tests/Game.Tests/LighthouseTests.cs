@@ -43,9 +43,7 @@ namespace Game.Tests
                 });
                 run.Type("wait 2");
                 Assert.False(activator.CanInteract);
-                // The player walks to the island's cave door at (-9, 10, -9) (back and to the left of the camera).
-                run.Type("axis KeyboardHorizontalMove -1", "axis KeyboardVerticalMove -1", "wait 2.2",
-                    "axis KeyboardVerticalMove 0", "wait 1.2", "axis KeyboardHorizontalMove 0", "wait 1");
+                run.Type(CavesTests.WALK_TO_CAVE);
                 run.Type("press E", "wait 1", "release E", "wait 2");
                 Transform cave = GameObject.Find("cave_intro").transform;
                 Vector3 o = Start.CaveScene.ORIGIN;

@@ -34,10 +34,8 @@ namespace Game.Tests
                 Assert.Equal("skybox_rain", RenderSettings.skybox.name);
                 Assert.Equal("preset_rain", cam.GetComponent<AmplifyColorEffect>().LutTexture.name);
 
-                // Into the cave and out again: from the island's middle to its cave door at (-9, 10, -9),
-                // toward the camera, then to its left.
-                run.Type("axis KeyboardVerticalMove -1", "wait 1.7", "axis KeyboardVerticalMove 0",
-                    "axis KeyboardHorizontalMove -1", "wait 2.6", "axis KeyboardHorizontalMove 0", "wait 1");
+                // Into the cave and out again.
+                run.Type(CavesTests.WALK_TO_CAVE);
                 run.Type("press E", "wait 1", "release E", "wait 2");
                 Assert.Equal(TYPE_ENVIRO.CAVES, Singleton.Instance.EnviroChanges.ActualEnviro);
                 Assert.False(water.activeSelf);
