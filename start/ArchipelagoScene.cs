@@ -32,7 +32,7 @@ namespace Start
             GameObject pos_player = Kit.Go("InitialPosArchipelago", root.transform);
             pos_player.transform.position = new Vector3(0f, 12f, 0f);
             GameObject pos_boat = Kit.Go("InitialPosArchipelagoBoat", root.transform);
-            pos_boat.transform.position = new Vector3(20f, 0f, 0f);
+            pos_boat.transform.position = new Vector3(30f, 0f, 0f);
 
             // The island's dock, on its east edge: the boat is moored at its place in the sea
             // (SPlaceBoatAtSpecificDock) and the player boards there. The landing dock stands in

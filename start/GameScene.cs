@@ -22,7 +22,7 @@ namespace Start
             // The player waits at the origin (blocked while loading) until the archipelago places
             // it; the boat floats beside the first island.
             PlayerPrefab.Build(Vector3.zero);
-            BoatPrefab.Build(new Vector3(20f, 0f, 0f));
+            BoatPrefab.Build(new Vector3(30f, 0f, 0f));
             SaveParts();
             PauseParts();
             SoundParts();

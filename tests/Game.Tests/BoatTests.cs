@@ -160,7 +160,7 @@ namespace Game.Tests
                 Host.Build(() =>
                 {
                     GameObject zone = Start.Kit.Go("IslandInfluence");
-                    // Across the boat's way just east of its mooring (24, 0, -6), before the first sail slows.
+                    // Across the boat's way east of its mooring (18, 0, 2), before the first sail slows.
                     zone.transform.position = new Vector3(30f, 0f, -2f);
                     BoxCollider box = zone.AddComponent<BoxCollider>();
                     box.isTrigger = true;
