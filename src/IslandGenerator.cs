@@ -1076,7 +1076,7 @@ public class IslandGenerator : BasicPooleableObject
         list_persistent_tiles.Clear();
         island_chunks = new IslandChunk[size_x, size_y, size_z];
         chunks = new Dictionary<WorldPos, IslandChunk>();
-        StartCoroutine(GenerateMapRutine());
+        StartCoroutine(GenerateMapRutine(true, true));
     }
     public void RegenerateMapEditor() {
         BaseTerrain = new int[size_x * IslandChunk.chunkSize, size_y * IslandChunk.chunkSize, size_z * IslandChunk.chunkSize];

@@ -144,7 +144,7 @@ public class IslandsManager : MonoBehaviour {
         Vector3 position = new Vector3 ( 0.0f, 0.0f, 0.0f );
         
         pool_islands.GetItem ( 0 ).transform.position = position;
-        pool_islands.GetItem ( 0 ).CreateIsland ( _data, true );
+        pool_islands.GetItem ( 0 ).CreateIsland ( _data, true, true );
         pool_islands.GetItem ( 0 ).gameObject.SetActive ( true );
     }
 

@@ -448,9 +448,11 @@ public class SCharacterController : MonoBehaviour {
 
             // Second landing path based on vertical speed alone. vel_once is armed once the
             // character drops faster than 1 unit/s and fires OnFallGround once when that speed
-            // climbs back above -1, even when the ray still misses, for example on a ledge edge.
+            // climbs back above -1, even when the ray still misses, for example on a ledge edge. As a
+            // landing it clears fall_once too, so that the next fall is tracked.
             if (GetComponent<Rigidbody>().velocity.y > -1.0f && vel_once) {
                 vel_once = false;
+                fall_once = false;
 
                 if (OnFallGround != null) {
                     OnFallGround.Invoke();

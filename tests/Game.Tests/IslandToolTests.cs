@@ -14,7 +14,7 @@ namespace Game.Tests
         // island_intro_01.bytes under the data folder; "Regenerate islands" makes the island again
         // with new random values; "Saved islands" lists the saved islands as buttons (Resources
         // SavedIslands), and the island_intro_01 button loads that file back into the generator,
-        // which builds the saved terrain again.
+        // which builds the saved terrain again. After each, the ground that stands is that island's.
         [Fact]
         public void TheIslandToolsCreateRegenerateSaveAndLoadAnIsland()
         {
@@ -22,6 +22,7 @@ namespace Game.Tests
             {
                 IslandsManager manager = Singleton.Instance.IslandsManager;
                 Host.LiveObjects().First(g => g.name == "IslandToolsCanvas").SetActive(true);
+                GameObject.Find("island_intro_01").transform.position = new Vector3(0f, 0f, 1000f);
 
                 run.Type("click CreateIsland", "wait 6");
                 IslandGenerator island = manager.GetMainIsland();
@@ -33,26 +34,29 @@ namespace Game.Tests
                 island.SaveIslandButton("island_intro_01");
                 Assert.True(File.Exists(Path.Combine(Application.dataPath, "Resources", "SavedIslands", "island_intro_01.bytes")));
 
-                run.Type("click RegenerateIslands", "wait 3");
+                run.Type("click RegenerateIslands", "wait 6");
                 Assert.True(Tiles(island.BaseTerrain) > 0);
                 Assert.NotEqual(created.Cast<int>(), island.BaseTerrain.Cast<int>());
+                AssertGroundAtTheEdges(island);
 
                 // The load frees the manager's islands and builds the saved one in its first
                 // generator (this island, shown again).
                 run.Type("click SavedIslands");
                 Assert.Contains("island_intro_01", run.Screen());
-                run.Type("click ButtonLoadIsland(Clone)", "wait 3");
+                run.Type("click ButtonLoadIsland(Clone)", "wait 6");
                 Assert.Same(island, manager.GetMainIsland());
                 Assert.True(island.gameObject.activeSelf);
                 Assert.Equal(created.Cast<int>(), island.BaseTerrain.Cast<int>());
+                AssertGroundAtTheEdges(island);
                 Assert.Empty(Host.Exceptions);
             }
         }
 
         // J42: in the development scene (GAME_DEVELOPMENT=1) the island tools' canvas is shown from
         // the start: "Respawn player" does nothing while no island is made; "Create island" makes the
-        // islands, "Respawn player" drops the player 20 above an edge cell of the main island onto
-        // its ground, "Respawn boat" puts them on the boat, and "Saved islands" lists the saved one.
+        // islands and "Regenerate islands" makes them anew, "Respawn player" drops the player 20 above an
+        // edge cell of the main island onto its ground, "Respawn boat" puts them on the boat, and
+        // "Saved islands" lists the saved one.
         [Fact]
         public void TheDevelopmentSceneShowsTheIslandTools()
         {
@@ -66,7 +70,7 @@ namespace Game.Tests
                     Vector3 start = player.position;
                     run.Type("click RespawnPlayer", "wait 1");
                     Assert.Equal(start, player.position);
-                    run.Type("click CreateIsland", "wait 6");
+                    run.Type("click CreateIsland", "wait 6", "click RegenerateIslands", "wait 6");
                     Assert.Equal(5, manager.GetMainIsland().SIZE);
                     // The makers' island scene holds no archipelago: the intro island, centred where the
                     // generated one is, is moved aside, so the drop ends on the generated island.
@@ -90,6 +94,19 @@ namespace Game.Tests
             finally
             {
                 Environment.SetEnvironmentVariable("GAME_DEVELOPMENT", null);
+            }
+        }
+
+        // The island that stands is the one its terrain holds: each edge cell has that island's ground
+        // at its top.
+        static void AssertGroundAtTheEdges(IslandGenerator _island)
+        {
+            foreach (Vector3 cell in _island.GetAllEdgePositions())
+            {
+                RaycastHit ground;
+                Assert.True(Physics.Raycast(cell + Vector3.up * 3f, Vector3.down, out ground, 6f, LayerMask.GetMask("IslandTerrain")), "no ground at " + cell);
+                Assert.Same(_island, ground.transform.parent.parent.GetComponent<IslandGenerator>());
+                Assert.Equal(cell.y, ground.point.y, 2);
             }
         }
 

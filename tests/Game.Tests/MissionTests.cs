@@ -113,12 +113,16 @@ namespace Game.Tests
                     return hit.point.y;
                 };
                 float before = ground();
+                float feet = player.position.y;
                 run.Type("wait 0.5", "tap E", "wait 1");
                 Assert.NotNull(GameObject.Find("SeedCarried(Clone)"));
                 Assert.Null(Singleton.Instance.CharacterManager.EquipManager.AssetEquipped);
                 run.Type("wait 3.5");
                 Assert.Null(GameObject.Find("SeedCarried(Clone)"));
                 Assert.Equal(before + 1f, ground(), 3);
+                // The player, whose cell it is, stands on its new top.
+                Assert.Equal(feet + 1f, player.position.y, 1);
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.ActualState.MyState);
                 Assert.Empty(Host.Exceptions);
             }
         }

@@ -144,6 +144,38 @@ namespace Game.Tests
             }
         }
 
+        // J12: walked off the island's west edge, the player falls into the sea beside its wall and
+        // swims there; the swim's wider wall capsule, reaching into the wall, pushes the player off it
+        // (not up it, cell by cell, onto the ledge above).
+        [Fact]
+        public void OffTheIslandsEdgeThePlayerSwimsBesideItsWall()
+        {
+            using (GameRun run = new GameRun().Type(SaveTests.NEW_GAME).Type("tap Return", "wait 8"))
+            {
+                Transform player = Singleton.Instance.CharacterController.transform;
+                run.Type("axis KeyboardHorizontalMove -1", "wait 4", "axis KeyboardHorizontalMove 0", "wait 9");
+                Assert.Contains("EWaterSplash", run.Log);
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.SWIM, State);
+                Assert.InRange(player.position.y, -1f, 0f);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J12: the feet caught on a cell's corner under the west edge (the ray under them misses, the
+        // landing is the vertical speed's), walking on off it is a fall again, into the sea.
+        [Fact]
+        public void AFallAfterALandingOnACornerIsAFallAgain()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                Singleton.Instance.CharacterController.SetPosition(new Vector3(-8f, 10.5f, -5.2f));
+                run.Type("wait 1", "axis KeyboardHorizontalMove -1", "wait 2.5", "axis KeyboardHorizontalMove 0", "wait 3");
+                Assert.Contains("EWaterSplash", run.Log);
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.SWIM, State);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         // J12: seated on a swing, E (use) or Q (cancel) lets the player off once the chair is in
         // SwingIdle (its animator's default state), back on foot.
         [Fact]

@@ -259,7 +259,7 @@ namespace Game.Tests
                 Start.Kit.Go("AnimInitTrans", root.transform).transform.position = _player.position;
                 Start.Kit.Go("GhostTrans", root.transform);
                 GameObject chair = Start.Kit.Go("spot_swing_chair_01", root.transform);
-                chair.AddComponent<BoxCollider>();
+                chair.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
                 chair.AddComponent<Animator>().runtimeAnimatorController = RuntimeAnimatorController.Create("swing_chair", null, null, null, "SwingIdle");
                 chair.AddComponent<SSwingController>();
             });

@@ -1,9 +1,9 @@
 // Stand-in for UnityEngine.Rigidbody: keeps its settings; each physics step a non-kinematic, awake body
 // takes its forces and gravity into its velocity, loses some to drag, and moves by it (frozen axes
-// stay): it stops in contact with a non-trigger collider in its way and comes to rest on the one below,
-// lifted on top of one that comes up into its feet (a rising platform). MovePosition/MoveRotation land
-// at the next step. It falls asleep after resting a few steps. No rotation, friction, sideways pushing
-// or joints.
+// stay): it stops in contact with a non-trigger collider in its way and comes to rest on the one below;
+// ground that stands inside it (a rising platform) pushes it out the shortest way, up on top or
+// sideways. MovePosition/MoveRotation land at the next step. It falls asleep after resting a few steps.
+// No rotation, friction, pushing of other bodies or joints.
 using System;
 using System.Collections.Generic;
 
@@ -246,6 +246,22 @@ namespace UnityEngine
                 else if (move.y < 0f)
                 {
                     float top = SupportHeight(min, max, -move.y, _support);
+                    // Ground inside the body above its feet (it came up into the body, or the body grew
+                    // into it) is left the shortest way: up on top of it, or sideways off it.
+                    float inside = _support(new Vector3(min.x + INSET, min.y, min.z + INSET), new Vector3(max.x - INSET, max.y, max.z - INSET), max.y - TOLERANCE);
+                    if (inside > top) top = inside;
+                    if (top - min.y > TOLERANCE)
+                    {
+                        Vector3 side = Sideways(min, max, top - min.y, _blocked);
+                        if (side != Vector3.zero)
+                        {
+                            move.x += side.x;
+                            move.z += side.z;
+                            min += side;
+                            max += side;
+                            top = SupportHeight(min, max, -move.y, _support);
+                        }
+                    }
                     if (top > float.NegativeInfinity)
                     {
                         // A surface that came up into the feet (a collider moved into the body) lifts it on top.
@@ -269,6 +285,31 @@ namespace UnityEngine
             }
         }
 
+        // The shortest push along x or z, under _up, that leaves the box (its bottom lifted off the
+        // ground under it) clear of every collider; zero when none is shorter than _up.
+        static Vector3 Sideways(Vector3 _min, Vector3 _max, float _up, Func<Vector3, Vector3, Vector3, Vector3, bool> _blocked)
+        {
+            Vector3 none = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
+            Vector3 low = new Vector3(_min.x, _min.y + TOLERANCE, _min.z);
+            Vector3 best = Vector3.zero;
+            float shortest = _up;
+            foreach (Vector3 dir in new[] { Vector3.right, Vector3.left, Vector3.forward, Vector3.back })
+            {
+                if (_blocked(low + dir * shortest, _max + dir * shortest, none, -none)) continue;
+                float clear = shortest;
+                float blocked = 0f;
+                for (int i = 0; i < 14; i++)
+                {
+                    float mid = (clear + blocked) * 0.5f;
+                    if (_blocked(low + dir * mid, _max + dir * mid, none, -none)) blocked = mid;
+                    else clear = mid;
+                }
+                shortest = clear;
+                best = dir * clear;
+            }
+            return best;
+        }
+
         // The part of a blocked move _d that stays clear (halved down to a ten-thousandth of it), so
         // that the body stops in contact with what blocks it.
         static Vector3 Clear(Vector3 _min, Vector3 _max, Vector3 _d, Func<Vector3, Vector3, Vector3, Vector3, bool> _blocked)
@@ -285,13 +326,13 @@ namespace UnityEngine
         }
 
         const float TOLERANCE = 0.02f;
+        const float INSET = 1e-3f;
 
         // The highest surface within _drop below the box's bottom, or above it by less than the box's
         // half width and height (one that came up into it: the engine pushes the body out the shortest
         // way, here up), or -infinity.
         static float SupportHeight(Vector3 _min, Vector3 _max, float _drop, Func<Vector3, Vector3, float, float> _support)
         {
-            const float INSET = 1e-3f;
             float rise = Math.Max(TOLERANCE, Math.Min(_max.y - _min.y, Math.Min(_max.x - _min.x, _max.z - _min.z)) * 0.5f);
             Vector3 foot_min = new Vector3(_min.x + INSET, _min.y - _drop - TOLERANCE, _min.z + INSET);
             Vector3 foot_max = new Vector3(_max.x - INSET, _min.y + rise, _max.z - INSET);
