@@ -22,7 +22,7 @@ namespace Game.Tests
             {
                 IslandsManager manager = Singleton.Instance.IslandsManager;
                 Host.LiveObjects().First(g => g.name == "IslandToolsCanvas").SetActive(true);
-                GameObject.Find("island_intro_01").transform.position = new Vector3(0f, 0f, 1000f);
+                GameObject.Find(Start.ArchipelagoScene.NAME).transform.position = new Vector3(0f, 0f, 1000f);
 
                 run.Type("click CreateIsland", "wait 6");
                 IslandGenerator island = manager.GetMainIsland();
@@ -72,9 +72,10 @@ namespace Game.Tests
                     Assert.Equal(start, player.position);
                     run.Type("click CreateIsland", "wait 6", "click RegenerateIslands", "wait 6");
                     Assert.Equal(5, manager.GetMainIsland().SIZE);
-                    // The makers' island scene holds no archipelago: the intro island, centred where the
-                    // generated one is, is moved aside, so the drop ends on the generated island.
-                    GameObject.Find("island_intro_01").transform.position = new Vector3(0f, 0f, 1000f);
+                    // The makers' island scene holds no archipelago: the intro archipelago (its island
+                    // centred where the generated one is, and its docks) is moved aside, so the drop
+                    // ends on the generated island.
+                    GameObject.Find(Start.ArchipelagoScene.NAME).transform.position = new Vector3(0f, 0f, 1000f);
                     run.Type("click RespawnPlayer", "wait 0.1");
                     Vector3 dropped = player.position;
                     run.Type("wait 4");
