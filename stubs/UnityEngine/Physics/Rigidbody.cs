@@ -286,7 +286,8 @@ namespace UnityEngine
         }
 
         // The shortest push along x or z, under _up, that leaves the box (its bottom lifted off the
-        // ground under it) clear of every collider; zero when none is shorter than _up.
+        // ground under it) clear of every collider; zero when none is shorter than _up. _blocked is
+        // asked with an empty box as the place the box came from, so every collider it overlaps counts.
         static Vector3 Sideways(Vector3 _min, Vector3 _max, float _up, Func<Vector3, Vector3, Vector3, Vector3, bool> _blocked)
         {
             Vector3 none = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
