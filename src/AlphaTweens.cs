@@ -78,9 +78,8 @@ public class AlphaTweens : MonoBehaviour
 
         while (true)
         {
-            // Stops within 0.01 of the target and snaps to it. If a frame jumps past the target by
-            // more than that, the loop never ends.
-            if (Mathf.Abs(group.alpha - _target)  < 0.01f)
+            // Stops within 0.01 of the target, or once a frame has jumped past it, and snaps to it.
+            if (Mathf.Abs(group.alpha - _target)  < 0.01f || (_target - group.alpha) * delta <= 0f)
             {
                 group.alpha = _target;
                 RoutineFinished();
