@@ -76,7 +76,7 @@ public class IOBasicMechanicLauncher : IOBasicObject
 	/// </summary>
 	private void LogicOnEnergyReceived()
 	{
-		if(do_once && !done)
+		if(!do_once || !done)
 		{
 			CanInteract = true;
 		}
