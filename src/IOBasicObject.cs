@@ -82,9 +82,9 @@ public class IOBasicObject : MonoBehaviour, IInteractive, SISaveElement
     {
         get
         {
-            // This assigns and then returns true, so mirror characters can always interact unless
+            // Returns the field, which defaults to false, so mirror characters cannot interact unless
             // a subclass overrides it.
-            return can_interact_with_mirror =true;
+            return can_interact_with_mirror;
         }
     }
     public virtual SBaseSaveData DataToSave
