@@ -74,9 +74,8 @@ public class IOCarriableObject : IOBasicObject
 				}
 				PostEquip ();
                 BlockInteract();
-				// root_transform is used here without the null check above, so carriable boxes
-				// need a root set.
-				_character.EquipManager.SetDataBoxTaken(root_transform.gameObject);
+				// Recorded from the root, or from this object when no root is set (as DestroyObject does).
+				_character.EquipManager.SetDataBoxTaken(root_transform != null ? root_transform.gameObject : gameObject);
 
 				// The scene object is destroyed after the carried copy is equipped; the saved
 				// position and rotation let it be placed back.
