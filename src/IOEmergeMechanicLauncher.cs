@@ -217,9 +217,11 @@ public class IOEmergeMechanicLauncher : IOBasicMechanicLauncher {
                 GetComponent<SCameraTemplePuzzleBehaviour>().CalculatePosSpecialBehaviour(posList, DoLinkedMechanics, null, BackToNormal);
             } else {
                 CameraBackToInitPosition();
+                DoLinkedMechanics();
             }
         } else {
             CameraBackToInitPosition();
+            DoLinkedMechanics();
         }
         // This needs ghost_character and trans_for_char already set, normally by CreateGhost or
         // TransferGhost followed by the walk instructions.
