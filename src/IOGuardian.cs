@@ -158,6 +158,8 @@ public class IOGuardian : IOBasicObject {
 
     private void OnFinishedSentences()
     {
+        Singleton.Instance.UIConversation.OnScentenceHasWord.RemoveListener(GiveAnimation);
+        Singleton.Instance.UIConversation.OnScentenceHasWord.RemoveListener(ShowGivenItem);
         Singleton.Instance.CharacterManager.IsMovementBlocked = false;
         if (anim_manager != null)
             anim_manager.BacktoNormalState();
@@ -226,6 +228,8 @@ public class IOGuardian : IOBasicObject {
 			give_object_routine = null;
 			give_object_routine = MoveObjectGiven (go);
 			StartCoroutine (give_object_routine);
+		} else {
+			Singleton.Instance.UIConversation.OnScentenceHasWord.RemoveListener(ShowGivenItem);
 		}
 		AkSoundEngine.PostEvent("EReceiveObject", Singleton.Instance.CharacterController.gameObject);
 	}
