@@ -67,8 +67,10 @@ public class IOTimedButtonMechanicLauncher : IOBasicMechanicLauncher {
     IEnumerator ButtonCooldown(float _seconds) {
         yield return new WaitForSeconds(_seconds);
         DoLinkedMechanics();
-        // Unlocking still waits for the next finished event after this flag is set.
+        // With a puzzle mechanic, unlocking still waits for the next finished event after this flag is set.
         time_passed = true;
+        if (GetComponent<SBasicPuzzleMechanic>() == null)
+            UnlockButton();
     }
 
     /// <summary>
