@@ -524,6 +524,8 @@ public class InputManager : MonoBehaviour
 			Debug.Log ("Number of inputs has changed");
 			previous_num_of_joystick = num_of_joystick;
 			IsGamepadConnected ();
+			if (actual_type == INPUT_TYPE.GAMEPAD)
+				UpdateGamepadConfiguration ();
 		}
 	}
 
