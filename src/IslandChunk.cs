@@ -116,6 +116,10 @@ public class IslandChunk : MonoBehaviour, IPooleableObject {
 			{
 				(island_tiles [x, y, z] as IslandTileSurface).VertexColor = world.GetColorByLayer(pos.y + y);
 			}
+			if(island_tiles [x, y, z].MyType != ISLAND_TILE_TYPE.AIR)
+			{
+				is_empty = false;
+			}
 		}
 		// Otherwise it is in a different chunk
 		else 
@@ -139,6 +143,10 @@ public class IslandChunk : MonoBehaviour, IPooleableObject {
 			// Unlike SetTile, an edit inside the chunk flags it so Update rebuilds it on the next
 			// frame.
 			update = true;
+			if(island_tiles [x, y, z].MyType != ISLAND_TILE_TYPE.AIR)
+			{
+				is_empty = false;
+			}
 		}
 		// Otherwise it is in a different chunk
 		else 
@@ -177,8 +185,8 @@ public class IslandChunk : MonoBehaviour, IPooleableObject {
 							(island_tiles [x, y, z] as IslandTileSurface).IsSediment = world.IsLayerSediment(pos.y + y);
 						}
 						
-						// is_empty is only ever cleared here, so one non-air tile anywhere makes
-						// the chunk update and paint.
+						// is_empty is cleared here, by SetTile and by SetTileFromEditor, so one
+						// non-air tile anywhere makes the chunk update and paint.
 						if(island_tiles [x, y, z].MyType != ISLAND_TILE_TYPE.AIR)
 						{
 							is_empty = false;
