@@ -312,6 +312,7 @@ public class IslandsManager : MonoBehaviour {
     }
 
     private void PutRectsIntoList() {
+        list_rects.Clear ();
         for (int i = 0;i < list_solo_rect.Count;i++) {
             SoloRect _s_rect = list_solo_rect[i];
             list_rects.Add ( new Rect ( _s_rect.x, _s_rect.y, _s_rect.w, _s_rect.h ) );
