@@ -231,8 +231,7 @@ namespace Menu
             RefreshInput();
 
             MenuUI.SetActive(true);
-			// Always opens on the first tab, which overwrites the index set by OpenMenuAtIndex
-			// before this call.
+			// Always opens on the first tab; OpenMenuAtIndex moves to its index after this call.
 			actual_menu = 0;
 			RefreshTitle();
 			list_screens[actual_menu].AppearInInventory();
@@ -264,8 +263,8 @@ namespace Menu
 		}
 		public void OpenMenuAtIndex(int _index)
 		{
-			actual_menu = _index;
 			OpenMenu();
+			MoveToSpecificTab(_index);
 		}
 		/// <summary>
 		/// Unwinds OpenMenu in reverse: listener and receiver removed before the screen closes,
