@@ -20,10 +20,8 @@ public class PoolManager<T> where T : MonoBehaviour, IPooleableObject
     {
         for (int i = 0; i < _size; i++)
         {
-            // The same instance is added _size times; index i only matches the new entries when
-            // the list started empty.
-            list_pooleable_objects.Add(_item);
-            list_pooleable_objects[i].IsFree = true;
+            // Each entry is a new copy of _item under _parent, registered as free.
+            Add(Object.Instantiate(_item, _parent));
         }
     }
 
@@ -114,10 +112,9 @@ public class PoolManager<T> where T : MonoBehaviour, IPooleableObject
         }
         else
         {
-            InstantiateObject(_pos, _rot);
+            return InstantiateObject(_pos, _rot);
         }
-        // Falls back to item 0 when no free match exists or when _go is null, even though the null
-        // path has already restarted some other item.
+        // Falls back to item 0 when no free match exists.
         return list_pooleable_objects[0];
     }
 
