@@ -269,6 +269,7 @@ public class SAIBaseGetTogether : SAiBaseState
         {
             basic_logic.BaseMovement.MyActualSpeed = 1.3f;
             current_together_state = TOGETHERSTATE.JOINING;
+            close_range_follow = false;
 
             // Meeting point is half the distance to the partner. Example: partner 6 units away
             // gives a target 3 units along the line.
@@ -404,6 +405,7 @@ public class SAIBaseGetTogether : SAiBaseState
                 if (Vector3.Distance(current_pos, transform.position) <= 0.01f)
                 {
                     IgnoreFrontCollision();
+                    close_range_follow = false;
                     break;
                 }
                 fail_time = 0.0f;
