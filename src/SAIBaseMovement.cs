@@ -186,6 +186,11 @@ public class SAIBaseMovement : MonoBehaviour
     {
         speed = 0f;
         path = null;
+        // SAIBaseLogic.Start (its IDLE entry) can run this before this Start has found the seeker.
+        if (movement_seeker != null)
+        {
+            movement_seeker.CancelCurrentPathRequest();
+        }
 
         if(anim_manager != null)
         {
@@ -267,9 +272,9 @@ public class SAIBaseMovement : MonoBehaviour
                     {
                         if (nn_info.node.Walkable)
                         {
-                            counter++;
-                            // The counter is not reset on success, so later calls get fewer
-                            // attempts until it reaches ten.
+                            counter = 0;
+                            // The counter is reset on success, so later calls get the full
+                            // ten attempts.
                             return nn_info.position;
                         }
                         else
@@ -305,13 +310,14 @@ public class SAIBaseMovement : MonoBehaviour
 
     /// <summary>
     /// Cone variant: samples within plus or minus half of _cone_angle around the creature's
-    /// forward, offset from _pos_from_look. Once the counter reaches ten it keeps returning
-    /// Vector3.zero until a successful call resets it.
+    /// forward, offset from _pos_from_look. Once the counter reaches ten it resets and returns
+    /// Vector3.zero.
     /// </summary>
     public Vector3 CreateWaypoint(float _cone_angle, float _dist_min, float _dist_max, Vector3 _pos_from_look)
     {
         if (counter == 10)
         {
+            counter = 0;
             return Vector3.zero;
         }
 

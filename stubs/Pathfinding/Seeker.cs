@@ -28,6 +28,11 @@ namespace Pathfinding
             return path;
         }
 
+        public void CancelCurrentPathRequest()
+        {
+            current = null;
+        }
+
         private void OnDestroy()
         {
             current = null;
