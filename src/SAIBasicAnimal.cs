@@ -226,7 +226,7 @@ public class SAIBasicAnimal : SAIBaseLogic, SISaveElement
     /// </summary>
     void ActivatePhysics()
     {
-        if (GetComponentInParent<IslandGenerator>().transform == Singleton.Instance.CharacterManager.CurrentIsland)
+        if (GetComponentInParent<IslandGenerator>() != null && GetComponentInParent<IslandGenerator>().transform == Singleton.Instance.CharacterManager.CurrentIsland)
         {
             Debug.LogError("Invoke activate shiter physics last 10");
             transform.parent.GetComponent<Rigidbody>().useGravity = true;
@@ -390,7 +390,7 @@ public class SAIBasicAnimal : SAIBaseLogic, SISaveElement
                 break;
             case SAiBaseState.AI_STATE.PATROL:
 
-                if (Singleton.Instance.CharacterManager.CurrentIsland == GetComponentInParent<IslandGenerator>().transform)
+                if (GetComponentInParent<IslandGenerator>() != null && Singleton.Instance.CharacterManager.CurrentIsland == GetComponentInParent<IslandGenerator>().transform)
                 {
                     // The emoji waits 1 second and only appears if the animal is still patrolling
                     // then; the flag is set now so repeated PATROL entries do not queue more.
@@ -739,10 +739,11 @@ public class SAIBasicAnimal : SAIBaseLogic, SISaveElement
             {
                 // Replaces the serialized data with the archipelago's saved entry for this GUID;
                 // with no SGUID the defaults remain.
-                animal_save_data = (SAnimalSaveData)Singleton.Instance.ActualArchipelago.GetSaveDataFromGUID(GetComponent<SGUID>().GUID);
+                SAnimalSaveData loaded_save_data = (SAnimalSaveData)Singleton.Instance.ActualArchipelago.GetSaveDataFromGUID(GetComponent<SGUID>().GUID);
 
-                if (animal_save_data != null)
+                if (loaded_save_data != null)
                 {
+                    animal_save_data = loaded_save_data;
                     is_domesticated = animal_save_data.is_domesticated;
                 }
                 else
