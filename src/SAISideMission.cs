@@ -245,9 +245,9 @@ public class SAISideMission : MonoBehaviour, SISaveElement
     {
         if (Application.isPlaying)
         {
-            // mission_main is assigned in Start, so the first OnEnable, which runs before Start,
+            // mission_main and animator are assigned in Start, so the first OnEnable, which runs before Start,
             // returns here; later re-enables restore the face for the current state.
-            if(mission_main == null)
+            if(mission_main == null || animator == null)
             {
                 return;
             }
@@ -312,7 +312,7 @@ public class SAISideMission : MonoBehaviour, SISaveElement
         {
             // This replaces the save object with the one keyed by this GUID; the state only drives
             // the animation here and is not pushed back into mission_main.
-            ai_mission_save_data = (SAIMissionSaveData)Singleton.Instance.ActualArchipelago.GetSaveDataFromGUID(GetComponent<SGUID>().GUID);
+            ai_mission_save_data = (SAIMissionSaveData)Singleton.Instance.ActualArchipelago.GetSaveDataFromGUID(GetComponent<SGUID>().GUID) ?? ai_mission_save_data;
 
             switch (ai_mission_save_data.mission_state)
             {
