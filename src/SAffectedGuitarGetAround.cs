@@ -11,6 +11,8 @@ public class SAffectedGuitarGetAround : SBaseAffectedByGuitar
 
 	IEnumerator routine;
 
+	private bool waiting_get_around;
+
     IEnumerator dancing_enum;
 
     private void Start()
@@ -70,6 +72,14 @@ public class SAffectedGuitarGetAround : SBaseAffectedByGuitar
             Singleton.Instance.SongsManager.OnSongMissed.RemoveListener(StoppedPlaying);
 			animal_logic.ChangeAiState(SAiBaseState.AI_STATE.IDLE);
 			Singleton.Instance.SpeechBubbleManager.HideEmoji(GetComponentInChildren<SkinnedMeshRenderer>().gameObject);
+		}
+		else if (waiting_get_around)
+		{
+			// Still in the random wait: cancel the pending gathering instead.
+			StopCoroutine(routine);
+			waiting_get_around = false;
+			Singleton.Instance.GuitarManager.OnStopPlay.RemoveListener (StopGetAround);
+			Singleton.Instance.SongsManager.OnSongMissed.RemoveListener(StoppedPlaying);
 		}
 	}
 
@@ -133,6 +143,7 @@ public class SAffectedGuitarGetAround : SBaseAffectedByGuitar
         if (routine != null)
         {
             StopCoroutine(routine);
+            waiting_get_around = false;
         }
         routine = DancingLogicRoutine();
         StartCoroutine(routine);
@@ -148,7 +159,9 @@ public class SAffectedGuitarGetAround : SBaseAffectedByGuitar
 			Singleton.Instance.GuitarManager.OnStopPlay.AddListener (StopGetAround);
             Singleton.Instance.SongsManager.OnSongMissed.AddListener(StoppedPlaying);
             // A random 0 to 1 s delay so a group does not react in the same frame.
+            waiting_get_around = true;
             yield return new WaitForSeconds(Random.Range(0f, 1f));
+            waiting_get_around = false;
 			animal_logic.ChangeAiState(SAiBaseState.AI_STATE.GET_AROUND_SONG);
 			Singleton.Instance.SpeechBubbleManager.ShowEmoji("Happy",GetComponentInChildren<SkinnedMeshRenderer>().gameObject, SSpeechBubble.COLOR_BUBBLE.WHITE, true);
 		}
