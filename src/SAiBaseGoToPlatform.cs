@@ -35,6 +35,7 @@ public class SAiBaseGoToPlatform : SAiBaseState {
     }
     public override void ExitState()
     {
+        CancelInvoke("AfterDelay");
         base.ExitState();
     }
     void GoToPlatform()
