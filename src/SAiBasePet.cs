@@ -5,6 +5,7 @@ using System.Collections;
 /// to IDLE.
 /// </summary>
 public class SAiBasePet: SAiBaseState {
+    int pet_session = 0;
     public SAiBasePet()
     {
     }
@@ -106,12 +107,22 @@ public class SAiBasePet: SAiBaseState {
     public override void ExitState()
     {
         base.ExitState();
+        pet_session++;
         Singleton.Instance.WorldInteraction.ForceRefresh();
         Singleton.Instance.UI_Manager.SetVisibleInteract(true, TYPE_UI_INTERACT.PET, true, true);
     }
     IEnumerator WaitAndGoToIdle()
     {
+        int session = pet_session;
         yield return new WaitForSeconds(animal_data.time_pet);
+        if (session != pet_session)
+        {
+            // The animal left PET early: only the petting is undone, and the character handed back.
+            basic_logic.AnimManager.SetPetBool(false);
+            if (Singleton.Instance.CharacterManager.CharacterStateEnum == SCharacterBaseState.CHARACTER_STATE.PETANIMAL)
+                Singleton.Instance.CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.NORMAL);
+            yield break;
+        }
         basic_logic.ChangeAiState(AI_STATE.IDLE);
         basic_logic.AnimManager.SetPetBool(false);
         // The cast assumes every animal that can be petted uses SAIBasicAnimal logic.
