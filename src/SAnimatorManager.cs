@@ -29,6 +29,8 @@ public class SAnimatorManager : MonoBehaviour {
 	/// </summary>
 	private Dictionary <int, IEnumerator> layers_coroutines = new Dictionary <int, IEnumerator>(); 
 
+	private Dictionary <int, Coroutine> layers_turn_off_coroutines = new Dictionary <int, Coroutine>();
+
 
 	public SAnimatorHashIds AnimatorHashId{
 		get{
@@ -118,9 +120,8 @@ public class SAnimatorManager : MonoBehaviour {
 
 		int count = clips.Length;
 		for (int i =0; i < count && !found; ++i) {
-			// This compares against the clip object's GetHashCode, not an Animator.StringToHash
-			// value, so parameter ids from SAnimatorHashIds will not match.
-			if (clips[i].GetHashCode() == _hash) {				
+			// Compares against the Animator.StringToHash value of the clip name.
+			if (Animator.StringToHash(clips[i].name) == _hash) {				
 				length = clips [i].length;
 				found = true;
 				break;
@@ -248,7 +249,11 @@ public class SAnimatorManager : MonoBehaviour {
         this.SetLayerWeight(layer_id, 1.0f, _time);
         // Fades out over 0.25 seconds once _clip_duration has passed, counted from this call, so
         // the fade-in time is part of that duration.
-        StartCoroutine(this.WaitForClipFinish(layer_id, _clip_duration));
+        Coroutine turn_off;
+        if (this.layers_turn_off_coroutines.TryGetValue(layer_id, out turn_off)) {
+            StopCoroutine(turn_off);
+        }
+        this.layers_turn_off_coroutines[layer_id] = StartCoroutine(this.WaitForClipFinish(layer_id, _clip_duration));
     }
 
     #region Rutines
@@ -259,10 +264,10 @@ public class SAnimatorManager : MonoBehaviour {
 		float speed = ( _weight - accumulated_weight) / _time;
 
 		do{
-			accumulated_weight += Time.deltaTime*speed;
+			accumulated_weight = Mathf.MoveTowards(accumulated_weight, _weight, Time.deltaTime*Mathf.Abs(speed));
 			animator.SetLayerWeight(_layer_index, accumulated_weight);
 			yield return null;
-		}while(accumulated_weight > 0 && ( accumulated_weight < 1));
+		}while(Mathf.Abs(_weight - accumulated_weight) > 0f);
 		animator.SetLayerWeight(_layer_index, _weight);
 	}
 
