@@ -260,6 +260,7 @@ public class SBaseBox : MonoBehaviour, SIPhysicObject, SIPulleableObject, ICusto
         if (list_transform_clampled_positions.Count > 0)
         {
             list_cached_clampled_positions = new Vector3[list_transform_clampled_positions.Count];
+            UpdateCachedClampedPositions();
         }
     }
 
@@ -1083,7 +1084,7 @@ public class SBaseBox : MonoBehaviour, SIPhysicObject, SIPulleableObject, ICusto
         switch (actual_state)
         {
             case BOX_STATE.NORMAL:
-                // Snap positions are cached only when the box settles in NORMAL.
+                // Snap positions are cached in Start and again whenever the box settles in NORMAL.
                 UpdateCachedClampedPositions();
                 break;
 
