@@ -125,7 +125,7 @@ public class SBaseDistanceCulling : MonoBehaviour {
     protected IEnumerator SetVisibleObjectsRutine(bool _visibility, Transform _trans) {
         
         
-        if (!_visibility && list_renderers.Count == 0) {
+        if (!_visibility && list_renderers.Count == 0 && list_colliders.Count == 0) {
             CreateListRenderers ();
             CreateListColliders ();
         }
