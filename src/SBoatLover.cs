@@ -89,12 +89,11 @@ public class SBoatLover : MonoBehaviour
         mirror_pos.y = player_boat.position.y;
         transform.position = mirror_pos;
 
-        // Vector3.Angle gives an unsigned value from 0 to 180, so headings either side of +X map
-        // to the same mirrored heading.
-        angle = Vector3.Angle(Vector3.right, player_boat.forward);
-        // The heading is rebuilt by turning +X by minus that angle around Y. For example, a player
-        // facing +Z (90 degrees) gives a companion facing +Z as well.
-        transform.rotation = Quaternion.LookRotation(Quaternion.AngleAxis(-angle, Vector3.up) * Vector3.right, Vector3.up);
+        // The heading is reflected across the same axis as the position, so a player turning one way
+        // gives a companion turning the other way.
+        Vector3 mirrored_forward = Singleton.Instance.MirrorManager.TransformDirectionToMirroredDirection(player_boat.position, player_boat.position + player_boat.forward);
+        mirrored_forward.y = 0f;
+        transform.rotation = Quaternion.LookRotation(mirrored_forward, Vector3.up);
 
     }
 
