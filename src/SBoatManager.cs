@@ -193,10 +193,12 @@ public class SBoatManager : MonoBehaviour, SISaveElement
 			}
 		}
 
-		// Runs before the boat_particles null check below, so a missing particle object throws
-		// here first.
-		b_particles = boat_particles.GetComponent<ParticleSystem>();
-		boat_particles_emission = b_particles.emission;
+		// Skipped when no particle object is assigned; ManageBoatParticles then leaves the wake alone.
+		if(boat_particles != null)
+		{
+			b_particles = boat_particles.GetComponent<ParticleSystem>();
+			boat_particles_emission = b_particles.emission;
+		}
 
 
 		
@@ -208,12 +210,10 @@ public class SBoatManager : MonoBehaviour, SISaveElement
 			GetComponent<SBoatAnimatorManager>().PlayBoatIdle(true);
 		}
 
-		// Returning here skips path_save and pimpollo_boat, which leaves SaveElement, LoadElement
-		// and SetActivePimpollo without their values.
-		if(boat_particles == null)
-			return;
-
-		b_particles.Stop();
+		// Without a particle object only the stop is skipped; path_save and pimpollo_boat are
+		// still set below.
+		if(boat_particles != null)
+			b_particles.Stop();
 
 		
 		path_save = Singleton.Instance.SaveManager.SavedataPath + "BoatData.savegame";
@@ -307,6 +307,8 @@ public class SBoatManager : MonoBehaviour, SISaveElement
 
 	public void PlayBoatParticles()
 	{
+		if(b_particles == null)
+			return;
 		if(!b_particles.isPlaying)
 		{
 			// Rewinds the system to time zero before playing, so the wake starts again instead of
@@ -319,6 +321,8 @@ public class SBoatManager : MonoBehaviour, SISaveElement
 
 	public void StopBoatParticles()
 	{
+		if(b_particles == null)
+			return;
 		if(b_particles.isPlaying)
 		{
 			// EmissionModule is a handle onto the live system, so this setting reaches b_particles
