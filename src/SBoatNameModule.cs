@@ -67,7 +67,7 @@ public class SBoatNameModule : SBasicMainMenuModule {
 	private void BackInput ()
 	{
 		// Guards against repeated back presses starting the hide more than once.
-		if (!canceling)
+		if (!canceling && !is_answered)
 		{
 			boat_ui.HideCustomBoaNametUI(ReturnToPrevious);
 			canceling = true;
