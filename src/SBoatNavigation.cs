@@ -235,7 +235,8 @@ public class SBoatNavigation : MonoBehaviour
 
 		// Turning rate falls from max_turn_speed at rest to min_turn_speed at forward_max_speed;
 		// with 30/10 and a cap of 10, a speed of 5 gives 20 degrees per second.
-		current_turn_speed = TGScriptUtils.LinearFormula(new Vector2(max_turn_speed,0),new Vector2(min_turn_speed, forward_max_speed),current_speed);
+		// A zero cap (the first sail's slowing down) leaves no line to follow: the slowest turn.
+		current_turn_speed = forward_max_speed > 0 ? TGScriptUtils.LinearFormula(new Vector2(0,max_turn_speed),new Vector2(forward_max_speed, min_turn_speed),current_speed) : min_turn_speed;
 		current_turn_speed = Mathf.Clamp(current_turn_speed, min_turn_speed, max_turn_speed);
 
 		// The 0.15 dead zone stops stick drift from turning the boat or the rider's steering pose.
