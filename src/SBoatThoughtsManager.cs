@@ -84,8 +84,7 @@ public class SBoatThoughtsManager : MonoBehaviour
 		{
 			if(Singleton.Instance.UIBoatThoughtsManager != null)
 			{
-				// In TIME mode thought_text is never set, so TweetThought posts the last
-				// distance-triggered thought.
+				// TweetThought posts the thought last set here or in DelayTimer.
 				thought_text = Singleton.Instance.QAManager.GetRandomThought();
 				Singleton.Instance.UIBoatThoughtsManager.SetText(thought_text);
 			}
@@ -113,6 +112,11 @@ public class SBoatThoughtsManager : MonoBehaviour
 	IEnumerator DelayTimer()
 	{
 		yield return new WaitForSeconds(delay_time);
+		if(Singleton.Instance.UIBoatThoughtsManager != null)
+		{
+			thought_text = Singleton.Instance.QAManager.GetRandomThought();
+			Singleton.Instance.UIBoatThoughtsManager.SetText(thought_text);
+		}
 		
 		current_routine = null;
 		current_routine = RoutineThought();
