@@ -107,9 +107,8 @@ public class SBoneModifier : MonoBehaviour
 
     public void ResetRotation()
     {
-        // initial_rot is a world rotation, yet it is written here as a local one, so the result
-        // depends on the parent's rotation.
-        transform.localRotation = initial_rot;
+        // The rest pose is restored relative to the parent, so the parent's rotation is respected.
+        transform.localRotation = initial_local_rot;
     }
 
     public void ResetAll()
