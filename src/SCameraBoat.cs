@@ -122,23 +122,24 @@ public class SCameraBoat : MonoBehaviour {
 
     void SetCameraBehind()
     {
-        ClampAngle(desired_y_angle);
+        desired_y_angle = ClampAngle(desired_y_angle);
         Vector3 temp_transform = player.transform.InverseTransformPoint(transform.position);
+        float yaw_step = Mathf.Min(orbit_speed * 2, Mathf.Abs(Mathf.DeltaAngle(transform.eulerAngles.y, player.transform.eulerAngles.y)));
 
-        // Turns toward whichever side the camera is on, at twice the orbit speed.
+        // Turns toward whichever side the camera is on, at up to twice the orbit speed.
         if (temp_transform.x < 0)
         {
-            desired_y_angle += -1 * (orbit_speed * 2);
+            desired_y_angle += -1 * yaw_step;
         }
         else
         {
-            desired_y_angle += 1 * (orbit_speed * 2);
+            desired_y_angle += 1 * yaw_step;
         }
 
-        // Stops once the camera yaw is within half a degree of the boat's floored yaw.
-        if (transform.eulerAngles.y < Mathf.Floor(player.transform.eulerAngles.y) + 0.5f)
+        // Stops once the camera yaw is within half a degree of the boat's yaw.
+        if (Mathf.DeltaAngle(transform.eulerAngles.y, player.transform.eulerAngles.y) < 0.5f)
         {
-            if(transform.eulerAngles.y > Mathf.Floor(player.transform.eulerAngles.y) - 0.5f)
+            if(Mathf.DeltaAngle(transform.eulerAngles.y, player.transform.eulerAngles.y) > -0.5f)
             {
                 moving_cam_behind = false;
             }

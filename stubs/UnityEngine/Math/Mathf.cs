@@ -97,6 +97,13 @@ namespace UnityEngine
             return _current + Sign(_target - _current) * _max_delta;
         }
 
+        public static float DeltaAngle(float _current, float _target)
+        {
+            float delta = _target - _current;
+            delta -= Floor(delta / 360f) * 360f;
+            return delta > 180f ? delta - 360f : delta;
+        }
+
         public static float PingPong(float _t, float _length)
         {
             float period = _length * 2f;
