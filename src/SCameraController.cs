@@ -379,7 +379,7 @@ public class SCameraController : MonoBehaviour {
 						}
 						if(vertical_angle<40)
 						{
-							Vector3 original_up_sphere=Quaternion.AngleAxis(-40,-cam_right)*Vector3.up;
+							Vector3 original_up_sphere=Quaternion.AngleAxis(-40,cam_right)*Vector3.up;
 							float vertical_original_angle=Vector3.Angle(original_up_sphere,ActualTarget.GetCamOffset());
 							ActualTarget.VerticalBackSeeking(vertical_original_angle*(backseeking_speed*backseeking_strength),-cam_right);
 						}
