@@ -137,15 +137,14 @@ public class SCameraInsertInstructions : MonoBehaviour {
                     {
                         raw_rot = target_rot_only_look;
                     }
-                    foreach (InstructionCallback ic in _cam_instruction.callback_list)
-                    {
-                        // Each callback runs in its own coroutine, so its delay does not hold up
-                        // the next move.
-                        StartCoroutine(CallbackWithDelay(ic.callback, ic.delay_time));
-                    }
-
                     if (actual_instruction_idx+1 < instruction_list.Count)
                     {
+                        foreach (InstructionCallback ic in _cam_instruction.callback_list)
+                        {
+                            // Each callback runs in its own coroutine, so its delay does not hold up
+                            // the next move.
+                            StartCoroutine(CallbackWithDelay(ic.callback, ic.delay_time));
+                        }
                         actual_instruction_idx++;
                         // The next move starts as a new coroutine before this one breaks, so moves
                         // run back to back with no gap frame.
@@ -159,9 +158,16 @@ public class SCameraInsertInstructions : MonoBehaviour {
                         // are dropped here.
                         instruction_list.Clear();
                         instruction_callback_list.Clear();
-                        if (sequence_callback != null)
+                        // Taken before the step callbacks run, as one of them may start a new sequence.
+                        UnityEngine.Events.UnityAction end_callback = sequence_callback;
+                        float end_callback_delay = sequence_callback_delay;
+                        foreach (InstructionCallback ic in _cam_instruction.callback_list)
                         {
-                            StartCoroutine(CallbackWithDelay(sequence_callback, sequence_callback_delay));
+                            StartCoroutine(CallbackWithDelay(ic.callback, ic.delay_time));
+                        }
+                        if (end_callback != null)
+                        {
+                            StartCoroutine(CallbackWithDelay(end_callback, end_callback_delay));
                         }
                     }
                     break;
