@@ -42,9 +42,10 @@ public class SCameraShake : MonoBehaviour {
         float elapsed_time = 0f;
         float elapsed_change = 0f;
 
-        // Each Shake call adds its own offset but stores it in the same field, so overlapping
-        // shakes overwrite this reference.
-        vom = camera_controller.AddVectorOffsetCollision(ref_vector_offset);
+        // Each Shake call adds its own offset and keeps its own module locally, so overlapping
+        // shakes each finish their own offset.
+        VectorOffsetModule my_vom = camera_controller.AddVectorOffsetCollision(ref_vector_offset);
+        vom = my_vom;
 
         while(true)
         {
@@ -63,7 +64,7 @@ public class SCameraShake : MonoBehaviour {
                 // The shared reference keeps its last jitter value; only the removed module stops
                 // applying it.
                 offset_shake = Vector3.zero;
-                vom.FinishOffset();
+                my_vom.FinishOffset();
                 break;
             }
 
