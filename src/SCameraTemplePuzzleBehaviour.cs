@@ -75,10 +75,9 @@ public class SCameraTemplePuzzleBehaviour : MonoBehaviour
             final_pos += transform_list[i].transform.position;
         }
 
-        // The sum is divided by 2 and not by Count, so this is only the midpoint when the list
-        // holds exactly two objects. With three objects at (0,0,0), (2,0,0) and (4,0,0) it returns
-        // (3,0,0).
-        return final_pos / 2f;
+        // The sum is divided by Count, so this is the average of all positions. With three objects
+        // at (0,0,0), (2,0,0) and (4,0,0) it returns (2,0,0).
+        return final_pos / transform_list.Count;
     }
 
     /// <summary>
@@ -218,6 +217,8 @@ public class SCameraTemplePuzzleBehaviour : MonoBehaviour
         Singleton.Instance.CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.BLOCKED);
         camera_controller.ChangeState(CAMERA_STATE.BLOCKED);
         camera_controller.BlockOrbit = true;
+        mid_point_callback = null;
+        finished_callback = null;
         // This must be captured before the coroutine starts, because the routine reads it as the
         // return position.
         initial_camera_pos = camera_transform.position;
@@ -244,7 +245,8 @@ public class SCameraTemplePuzzleBehaviour : MonoBehaviour
             camera_routine = null;
         }
 
-        // The orbit block stays set here. Only the routines themselves clear BlockOrbit.
+        // The orbit block is released here as well, so the orbit is not left locked.
+        camera_controller.BlockOrbit = false;
         camera_controller.DoingCamMovementBehaviour = false;
         camera_controller.ChangeState(CAMERA_STATE.NORMAL);
     }
@@ -278,6 +280,8 @@ public class SCameraTemplePuzzleBehaviour : MonoBehaviour
         Singleton.Instance.CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.BLOCKED);
         camera_controller.ChangeState(CAMERA_STATE.BLOCKED);
         camera_controller.BlockOrbit = true;
+        mid_point_callback = null;
+        finished_callback = null;
         initial_camera_pos = camera_transform.position;
 
         if (camera_routine != null)
