@@ -25,7 +25,7 @@ public class SCharacterLookInstruction : ICharacterBaseInstruction
         rot_time = _rot_time;
         delay_time = _delay_time;
         char_ins_system = _char_ins_system;
-        // The callback list is copied and stored, but Rotation never runs these callbacks.
+        // The callback list is copied and stored; the callbacks run when the instruction ends.
         callback_list = _callback_list != null ? new List<SCharacterInstructionSystem.InstructionCallback>(_callback_list) : new List<SCharacterInstructionSystem.InstructionCallback>();
         coroutine_launcher = Singleton.Instance.CoroutineLauncher;
     }
@@ -39,6 +39,10 @@ public class SCharacterLookInstruction : ICharacterBaseInstruction
     void InstructionEnded()
     {
         char_ins_system.ExecNextInstruction();
+        foreach (SCharacterInstructionSystem.InstructionCallback callback in callback_list)
+        {
+            coroutine_launcher.StartInstructionCoroutine(char_ins_system.CallbackWithDelay(callback.callback, callback.delay_time));
+        }
     }
 
 
