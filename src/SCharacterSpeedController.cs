@@ -32,7 +32,7 @@ public class SCharacterSpeedController : MonoBehaviour
 
     void Update()
     {
-        // Only runs in the NORMAL state; leaving it neither stops the timer nor restores speed.
+        // Only runs in the NORMAL state; leaving it stops the timer but does not restore speed.
         if (after_seconds && character_manager.ActualState == character_manager.DicCharStates[SCharacterBaseState.CHARACTER_STATE.NORMAL])
         {
             Vector3 direction = camera_controller.GetCameraRelativeDirection(character_manager);
@@ -55,6 +55,11 @@ public class SCharacterSpeedController : MonoBehaviour
                 once = false;
             }
 
+        }
+        else if (once)
+        {
+            StopCoolDownCoroutine();
+            once = false;
         }
     }
 
