@@ -159,6 +159,7 @@ public class SCharacterStateParachute : SCharacterState
         CharacterController.ActivateParachute(false);
         AnimatorManager.SetBool(AnimatorManager.AnimatorHashId.parachute_bool, false);
         AnimatorManager.SetLayerWeight(AnimatorManager.AnimatorHashId.dic_animator_layers["Parachute"], 0.0f, 0.25f);
+        AnimatorManager.SetLayerWeight(AnimatorManager.AnimatorHashId.dic_animator_layers["ParachuteWalking"], 0.0f, 0.25f);
         if (CharacterController.actual_routine != null)
         {
             CharacterController.StopCoroutine(CharacterController.actual_routine);
