@@ -164,7 +164,7 @@ public class SCinematicBeam : MonoBehaviour, SISaveElement
     {
         if (GetComponent<SGUID>() != null)
         {
-            beam_save_data = (SCinematicBeamSaveData)Singleton.Instance.SaveManager.GetSaveDataFromGUID(GetComponent<SGUID>().GUID);
+            beam_save_data = (SCinematicBeamSaveData)Singleton.Instance.SaveManager.GetSaveDataFromGUID(GetComponent<SGUID>().GUID) ?? new SCinematicBeamSaveData();
             if (beam_save_data != null)
             {
                 // A completed beam is hidden for good, and its slowdown can no longer trigger.
