@@ -384,9 +384,9 @@ public class SCinematicStickPlacementLogic : MonoBehaviour, SISaveElement
     {
         if(GetComponent<SGUID>() != null)
         {
-            // Replaces the data object with the loaded one, which DataToSave then returns. Without
-            // an SGUID nothing is loaded.
-            cinematic_data = (SCinematicStickPlacementData)Singleton.Instance.SaveManager.GetSaveDataFromGUID(GetComponent<SGUID>().GUID);
+            // Replaces the data object with the loaded one, when there is one, which DataToSave then
+            // returns. Without an SGUID nothing is loaded.
+            cinematic_data = (SCinematicStickPlacementData)Singleton.Instance.SaveManager.GetSaveDataFromGUID(GetComponent<SGUID>().GUID) ?? cinematic_data;
 
             if(cinematic_data.is_completed == true)
             {
