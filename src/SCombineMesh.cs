@@ -172,10 +172,11 @@ public class SCombineMesh : MonoBehaviour {
         {
             same = true;                      
 
-            // A group is joined only if it is still open, has the same material count and submesh
-            // count, and both sides have a MeshFilter. list_transforms[0] always exists because
-            // every group is created with one transform.
-            if (list_group_materials[i].can_add_more && list_group_materials[i].shared_materials.Length == _renderer.sharedMaterials.Length
+            // A group is joined only if it is still open, has the same layer, material count and
+            // submesh count, and both sides have a MeshFilter. list_transforms[0] always exists
+            // because every group is created with one transform.
+            if (list_group_materials[i].can_add_more && (int)list_group_materials[i].layer_group == _trans.gameObject.layer
+                && list_group_materials[i].shared_materials.Length == _renderer.sharedMaterials.Length
                 && list_group_materials[i].list_transforms[0].GetComponent<MeshFilter>() != null && _trans.GetComponent<MeshFilter>() != null
                 && list_group_materials[i].list_transforms[0].GetComponent<MeshFilter>().sharedMesh.subMeshCount ==
                     _trans.GetComponent<MeshFilter>().sharedMesh.subMeshCount)
