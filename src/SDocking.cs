@@ -148,6 +148,12 @@ public class SDocking : SBoatState
                 target_back = target_dock + new Vector3(temp_normal.z, temp_normal.y, -temp_normal.x).normalized * 2;
             }
         }
+        else
+        {
+            // No shore found: front and back targets keep the boat's current heading around the dock target.
+            target_front = target_dock + (boat_front_point.position - boat_dock_point.position);
+            target_back = target_dock + (boat_back_point.position - boat_dock_point.position);
+        }
     }
 
     private void AllignBoat()
