@@ -144,6 +144,8 @@ public class SDocumentsObjectsDisplay : MonoBehaviour
 
         for (int i = 0; i <= MAX_ITEMS; i++)
         {
+            list_buttons[i].IsLast = false;
+
             if (i < list_objects_type.Count)
             {
                 list_buttons[i].Activate();
@@ -209,11 +211,11 @@ public class SDocumentsObjectsDisplay : MonoBehaviour
     }
 
     /// <summary>
-    /// Refuses moves past the active rows, before index MAX_ITEMS - 1, and above the first row.
+    /// Refuses moves past the active rows, past index MAX_ITEMS, and above the first row.
     /// </summary>
     void MoveIndex(int _dir)
     {
-        if (index_selected + _dir >= actives_buttons || index_selected + _dir >= MAX_ITEMS - 1)
+        if (index_selected + _dir >= actives_buttons || index_selected + _dir > MAX_ITEMS)
         {
             return;
         }
