@@ -310,12 +310,14 @@ public class SEnergyStickCinematicManager : MonoBehaviour, SISaveElement{
     /// </summary>
     public void LoadElement() {
         if (GetComponent<SGUID>() != null) {
-            cinematic_energy_stick_save_data = (SCinematicEnergyStickSaveData)Singleton.Instance.ActualArchipelago.GetSaveDataFromGUID(GetComponent<SGUID>().GUID);
+            cinematic_energy_stick_save_data = (SCinematicEnergyStickSaveData)Singleton.Instance.ActualArchipelago.GetSaveDataFromGUID(GetComponent<SGUID>().GUID) ?? cinematic_energy_stick_save_data;
             if (cinematic_energy_stick_save_data.complete) {
                 cinematic_finished = true;
-                // pimpollo_logic is assigned in Start, so this needs Start to have run and found
-                // it.
-                pimpollo_logic.LoadPimpolloFinished();
+                // pimpollo_logic is assigned in Start, so it is only updated once Start has run
+                // and found it.
+                if (pimpollo_logic != null) {
+                    pimpollo_logic.LoadPimpolloFinished();
+                }
             }
         }
     }
