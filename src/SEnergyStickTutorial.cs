@@ -162,7 +162,7 @@ public class SEnergyStickTutorial : STutorialBase, SICustomClampedPositions
                 // Flattening both directions compares only horizontal heading, so camera height
                 // does not change the dot product.
                 dir.y = dir2.y = 0;
-                dot = Vector3.Dot(dir, dir2);
+                dot = Vector3.Dot(dir.normalized, dir2.normalized);
 
                 // A dot above 0.7 means the headings are within about 45 degrees. A viewport x and
                 // y above 0.2 keep the helper off the left and bottom edges. A moving camera never
