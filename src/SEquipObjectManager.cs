@@ -493,7 +493,7 @@ public class SEquipObjectManager : MonoBehaviour
                 }
                 else
                 {
-                    equipped_go.transform.localPosition = bone_to_use.transform.localPosition;
+                    equipped_go.transform.localPosition = Vector3.zero;
                     equipped_go.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, 0f));
                 }
 
