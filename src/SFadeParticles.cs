@@ -5,6 +5,7 @@ using System.Collections;
 public class SFadeParticles : MonoBehaviour
 {
 	List<Renderer> list_renderes = new List<Renderer>();
+	Coroutine fade_routine;
     [SerializeField]
 	private float max_speed = 0.5f;
 
@@ -15,12 +16,14 @@ public class SFadeParticles : MonoBehaviour
 
 	public void FadeInParticles()
 	{
-		StartCoroutine(DoFadeRutine(1f));
+		if (fade_routine != null) StopCoroutine(fade_routine);
+		fade_routine = StartCoroutine(DoFadeRutine(1f));
 	}
 
 	public void FadeOutParticles()
 	{
-		StartCoroutine(DoFadeRutine(0f));
+		if (fade_routine != null) StopCoroutine(fade_routine);
+		fade_routine = StartCoroutine(DoFadeRutine(0f));
 	}
 
 	/// <summary>
@@ -33,8 +36,8 @@ public class SFadeParticles : MonoBehaviour
 		float actual_value = initial_value;
 		float cur_vel = 0f;
 
-		// The loop never ends, so each fade call leaves a coroutine running; a fade in and out
-		// overlapping will fight over the value.
+		// The loop never ends; each fade call stops the previous fade coroutine, so only one
+		// drives the value at a time.
 		while (true)
 		{
 			// max_speed caps the change at 0.5 opacity per second, so a full fade takes at least
