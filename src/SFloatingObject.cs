@@ -269,11 +269,19 @@ public class SFloatingObject : MonoBehaviour {
                 for (int i = 0; i < custom_points.Count; i++)
                 {
                     boat_points.Add(custom_points[i].position);
+                    boat_transform_points.Add(custom_points[i]);
                 }
             }
         }else
         {
             SetPointsPerVertex();
+            foreach (Vector3 p in boat_points)
+            {
+                GameObject point = new GameObject("floating_point");
+                point.transform.parent = transform;
+                point.transform.position = p;
+                boat_transform_points.Add(point.transform);
+            }
         }
 
         // Moving the holder last shifts all point children with it by this object's position.
