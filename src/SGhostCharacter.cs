@@ -330,9 +330,9 @@ public class SGhostCharacter : MonoBehaviour
         while (true)
         {
             SetWalkSpeed(actual_speed);
-            // Each frame the ghost steps speed*deltaTime toward the target. If that step is 0.01
-            // or more, it can overshoot and oscillate and never satisfy the stop test.
-            transform.position += ((target_pos - transform.position).normalized) * Time.deltaTime * actual_speed;
+            // Each frame the ghost steps speed*deltaTime toward the target, clamped so it never
+            // passes the target.
+            transform.position = Vector3.MoveTowards(transform.position, target_pos, Time.deltaTime * actual_speed);
             yield return null;
 
             // The distance is checked after yielding, so the ghost always moves at least one
