@@ -58,9 +58,10 @@ public class SGuitarChordSelector {
         }
         // SelectorType.Six
         else if (_type_selected == TYPE_CHORDS_SELECTOR.SIX) {
-            // SIX sectors start near 0 with no wrap sector, and each adds 0.01, so the last one
-            // ends at about 6.34, just past 2π.
+            // SIX sectors start at 0 with no wrap sector, and each later one adds 0.01, so the last one
+            // ends at about 6.33, just past 2π.
             _dif = (Mathf.PI * 2) / 6;
+            _acumulated = -0.01f;
             for (int i = 0; i < 6; i++) {
                 SChordSector _sector_temp = new SChordSector();
                 _sector_temp.from = _acumulated + 0.01f;
