@@ -44,6 +44,7 @@ public class SGuitarChordsLogic : MonoBehaviour {
     private float compass_time;
 
     private IEnumerator rutine_play_delayed;
+    private IEnumerator rutine_to_white;
 
     // Use this for initialization
     void Start() {
@@ -93,7 +94,11 @@ public class SGuitarChordsLogic : MonoBehaviour {
                 if (delta_compas == 4) {
                     AddCompas(difference_beat);
                 }
-               StartCoroutine(RutineToWhite(difference_beat));
+               if (rutine_to_white != null) {
+                   StopCoroutine(rutine_to_white);
+               }
+               rutine_to_white = RutineToWhite(difference_beat);
+               StartCoroutine(rutine_to_white);
             }
             else if (actual_time >= delta_beat) {
                 Debug.Log("Time is greater than delta");
@@ -198,15 +203,15 @@ public class SGuitarChordsLogic : MonoBehaviour {
     }
 
     /// <summary>
-    /// The coroutine never ends by itself, so every beat adds another lerp loop that runs until
-    /// this object's coroutines are stopped or it is disabled.
+    /// The coroutine ends once the sprite is back to white, and each beat replaces the previous
+    /// flash.
     /// </summary>
     IEnumerator RutineToWhite(float _seconds) {
         if (sprite_beat != null) {
             yield return new WaitForSeconds(_seconds);
 
             sprite_beat.color = Color.red;
-            while (true) {
+            while (sprite_beat.color != Color.white) {
                 yield return null;
                 sprite_beat.color = Color.Lerp(sprite_beat.color, Color.white, 2 * Time.deltaTime);
             }

@@ -67,6 +67,17 @@ namespace UnityEngine
             }
         }
 
+        public static bool operator ==(Color _a, Color _b)
+        {
+            float r = _a.r - _b.r, g = _a.g - _b.g, b = _a.b - _b.b, a = _a.a - _b.a;
+            return r * r + g * g + b * b + a * a < 1e-10f;
+        }
+
+        public static bool operator !=(Color _a, Color _b)
+        {
+            return !(_a == _b);
+        }
+
         public bool Equals(Color _other)
         {
             return r.Equals(_other.r) && g.Equals(_other.g) && b.Equals(_other.b) && a.Equals(_other.a);
