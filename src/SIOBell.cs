@@ -175,12 +175,12 @@ public class SIOBell : IOBasicObject
         bell_animator.SetBool("CharPulling", true);
         Singleton.Instance.AnimatorManager.SetBool(Singleton.Instance.AnimatorManager.AnimatorHashId.ring_bell_bool, true);
         Singleton.Instance.AnimatorManager.SetLayerWeight(Singleton.Instance.AnimatorManager.AnimatorHashId.dic_animator_layers["Bell"], 1, 0.2f);
-        // Two timers run: one for the character clip length and one fixed 3.5 s; WaitToStop runs
-        // twice, so OnBellPlayed fires twice.
-        StartCoroutine(WaitToStop(Singleton.Instance.AnimatorManager.GetClipLength("SBell")));
+        // One timer runs for the longer of the character clip length and a fixed 3.5 s; WaitToStop
+        // runs once, so OnBellPlayed fires once.
+        float stop_time = Mathf.Max(Singleton.Instance.AnimatorManager.GetClipLength("SBell"), 3.5f);
         ghost.HideForever();
         ghost_shown = true;
-        StartCoroutine(WaitToStop(3.5f));
+        StartCoroutine(WaitToStop(stop_time));
 
         Singleton.Instance.AnalyticsManager.SendCustomEvent("BellPushed");
     }

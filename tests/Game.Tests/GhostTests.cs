@@ -434,7 +434,7 @@ namespace Game.Tests
                 Assert.False(bell_animator.GetBool("CharPulling"));
                 Assert.False(animator.GetBool("RingBell"));
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.CharacterStateEnum);
-                Assert.Equal(2, rings);
+                Assert.Equal(1, rings);
                 Assert.Empty(Host.Exceptions);
             }
         }
