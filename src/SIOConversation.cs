@@ -105,11 +105,12 @@ public class SIOConversation : IOBasicObject
         }
 
 
-        // When nothing is found this returns with movement still blocked, because
+        // When nothing is found movement is unblocked again before returning, because
         // IsMovementBlocked was set above.
         if (list_sentences.Count == 0)
         {
             Debug.LogError("Conversation not found");
+            Singleton.Instance.CharacterManager.IsMovementBlocked = false;
             return;
         }
 
@@ -118,8 +119,8 @@ public class SIOConversation : IOBasicObject
             anim_manager.SetTrigger("Talk");
         }
 
-        // Listener is removed in ShowGivenItem, so the reward is given at most once per listener
-        // added.
+        // Listener is removed in ShowGivenItem or when the sentences finish, so the reward is given
+        // at most once per listener added.
         Singleton.Instance.UIConversation.OnScentenceHasWord.AddListener(ShowGivenItem);
         Singleton.Instance.UIConversation.ShowSentences(list_sentences, OnFinishedSentences, SUIConversation.TYPE_CONVERSATION.CONVERSATION, gameObject, reward_line);
 
@@ -143,6 +144,7 @@ public class SIOConversation : IOBasicObject
     /// </summary>
     private void OnFinishedSentences()
     {
+        Singleton.Instance.UIConversation.OnScentenceHasWord.RemoveListener(ShowGivenItem);
         Singleton.Instance.CharacterManager.IsMovementBlocked = false;
 
         if (sit_player)
