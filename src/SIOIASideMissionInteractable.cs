@@ -78,8 +78,8 @@ public class SIOAISideMissionInteractable : IOBasicObject
             mission_main.DoMissionLogic();
         }
 
-        // The give-object callback is added on every talk until give_object_done, and this code
-        // never removes it.
+        // The give-object callback is added on every talk until give_object_done, and removed when
+        // the talk ends.
         if (mission_main.gives_object && !mission_main.give_object_done)
         {
             Singleton.Instance.UIConversation.OnScentenceHasWord.AddListener(mission_main.GiveObjectCallback);
@@ -95,8 +95,8 @@ public class SIOAISideMissionInteractable : IOBasicObject
         {
                 Singleton.Instance.InputManager.EnqueReceiver(this.gameObject);
         }
-        // FAILED has no case, so no dialogue opens and EndInteraction is never called, which
-        // leaves the player blocked.
+        // FAILED has no lines of its own, so no dialogue opens and the interaction ends at once,
+        // releasing the player.
         switch (mission_main.CurrentMissionState)
         {
             case SSideMissionBase.MISSIONSTATE.NOT_STARTED:
@@ -125,6 +125,11 @@ public class SIOAISideMissionInteractable : IOBasicObject
                     Singleton.Instance.UIConversation.ShowSentences(visited_sentences, EndInteraction, SUIConversation.TYPE_CONVERSATION.CONVERSATION, this.gameObject, 99);
                     break;
                 }
+            case SSideMissionBase.MISSIONSTATE.FAILED:
+                {
+                    EndInteraction();
+                    break;
+                }
         }
     }
     
@@ -134,6 +139,7 @@ public class SIOAISideMissionInteractable : IOBasicObject
     /// </summary>
     void EndInteraction()
     {
+        Singleton.Instance.UIConversation.OnScentenceHasWord.RemoveListener(mission_main.GiveObjectCallback);
         mission_main.DoSomethingOnExitRange();
         Singleton.Instance.InputManager.DequeReceiver();
         Singleton.Instance.WorldInteraction.ForceRefresh(true);
