@@ -278,8 +278,8 @@ public class SIOIslandmechActivator : IOBasicObject, IResetObject
     {
         Debug.Log("Reset Totem");
 
-        // Only a completed socket restarts its ray; this needs an emitter with an SRay child.
-        if (object_data.is_completed_data)
+        // Only a completed socket with an emitter restarts its ray; the emitter needs an SRay child.
+        if (object_data.is_completed_data && laser_emitter != null)
         {
             laser_emitter.GetComponentInChildren<SRay>().DeactivateLaser();
             laser_emitter.GetComponentInChildren<SRay>().StartRay();
