@@ -81,15 +81,9 @@ public class SIOTotemInquisition : SIOBasicQA, IResetObject
 			return;
 		}
 
-		if (OnStartConversation!=null)
-		{
-			OnStartConversation.Invoke();
-		}
-
 		// Rebuilt on every talk because the tale depends on the branch and on answers given since
 		// Start.
 		InitializeTotemSpecialSentences();
-		AkSoundEngine.PostEvent("ETotemTalk", gameObject);
 		if (totem_mouth!=null)
 		{
 			totem_mouth.GetComponent<Renderer>().material.SetFloat("_IsTalking", 1);
