@@ -197,6 +197,7 @@ public class SInquisitionModule : MonoBehaviour
 
     private IEnumerator MovePlatform(bool _totem_platform_must_stay, float _move_amount)
     {
+        focused = _totem_platform_must_stay;
         if (_totem_platform_must_stay)
         {
             focused = true;
@@ -330,6 +331,9 @@ public class SInquisitionModule : MonoBehaviour
         bridge_platform.transform.SetParent(totem_platform.transform);
 
         chains_go.SetActive(true);
+        chains_go.GetComponent<MeshRenderer>().enabled = true;
+        totem_go.SetActive(true);
+        focused = false;
 
         totem_detached = false;
         bridge_detached = false;
@@ -343,6 +347,7 @@ public class SInquisitionModule : MonoBehaviour
     /// </summary>
     public void ForceComplete(float _amount,bool _focused = false)
     {
+        focused = _focused;
         StuffToDoWhenItsWhite();
 
         Vector3 initial_pos = module_go.transform.position;
