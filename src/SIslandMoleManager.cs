@@ -696,6 +696,12 @@ public class SIslandMoleManager : MonoBehaviour
             }
         }
 
+        if (node_info_closer.node == null)
+        {
+            target_reached = true;
+            return;
+        }
+
         from_pos_node = node_info_closer;
 
         list_areas_visited.Add(node_info_closer.node.Area);
@@ -804,6 +810,7 @@ public class SIslandMoleManager : MonoBehaviour
         MoleIsMoving = true;
 
         yield return new WaitForSeconds(0.2f);
+        index_target_in_path = Math.Min(index_target_in_path, list_points_path.Count - 1);
         mole_go_inside_terrain.SetActive(true);
         mole_go_inside_terrain.GetComponent<ParticleSystem>().Play(true);
 
