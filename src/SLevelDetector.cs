@@ -571,14 +571,14 @@ public class SLevelDetector : MonoBehaviour {
 	private Vector3 GetForwardFinalPosWithoutOffset() {
 		Vector3 selected_pos = Vector3.zero;
 
-		// The direction has length 3, so the cast below reaches 3 units even though Ray normalises
-		// direction.
+		// Ray normalises the direction, so the cast below passes the 3-unit length
+		// explicitly.
 		Ray new_ray = new Ray(transform.position + new Vector3(0f, low_ray_height, 0f), transform.forward * 3);
 		Debug.DrawRay(transform.position + new Vector3(0f, low_ray_height, 0f), transform.forward * 3, Color.green);
 		
 		RaycastHit rch;
 
-		if(Physics.Raycast(new_ray, out rch, new_ray.direction.magnitude, layer_mask)) {
+		if(Physics.Raycast(new_ray, out rch, 3f, layer_mask)) {
 			// Keeps the wall hit's horizontal position but the ledge top height; stays zero when
 			// nothing is hit within 3.
 			selected_pos = new Vector3(rch.point.x, final_anim_pos.y, rch.point.z);
