@@ -12,6 +12,7 @@ public class SLighthouseBoxLink : MonoBehaviour
     /// </summary>
     List<SLighthouseBoxLink> list_link_connected = new List<SLighthouseBoxLink>();
     SLighthouseBox temple_box_linked;
+    bool is_receiving_energy = false;
 
     public List<SLighthouseBoxLink> ListLinksLinked
     { get { return list_link_connected; } }
@@ -51,8 +52,20 @@ public class SLighthouseBoxLink : MonoBehaviour
 
     public void ReceiveEnergy()
     {
-        temple_box_linked.EnergyReceived();
-        CheckNextBoxOnConnected();
+        if (is_receiving_energy)
+        {
+            return;
+        }
+        is_receiving_energy = true;
+        try
+        {
+            temple_box_linked.EnergyReceived();
+            CheckNextBoxOnConnected();
+        }
+        finally
+        {
+            is_receiving_energy = false;
+        }
     }
 
     /// <summary>
@@ -73,8 +86,8 @@ public class SLighthouseBoxLink : MonoBehaviour
     }
 
     /// <summary>
-    /// Recursion ends only when no neighbour is found or aligned; a closed loop of links would
-    /// recurse without end.
+    /// Recursion ends when no neighbour is found or aligned, or when it reaches a link that is
+    /// already passing energy on.
     /// </summary>
     public void CheckNextBoxOnConnected()
     {
