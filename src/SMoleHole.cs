@@ -385,6 +385,7 @@ public class SMoleHole : MonoBehaviour
         if (rutine_show_unblock != null)
         {
             player_is_inside = false;
+            player_entered_during_unblock = true;
             return;
         }
 
@@ -403,6 +404,8 @@ public class SMoleHole : MonoBehaviour
 
     private void      PlayerExitsRange()
     {
+        player_entered_during_unblock = false;
+
         if (!player_is_inside)
             return;
 
@@ -428,6 +431,7 @@ public class SMoleHole : MonoBehaviour
     // UNBLOCM ANIM
     //#####################
     private IEnumerator rutine_show_unblock;
+    private bool        player_entered_during_unblock = false;
 
     private IEnumerator RutineShowUnblock()
     {
@@ -442,9 +446,12 @@ public class SMoleHole : MonoBehaviour
 
         // Clearing the routine first matters, since PlayerEntersRange returns early while it is
         // non-null. Resetting player_is_inside lets that call run its checks again instead of
-        // bailing out.
+        // bailing out. The call runs only when the player is still in range.
+        bool player_in_range = player_is_inside || player_entered_during_unblock;
+        player_entered_during_unblock = false;
         rutine_show_unblock = null;
         player_is_inside = false;
-        PlayerEntersRange();
+        if (player_in_range)
+            PlayerEntersRange();
     }
 }
