@@ -77,6 +77,11 @@ public class SObjectParticleSingle : MonoBehaviour
             StopCoroutine(life_time_coroutine);
             life_time_coroutine = null;
         }
+        if (stop_coroutine != null)
+        {
+            StopCoroutine(stop_coroutine);
+            stop_coroutine = null;
+        }
 		
         //Stop Particle and GameObject after specified duration...
 		if(_automatically_stop_particle)
