@@ -104,7 +104,8 @@ public class SObjectPlacement : MonoBehaviour
             Ray im_ray               = new Ray(up_point, im_point);
             float im_ray_length      = im_offset;
 
-            if (Physics.Raycast(im_ray, out rh, im_ray_length, layer_mask))
+            bool top_found = Physics.Raycast(im_ray, out rh, im_ray_length, layer_mask);
+            if (top_found)
             {
                 up_position = rh.point;
 
@@ -115,8 +116,12 @@ public class SObjectPlacement : MonoBehaviour
                     level_height = up_position.y - place_position.y;    
                 }
             }
+            else
+            {
+                up_position = up_point;
+            }
 
-            too_high_wall          = false;
+            too_high_wall          = !top_found;
             object_in_the_middle   = false;
 
             Debug.DrawRay(im_ray.origin, im_ray.direction, Color.cyan);
