@@ -73,7 +73,12 @@ public class SPolaroidsContainer : MonoBehaviour {
         list_polaroid_data.AddRange(Singleton.Instance.SideMissionPhotoManager.PolaroidDataList);
 
         //now creates the buttons
-        int buttons_to_create = Mathf.Abs(list_polaroid_buttons.Count - list_polaroid_data.Count);
+        int buttons_to_create = Mathf.Max(0, list_polaroid_data.Count - list_polaroid_buttons.Count);
+        while (list_polaroid_buttons.Count > list_polaroid_data.Count)
+        {
+            Destroy(list_polaroid_buttons[list_polaroid_buttons.Count - 1].gameObject);
+            list_polaroid_buttons.RemoveAt(list_polaroid_buttons.Count - 1);
+        }
         for (int i = 0; i < buttons_to_create; i++)
         {
             //instantiates the object
@@ -316,7 +321,12 @@ public class SPolaroidsContainer : MonoBehaviour {
             EventSystem.current.SetSelectedGameObject(actual.gameObject);
         }
         //whatever the case is.... we change now the actual button
-        actual_polaroid_button =  EventSystem.current.currentSelectedGameObject.GetComponent<SPolaroidButton>();
+        SPolaroidButton selected_polaroid = EventSystem.current.currentSelectedGameObject.GetComponent<SPolaroidButton>();
+        if (selected_polaroid == null)
+        {
+            return;
+        }
+        actual_polaroid_button = selected_polaroid;
         index_actual_photo = actual_polaroid_button.IndexInList;
         //lets adjust the safe zone ;)
         AdjustScrollbarValue();
@@ -339,10 +349,9 @@ public class SPolaroidsContainer : MonoBehaviour {
             actual_time += delta * Time.deltaTime;
             percentage = actual_time / seconds_to_lerp;
             scroll_bar.value = Mathf.Lerp(initial_value, target_scrollbar, percentage);
-            // The exit test compares the target with the start value, not the current value, so
-            // the loop only ends when those two are within 0.025; Lerp clamps at the target
-            // meanwhile.
-            if (Mathf.Abs(target_scrollbar - initial_value) < 0.025f) 
+            // The loop ends once the lerp has reached the target, or when the start value is
+            // already within 0.025 of the target.
+            if (percentage >= 1.0f || Mathf.Abs(target_scrollbar - initial_value) < 0.025f) 
             {
                 break;
             }
