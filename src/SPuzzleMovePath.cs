@@ -46,7 +46,7 @@ public class SPuzzleMovePath : SBasicPuzzleMechanic {
             dir_to_move = 0;
 
             // Started only once per idle spell; Move clears it when input comes back.
-            if (return_pos_rutine == null)
+            if (return_pos_rutine == null && queue_goto_rutine.Count == 0)
             {
                 return_pos_rutine = ReturnToIndex();
                 StartCoroutine(return_pos_rutine);
@@ -129,9 +129,10 @@ public class SPuzzleMovePath : SBasicPuzzleMechanic {
                 Move(-1);
             }
 
-            if (Mathf.Abs(actual_amount_movement - target_index) < 0.01f)
+            if (Mathf.Abs(actual_amount_movement - _index) < 0.01f)
             {
-                actual_index = target_index;
+                target_index = _index;
+                actual_index = _index;
                 break;
             }
 
@@ -149,15 +150,15 @@ public class SPuzzleMovePath : SBasicPuzzleMechanic {
     {
         queue_goto_rutine.Dequeue();
 
-        if (OnGoToIndexFinished != null)
-        {
-            OnGoToIndexFinished.Invoke();
-        }
-
         if (queue_goto_rutine.Count > 0)
         {
             // The next queued move starts 0.1 seconds later.
             Invoke("DoNext", 0.1f);
+        }
+
+        if (OnGoToIndexFinished != null)
+        {
+            OnGoToIndexFinished.Invoke();
         }
     }
 
