@@ -28,6 +28,7 @@ public class SRelocateBoxManager : MonoBehaviour
     //relocation
     int max_iterations = 20;
     int current_iterations;
+    int valid_pos_depth;
     //queue 
     Queue<GameObject> box_queue = new Queue<GameObject>();
     IEnumerator box_relocation_routine;
@@ -205,6 +206,10 @@ public class SRelocateBoxManager : MonoBehaviour
             Collider[] col_arr = Physics.OverlapBox(final_pos, Vector3.one * 0.40f, clamped_pos_fpos.clamped_rotation, 1 << LayerMask.NameToLayer("WalkableCantPlaceObjects")); //walk or place object
             if (col_arr.Length > 0)
             {
+                if (valid_pos_depth >= max_iterations)
+                {
+                    return clamped_pos_fpos;
+                }
                 int rand =  UnityEngine.Random.Range(0, col_arr.Length);
                 List<SClampedPosition> points = new List<SClampedPosition>();
                 SBaseBox  box_hit = col_arr[rand].GetComponent<SBaseBox>();
@@ -217,7 +222,10 @@ public class SRelocateBoxManager : MonoBehaviour
                 {
                     // No box behind the collider, so the search retries from a point 1 unit away
                     // in a random direction.
-                    return LookForAPointAroundThisPoint(_position, _rot);
+                    valid_pos_depth++;
+                    SClampedPosition around_pos = LookForAPointAroundThisPoint(_position, _rot);
+                    valid_pos_depth--;
+                    return around_pos;
                 }
                 else
                 {
@@ -241,9 +249,12 @@ public class SRelocateBoxManager : MonoBehaviour
                     // all were empty, Range(0, 0) returns 0 and the indexer throws.
                     int rand_i = UnityEngine.Random.Range(0, points.Count);
                     clamped_pos_fpos = points[rand_i];
-                    // Checks again at the chosen clamp; this recursion has no iteration limit, it
-                    // only ends when a spot is free or off terrain.
-                    return GetValidPositionAtGivenPoint(clamped_pos_fpos.clamped_pos, clamped_pos_fpos.clamped_rotation);
+                    // Checks again at the chosen clamp; this recursion ends when a spot is free, off
+                    // terrain or max_iterations deep.
+                    valid_pos_depth++;
+                    SClampedPosition next_pos = GetValidPositionAtGivenPoint(clamped_pos_fpos.clamped_pos, clamped_pos_fpos.clamped_rotation);
+                    valid_pos_depth--;
+                    return next_pos;
                 }
             }
             else
