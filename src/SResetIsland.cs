@@ -118,9 +118,10 @@ public class SResetIsland : MonoBehaviour
         for (int i = 0; i < array_basic_objects.Length; i++)
         {
             // The copies themselves are children too and are found by the inactive-inclusive
-            // search, so they are skipped. A null root_transform would throw here.
-            if(!list_go_to_create.Contains(array_basic_objects[i].root_transform.gameObject))
-                DestroyImmediate(array_basic_objects[i].root_transform.gameObject);
+            // search, so they are skipped. Without a root_transform the object itself is used.
+            GameObject go_root = array_basic_objects[i].root_transform != null ? array_basic_objects[i].root_transform.gameObject : array_basic_objects[i].gameObject;
+            if(!list_go_to_create.Contains(go_root))
+                DestroyImmediate(go_root);
         }
 
         for(int i = 0; i < list_go_to_create.Count; i++)
