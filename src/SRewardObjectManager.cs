@@ -9,6 +9,7 @@ public class SRewardObjectManager : MonoBehaviour
 {
 
 	System.Collections.IEnumerator give_object_routine;
+	GameObject given_object;
 
     [ SerializeField ]
     private float height_of_reward = 2f;
@@ -40,13 +41,16 @@ public class SRewardObjectManager : MonoBehaviour
 				}
 			}
 
-			// Stopping the previous routine leaves its object alive where it stopped, since
-			// Destroy only runs at the routine's end.
+			// Stopping the previous routine also removes its object, since the routine's own
+			// Destroy only runs at its end.
 			if (give_object_routine != null)
 			{
 				StopCoroutine(give_object_routine);
+				if (given_object != null)
+					Destroy(given_object);
 			}
 			give_object_routine = null;
+			given_object = go;
 			give_object_routine = MoveObjectGiven(go, __giver_transform, _show_reward_directly_over_player, _y_offset);
 			StartCoroutine(give_object_routine);
 		}
