@@ -23,6 +23,11 @@ public class SSceneFieldPropertyDrawer : PropertyDrawer
         {
             string assetPath = AssetDatabase.GetAssetPath(sceneAsset.objectReferenceValue);
 
+            if (!assetPath.Contains(".unity"))
+            {
+                EditorGUI.ObjectField(position, sceneAsset, GUIContent.none);
+            }
+
             if(assetPath.Contains(".unity")) 
             {
                 sceneAsset.objectReferenceValue = AssetDatabase.LoadAssetAtPath(assetPath, typeof(SceneAsset));
