@@ -87,9 +87,8 @@ public class SSceneLoaderManager : MonoBehaviour {
 	public void LoadScene(int _index, UnityAction _callback = null, ThreadPriority _priority = ThreadPriority.High)
 	{
 		Application.backgroundLoadingPriority = _priority;
-		// GetSceneAt indexes the scenes loaded right now, not build settings, so the scene is
-		// already open.
-		ActualSceneName = SceneManager.GetSceneAt(_index).name;
+		// The index is the build settings index, so the scene may or may not be open yet.
+		ActualSceneName = System.IO.Path.GetFileNameWithoutExtension(SceneUtility.GetScenePathByBuildIndex(_index));
 		callback_on_finish_loading = _callback;
 		if (actual_rutine != null)
 		{

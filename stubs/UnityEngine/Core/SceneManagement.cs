@@ -172,6 +172,12 @@ namespace UnityEngine.SceneManagement
             return r;
         }
 
+        internal static string ScenePath(int _index)
+        {
+            Registered r = registered.FirstOrDefault(s => s.index == _index);
+            return r == null ? "" : r.name + ".unity";
+        }
+
         static AsyncOperation Queue(Registered _scene, LoadSceneMode _mode, int _frames)
         {
             if (_scene == null) return null;
@@ -234,5 +240,10 @@ namespace UnityEngine.SceneManagement
             if (active == _scene) active = loaded.FirstOrDefault();
             if (sceneUnloaded != null) sceneUnloaded(new Scene(_scene));
         }
+    }
+
+    public static class SceneUtility
+    {
+        public static string GetScenePathByBuildIndex(int _index) { return SceneManager.ScenePath(_index); }
     }
 }
