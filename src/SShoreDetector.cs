@@ -25,6 +25,7 @@ public class SShoreDetector : MonoBehaviour
     Ray[] rays = new Ray[8];
     Ray[] prediction_rays = new Ray[8];
     Vector3[] sticky_points = new Vector3[8];
+    bool[] sticky_found = new bool[8];
     Vector3[] rot_vector = new Vector3[8];
     Color[] ray_colors = new Color[8];
 
@@ -90,25 +91,30 @@ public class SShoreDetector : MonoBehaviour
 
     Vector3 NearestPoint()
     {
-        // Starts from point 0 without the height filter, so ray 0's point is always a candidate
-        // even if it is not below the origin.
+        // Starts from point 0 without the height filter, so ray 0's point, once found, is always a
+        // candidate even if it is not below the origin.
         Vector3 nearest_point = sticky_points[0];
+        bool found = sticky_found[0];
         for (int i = 1; i < sticky_points.Length; ++i)
         {
             // Only points at least 0.8 below the eye origin count, so hits level with or above the
             // head are ignored.
-            if (sticky_points[i].y < rays_origin.y - 0.8f)
+            if (sticky_found[i] && sticky_points[i].y < rays_origin.y - 0.8f)
             {
-                if ((nearest_point - rays_origin).magnitude > (rays_origin - sticky_points[i]).magnitude)
+                if (!found || (nearest_point - rays_origin).magnitude > (rays_origin - sticky_points[i]).magnitude)
+                {
                     nearest_point = sticky_points[i];
+                    found = true;
+                }
             }
         }
-        // While no ray has hit yet, sticky points are still Vector3.zero and the distance is
-        // measured to the world origin.
-        hard_nearest = (nearest_point - rays_origin).magnitude;
+        // While no ray has hit yet, no point is a candidate and the distance is the full ray length.
+        if (!found)
+            nearest_point = rays_origin;
+        hard_nearest = found ? (nearest_point - rays_origin).magnitude : rays_length;
 
         if (debug_mode)
-            DebugGraph.Log("Distance", (nearest_point - rays_origin).magnitude);
+            DebugGraph.Log("Distance", hard_nearest);
 
         return nearest_point;
     }
@@ -153,7 +159,10 @@ public class SShoreDetector : MonoBehaviour
                     // A point is stored only when the current ray misses and the look-ahead ray
                     // hits, that is, right at the boundary.
                     if (Physics.Raycast(prediction_rays[i], out hit, rays_length, layer_mask))
+                    {
                         sticky_points[i] = hit.point;
+                        sticky_found[i] = true;
+                    }
                 }
 
 
