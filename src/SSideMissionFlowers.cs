@@ -109,7 +109,11 @@ public class SSideMissionFlowers : SSideMissionBase
             if (camera_temple_puzzle_behaviour != null)
             {
                 // If the island has no watering system or watering object, no camera move starts
-                // and BackToNormal is never called, so the locks set above stay on.
+                // and BackToNormal is called right away to release the locks set above.
+                SIslandLogic island_logic = transform.GetComponentInParent<SIslandLogic>();
+                SWateringSystemLogic watering_system = island_logic != null ? island_logic.GetComponentInChildren<SWateringSystemLogic>() : null;
+                if (watering_system == null || watering_system.WateringGO == null)
+                    BackToNormal();
                 if (transform.GetComponentInParent<SIslandLogic>() != null)
                     if (transform.GetComponentInParent<SIslandLogic>().GetComponentInChildren<SWateringSystemLogic>() != null)
                         if (transform.GetComponentInParent<SIslandLogic>().GetComponentInChildren<SWateringSystemLogic>().WateringGO != null)
@@ -185,7 +189,10 @@ public class SSideMissionFlowers : SSideMissionBase
             case MISSIONSTATE.COMPLETE:
 
                 // Restores the watered state on load without replaying the completion sequence.
-                transform.GetComponentInParent<SIslandLogic>().GetComponentInChildren<SWateringSystemLogic>().FinishedWatering = true;
+                SIslandLogic loaded_island_logic = transform.GetComponentInParent<SIslandLogic>();
+                SWateringSystemLogic loaded_watering_system = loaded_island_logic != null ? loaded_island_logic.GetComponentInChildren<SWateringSystemLogic>() : null;
+                if (loaded_watering_system != null)
+                    loaded_watering_system.FinishedWatering = true;
 
 				GrowPlants();
 				break;
