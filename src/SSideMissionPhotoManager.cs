@@ -73,8 +73,8 @@ public class SSideMissionPhotoManager : MonoBehaviour {
         list_valid_files.Clear();
         for (int j = 0; j < files.Length; j++)
         {
-            // Any path containing "meta" is skipped, directory part included.
-            if (!files[j].Contains("meta"))
+            // Any file whose name contains "meta" is skipped; the directory part is not checked.
+            if (!Path.GetFileName(files[j]).Contains("meta"))
             {
                 list_valid_files.Add(files[j]);
             }
