@@ -21,8 +21,7 @@ public class SSideMissionTogether : MonoBehaviour, SISaveElement
     /// </summary>
     private List<STogetherPathPoint> path_point = new List<STogetherPathPoint>() { };
     /// <summary>
-    /// path_point sorted by distance from moving_shiter. Slots can stay null when two points are
-    /// the same distance away, so every reader skips nulls.
+    /// path_point sorted by distance from moving_shiter. Every reader skips null slots.
     /// </summary>
     private STogetherPathPoint[] path_point_order;
     private List<STogetherPathPoint> final_path = new List<STogetherPathPoint>() { };
@@ -357,7 +356,8 @@ public class SSideMissionTogether : MonoBehaviour, SISaveElement
     }
 
     /// <summary>
-    /// Ranks each point by how many other points are at least as close to moving_shiter. With
+    /// Ranks each point by how many other points are closer to moving_shiter, or equally close and
+    /// earlier in path_point. With
     /// distances 3, 1 and 2 the ranks are 2, 0 and 1. O(n²), but n is the number of boxes on one
     /// island.
     /// </summary>
@@ -369,8 +369,8 @@ public class SSideMissionTogether : MonoBehaviour, SISaveElement
 
             for (int i = 0; i < path_point.Count; i++)
             {
-                // A tie between two points gives both the same rank, so one overwrites the other
-                // and a higher slot stays null.
+                // A tie between two points is broken by list order, so every point gets its own
+                // rank.
                 int id = 0;
                 float distance = Vector3.Distance(moving_shiter.position, path_point[i].GetPathPos());
 
@@ -380,7 +380,7 @@ public class SSideMissionTogether : MonoBehaviour, SISaveElement
                         continue;
 
                     float dis = Vector3.Distance(moving_shiter.position, path_point[j].GetPathPos());
-                    if (distance >= dis)
+                    if (distance > dis || (distance == dis && j < i))
                     {
                         id++;
                     }
@@ -452,8 +452,9 @@ public class SSideMissionTogether : MonoBehaviour, SISaveElement
     }
 
     /// <summary>
-    /// Returns the terrain hits around a near-end or plain box point when any hit falls inside a
-    /// start zone collider. Otherwise it returns a default value with my_bool false.
+    /// Returns the first terrain hit around a near-end or plain box point that falls inside a
+    /// start zone collider, as the only entry of ray_hit. Otherwise it returns a default value
+    /// with my_bool false.
     /// </summary>
     private STPathPointReturnValue CheckIfIsInStartingZone(STogetherPathPoint _pp)
     {
@@ -482,6 +483,7 @@ public class SSideMissionTogether : MonoBehaviour, SISaveElement
                         if (b.Contains(info_close_to_box.ray_hit[i].point))
                         {
                             r_value = info_close_to_box;
+                            r_value.ray_hit = new List<RaycastHit>() { info_close_to_box.ray_hit[i] };
                             return r_value;
                         }
                     }
@@ -593,8 +595,8 @@ public class SSideMissionTogether : MonoBehaviour, SISaveElement
                                 STogetherPathPoint p2 = GetPathPointThatHasTransform(info.ray_hit[i].transform.GetComponentInParent<SBridgeBoxLogic>().transform);
 
                                 // Contains prevents loops. A point is used at most once per route.
-                                // Points added here are not removed on return, so sibling branches
-                                // also skip them.
+                                // Points added here are removed again on return, so each sibling
+                                // branch starts from the same route.
                                 if (!_path_list.Contains(p2))
                                 {
                                     found_another_route = true;
@@ -602,6 +604,8 @@ public class SSideMissionTogether : MonoBehaviour, SISaveElement
                                     _path_list.Add(p2);
 
                                     ContinuePath(info.ray_hit[i].collider.gameObject.transform.GetComponentInParent<SBridgeBoxLogic>().transform, _t, ref _path_list, ref _found_end, ref _shortest_route_count);
+
+                                    _path_list.RemoveAt(_path_list.Count - 1);
                                 }
                             }
                         }
@@ -616,6 +620,8 @@ public class SSideMissionTogether : MonoBehaviour, SISaveElement
                                 _path_list.Add(GetPathPointThatHasTransform(info.ray_hit[i].collider.gameObject.transform));
 
                                 ContinuePath(info.ray_hit[i].collider.gameObject.transform, _t, ref _path_list, ref _found_end, ref _shortest_route_count);
+
+                                _path_list.RemoveAt(_path_list.Count - 1);
                             }
                         }
                     }
@@ -1033,6 +1039,8 @@ public class SSideMissionTogether : MonoBehaviour, SISaveElement
             return;
         }
 
+        moving_shiter.GetComponentInChildren<SAIBaseGetTogether>().OnReachedHousePoint.RemoveListener(GoBothInsideHouse);
+        other_shiter.GetComponentInChildren<SAIBaseGetTogether>().OnReachedHousePoint.RemoveListener(GoBothInsideHouse);
         moving_shiter.GetComponentInChildren<SAIBaseGetTogether>().OnReachedHousePoint.AddListener(GoBothInsideHouse);
         other_shiter.GetComponentInChildren<SAIBaseGetTogether>().OnReachedHousePoint.AddListener(GoBothInsideHouse);
 
@@ -1050,6 +1058,8 @@ public class SSideMissionTogether : MonoBehaviour, SISaveElement
 
     private void GoBothInsideHouse()
     {
+        moving_shiter.GetComponentInChildren<SAIBaseGetTogether>().OnReachedInsideHousePoint.RemoveListener(SideMissionComplete);
+        other_shiter.GetComponentInChildren<SAIBaseGetTogether>().OnReachedInsideHousePoint.RemoveListener(SideMissionComplete);
         moving_shiter.GetComponentInChildren<SAIBaseGetTogether>().OnReachedInsideHousePoint.AddListener(SideMissionComplete);
         other_shiter.GetComponentInChildren<SAIBaseGetTogether>().OnReachedInsideHousePoint.AddListener(SideMissionComplete);
 
@@ -1303,7 +1313,7 @@ public class SSideMissionTogether : MonoBehaviour, SISaveElement
 
     public void LoadElement()
     {
-        puzzle_data = (SSideMissionTogetherData)Singleton.Instance.SaveManager.GetSaveDataFromGUID(GetComponent<SGUID>().GUID);
+        puzzle_data = (SSideMissionTogetherData)Singleton.Instance.SaveManager.GetSaveDataFromGUID(GetComponent<SGUID>().GUID) ?? puzzle_data;
 
         // A completed final path means the animals already went into the house, so they are
         // removed. A completed path only stops listening for refreshes.
