@@ -175,8 +175,8 @@ public class SSpeechBubble : MonoBehaviour, IPooleableObject {
 		}
 
 		// One pooled image is used per requested emoji, and only five images are created in Awake.
-		// A list longer than the pool runs past the end of list_emojis_images.
-		for (int i = 0; i < _list_emojis.Count; i++) {
+		// Emojis beyond the size of list_emojis_images are not shown.
+		for (int i = 0; i < _list_emojis.Count && i < list_emojis_images.Count; i++) {
 			list_emojis_images[i].gameObject.SetActive(true);
 
 			list_emojis_images[i].sprite = _list_emojis[i].sprite_emoji;
