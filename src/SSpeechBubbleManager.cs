@@ -164,9 +164,9 @@ public class SSpeechBubbleManager : SUIBaseScreen {
 				active_speechbubbles.Add(l_sb);
 			} else {
 				SSpeechBubble l_new_one = pool_speech_bubbles_black.InstantiateObject(Vector3.zero, Quaternion.identity);
-				// This branch uses the normal text placement without the height offset and always
-				// hides after showing.
-				l_new_one.StartLogicShowText(_text, _go_target, true);
+				// This branch uses the fixed height placement with the height offset and honours
+				// _hide_after_show.
+				l_new_one.StartLogicShowTextFixedHieghtOffset(_text, _go_target, _height_offset, _hide_after_show);
 				active_speechbubbles.Add(l_new_one);
 			}
 		}
