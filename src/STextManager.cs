@@ -60,13 +60,13 @@ public class STextManager : MonoBehaviour
 
     /// <summary>
     /// Returns "Not found" when the type, the key or the current language node is missing; the
-    /// early return covers only the case where both arguments are empty.
+    /// early return covers the case where either argument is empty.
     /// </summary>
     public string GetText(string _type, string _key)
     {
         string result = "Not found";
 
-        if (string.IsNullOrEmpty(_type) && string.IsNullOrEmpty(_key))
+        if (string.IsNullOrEmpty(_type) || string.IsNullOrEmpty(_key))
             return result;
 
         XmlNode node = null;
@@ -87,7 +87,7 @@ public class STextManager : MonoBehaviour
     {
         string result = "Not found";
 
-        if (string.IsNullOrEmpty(_type) && string.IsNullOrEmpty(_key) && string.IsNullOrEmpty(_subkey))
+        if (string.IsNullOrEmpty(_type) || string.IsNullOrEmpty(_key) || string.IsNullOrEmpty(_subkey))
             return result;
 
         XmlNode node = null;
