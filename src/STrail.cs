@@ -181,7 +181,7 @@ public class STrail : MonoBehaviour
 
     public void SetFade (float _f)
     {
-        my_trail.GetComponent<MeshRenderer> ().material.SetFloat ("_Opacity", 0.0f);
+        my_trail.GetComponent<MeshRenderer> ().material.SetFloat ("_Opacity", _f);
     }
 
     void ChangeTrailState (FADESTATE _state)
@@ -241,6 +241,7 @@ public class STrail : MonoBehaviour
         vert_pos_list.Clear ();
         opt_vert_colors.Clear ();
         opt_uv_list.Clear ();
+        opt_triangle_list.Clear ();
 
         // Alpha is set to 1 for the base colours and back to 0 afterwards, so default_color leaves
         // this method transparent.
