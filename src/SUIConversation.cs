@@ -119,6 +119,10 @@ public class SUIConversation : SUIBaseScreen
         list_sentences = _list;
         alpha_panel.GetComponent<CanvasGroup>().alpha = 0;
         alpha_panel.GetComponentInChildren<Text>().text = _list[0];
+        if (reward_line == 1)
+        {
+            OnScentenceHasWord.Invoke();
+        }
         alpha_panel.AlphaToTarget(1, 1.0f, 0, FadeInFinish);
 
         if (ui_follow_target != null)
