@@ -62,9 +62,9 @@ public class SUIFlashManager : MonoBehaviour
     {
         temp_hide_flash_duration = 0.0f;
         temp_delay_flash_duration = 0.0f;
+        UnityAction ended = callback;
         if(callback != null)
         {
-            callback();
             callback = null;
         }
         if(callback_all_white != null)
@@ -72,6 +72,10 @@ public class SUIFlashManager : MonoBehaviour
             // Both callbacks are cleared so a later flash without callbacks cannot call the old
             // ones.
             callback_all_white = null;
+        }
+        if(ended != null)
+        {
+            ended();
         }
     }
 }
