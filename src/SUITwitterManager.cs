@@ -151,12 +151,14 @@ public class SUITwitterManager : MonoBehaviour {
 		else
 		{
 			ShowLoginWindow();
+			tweet_logic.OnPINCorrectEvent.RemoveListener(ShowTweetWindow);
+			tweet_logic.OnPINCorrectEvent.RemoveListener(CloseTwitterWindow);
 			
 			if(!from_menu)
 			{
 				Singleton.Instance.PauseMenuManager.PauseMenuUI.BGScreen.GetComponentInChildren<Canvas>(true).gameObject.SetActive(true);
-				// Listeners are added on every call and never removed here, so repeated openings
-				// stack duplicate handlers.
+				// Earlier PIN listeners are removed above, so repeated openings keep a single
+				// handler.
 				tweet_logic.OnPINCorrectEvent.AddListener(ShowTweetWindow);
 
 
@@ -199,6 +201,7 @@ public class SUITwitterManager : MonoBehaviour {
 		polaroid_selected.sprite = tweet_logic.PolaroidToTweet;
 		// Registered after GetProfileImg is called, so a download that completes synchronously
 		// will not trigger GetAndSetImg.
+		tweet_logic.OnProfileImgDownloadedEvent.RemoveListener(GetAndSetImg);
 		tweet_logic.OnProfileImgDownloadedEvent.AddListener(GetAndSetImg);
 
 		tweet_logic.CheckIfFollowingStudio();
