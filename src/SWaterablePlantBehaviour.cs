@@ -307,7 +307,7 @@ public class SWaterablePlantBehaviour : MonoBehaviour, SISaveOnlyGUID {
 						AnimatorStateInfo aS = plant_animator.GetCurrentAnimatorStateInfo(0);
 						if(aS.IsName("waterable_plant_open_01"))
 						{
-							anim_time_passed = plant_animator.GetCurrentAnimatorStateInfo(0).normalizedTime * time_for_plant_to_grow;
+							anim_time_passed = plant_animator.GetCurrentAnimatorStateInfo(0).normalizedTime * time_for_plant_to_grow / (time_for_plant_to_grow - 0.6f);
 							
 							if(plant_animator.speed != 0)
 							{
@@ -350,9 +350,9 @@ public class SWaterablePlantBehaviour : MonoBehaviour, SISaveOnlyGUID {
 			}
 			else
 			{
-				// Growth is done once progress reaches the grow time minus 0.6; the state becomes
+				// Growth is done once progress reaches 1 (grow time minus 0.6 seconds); the state becomes
 				// BLOOMING and the mission part is reported as done.
-				if(anim_time_passed >= time_for_plant_to_grow - 0.6f)
+				if(anim_time_passed >= 1f)
 				{
 					plant_animator.speed = 1;
 					delta_time = Time.deltaTime / time_for_plant_to_grow;
@@ -398,8 +398,8 @@ public class SWaterablePlantBehaviour : MonoBehaviour, SISaveOnlyGUID {
 				
 				for(int i=0;i<material_list.Length;i++)
 				{		
-					current_tone = Mathf.Lerp(initial_mat_tone ,initial_mat_tone + material_tone_list[i] ,anim_time_passed);
-					current_sat = Mathf.Lerp(initial_mat_saturation ,initial_mat_saturation + material_saturation_list[i] ,anim_time_passed);
+					current_tone = Mathf.Lerp(initial_mat_tone ,material_tone_list[i] ,anim_time_passed);
+					current_sat = Mathf.Lerp(initial_mat_saturation ,material_saturation_list[i] ,anim_time_passed);
 					
 					material_list[i].SetFloat("_Tone",current_tone);
 					material_list[i].SetFloat("_Saturation",current_sat);
