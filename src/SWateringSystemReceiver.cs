@@ -30,8 +30,10 @@ public class SWateringSystemReceiver : MonoBehaviour
         if (rotator != null)
             rotator.IncreaseSpeed();
 
-        // Overwrites any earlier pending delay without stopping it, so two quick ReceiveWater
-        // calls can both fire ActivateLogic.
+        // Stops any earlier pending delay before starting a new one, so only the latest
+        // ReceiveWater call can fire ActivateLogic.
+        if (my_routine != null)
+            StopCoroutine(my_routine);
         my_routine = Delay(watering_system_logic.ActivateLogic, water_system_delay);
         StartCoroutine(my_routine);
     }
