@@ -108,9 +108,9 @@ public class SWifeSequence : MonoBehaviour {
   }
 
   public  void ForceStart(SGhostCharacter.GENDER _gender) {
-    ClearListWife();
-
     if(!sequence_running) {
+      ClearListWife();
+
       if(wife_ghost == null) {
         if(Singleton.Instance.CharacterSelection.LoverGender == SCharacterSelection.GENDER.MALE) {
           wife_ghost = Singleton.Instance.GhostGenerator.GenerateGhost(SGhostCharacter.GENDER.MALE, transform.position);
@@ -141,6 +141,12 @@ public class SWifeSequence : MonoBehaviour {
   }
 
   public  void ForceStop() {
+    ResetRutine();
+
+    if(list_wife_actions.Count > 0) {
+      list_wife_actions[0].OnActionFinished.RemoveListener(ActualActionFinished);
+    }
+
     if(wife_ghost != null) {
       wife_ghost.OnPlayerTriggerEnter.RemoveListener(PlayerEnterGhostTrigger);
       wife_ghost.OnPlayerTriggerExit.RemoveListener(PlayerExitGhostTrigger);
