@@ -136,7 +136,7 @@ public class SWindBox : SBaseBox {
         Debug.Log(area_logic.CurrentUpsidedownhitGO.name + " wind current upsidedownhitgo");
       }
     }
-    CantLift = false;
+    wind_data.cant_lift = false;
     // Infinity means "no hit object yet", so the next hit of any height replaces it.
     area_logic.CurrentHitGoHeight = Mathf.Infinity;
     if(area_logic.CurrentUpsidedownhitGO != null)
