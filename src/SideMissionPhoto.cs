@@ -58,9 +58,11 @@ public class SSideMissionPhoto : SSideMissionBase
         if (_temp_polaroid_list.Count == 0)
             return;
 
+        // Each required Polaroid is counted once, however many photos match it.
+        HashSet<int> _matched = new HashSet<int>();
         for (int i = 0; i < _temp_polaroid_list.Count; i++)
         {
-            if (CheckIfPolaroidMatches(_temp_polaroid_list[i]))
+            if (CheckIfPolaroidMatches(_temp_polaroid_list[i], _matched))
             {
                 polaroids_player_has++;
                 // Stops at the target so extra matching photos cannot push the count past it and
@@ -73,7 +75,7 @@ public class SSideMissionPhoto : SSideMissionBase
         CheckIfComplete();
     }
 
-    public bool CheckIfPolaroidMatches(PolaroidShotMissionContainer _tmp)
+    public bool CheckIfPolaroidMatches(PolaroidShotMissionContainer _tmp, HashSet<int> _matched = null)
     {
         if (_tmp.mission_parts.Count == 0)
             return false;
@@ -86,7 +88,9 @@ public class SSideMissionPhoto : SSideMissionBase
 
         for (int i = 0; i < polaroids_needed.Count; i++)
         {
-            // A photo matches the first requirement that contains its first part name, and every
+            if (_matched != null && _matched.Contains(i))
+                continue;
+            // A photo matches the first requirement not yet in _matched that contains its first part name, and every
             // name in the photo has to be in that requirement's content. Only that one requirement
             // is tested, and duplicate names count toward the size check.
             if (_mission_part_type.Count >= polaroids_needed[i].polaroid_content.Count)
@@ -103,7 +107,11 @@ public class SSideMissionPhoto : SSideMissionBase
                         }
                     }
                     if (_is_ok)
+                    {
+                        if (_matched != null)
+                            _matched.Add(i);
                         Singleton.Instance.SideMissionPhotoManager.AddPolaroidToSpecialList(_tmp);
+                    }
                     return _is_ok;
                 }
             }
