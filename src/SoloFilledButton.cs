@@ -97,14 +97,16 @@ public class SoloFilledButton : MonoBehaviour
         // progress.
         if (!CanBeFilled)
             return;
+        if (is_being_filled)
+            ReleaseEvent();
         is_being_filled = true;
         amount_filled = 0f;
         filled_image.fillAmount = amount_filled;
         callback_positive = _callback_positive;
         callback_negative = _callback_negative;
         button_filled = _button_filled;
-        // Adds a release listener per start; a second StartLogic before Close adds another, and
-        // ReleaseEvent removes only for the latest button.
+        // Adds a release listener per start; the listener of a run still in progress was removed
+        // above.
         SetEvent(_button_filled);
             
         // Stopping the previous routine keeps one fill at a time so two cannot both reach 1 and
