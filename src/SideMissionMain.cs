@@ -125,11 +125,11 @@ public class SSideMissionMain : SSideMissionBase
             {
                 current_mission_state = MISSIONSTATE.COMPLETE;
                 mission_complete_event.Invoke();
-                // The character is blocked for the camera sequence; with no camera behaviour it
-                // stays blocked, because BackToNormal is never called.
-                Singleton.Instance.CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.BLOCKED);
+                // The character is blocked for the camera sequence only, which hands it back
+                // through BackToNormal.
                 if (GetComponent<SCameraTemplePuzzleBehaviour>() != null)
                 {
+                    Singleton.Instance.CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.BLOCKED);
                     GetComponent<SCameraTemplePuzzleBehaviour>().CalculateCameraPosSimpleAndReturn(gameObject, null, false, BackToNormal);
                 }
             }
