@@ -192,6 +192,7 @@ public class SCharacterStateAimPullObjects : SCharacterState
 
                 // The callback fires when the teleport clip ends, matching the layer turn-off
                 // scheduled with the same clip length.
+                CharacterManager.CancelInvoke("InvokeCallBack");
                 CharacterManager.Invoke("InvokeCallBack", AnimatorManager.GetClipLength("STeleportBox") );
             }
             else
@@ -359,6 +360,7 @@ public class SCharacterStateAimPullObjects : SCharacterState
         AnimatorManager.SetLayerWeightAndTurnOffWhenAnimationFinish("PullMechTeleport",
                         AnimatorManager.GetClipLength("STeleportBox"), .25f);
 
+        CharacterManager.CancelInvoke("InvokeCallBack");
         CharacterManager.Invoke("InvokeCallBack", AnimatorManager.GetClipLength("STeleportBox"));
         // Staff removal, callback and bool reset all wait one teleport clip length so they end
         // together.
