@@ -25,7 +25,7 @@ public class SMirrorLookInstruction : ICharacterBaseInstruction
         rot_time = _rot_time;
         delay_time = _delay_time;
         char_ins_system = _char_ins_system;
-        // The callbacks are copied and kept, but they are never started in this class.
+        // The callbacks are copied and kept; they start when the instruction ends.
         callback_list = _callback_list != null ? new List<SMirrorInstructionSystem.InstructionCallback>(_callback_list) : new List<SMirrorInstructionSystem.InstructionCallback>();
         coroutine_launcher = Singleton.Instance.CoroutineLauncher;
     }
@@ -39,6 +39,10 @@ public class SMirrorLookInstruction : ICharacterBaseInstruction
     void InstructionEnded()
     {
         char_ins_system.ExecNextInstruction();
+        foreach (SMirrorInstructionSystem.InstructionCallback callback in callback_list)
+        {
+            coroutine_launcher.StartInstructionCoroutine(char_ins_system.CallbackWithDelay(callback.callback, callback.delay_time));
+        }
     }
 
 
