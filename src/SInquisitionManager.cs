@@ -125,7 +125,7 @@ public class SInquisitionManager : MonoBehaviour, SISaveElement
 
     public void LoadElement()
     {
-        inquisition_data = (SInquisitionManagerData)Singleton.Instance.SaveManager.GetSaveDataFromGUID(GetComponent<SGUID>().GUID);
+        inquisition_data = (SInquisitionManagerData)Singleton.Instance.SaveManager.GetSaveDataFromGUID(GetComponent<SGUID>().GUID) ?? inquisition_data;
 
         // Replays every earlier step instantly with the same amounts, for example a counter of 2
         // moves modules down 9.4 and then 6, a total of 15.4.

@@ -236,7 +236,7 @@ public class SIslandLogic : MonoBehaviour, SISaveElement
         SGUID guid = GetComponent<SGUID>();
         if (guid != null)
         {
-            island_data = (SIslandData)Singleton.Instance.SaveManager.GetSaveDataFromGUID(GetComponent<SGUID>().GUID);
+            island_data = (SIslandData)Singleton.Instance.SaveManager.GetSaveDataFromGUID(GetComponent<SGUID>().GUID) ?? island_data;
             if ((bool)island_data.data_completed)
             {
                 CompleteIsland(true);

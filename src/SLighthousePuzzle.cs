@@ -548,7 +548,7 @@ public class SLighthousePuzzle : MonoBehaviour, SISaveElement
     {
         // Replaces the data object wholesale; list_boxes_created is not serialized and is rebuilt
         // next.
-        puzzle_data = (SLIghtHousePuzzleData)Singleton.Instance.SaveManager.GetSaveDataFromGUID(GetComponent<SGUID>().GUID);
+        puzzle_data = (SLIghtHousePuzzleData)Singleton.Instance.SaveManager.GetSaveDataFromGUID(GetComponent<SGUID>().GUID) ?? puzzle_data;
         CreateAsLoaded();
         if (puzzle_data.is_completed)
         {

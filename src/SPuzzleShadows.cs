@@ -529,7 +529,7 @@ public class SPuzzleShadows : MonoBehaviour, SICustomClampedPositions, SISaveEle
     }
     public void LoadElement() {
         if (GetComponent<SGUID>() != null) {
-            puzzle_data = (SBasicObjectData)Singleton.Instance.SaveManager.GetSaveDataFromGUID(GetComponent<SGUID>().GUID);
+            puzzle_data = (SBasicObjectData)Singleton.Instance.SaveManager.GetSaveDataFromGUID(GetComponent<SGUID>().GUID) ?? puzzle_data;
 
             if (puzzle_data != null && puzzle_data.is_completed_data) {
                 PuzzleResolved(true);

@@ -168,7 +168,7 @@ public class SSideMissionBase : MonoBehaviour, SISaveElement
 		{
 			// Replaces the save object with the one found for this GUID; only works with the
 			// exterior archipelago, and a wrong type throws.
-			mission_save_data = (SMissionSaveData)(Singleton.Instance.ActualArchipelago.GetSaveDataFromGUID(GetComponent<SGUID>().GUID));
+			mission_save_data = (SMissionSaveData)(Singleton.Instance.ActualArchipelago.GetSaveDataFromGUID(GetComponent<SGUID>().GUID)) ?? mission_save_data;
 			current_mission_state = mission_save_data.mission_state;
 		}
 	}
