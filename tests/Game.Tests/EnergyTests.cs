@@ -454,12 +454,13 @@ namespace Game.Tests
             {
                 Transform player = Singleton.Instance.CharacterController.transform;
                 GameObject gate = null;
+                SEnergyReceiverComponent energy = null;
                 Host.Build(() =>
                 {
                     GameObject lever = Kit.Go("lever");
                     lever.transform.position = player.position + player.right * 0.5f;
                     lever.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
-                    Kit.Add<SEnergyReceiverComponent>(lever, "has_energy", true,
+                    energy = Kit.Add<SEnergyReceiverComponent>(lever, "has_energy", true,
                         "OnEnergyReceivedEvent", new UnityEvent(), "OnEnergyLostEvent", new UnityEvent());
                     Kit.Add<IOBasicMechanicLauncher>(lever);
                     gate = Kit.Go("gate");
@@ -471,6 +472,13 @@ namespace Game.Tests
                     run.Type("wait 0.5", "press E", "wait 0.3", "release E", "wait 1");
                     Assert.Equal(angle, Quaternion.Angle(Quaternion.identity, gate.transform.rotation), 1);
                 }
+                // Its energy lost and back while the player is away, the lever turns the gate again.
+                run.Type("axis KeyboardHorizontalMove -1", "wait 1", "axis KeyboardHorizontalMove 0", "wait 0.5");
+                energy.ForceEnergyLost();
+                energy.ForceEnergyReceived();
+                run.Type("axis KeyboardHorizontalMove 1", "wait 1", "axis KeyboardHorizontalMove 0", "wait 0.5");
+                run.Type("press E", "wait 0.3", "release E", "wait 1");
+                Assert.Equal(180f, Quaternion.Angle(Quaternion.identity, gate.transform.rotation), 1);
                 Assert.Empty(Host.Exceptions);
             }
         }

@@ -517,9 +517,12 @@ namespace Game.Tests
 
                 Object.Destroy(first);
                 GameObject second = shrine();
+                // A beam the save holds nothing for keeps its own data, and the next save is written.
+                Start.Kit.Add<SGUID>(second.transform.Find("Beam").gameObject, "UniqueId", "island_intro_01_stick_beam");
                 run.Type("wait 0.5");
                 Singleton.Instance.ActualArchipelago.LoadElement();
                 run.Type("wait 0.5");
+                Singleton.Instance.ActualArchipelago.SaveElement();
                 Assert.True(second.GetComponentInChildren<SGhostCharacter>().GhostAnimator.GetBool("GhostShrineSit"));
                 Assert.True(second.transform.Find("energystick").GetComponentInChildren<Animator>().GetBool("place_energystick"));
                 Assert.True(second.transform.Find("portal").gameObject.activeSelf);

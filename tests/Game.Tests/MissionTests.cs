@@ -299,6 +299,11 @@ namespace Game.Tests
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.ActualState.MyState);
                 run.Type("tap E", "wait 1.5");
                 Assert.Equal("My flowers still need water.", GuardianTests.Line());
+                // A failed mission has no lines: talking to its character hands the player back at once.
+                run.Type("tap E", "wait 1.5");
+                mission.ChangeMissionState(SSideMissionBase.MISSIONSTATE.FAILED);
+                run.Type("tap E", "wait 1.5");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, Singleton.Instance.CharacterManager.ActualState.MyState);
                 Assert.Empty(Host.Exceptions);
             }
         }

@@ -216,6 +216,9 @@ namespace Game.Tests
                 SGhostCharacter ghost = emerge.GetComponentInChildren<SGhostCharacter>();
                 Assert.Equal("Male", ghost.name);
                 run.Type("wait 4");
+                // The answers' zero-length fades have snapped: the panel hidden, each answer shown for next time.
+                Assert.Equal(0f, GameObject.Find("PanelAnswers").GetComponent<CanvasGroup>().alpha);
+                Assert.Equal(1f, GameObject.Find("AnswerX").GetComponent<CanvasGroup>().alpha);
                 Transform player = Singleton.Instance.CharacterController.transform;
                 Assert.True(Vector3.Distance(emerge.TransformForChar.position, player.position) < 0.3f);
                 Assert.Equal(SCharacterBaseState.CHARACTER_STATE.EMERGE, Singleton.Instance.CharacterManager.CharacterStateEnum);
