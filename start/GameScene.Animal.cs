@@ -1,4 +1,4 @@
-// The game scene's part for the animals (J32): the pathfinding graph the animals walk on (AstarPath,
+// The game scene's part for the animals: the pathfinding graph the animals walk on (AstarPath,
 // the A* stand-in, read through the scene's SAstarpathManager) and the SAnimalGroupManager that
 // gathers the animals around the player on the songs, and the feed
 // and pet prompts. The animals themselves are level objects.

@@ -1,4 +1,4 @@
-// The game scene's part for the boxes (J21): the falling star that a starfall island instantiates
+// The game scene's part for the boxes: the falling star that a starfall island instantiates
 // from Resources "Particles/falling_star_system" over each of its hidden boxes when the player first
 // reaches it; the star falls to the terrain, bursts and shows its box. (The sticky-box manager that
 // every box reads is in GameScene.Pull.cs.)

@@ -1,4 +1,4 @@
-// The game scene's debug views (J40): the character debugger's canvas with its manager and the
+// The game scene's debug views: the character debugger's canvas with its manager and the
 // texts it fills by name, the shore detector on the player's body and the steps detector with
 // their debug logging on (as the player prefab holds them for a debug view), and a debug-graph
 // renderer for each detector's graph, and the UI's root that god mode's "Toggle UI" hides

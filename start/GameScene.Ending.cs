@@ -1,4 +1,4 @@
-// The game scene's parts for the mirror stage and the ending (J30): the mirror character prefab that
+// The game scene's parts for the mirror stage and the ending: the mirror character prefab that
 // SMirrorManager instantiates as the player's mirrored twin, the instruction system that walks the
 // twin (SMirrorInstructionSystem), the white flash (SUIFlashManager) that hides the jump to the
 // stage's start points, the two final questions (SUIFinalDecision: the final bench's and the

@@ -1,4 +1,4 @@
-// The game scene's story parts for the guardians and totems (J26, J27): the conversation panel
+// The game scene's story parts for the guardians and totems: the conversation panel
 // (SUIConversation) that shows a guardian's or an NPC's lines one by one, the prompts of the
 // "questions" and "talk" objects, the totems' question UI (SQAUIManager) and the love meter
 // (SDecisionManager, with its panel SUiLovemeter). The instruction system that turns the player toward whoever talks comes with

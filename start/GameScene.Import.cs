@@ -1,4 +1,4 @@
-// The game scene's text import (J43), the makers' editor tool: with the setting GAME_SHEETS naming a
+// The game scene's text import, the makers' editor tool: with the setting GAME_SHEETS naming a
 // folder of sheets (<sheet id>.csv; the sheet ids are the makers', which we don't have: each is the
 // name of the parser's setter, UIList.csv, ObjectsList.csv...), the spreadsheet parser
 // (SSpreadsheetParser) and an "Import texts" button on the island tools' canvas. The button serves

@@ -1,4 +1,4 @@
-// The game scene's part for the inventory (J15): the inventory menu (SUIInventoryMenu) with its tab
+// The game scene's part for the inventory: the inventory menu (SUIInventoryMenu) with its tab
 // headers and screens (tools, resources, processed, documents), the object display and the two
 // grids; the quick-equip wheel (UIQuickEquipp), the equipped-object icon (UIObjectEquipped), the
 // full-screen document viewer (SUIDocumentsObjects), the reward manager that hands objects over, the

@@ -1,4 +1,4 @@
-// The game scene's parts for the side missions (J33): the watering can the player carries in the
+// The game scene's parts for the side missions: the watering can the player carries in the
 // WATER_CAN state (an empty object in the hand, art we don't have) and the can the equip state hands
 // on (SWateringCanManager's prefab). The missions, plants and can pickups themselves are level objects.
 using UnityEngine;

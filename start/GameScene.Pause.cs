@@ -1,4 +1,4 @@
-// The game scene's pause menu (J10): SPauseMenuManager, and under a canvas its container
+// The game scene's pause menu: SPauseMenuManager, and under a canvas its container
 // (SPauseMenuManagerUI) with the pause screen (resume, save, load, options, the control layout
 // (SUIControllerLayout, the loading screen's), exit to menu, quit) and the options' screens
 // (OptionsMenu.BuildScreens and OptionsMenu.AppearanceScreen; the scene's one SOptionsManager is GameScene's),

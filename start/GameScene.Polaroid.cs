@@ -1,4 +1,4 @@
-// The polaroid's parts (J34): its UI (SUIPolaroid: the canvas shown while the camera is out, the
+// The polaroid's parts: its UI (SUIPolaroid: the canvas shown while the camera is out, the
 // shutter, the focus and brightness handles, the preview with its mission icon, the tweet button)
 // with the camera's inventory asset (Resources ObjectAssets/Tools/Polaroid); on the polaroid camera
 // of GameScene.World the exposure and depth-of-field effects, the camera's control

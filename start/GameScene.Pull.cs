@@ -1,4 +1,4 @@
-// The game scene's part for the pull staff (J16): the pull manager's own ghosts, aim cursor, carry
+// The game scene's part for the pull staff: the pull manager's own ghosts, aim cursor, carry
 // parent and blob particles; the managers it asks for snap points (ledges and walls, custom spots,
 // water rays), the sticky-box manager that every box reads, the off-screen pointer for a relocated
 // box, and the stick that the inventory checks before the pull state starts.

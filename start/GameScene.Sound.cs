@@ -1,4 +1,4 @@
-// The game scene's sound parts (J11) beside GameScene's SAudioManager: the island music layers
+// The game scene's sound parts beside GameScene's SAudioManager: the island music layers
 // (SIslandMusicLayers), which post the music events on the audio manager's object as islands rise.
 // The player's footstep sensors are on the body (PlayerPrefab.Sound).
 using UnityEngine;

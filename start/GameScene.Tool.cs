@@ -1,4 +1,4 @@
-// The game scene's island tools (J42), as the makers' debug canvas holds them: the island manager's
+// The game scene's island tools, as the makers' debug canvas holds them: the island manager's
 // island prefab (an IslandGenerator as the archipelago's islands are made, with no data of its own),
 // and, on a canvas that starts closed (open in the development scene, GAME_DEVELOPMENT=1),
 // UIHelpersButtons with its "Create island", "Regenerate islands", "Respawn player" and "Respawn boat"

@@ -1,4 +1,4 @@
-// The game scene's tutorial UI (J38): the captions that the module tutorials and the first-use banners
+// The game scene's tutorial UI: the captions that the module tutorials and the first-use banners
 // show (SUITutorialText), and the hint panels that the game's own code shows and hides: the polaroid's
 // (SPolaroidUseTutorial), the boat's (SBoatTutorial), the swing's (SSwingTutorial) and the wave's
 // (SUIWaveTutorial over an SUITutorial of kind WAVE). The module tutorials themselves (energy stick,

@@ -1,4 +1,4 @@
-// The twitter parts (J35), completing the twitter window that GameScene.Pause opens closed: the
+// The twitter parts, completing the twitter window that GameScene.Pause opens closed: the
 // tweet logic's app keys, hashtag and browser (STweet), the window's widgets (SUITwitterManager:
 // the account's name and picture, the photo to tweet, the follow button, the wrong-PIN message),
 // the hashtag that fills the tweet's field (SInputFieldHastagController), the pause menu's

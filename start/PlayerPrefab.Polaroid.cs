@@ -1,4 +1,4 @@
-// The player's part for the polaroid (J34): the key points of the selfie path, which
+// The player's part for the polaroid: the key points of the selfie path, which
 // SPolaroidCameraBehaviour looks up by name on the body (SelfieTransform1 and 3 make the path,
 // SelfieTransform2 is looked up and not used). The prefab's places are art we don't have: the path
 // runs from the right hand, arm's length before the face (1), out to a wider shot (3), each turned

@@ -1,4 +1,4 @@
-// The player's part for the pull staff and the boxes (J16): the staff in the hand (the controller
+// The player's part for the pull staff and the boxes: the staff in the hand (the controller
 // shows it while aiming), the ghost of each box kind (SGhostBoxManager; the wind box's shows its wind
 // in a water ray, the bridge box's its bridge while upright), the ghost of a carried
 // object (SGhostObjectPlacement, beside SObjectPlacement), and the keeper of the last ground the

@@ -1,4 +1,4 @@
-// The player's footstep parts (J11) on the body: the biped's root bone Bip001 (a child of the body,
+// The player's footstep parts on the body: the biped's root bone Bip001 (a child of the body,
 // where SStepDetector looks) with the two foot bones tagged RightStepTrans and LeftStepTrans, resting
 // at the body's feet, for the body's SStepDetector (PlayerPrefab), which plays a step each time a
 // foot comes down; WalkClipFeet, which stands in for the walk clip's foot curves that move those

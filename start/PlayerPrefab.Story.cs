@@ -1,4 +1,4 @@
-// The player's part for the story (J27): the camera's scripted moves (SCameraInsertInstructions,
+// The player's part for the story: the camera's scripted moves (SCameraInsertInstructions,
 // on the camera, where the camera's script state reads it), which the totem's after-talk plays
 // to hand the camera back once the player has turned the rudder.
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J36: achievements and stats in the game scene, through the start's scene 1 and typed commands: a
+// Achievements and stats in the game scene, through the start's scene 1 and typed commands: a
 // song letter taken in a camp counts a song; partner events count up to their cap and unlock
 // TIRELESS_SEEKING on the Steamworks stand-in, whose callback the manager logs; the counters and
 // flags are saved in SteamStatsData.savegame and read back by Continue in a new run.

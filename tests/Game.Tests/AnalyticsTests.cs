@@ -1,4 +1,4 @@
-// J37: analytics in the game scene, through the start's scene 1 and typed commands: a camp letter
+// Analytics in the game scene, through the start's scene 1 and typed commands: a camp letter
 // taken on an island reaches Analytics.CustomEvent with its archipelago and island fields, and the
 // run's log shows it.
 using UnityEngine;

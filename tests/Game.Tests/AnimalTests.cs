@@ -82,7 +82,7 @@ namespace Game.Tests
             return animal;
         }
 
-        // J32: a turtle on the island hides in its shell when the player runs by within its range
+        // A turtle on the island hides in its shell when the player runs by within its range
         // (3, as a level sets it) and comes out a few seconds after the player has gone.
         [Fact]
         public void ATurtleHidesFromARunningPlayerAndComesOutAfter()
@@ -112,7 +112,7 @@ namespace Game.Tests
             }
         }
 
-        // J32: an animal on the island, in the guitar's range, gathers round the player on the
+        // An animal on the island, in the guitar's range, gathers round the player on the
         // GetAroundMe song (Left, Up, Right, Down) while it is played, and dances on the Dancing song
         // (Right, Right, Left, Left), a while after the music stops too. A chord sounds per bar (2 s)
         // and the animal joins in within a second of the song's last chord.
@@ -156,7 +156,7 @@ namespace Game.Tests
             }
         }
 
-        // J32: a wild animal wanders, flees a player who comes at it, comes for its fruit when the
+        // A wild animal wanders, flees a player who comes at it, comes for its fruit when the
         // player holds it; fed from the hand it is tamed (achievement, saved by its GUID) and then
         // follows the player and can be petted.
         [Fact]

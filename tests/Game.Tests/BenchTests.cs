@@ -36,7 +36,7 @@ namespace Game.Tests
             return bench;
         }
 
-        // J29: by a reset bench, holding E fills the ring and the player walks to the seat and
+        // By a reset bench, holding E fills the ring and the player walks to the seat and
         // sits; the lover's ghost (female, as the new game's question chose) appears at its place
         // and sits too; the bench asks its question, and holding 1 answers "stay seated", which
         // hides it; then pushing the stick forward stands the player up and the ghost fades.
@@ -68,7 +68,7 @@ namespace Game.Tests
                 Assert.Empty(Host.Exceptions);
             }
         }
-            // J29: a beach bench (its seat's collider on the bench's root, as the level holds it):
+            // A beach bench (its seat's collider on the bench's root, as the level holds it):
         // holding E seats the player and unlocks CAN_IT_WAIT; with no question to answer, a press
         // of 1 stands them up at once; the bench then seats them again.
         [Fact]

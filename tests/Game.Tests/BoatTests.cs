@@ -12,7 +12,7 @@ namespace Game.Tests
             "axis KeyboardVerticalMove -1", "wait 1.2", "axis KeyboardVerticalMove 0", "axis KeyboardHorizontalMove 1",
             "wait 2.2", "axis KeyboardHorizontalMove 0", "wait 0.5" };
 
-        // J17: at the island's dock the pad's A boards the boat (the player's body gives way to the
+        // At the island's dock the pad's A boards the boat (the player's body gives way to the
         // rider, the camera follows the boat); the first sail holds the right trigger, so the sail
         // swings and the boat sails on its own, the stick turns it, a thought shows over the boat
         // once it has sailed a little, and at the sail's end point the boat docks and puts the player
@@ -62,7 +62,7 @@ namespace Game.Tests
             }
         }
 
-        // J17: the sea's surface effect (SWaterFollowBehaviour) stays under the player on foot, at its own
+        // The sea's surface effect (SWaterFollowBehaviour) stays under the player on foot, at its own
         // height, and under the boat once the player boards it.
         [Fact]
         public void TheSeasSurfaceFollowsThePlayerThenTheBoatTheyBoard()
@@ -89,7 +89,7 @@ namespace Game.Tests
             }
         }
 
-        // J17, free sailing: the game enters SAILING only where an autosail ends (SAutoSail), every
+        // Free sailing: the game enters SAILING only where an autosail ends (SAutoSail), every
         // autosail starts at an end-of-archipelago dock, and that trip moors the boat on arrival except
         // in an archipelago of type SOLO_ISLAND or INQUISITION (SPortalManager). So here the end dock
         // leads to a solo island's archipelago, where the boat arrives at sea under the pad: the
@@ -149,7 +149,7 @@ namespace Game.Tests
             }
         }
 
-        // J17, an island's zone of influence (SBoatIslandInfluence): sailing into it caps the boat's
+        // An island's zone of influence (SBoatIslandInfluence): sailing into it caps the boat's
         // speed and turn and raises its friction; sailing out gives back the values it had.
         [Fact]
         public void AnIslandsZoneSlowsTheBoatWhileItSailsThrough()

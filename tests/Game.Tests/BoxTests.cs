@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     public class BoxTests
     {
-        // J21: a box that the archipelago holds stays kinematic while its islands load; then, on this
+        // A box that the archipelago holds stays kinematic while its islands load; then, on this
         // starfall island, it is hidden until the player is there, a star falls on it and shows it,
         // and it falls to the ground below. The staff pulls it and pushes it against a sticky box:
         // the two stick into one structure. The autosave keeps its record under its GUID; Continue

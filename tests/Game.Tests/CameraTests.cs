@@ -1,4 +1,4 @@
-// J13: the camera. Its culling distances follow the graphics option; the right stick orbits it around
+// The camera. Its culling distances follow the graphics option; the right stick orbits it around
 // the player; it follows the player's states: aiming while the staff pulls, the boat's camera on board,
 // blocked for the frame in which a dock's move places it behind.
 // Terrain between the player and the camera pulls the camera in front of it.
@@ -105,7 +105,7 @@ namespace Game.Tests
             }
         }
 
-        // J13: terrain between the player and the camera pulls the camera in front of it (its
+        // Terrain between the player and the camera pulls the camera in front of it (its
         // collision offset), and letting the terrain go hands the camera back.
         [Fact]
         public void TerrainBehindThePlayerPullsTheCameraInFrontOfIt()

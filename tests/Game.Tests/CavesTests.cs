@@ -15,7 +15,7 @@ namespace Game.Tests
             "axis KeyboardHorizontalMove -1", "wait 2.4", "axis KeyboardHorizontalMove 0", "wait 1"
         };
 
-        // J19: holding E at the island's cave door loads the cave scene, the player arrives in front
+        // Holding E at the island's cave door loads the cave scene, the player arrives in front
         // of its door and the first visit plays the cave's music; holding E at the way out saves the
         // cave (its box where it was left) in SaveData/cave_intro_CLASSIC.savegame and brings the
         // player back in front of the island's door; the next visit restores the saved state.

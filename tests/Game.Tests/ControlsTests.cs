@@ -1,4 +1,4 @@
-// J6: the controls. The controller configurator, run from the options' controls screen, asks for each
+// The controls. The controller configurator, run from the options' controls screen, asks for each
 // command in turn and saves CustomInput/custom_input.bytes, which the custom configuration then uses;
 // the input type follows the connected pad; a remap item binds one command.
 using System.IO;
@@ -83,7 +83,7 @@ namespace Game.Tests
             }
         }
 
-        // J6/J14: in the game, the hints follow the device in use: the interaction prompt's button
+        // In the game, the hints follow the device in use: the interaction prompt's button
         // icon (the mouse's click, or the pad's A once a pad button is pressed) and the controls
         // layout's picture (the keyboard's or the pad's), and back.
         [Fact]

@@ -1,4 +1,4 @@
-// J40: the debug views in the game scene. God mode is never turned on by the code (SGodModeManager's
+// The debug views in the game scene. God mode is never turned on by the code (SGodModeManager's
 // is_in_god_mode starts false and nothing sets it), so its keys do nothing; the FPS text is still
 // refreshed every frame on its hidden panel. The character debugger's canvas is disabled in its Start
 // and Alt+C shows it; its state texts fill on each state change. The shore and steps detectors, with debug on, log to the debug graphs that the renderers read.
@@ -50,7 +50,7 @@ namespace Game.Tests
             }
         }
 
-        // J40: in the development scene (GAME_DEVELOPMENT=1) god mode's panel is shown, so its buttons
+        // In the development scene (GAME_DEVELOPMENT=1) god mode's panel is shown, so its buttons
         // carry their commands (the keys stay off): "Create Object" lists the tools' assets and places
         // the chosen one's prefab in front of the player on the island, "Delete all save data" empties
         // the save folder, "Go To Boat" puts the player on the boat and "Toggle UI" hides the scene's

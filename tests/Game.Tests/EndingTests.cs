@@ -115,7 +115,7 @@ namespace Game.Tests
             return bench;
         }
 
-        // J30 (the mirror stage and the final bench): stepping into the stage flashes white and
+        // the mirror stage and the final bench: stepping into the stage flashes white and
         // brings the lover's twin (female, as chosen) to its start point across the mirror's axis;
         // walking, the twin copies the player mirrored. At the final bench the player sits, the
         // twin sits on the mirrored seat, and the final question shows; yes (hold 1) fades the
@@ -168,7 +168,7 @@ namespace Game.Tests
             }
         }
 
-        // J30, the final bench's no and the stage's end: the twin, sat on the mirrored seat (its own
+        // The final bench's no and the stage's end: the twin, sat on the mirrored seat (its own
         // sit flag set), stands up with the player and its own sit flag is cleared (SIOFinalBench
         // cleared the player's flag on the twin, leaving the twin seated); both walk on, the twin
         // copying again, and once both are in the end the stage completes: the final island loads.
@@ -206,7 +206,7 @@ namespace Game.Tests
             return mirrored;
         }
 
-        // J30 (the final decision and the credits): in the stage, by the dock, the final question
+        // the final decision and the credits: in the stage, by the dock, the final question
         // shows; yes (hold 1) takes the player onto the boat, which sails away out to sea, and the
         // twin is hidden; then the credits start: each category of the "credits" texts fades in
         // with its names, one after the other; then the roll-up fades in, rises to its end and the
@@ -243,7 +243,7 @@ namespace Game.Tests
             }
         }
 
-        // J30, the dock's camera: once the stage has started, walking toward the dock takes the
+        // The dock's camera: once the stage has started, walking toward the dock takes the
         // camera (its controller blocked) onto the dock's rail, turned to look from the player to
         // the twin; walking on (forward is now the rail camera's) out of the trigger eases it back,
         // gives the camera back to its controller and turns the dock's camera off.
@@ -269,7 +269,7 @@ namespace Game.Tests
                 Assert.Empty(Host.Exceptions);
             }
         }
-            // J30, the mirror stage's touch (SIOMirrorInteractionAnimation): using it blocks the player
+            // The mirror stage's touch (SIOMirrorInteractionAnimation): using it blocks the player
         // while both play the touch; at its end both are handed back and the twin mirrors again.
         [Fact]
         public void TouchingThroughTheMirrorHandsBothBackAtTheClipsEnd()

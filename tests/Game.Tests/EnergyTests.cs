@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     public class EnergyTests
     {
-        // J22: a laser emitter fires at a 45-degree mirror; the reflected beam reaches a receiver, whose
+        // A laser emitter fires at a 45-degree mirror; the reflected beam reaches a receiver, whose
         // energy reaches its launcher, and the launcher's activator switches a lamp on. A block put in
         // the first beam cuts it: the mirror's beam stops, the receiver loses its energy, the lamp goes off.
         [Fact]
@@ -79,7 +79,7 @@ namespace Game.Tests
             }
         }
 
-        // J22: a pressure button launches its mechanism when a falling box enters it: its round-trip
+        // A pressure button launches its mechanism when a falling box enters it: its round-trip
         // path takes a platform to the path's next point. A timed button does the same, then after its
         // cooldown (5 seconds) launches again, and the platform comes back.
         [Fact]
@@ -112,7 +112,7 @@ namespace Game.Tests
             }
         }
 
-        // J22: on the island the player lands on, a water source pours into a water box whose receiver
+        // On the island the player lands on, a water source pours into a water box whose receiver
         // turns the water 90 degrees into a final receiver, which gets the energy: its mechanisms turn a
         // gate and raise an islet. A block put in the water before the box cuts it, and the box and the
         // receiver lose the energy.
@@ -200,7 +200,7 @@ namespace Game.Tests
             }
         }
 
-        // J22: on the island the player lands on, a water source pours into a dividing box, which
+        // On the island the player lands on, a water source pours into a dividing box, which
         // splits the water 45 degrees to each side: one half reaches a receiver whose mechanism raises
         // an islet (SPuzzleEmerge, 2 s); the other reaches a 45-degree box turned along it, which
         // sends the water on climbing at 45 degrees to a receiver above, whose mechanism turns a gate
@@ -254,7 +254,7 @@ namespace Game.Tests
             }
         }
 
-        // J22: a mirror box (SBoxRReceiver90) turned 135 degrees mirrors the water poured along +x about
+        // A mirror box (SBoxRReceiver90) turned 135 degrees mirrors the water poured along +x about
         // its facing, sending it on along +z to a receiver, which gets the energy.
         [Fact]
         public void AMirrorBoxTurnsTheWaterAboutItsFacingToItsReceiver()
@@ -289,7 +289,7 @@ namespace Game.Tests
             }
         }
 
-        // J22: the emerge statue by a powered totem: once the totem's question is answered, its
+        // The emerge statue by a powered totem: once the totem's question is answered, its
         // after-talk walks the player to the statue's rudder, where player and lover's ghost turn it;
         // the statue's camera sequence (SCameraTemplePuzzleBehaviour) then launches its mechanism, and
         // an islet rises from the sea; at the sequence's end the player is free again.
@@ -321,7 +321,7 @@ namespace Game.Tests
             }
         }
 
-        // J22: a push block: the player interacts with its launcher, walks to the nearer handle (each
+        // A push block: the player interacts with its launcher, walks to the nearer handle (each
         // faces round the block, 1 from its middle) and pushes; the stick held across the block turns
         // it (SpuzzleRotateAdvanced, speed 30: full input 10 degrees a second) and carries the player
         // round with it, playing the push. Cancel (Q) leaves the push: the player is free again and the
@@ -378,7 +378,7 @@ namespace Game.Tests
             }
         }
 
-        // J22: a checkpoint and its lift as a level holds them: the checkpoint on the island's top (its
+        // A checkpoint and its lift as a level holds them: the checkpoint on the island's top (its
         // trigger and the animator of its jump clip, 1 s, whose end calls LogicAfterAnimPlatform) and by
         // the island's side the elevator: its platform (with its collider), its base on a terrace 5 below,
         // its column and its mole hole. Walking in unlocks the checkpoint: the mole comes out, the game
@@ -444,7 +444,7 @@ namespace Game.Tests
             }
         }
 
-        // J22: a gate turned by a list of angles (SPuzzleRotatev2: 90 then 90, speed 100, a quarter
+        // A gate turned by a list of angles (SPuzzleRotatev2: 90 then 90, speed 100, a quarter
         // second each): each use of its lever turns the next angle; past the list's end the gate turns
         // all the way back to its first pose, and the next use starts the list again.
         [Fact]
@@ -483,7 +483,7 @@ namespace Game.Tests
             }
         }
 
-        // J22: a moving platform (SPuzzlePlatform) carries the player: standing on it as its path moves
+        // A moving platform (SPuzzlePlatform) carries the player: standing on it as its path moves
         // it 1.5 along, the player rides with it, held up without gravity; walking off, they are free.
         [Fact]
         public void AMovingPlatformCarriesThePlayerUntilTheyStepOff()
@@ -521,7 +521,7 @@ namespace Game.Tests
             }
         }
 
-        // J22: a receiver's feedback as a pillar holds it: a laser powers it; its glow child
+        // A receiver's feedback as a pillar holds it: a laser powers it; its glow child
         // (SEnergyFeedbackActivator under SEnergyFeedback) shows, its particles (SEnergyParticles) play, its
         // material turns the "on" colour (SEnergyParticleColorFeedback), and its SEnergyTransmitter passes
         // the energy on to a door's receiver, whose launcher lights a lamp. A block cuts the beam: all undone.
@@ -583,7 +583,7 @@ namespace Game.Tests
             }
         }
 
-        // J22: the energy stick's cinematic as an island holds it (the island's starfall, a beam with
+        // The energy stick's cinematic as an island holds it (the island's starfall, a beam with
         // its trigger, the manager with its particles, its ambient and the stick's prefab, whose reward
         // clip is 2 s): the player walks into the beam and stops at it; the cinematic blocks them, shakes
         // the camera (its clip read from the camera shake's animator), and after the beam's burst (8 s)
@@ -633,7 +633,7 @@ namespace Game.Tests
             }
         }
 
-        // J22: a stick post (SIOPutStick) before a door that bars the way: without the energy stick E
+        // A stick post (SIOPutStick) before a door that bars the way: without the energy stick E
         // does nothing; with it, E fades the door out over a second, and only then its collider opens.
         [Fact]
         public void PuttingTheStickInItsPostFadesTheDoorAndOpensIt()
@@ -672,7 +672,7 @@ namespace Game.Tests
             }
         }
 
-        // J22: an activated checkpoint post (SIOCheckPoint) carries the player, on E, to its target
+        // An activated checkpoint post (SIOCheckPoint) carries the player, on E, to its target
         // (the target's marker turned green), where they land and walk on.
         [Fact]
         public void AnActivatedCheckpointPostCarriesThePlayerToItsTarget()
@@ -700,7 +700,7 @@ namespace Game.Tests
             }
         }
 
-        // J22: a laser powers a pillar whose launcher raises two islets at once: one with the lift that
+        // A laser powers a pillar whose launcher raises two islets at once: one with the lift that
         // lowers it again when the energy goes (SPuzzleActiveEmerge, its energy-lost event wired to
         // DeActivateMechanic), one with the round trip (SPuzzleRoundTripEmerge, rising on the first
         // launch, back on the next). The pillar's looks follow the energy: its shader values tween on

@@ -7,7 +7,7 @@ namespace Game.Tests
 {
     public class GameSceneTests
     {
-        // J8: the game scene loads the first archipelago, its island is built from its data, the
+        // The game scene loads the first archipelago, its island is built from its data, the
         // loading screen waits for a button, the intro runs and hands control back, and the stick
         // walks the player.
         [Fact]
@@ -50,7 +50,7 @@ namespace Game.Tests
             }
         }
 
-        // J8, a fixed island (SIslandFixed) of an archipelago that names its complete palette: once
+        // A fixed island (SIslandFixed) of an archipelago that names its complete palette: once
         // the islands are loaded, the island blends to that palette (read from the palettes'
         // manager) and is handed to the completed islands' optimisation.
         [Fact]
@@ -74,7 +74,7 @@ namespace Game.Tests
             }
         }
 
-        // J8, what the first archipelago's islands hold: a crate held still until every island is
+        // What the first archipelago's islands hold: a crate held still until every island is
         // built (SActivatePhysicsAfterLoad gives it gravity then); props shown only while the player
         // is on their island (SCullIfNotActualIsland: the intro island's shown once the player lands
         // there, an islet's hidden); the intro island's light ray (SIntroIslandRay), hidden until
@@ -124,7 +124,7 @@ namespace Game.Tests
             }
         }
 
-        // J8, the intro island (SIslandIntro): when the intro starts, the intro manager places the
+        // The intro island (SIslandIntro): when the intro starts, the intro manager places the
         // player on that island, on its bench if it has one: seated there, where the intro ends.
         [Fact]
         public void TheIntroSeatsThePlayerOnTheIntroIslandsBench()

@@ -50,12 +50,12 @@ namespace Game.Tests
                 .Select(b => b.GetComponentInChildren<Text>().text).ToArray();
         }
 
-        // J28: a partner sequence on the island, as a level holds one: the lover's ghost is made
+        // A partner sequence on the island, as a level holds one: the lover's ghost is made
         // by the chosen gender (male) and appears, walks to its last point, a bubble speaks and
         // an emoji bubble shows; at the end the ghost fades. Then a ghost event speaks the
         // sentence that the story branch (couple) and the answer to totem 1 (the second) choose,
         // once the player walks into its range.
-        // J28 (SIOFont): a level's fountain on the island shows the partner's ghost once the islands
+        // SIOFont: a level's fountain on the island shows the partner's ghost once the islands
         // have loaded; E at the fountain walks the player to its spot and drinks (EFontDrink, a ghost
         // met for the achievement), the ghost goes, and the player has control back after the drink.
         [Fact]
@@ -100,7 +100,7 @@ namespace Game.Tests
             }
         }
 
-        // J28 (SJumpEvent): a level's dive event, its spot at the island's edge; its ghost (with its
+        // SJumpEvent: a level's dive event, its spot at the island's edge; its ghost (with its
         // animation event linker) appears and dives after 2 s. E walks the player to the spot, a
         // ghost met, and the player dives off the edge into the sea, where control comes back,
         // swimming.
@@ -184,7 +184,7 @@ namespace Game.Tests
             }
         }
 
-        // J28, a partner sequence started by walking into it: the ghost turns to the step's facing,
+        // A partner sequence started by walking into it: the ghost turns to the step's facing,
         // plays the step's clip for its length, waves for its seconds, then waits until the player
         // walks into the step's trigger before it speaks.
         [Fact]
@@ -232,7 +232,7 @@ namespace Game.Tests
             }
         }
 
-        // J28, a partner sequence that waits for the player (SWaitPlayerAction, ENTER): the ghost
+        // A partner sequence that waits for the player (SWaitPlayerAction, ENTER): the ghost
         // waves, turned toward the player, until the player comes close to it, then goes on to speak.
         [Fact]
         public void ASequenceWavesUntilThePlayerComesClose()
@@ -264,7 +264,7 @@ namespace Game.Tests
             }
         }
 
-        // J28, a partner in place: walking into its trigger shows the ghost turned to the player
+        // A partner in place: walking into its trigger shows the ghost turned to the player
         // with its clip's bool on, and after the delay the player answers with an emoji and a
         // text (once); walking out hides the ghost.
         [Fact]
@@ -300,7 +300,7 @@ namespace Game.Tests
             }
         }
 
-        // J28, the tree fruit: the partner shows on the event's island; with the fruit it asks for
+        // The tree fruit: the partner shows on the event's island; with the fruit it asks for
         // in hand, the use key walks the player up to the ghost, the ghost goes (met for the
         // achievement, the event done) and the fruit leaves the hand and falls free.
         [Fact]
@@ -350,7 +350,7 @@ namespace Game.Tests
             }
         }
 
-        // J28, the sky event: by the ghost that sits looking at the sky, the use key walks the
+        // The sky event: by the ghost that sits looking at the sky, the use key walks the
         // player to its place and sits them; the player points at the sky and back; the stick
         // stands the player up and gives control back.
         [Fact]
@@ -377,7 +377,7 @@ namespace Game.Tests
             }
         }
 
-        // J28, the meditation and the bell: by the meditating ghost, the use key walks the player
+        // The meditation and the bell: by the meditating ghost, the use key walks the player
         // to its place and sits them meditating until the stick stands them up. On the bell's
         // island the ghost pulls the bell; the use key walks the player to the rope, the player
         // rings it, the ghost fades for good, and control comes back once the ring is over.
@@ -439,7 +439,7 @@ namespace Game.Tests
             }
         }
 
-        // J28, the stick placement's cinematic (the shrine's, as a level holds it): the player
+        // The stick placement's cinematic (the shrine's, as a level holds it): the player
         // walks into its beam and stops; the shrine's stick is placed while the player is blocked,
         // the flash brings the lover's ghost (male, the default) sat at its place; at the end
         // (30.3 s) the player is free, the portal, the end plaza and the mirror's start trigger

@@ -41,7 +41,7 @@ namespace Game.Tests
             return Singleton.Instance.UIConversation.panel_sentences_text.GetComponentInChildren<Text>(true).text;
         }
 
-        // J26: holding the use key by a guardian starts its talk: the lines show one by one (A, on
+        // Holding the use key by a guardian starts its talk: the lines show one by one (A, on
         // the keyboard E, advances); at the end the reward goes to the inventory and flies from
         // the guardian to above the player's head, and the boat is moored at the island's dock;
         // the guardian does not talk again.

@@ -9,7 +9,7 @@ namespace Game.Tests
 {
     public class GuitarTests
     {
-        // J31: with the guitar in the inventory, 2 takes it out (GUITAR state); the right mouse button
+        // With the guitar in the inventory, 2 takes it out (GUITAR state); the right mouse button
         // is the trigger, the movement keys pick a chord, one chord sounds per bar. Up, Right, Up, Right
         // ends the sun song: it is recognised (OnSongPlayed, analytics, the cameras blend to its colour
         // set); a wrong chord after it is missed. An animal on the island shows its emoji while the
@@ -66,7 +66,7 @@ namespace Game.Tests
             }
         }
 
-        // J31: on the pad the left stick picks the chord (SGuitarChordSelector: four sectors round
+        // On the pad the left stick picks the chord (SGuitarChordSelector: four sectors round
         // the stick): down, left, down, left is the rain song. Inside the dead zone (both axes under
         // 0.4) no chord is picked, and a second later playing stops though the trigger is held.
         [Fact]
@@ -93,7 +93,7 @@ namespace Game.Tests
             }
         }
 
-        // J31, what songs change: the chord panel's row shows an arrow a chord played, turned to
+        // What songs change: the chord panel's row shows an arrow a chord played, turned to
         // it (Left unturned, Up -90, Right -180); a stone on the island whose song event waits for
         // the sun song flashes red when it is played and fades back to white.
         [Fact]

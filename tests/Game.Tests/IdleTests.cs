@@ -1,4 +1,4 @@
-// J39: the idle screen in the game scene, through the start's scene 1 and typed commands: idle shows
+// The idle screen in the game scene, through the start's scene 1 and typed commands: idle shows
 // it, the pad's B hides it, idle longer resets the demo to the main menu (scene 0).
 using UnityEngine;
 using UnityEngine.SceneManagement;

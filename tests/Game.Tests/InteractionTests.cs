@@ -39,7 +39,7 @@ namespace Game.Tests
             return resource;
         }
 
-        // J14: a resource in reach shows the pick prompt and walking away (to the left, away from
+        // A resource in reach shows the pick prompt and walking away (to the left, away from
         // the docks) hides it; by another one, holding the use key fills the prompt's ring and the
         // pick goes through: the resource goes to the inventory and can no longer be picked, and
         // the prompt fades.

@@ -23,7 +23,7 @@ namespace Game.Tests
             });
         }
 
-        // J26: an object giver (SIOObjectGiver) that a level holds by the player: E gives its
+        // An object giver (SIOObjectGiver) that a level holds by the player: E gives its
         // object to the inventory and the frame of an object received shows its name.
         [Fact]
         public void AnObjectGiverGivesItsObjectAndShowsIt()
@@ -45,7 +45,7 @@ namespace Game.Tests
             }
         }
 
-        // J15: the parts of a broken object (SIOPartBrokenObject) lying by the player: holding E on
+        // The parts of a broken object (SIOPartBrokenObject) lying by the player: holding E on
         // one (its plain prompt fills) puts the broken object in the inventory with that part, and the
         // part takes no more interaction; the last part completes it, and the repaired object takes its
         // place.
@@ -88,7 +88,7 @@ namespace Game.Tests
             return Singleton.Instance.InventoryManager.ListAllObjects.Select(s => s.name_obj_inside).ToArray();
         }
 
-        // J15, with a pad: a resource is picked (hold A), a letter is read in the document viewer
+        // With a pad: a resource is picked (hold A), a letter is read in the document viewer
         // (A, then B), a guardian gives the spyglass; Y opens the inventory on the tools tab, where
         // the spyglass is selected and put on the left of the d-pad, and the shoulder button pages
         // through the tabs to the letter; Y closes it and the d-pad equips the spyglass and puts it

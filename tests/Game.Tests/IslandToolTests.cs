@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     public class IslandToolTests
     {
-        // J42: on the island tools' canvas, "Create island" makes a random island (IslandsManager
+        // On the island tools' canvas, "Create island" makes a random island (IslandsManager
         // CreateAll; the scene's one island of SIZE 5). Its data is saved as the editor's
         // button does (IslandGenerator.SaveIslandButton, BinaryFormatter) in SavedIslands/
         // island_intro_01.bytes under the data folder; "Regenerate islands" makes the island again
@@ -52,7 +52,7 @@ namespace Game.Tests
             }
         }
 
-        // J42: in the development scene (GAME_DEVELOPMENT=1) the island tools' canvas is shown from
+        // In the development scene (GAME_DEVELOPMENT=1) the island tools' canvas is shown from
         // the start: "Respawn player" does nothing while no island is made; "Create island" makes the
         // islands and "Regenerate islands" makes them anew, "Respawn player" drops the player 20 above an
         // edge cell of the main island onto its ground, "Respawn boat" puts them on the boat, and

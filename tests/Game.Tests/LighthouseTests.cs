@@ -22,7 +22,7 @@ namespace Game.Tests
             return box;
         }
 
-        // J24: in the cave the lighthouse puzzle holds its start block, the box creator (one box of
+        // In the cave the lighthouse puzzle holds its start block, the box creator (one box of
         // each kind) and its cinematic's pieces. When the cinematic's trails end the puzzle starts:
         // it creates six boxes, END first, and places them one by one in a chain from the start
         // block, each lit as the light reaches it; then the puzzle is resolved, its boxes can no
@@ -115,7 +115,7 @@ namespace Game.Tests
             }
         }
 
-        // J24, the lighthouse's ray: by the player stands the lighthouse's gem socket, with the
+        // The lighthouse's ray: by the player stands the lighthouse's gem socket, with the
         // lighthouse's animated doors and ray emitter (its opening clip 1.5 s long) and two rays,
         // each an arc to a land point that takes energy from the lighthouse ray; a receiver counts
         // the land points. Holding E at the socket opens the gem door and fills the prompt; the
@@ -203,7 +203,7 @@ namespace Game.Tests
             }
         }
 
-        // J24, into the lighthouse: its entrance by the player takes the player (E) through its
+        // Into the lighthouse: its entrance by the player takes the player (E) through its
         // doors, which open, into the tower and up to its top, where the doors close and the camera
         // holds the upper view; then the player is free. The trapdoor at the top (E) takes the
         // player back down: out of the tower's foot, facing away from it, to the entrance.
@@ -262,7 +262,7 @@ namespace Game.Tests
             }
         }
 
-        // J24, the lighthouse's end: walking into its finish trigger (SLighthouseFinish) fades the
+        // The lighthouse's end: walking into its finish trigger (SLighthouseFinish) fades the
         // screen to black over a second, then loads the first scene, the main menu.
         [Fact]
         public void TheLighthousesFinishFadesToTheMainMenu()

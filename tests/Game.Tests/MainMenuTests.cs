@@ -1,4 +1,4 @@
-// The main menu's jobs (J1 start, J2 new game, J3 continue, J4 exit, J7 texts and language), run
+// The main menu's jobs (start, new game, continue, exit, texts and language), run
 // through the start's scene 0 and typed commands.
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;

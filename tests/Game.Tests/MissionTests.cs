@@ -9,7 +9,7 @@ namespace Game.Tests
 {
     public class MissionTests
     {
-        // J33: on the island the player stands on, a flower mission holds two plant groups; water reaching
+        // On the island the player stands on, a flower mission holds two plant groups; water reaching
         // the watering system's receiver starts its machine, whose water collider (tag WaterMachine) runs
         // from one end to the other over both groups; each grows its plants, and when both are done the
         // mission completes and autosaves. Its state is saved in the archipelago's file and read back on load.
@@ -79,7 +79,7 @@ namespace Game.Tests
             }
         }
 
-        // J33, a plant spot: with its seed in hand, E plants it (the seed swells, then goes) and the
+        // A plant spot: with its seed in hand, E plants it (the seed swells, then goes) and the
         // island's cell under the spot rises levels_to_raise times, one cell (0.5) a time.
         [Fact]
         public void APlantSpotPlantsTheCarriedSeedAndRaisesTheIslandUnderIt()
@@ -176,7 +176,7 @@ namespace Game.Tests
             }
         }
 
-        // J33: a together mission on the island: a moving animal waits on a ledge (the start zone), the
+        // A together mission on the island: a moving animal waits on a ledge (the start zone), the
         // other on a ledge across a gap (the reach zone). The player pulls a box with the staff and places
         // it in the gap; once it rests a route over it is found, the animal walks across it to the other,
         // they play and go into their house, and the island completes. The crossed path is saved.
@@ -268,7 +268,7 @@ namespace Game.Tests
             }
         }
 
-        // J33: a mission character (SIOAISideMissionInteractable, its flower mission under it) by the
+        // A mission character (SIOAISideMissionInteractable, its flower mission under it) by the
         // player: E talks to it, it asks for its mission in its lines; E through them accepts the
         // mission, and talking again gives its lines for a mission under way.
         [Fact]

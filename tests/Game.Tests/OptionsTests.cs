@@ -1,4 +1,4 @@
-// J5: the options, from the main menu: settings change through their widgets, are saved to
+// The options, from the main menu: settings change through their widgets, are saved to
 // OptionsData.solo on close and come back at the next start; graphics apply, cancel and reset; in the
 // pause menu, the appearance options.
 using System.IO;
@@ -55,7 +55,7 @@ namespace Game.Tests
             }
         }
 
-        // J5: the appearance options, in the pause menu: the selectors show the character selection and
+        // The appearance options, in the pause menu: the selectors show the character selection and
         // change it; the appearance switches the player's body and sends ChangeGenderFromMenu.
         [Fact]
         public void AppearanceSelectorsChangeTheCharacterSelection()
@@ -76,7 +76,7 @@ namespace Game.Tests
             }
         }
 
-        // J5, what the appearance changes in a level: an island's statues (SStatueModelChoicesBased,
+        // What the appearance changes in a level: an island's statues (SStatueModelChoicesBased,
         // one of the player, one of the lover) show the model of the chosen gender, and follow the
         // appearance options: the player's turns female, the lover's nonbinary.
         [Fact]
@@ -106,7 +106,7 @@ namespace Game.Tests
             }
         }
 
-        // J5: the resolution bar steps through the display's modes (pad left from 1920 x 1080); Apply sets the chosen one.
+        // The resolution bar steps through the display's modes (pad left from 1920 x 1080); Apply sets the chosen one.
         [Fact]
         public void ResolutionBarStepsAndApplies()
         {

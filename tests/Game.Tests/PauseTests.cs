@@ -1,6 +1,6 @@
-// J10: the pause menu in the game scene, through the start's scene 1 and typed commands: Escape stops
+// The pause menu in the game scene, through the start's scene 1 and typed commands: Escape stops
 // time and shows the menu; resume, save, options, load (with its confirmation), exit to menu and quit;
-// the control layout (J6).
+// the control layout.
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -66,7 +66,7 @@ namespace Game.Tests
             }
         }
 
-        // J6: the control-layout button shows the controls in place of the menu; Escape closes them.
+        // The control-layout button shows the controls in place of the menu; Escape closes them.
         [Fact]
         public void ControlLayoutShowsFromThePauseMenu()
         {

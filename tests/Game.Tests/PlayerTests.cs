@@ -1,4 +1,4 @@
-// J12: the player on foot, on the intro island with the level objects a level would hold set on top of
+// The player on foot, on the intro island with the level objects a level would hold set on top of
 // it: a high ledge behind the player, a low ledge before the island's edge, and out in the sea a dock
 // with a water ladder.
 using System.Collections.Generic;
@@ -144,7 +144,7 @@ namespace Game.Tests
             }
         }
 
-        // J12: walked off the island's west edge, the player falls into the sea beside its wall and
+        // Walked off the island's west edge, the player falls into the sea beside its wall and
         // swims there; the swim's wider wall capsule, reaching into the wall, pushes the player off it
         // (not up it, cell by cell, onto the ledge above).
         [Fact]
@@ -161,7 +161,7 @@ namespace Game.Tests
             }
         }
 
-        // J12: the feet caught on a cell's corner under the west edge (the ray under them misses, the
+        // The feet caught on a cell's corner under the west edge (the ray under them misses, the
         // landing is the vertical speed's), walking on off it is a fall again, into the sea.
         [Fact]
         public void AFallAfterALandingOnACornerIsAFallAgain()
@@ -176,7 +176,7 @@ namespace Game.Tests
             }
         }
 
-        // J12: seated on a swing, E (use) or Q (cancel) lets the player off once the chair is in
+        // Seated on a swing, E (use) or Q (cancel) lets the player off once the chair is in
         // SwingIdle (its animator's default state), back on foot.
         [Fact]
         public void EOrQLetsThePlayerOffTheSwing()
@@ -195,7 +195,7 @@ namespace Game.Tests
             }
         }
 
-        // J12: swimming, the player is shown the way to the nearest ladder: its marker while the
+        // Swimming, the player is shown the way to the nearest ladder: its marker while the
         // ladder is on screen, else (behind the camera) the arrow round the player.
         [Fact]
         public void SwimmingTheNearestLadderIsMarkedOrPointedTo()

@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     public class PolaroidTests
     {
-        // J34: with the polaroid in the inventory, 1 takes it out (the POLAROID state, its camera on);
+        // With the polaroid in the inventory, 1 takes it out (the POLAROID state, its camera on);
         // the right stick aims, R turns to a selfie whose vertical stick zooms out along the arm, the
         // left stick changes exposure and focus. A photo mission (accepted, as its NPC does) wants a
         // photo of the statue: with the statue in view, a click takes the shot: the camera's frame is

@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     public class PullTests
     {
-        // J16: with the staff (a key object in the inventory) the right mouse button aims; the cursor
+        // With the staff (a key object in the inventory) the right mouse button aims; the cursor
         // is put on a box and the button released: the box is pulled up to the player's head. Pressed
         // again, the box's ghost follows the cursor and snaps to the face of another box; R turns it;
         // released, the box is placed there, turned. A box that falls in the sea comes back to the
@@ -113,7 +113,7 @@ namespace Game.Tests
             }
         }
 
-        // J16: a box carried by hand (E picks it up: its IOCarriableObject) shows its ghost on the
+        // A box carried by hand (E picks it up: its IOCarriableObject) shows its ghost on the
         // ground in front of the player; E again puts it down there, under the ghost, and the player
         // stays where they stand.
         [Fact]
@@ -149,7 +149,7 @@ namespace Game.Tests
             }
         }
 
-        // J16: a bridge box carried by hand shows the bridge box's ghost in front of the player,
+        // A bridge box carried by hand shows the bridge box's ghost in front of the player,
         // and with it, while the box stands upright, the ghost of the bridge it would open.
         [Fact]
         public void ACarriedBridgeBoxShowsItsBridgeGhostWhileUpright()
@@ -181,7 +181,7 @@ namespace Game.Tests
             }
         }
 
-        // J16 (SCharacterEquipElevatorPlace): a placeable in hand (BasicPlaceableObject) shows its
+        // SCharacterEquipElevatorPlace: a placeable in hand (BasicPlaceableObject) shows its
         // ghost in front of the player and lets the player climb only low levels; E puts its prefab
         // down under the ghost, the hands are empty again and every level can be climbed.
         [Fact]
@@ -218,7 +218,7 @@ namespace Game.Tests
             }
         }
 
-        // J16 (SCustomClampedPosBrokenBridge): a level's broken bridge on the player's island, a
+        // SCustomClampedPosBrokenBridge: a level's broken bridge on the player's island, a
         // wall of the island 0.8 to its right, gives the ghosts its snap points once the player is
         // on its island: one a unit around it and half a unit under it, one under each child, and
         // ground points a unit apart from the wall leftwards, as long as the ground lasts.

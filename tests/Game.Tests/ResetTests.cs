@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     public class ResetTests
     {
-        // J25: the island holds, from the start, a box that can be carried (a sticky box with its
+        // The island holds, from the start, a box that can be carried (a sticky box with its
         // IOCarriableObject), a block that the player turns (SpuzzleRotateAdvanced, an IResetObject)
         // and its reset logic (SResetIsland, here set up again with the level's objects in place, as
         // a level's island holds it), which keeps a copy of the box; the island's starfall (also an

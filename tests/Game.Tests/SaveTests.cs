@@ -1,4 +1,4 @@
-// J9: the autosave writes the SaveData files, and Continue in a new run on the same folder loads them
+// The autosave writes the SaveData files, and Continue in a new run on the same folder loads them
 // and restores what they hold. The intro's own autosave must already record intro_done (or Continue
 // replays the intro), and the photo must read back through the polaroid files' type binder.
 using System.IO;

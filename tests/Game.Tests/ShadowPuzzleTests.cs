@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     public class ShadowPuzzleTests
     {
-        // J23: in the cave a shadow puzzle stands around the player: a light slanting along the body
+        // In the cave a shadow puzzle stands around the player: a light slanting along the body
         // diagonal, the platform on the ShadowPuzzlePlatform layer, an unseen solution box and a box
         // to place. A box placed away from the solution counts for nothing; placed on the solution
         // (as a push sets it), its shadow is outlined with the merged polygons' lines, the puzzle is

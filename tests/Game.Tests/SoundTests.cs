@@ -1,4 +1,4 @@
-// J11: the sound engine stand-in hears the game as it plays: the island's music state and layers,
+// The sound engine stand-in hears the game as it plays: the island's music state and layers,
 // footsteps with the ground's switch, the pause menu's sounds and state, and the volume options' RTPCs.
 using System.Linq;
 using Start;
@@ -54,7 +54,7 @@ namespace Game.Tests
             }
         }
 
-        // J11: an island that rises (SPuzzleEmerge, launched by its powered mechanism) and holds its
+        // An island that rises (SPuzzleEmerge, launched by its powered mechanism) and holds its
         // music layer (SIslandPlayMusicLayer) adds that layer: the stick tutorial's is ELayer1, on the
         // audio manager's object.
         [Fact]
@@ -81,7 +81,7 @@ namespace Game.Tests
             }
         }
 
-        // J11: a level's sound zone (SSoundEventByTrigger on an SBasicTrigger) posts its event, named
+        // A level's sound zone (SSoundEventByTrigger on an SBasicTrigger) posts its event, named
         // by SCustomEventName with ARCH read as the archipelago's kind, when the player walks in; its
         // STriggerSetState then sets the archipelago's music state that SCustomSetState names.
         [Fact]

@@ -13,7 +13,7 @@ namespace Game.Tests
 {
     public class SpreadsheetTests
     {
-        // J43: the spreadsheet server's stand-in serves one sheet per text section (a CSV file per
+        // The spreadsheet server's stand-in serves one sheet per text section (a CSV file per
         // sheet id; the ui sheet and the conversations sheet hold texts, the others only their
         // column names). As the makers' import does, SSpreadsheetParser writes the empty XML
         // (CreateXMLTEST), reads every sheet's list feed (Parse, through SGoogleServiceConnection and
@@ -70,7 +70,7 @@ namespace Game.Tests
             }
         }
 
-        // J43 from the start: in the development scene (GAME_DEVELOPMENT=1) with GAME_SHEETS naming a
+        // The text import from the start: in the development scene (GAME_DEVELOPMENT=1) with GAME_SHEETS naming a
         // folder of sheets (one per parser setter), "Import texts" on the tools canvas writes
         // Assets/Scripts/Texts/new_file.xml under the working folder, an empty cell and a second
         // language kept; with a sheet missing, the click logs the server's error.

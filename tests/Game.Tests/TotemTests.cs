@@ -185,7 +185,7 @@ namespace Game.Tests
             return GameObject.Find(_name + "Text").GetComponent<Text>().text;
         }
 
-        // J27: talking to a powered totem shows its question, then its three answers, and the
+        // Talking to a powered totem shows its question, then its three answers, and the
         // lover's ghost appears by the island's rudder; holding an answer's key fills its ring and
         // answers. The first answer picks the story branch (the second, "For the one I love.", the
         // couple). 2 s later the totem's after-talk walks the player to the rudder's other side,
@@ -233,7 +233,7 @@ namespace Game.Tests
             }
         }
 
-        // J27: a totem's answer is kept in the narrative save (the reward it hands over
+        // A totem's answer is kept in the narrative save (the reward it hands over
         // autosaves) and Continue reads it back with the branch; in the continued game the
         // inquisition's totem tells its tale from that answer, line by line (E advances), then
         // asks its two-answer question; the answer moves the inquisition on.
@@ -277,7 +277,7 @@ namespace Game.Tests
             }
         }
 
-        // J27, the love meter: its panel shows the start value (50); an amount typed in its field
+        // The love meter: its panel shows the start value (50); an amount typed in its field
         // and the minus button move it down, the mark slides along the bar, and what the level
         // lets follow the meter changes (flowers shown above 33 go at 20).
         [Fact]
@@ -303,7 +303,7 @@ namespace Game.Tests
             }
         }
 
-        // J27, what else follows the love meter: at 20 the petals (playing above 33) stop, and the
+        // What else follows the love meter: at 20 the petals (playing above 33) stop, and the
         // windmill's speed (a member named in the level) and the rock's glow blend to the mood's
         // value over their half second (they jumped to it halfway, the blend's end being checked
         // in seconds against its fraction); at 90 the petals play and the windmill turns.
@@ -345,7 +345,7 @@ namespace Game.Tests
             }
         }
 
-        // J27, a test totem (SIOQATest): before the branch is chosen it asks the branch question,
+        // A test totem (SIOQATest): before the branch is chosen it asks the branch question,
         // whose answer picks the branch; 2 s later it waits again, and asked again it asks that
         // branch's question of its id; the answer is not kept (only story totems keep theirs) and
         // control comes back.
@@ -378,7 +378,7 @@ namespace Game.Tests
             }
         }
 
-        // J27, an object with an answer list (SIOObjectAnswers and its SPrototypeAnswersManager):
+        // An object with an answer list (SIOObjectAnswers and its SPrototypeAnswersManager):
         // holding E fades the list in, the first answer marked, and holds the player; S marks the
         // next one; the pad's A (its first press switches the input to the pad) picks it, the list
         // fades out and the player and the object are free again.
@@ -423,7 +423,7 @@ namespace Game.Tests
             }
         }
 
-        // J27, a reflection spot: the player sits down by the lover's ghost and a random inside
+        // A reflection spot: the player sits down by the lover's ghost and a random inside
         // question is asked, drawn from the inside questions that the texts count (the pool of
         // ids was never filled, so the draw indexed an empty list). Once the branch is chosen an
         // answer there (no totem behind it) hides the ghost and gives control back (it read a
@@ -449,7 +449,7 @@ namespace Game.Tests
             }
         }
 
-        // J27, the first totem: walking up to it slows the player to the place where its cinematic
+        // The first totem: walking up to it slows the player to the place where its cinematic
         // starts; the totem wakes and tells its intro (E advances), asks the branch question, and
         // the answer picks the branch; after its outro the lover's ghost is born in a sphere that
         // fades, walks to the rudder, the player takes the other side, both turn it, and the game
@@ -488,7 +488,7 @@ namespace Game.Tests
             }
         }
 
-        // J27, the totem's look: while the player is in a powered totem's long-distance area (the
+        // The totem's look: while the player is in a powered totem's long-distance area (the
         // level's trigger, wired to LongDistanceEnters/Exits) its head turns toward the player with
         // its stone sound; once the player has walked out of it, the head turns back to its rest.
         [Fact]

@@ -6,7 +6,7 @@ namespace Game.Tests
 {
     public class TrailerTests
     {
-        // J41: a numbered trailer sequence, as a level holds one (its camera, a boat route and its
+        // A numbered trailer sequence, as a level holds one (its camera, a boat route and its
         // timed trailer events), starts on its number key (STrailerManager is always listening: the
         // code never sets its trailer-mode flag): the boat is set on the route and sails it to the
         // end, the timer counts, the emerge event raises its islet, and a trailer event wired (as a

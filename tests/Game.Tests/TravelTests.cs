@@ -7,7 +7,7 @@ namespace Game.Tests
 {
     public class TravelTests
     {
-        // J18: at the end-of-archipelago dock the question shows; held yes (1) takes the player on
+        // At the end-of-archipelago dock the question shows; held yes (1) takes the player on
         // board and the boat autosails; when the autosail ends the game autosaves, fades to the
         // screen between archipelagos, unloads the first archipelago and loads the next one by name,
         // where the boat is moored at its dock and the player stands at its start; then it fades in.
@@ -54,7 +54,7 @@ namespace Game.Tests
             }
         }
 
-        // J18, the portal: from the landing dock the boat, boarded again, sails east (a boarding at a
+        // The portal: from the landing dock the boat, boarded again, sails east (a boarding at a
         // plain dock is a first sail, whose state holds the right trigger) into the archipelago's
         // portal, which autosaves, unloads the first archipelago and loads the next one, where the
         // boat is moored at its dock and the player stands at its start.
@@ -90,7 +90,7 @@ namespace Game.Tests
             }
         }
 
-        // J18, the last archipelago's lighthouse totem (SIOPortalLastArchipelago), once its puzzle has
+        // The last archipelago's lighthouse totem (SIOPortalLastArchipelago), once its puzzle has
         // unblocked it: held E gives it the player's energy and starts its cinematic, which opens its
         // door, blocks the player and takes them into the totem inside a bubble; then the screen fades,
         // the archipelago is unloaded and the next one loaded, where the player stands at its start.

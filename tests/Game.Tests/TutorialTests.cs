@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     public class TutorialTests
     {
-        // J38 (in part): an object with a first-time-use banner, used for the first time, shows its
+        // in part: an object with a first-time-use banner, used for the first time, shows its
         // caption from the "tutorials" section; the caption waits for the player's press, then fades
         // and the banner is spent, so using the object again shows nothing.
         [Fact]
@@ -45,7 +45,7 @@ namespace Game.Tests
             }
         }
 
-        // J38: the module tutorials as a level holds them: a zone whose trigger starts the tutorial.
+        // The module tutorials as a level holds them: a zone whose trigger starts the tutorial.
         // The guitar's: on the keyboard its captions come from "tutorials_keyboard"; while a caption
         // plays the tutorial holds the input (2 does nothing), then it waits for the player: 2 takes
         // the guitar out (next module), the right button plays (last module), and it ends. The

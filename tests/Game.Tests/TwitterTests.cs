@@ -26,7 +26,7 @@ namespace Game.Tests
             return Regex.Match(UnityEngine.Object.FindObjectOfType<SimpleWebBrowser.WebBrowser2D>().Page, "PIN in the app: (\\d+)").Groups[1].Value;
         }
 
-        // J35: from the polaroid, holding T tweets the shot: not yet signed in, the window asks for
+        // From the polaroid, holding T tweets the shot: not yet signed in, the window asks for
         // the PIN and its browser opens the authorization page, which shows it; typed in and
         // accepted, the access token comes, the window shows the account's name and picture and the
         // follow button (the studio followed, then unfollowed); the tweet button posts the photo
@@ -92,7 +92,7 @@ namespace Game.Tests
             }
         }
 
-        // J35: once the boat has sailed its distance its thought shows; the pad's Select (the button
+        // Once the boat has sailed its distance its thought shows; the pad's Select (the button
         // the thought's prompt shows) and the keyboard's tweet input (T), whose button events the
         // scene wires to the thought's tweet, fill the thought's tweet button and open its tweet link
         // in the browser (Application.OpenURL).

@@ -7,7 +7,7 @@ namespace Game.Tests
 {
     public class WeatherTests
     {
-        // J20: the rain song brings the rain (particles, skybox, colour grading); in the cave the
+        // The rain song brings the rain (particles, skybox, colour grading); in the cave the
         // sea, its light, the boat, the fog and the clouds are off, the camera clears to a colour,
         // the weather is the cave's and the cave's sound plays; back outside all returns, with the
         // rain. Every 10 s the wind turns, and the island's vane, the boat's vane and its pennant

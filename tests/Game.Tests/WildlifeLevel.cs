@@ -1,4 +1,4 @@
-// Level parts for the wild animals of J32 that sit in levels, set up on top of the game scene as a
+// Level parts for the wild animals that sit in levels, set up on top of the game scene as a
 // level holds them: the mole's holes on the first island (its SIslandMoleManager is the one every
 // island carries), a dock on the sea and a fish event by it, a dolphin escort on the boat's way (with
 // the special events' manager that a level with such events holds) and a flock of seagulls.

@@ -11,7 +11,7 @@ namespace Game.Tests
         // the boat with the pad's A; the boat's first sail then takes it east to the landing dock.
         static readonly string[] BOARD = { "pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0" };
 
-        // J32: the first island holds two mole holes, one ahead of the player and one behind. The
+        // The first island holds two mole holes, one ahead of the player and one behind. The
         // mole shows in the first; when the player comes near, it digs to the other hole. With a box
         // on the first hole the mole has nowhere else to go, so it stays and, held, is petted.
         [Fact]
@@ -104,7 +104,7 @@ namespace Game.Tests
             }
         }
 
-        // J32: a fish event by a dock on the sea. The player walks down the dock into its trigger:
+        // A fish event by a dock on the sea. The player walks down the dock into its trigger:
         // the fish rises with a splash and looks at the player; once up, near the player, it can be
         // touched, and it dives with a splash and is gone, the player free again after the touch.
         [Fact]
@@ -132,7 +132,7 @@ namespace Game.Tests
             }
         }
 
-        // J32: a dolphin escort on the boat's first sail. The boat crosses the event's trigger on its
+        // A dolphin escort on the boat's first sail. The boat crosses the event's trigger on its
         // way; the dolphin waits by the landing dock, and once the boat stays within 30 of it for
         // 10 s, three more dolphins join and they swim off; 10 s later the event is over and gone.
         [Fact]
@@ -176,7 +176,7 @@ namespace Game.Tests
             }
         }
 
-        // J32: butterflies by the path (SButterflyBehaviour): while the player stands in their
+        // Butterflies by the path (SButterflyBehaviour): while the player stands in their
         // trigger their swarm grows, and once the player leaves it shrinks back.
         [Fact]
         public void ButterfliesSwarmWiderWhileThePlayerIsAmongThem()
@@ -201,7 +201,7 @@ namespace Game.Tests
             }
         }
 
-        // J32: a flock of seagulls over the first island: the leader wanders off, the others keep
+        // A flock of seagulls over the first island: the leader wanders off, the others keep
         // close behind it, and none flies over the flock's ceiling; near the player they squawk
         // (SSeagullBeakSound, on their flight clip's event).
         [Fact]
