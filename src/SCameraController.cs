@@ -827,7 +827,7 @@ public class SCameraController : MonoBehaviour {
 		new_cameratarget_go.transform.rotation=Singleton.Instance.CharacterController.transform.rotation;
 		// If a GameObject is passed, it is moved to the character's pose and gets another
 		// SCameraTarget added to it.
-		SCameraTarget temp=new_cameratarget_go.AddComponent<SCameraTarget>() as SCameraTarget;
+		SCameraTarget temp=new_cameratarget_go.AddComponent<SCameraTarget>();
 		temp.RuntimeCreated=true;
 		temp.OrbitSpeed=Singleton.Instance.CameraController.ActualTarget.OrbitSpeed;
 

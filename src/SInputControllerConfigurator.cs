@@ -214,7 +214,7 @@ public class SInputControllerConfigurator : MonoBehaviour {
 
             if( temp_config != null ){
 
-                custom_config = (SInputCustomConfig) temp_config;
+                custom_config = temp_config;
             }
 
 		}

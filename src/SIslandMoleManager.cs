@@ -101,7 +101,7 @@ public class SIslandMoleManager : MonoBehaviour
 
         mole_data = (SMoleData)Resources.Load("MoleData/MoleData");
 
-        mole_go_inside_terrain = (GameObject)Instantiate(mole_data.prefab_particles_ground);
+        mole_go_inside_terrain = Instantiate(mole_data.prefab_particles_ground);
         mole_go_inside_terrain.transform.SetParent(transform);
         mole_go_inside_terrain.SetActive(false);
 

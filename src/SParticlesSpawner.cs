@@ -37,14 +37,14 @@ public class SParticlesSpawner : MonoBehaviour {
 
         for (int i = 0; i < water_dive_pool_size; i++)
         {
-            GameObject go = Instantiate(water_dive) as GameObject;
+            GameObject go = Instantiate(water_dive);
             go.transform.parent = transform;
             go.SetActive(false);
             water_dive_pool.Add(go);
         }
         for (int i = 0; i < water_step_pool_size; i++)
         {
-            GameObject go = Instantiate(water_step) as GameObject;
+            GameObject go = Instantiate(water_step);
             go.transform.parent = transform;
             go.SetActive(false);
             water_step_pool.Add(go);

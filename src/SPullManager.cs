@@ -387,7 +387,7 @@ public class SPullManager : MonoBehaviour {
 
 		if(prefab_box_target_ghost!=null)
 		{
-			ghost_target_instantiated = (GameObject)Instantiate(prefab_box_target_ghost);
+			ghost_target_instantiated = Instantiate(prefab_box_target_ghost);
 			ghost_target_instantiated.transform.SetParent(transform);
 
 			ghost_target_instantiated.gameObject.SetActive(false);
@@ -402,7 +402,7 @@ public class SPullManager : MonoBehaviour {
 
 		if(prefab_box_ghost!=null)
 		{
-			ghost_box_instantiated = (GameObject)Instantiate(prefab_box_ghost);
+			ghost_box_instantiated = Instantiate(prefab_box_ghost);
 			ghost_box_instantiated.transform.SetParent(transform);
 			ghost_box_instantiated.SetActive(false);
 
@@ -410,7 +410,7 @@ public class SPullManager : MonoBehaviour {
 		}
 
 		if(ghost_bridge!=null){
-			ghost_bridge = (GameObject)Instantiate(ghost_bridge);
+			ghost_bridge = Instantiate(ghost_bridge);
 			
 			ghost_bridge.transform.SetParent(transform);
 			
@@ -433,7 +433,7 @@ public class SPullManager : MonoBehaviour {
 
 		for(int i=0;i<30;++i)
 		{
-			GameObject ghost_tmp = (GameObject)Instantiate(ghost_attract_object);
+			GameObject ghost_tmp = Instantiate(ghost_attract_object);
 
 			ghost_tmp.transform.SetParent(parent_pool_ghost_valid.transform);
 
@@ -483,7 +483,7 @@ public class SPullManager : MonoBehaviour {
 
 		if(particles_blob_prefab!=null)
 		{
-			particles_blob = (GameObject)Instantiate(particles_blob_prefab);
+			particles_blob = Instantiate(particles_blob_prefab);
 			particles_blob.transform.SetParent(transform);
 		}
 

@@ -378,7 +378,7 @@ public class SQASpotHandler : MonoBehaviour
 				//Send analytics
 				Singleton.Instance.AnalyticsManager.SendCustomEvent("TotemInquisitionAnswered", new Dictionary<string, object> {
 				   { "Totem", totem_inquisition.ID_Totem },
-				   { "Answer", (int) _id }
+				   { "Answer", _id }
 				}
 				);
 			}

@@ -29,7 +29,7 @@ public class SRewardObjectManager : MonoBehaviour
 	{
 		if (_go_to_give != null)
 		{
-			GameObject go = GameObject.Instantiate(_go_to_give, __giver_transform.position + Vector3.up * 2f, Quaternion.identity) as GameObject;
+			GameObject go = GameObject.Instantiate(_go_to_give, __giver_transform.position + Vector3.up * 2f, Quaternion.identity);
 
 			if (_asset != null)
 			{

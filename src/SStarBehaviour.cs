@@ -128,7 +128,7 @@ public class SStarBehaviour : MonoBehaviour
     {
         if(star_explosion_particle != null)
         {
-            explode_particle = Instantiate(star_explosion_particle, transform.position, Quaternion.identity) as GameObject;
+            explode_particle = Instantiate(star_explosion_particle, transform.position, Quaternion.identity);
             StartCoroutine(BoxAppear());
         }
         
