@@ -145,14 +145,13 @@ public class SCameraFinalDockLogic : MonoBehaviour {
 
                 break;
             case CURRENT_CAM_STATE.ON_RAIL:
-                // Despite the name, this is the player's z along the rail.
-                float lover_z_pos = rail_transform.InverseTransformPoint(player_char_controller.transform.position).z;
+                float player_z_pos = rail_transform.InverseTransformPoint(player_char_controller.transform.position).z;
 
                 on_rail_vector_pos = rail_transform.InverseTransformPoint(player_camera.transform.position);
 
                 // Lerp factor deltaTime*2 follows the player with an exponential lag instead of
                 // snapping.
-                on_rail_vector_pos.z = Mathf.Lerp(on_rail_vector_pos.z, lover_z_pos, Time.deltaTime * 2);
+                on_rail_vector_pos.z = Mathf.Lerp(on_rail_vector_pos.z, player_z_pos, Time.deltaTime * 2);
 
                 player_camera.transform.position = rail_transform.transform.TransformPoint(on_rail_vector_pos);
 

@@ -210,8 +210,8 @@ public class SInquisitionModule : MonoBehaviour
             _particle.PlayParticle(true, false, false, false);
             _particle2.PlayParticle(true,false,false,false);
 
-            int _islandID = totem_go.GetComponentInChildren<SIOTotemInquisition>().ID_Totem;
-            Singleton.Instance.AudioManager.SetActualArchipelagoState("MusicIsland_INQUISITION_Totem0" + _islandID.ToString());
+            int _totem_id = totem_go.GetComponentInChildren<SIOTotemInquisition>().ID_Totem;
+            Singleton.Instance.AudioManager.SetActualArchipelagoState("MusicIsland_INQUISITION_Totem0" + _totem_id.ToString());
 
         }
 

@@ -606,8 +606,8 @@ public class SLevelDetector : MonoBehaviour {
 			var aux_ang = Mathf.Abs(Vector3.Angle(rch.normal, _closest_vec));
 			// Sideways shift is tan(angle) * init_pos_offset: at 45 degrees and 0.1 offset it is
 			// 0.1, at 0 degrees none.
-			var temp_num = Mathf.Tan(Mathf.Abs(aux_ang) * Mathf.Deg2Rad) * init_pos_offset;
-			var up_down_vec = rch.normal * temp_num;
+			var side_shift = Mathf.Tan(Mathf.Abs(aux_ang) * Mathf.Deg2Rad) * init_pos_offset;
+			var up_down_vec = rch.normal * side_shift;
 			// Rotating the normal 90 degrees about up turns it along the wall; the cross-product
 			// sign picks the side.
 			up_down_vec = Quaternion.AngleAxis(90 * up_down_coef, Vector3.up) * up_down_vec;

@@ -47,22 +47,22 @@ public class SLighthouseBoxCreator : MonoBehaviour
     {
         // Returns null when no prefab of that type exists; callers must check before using the
         // result.
-        GameObject bullshit = null;
-        GameObject balls = null;
-        dic_prefabs_temple_boxes.TryGetValue(_type_box, out bullshit);
-        if(bullshit != null)
+        GameObject prefab_box = null;
+        GameObject new_box = null;
+        dic_prefabs_temple_boxes.TryGetValue(_type_box, out prefab_box);
+        if(prefab_box != null)
         {
-            balls = Instantiate(bullshit);
+            new_box = Instantiate(prefab_box);
         }
 
-        if (balls != null)
+        if (new_box != null)
         {
             // The prefab child may be inactive, so the copy is activated here, then given an
             // Animator driven by the configured controller.
-            balls.SetActive(true);
-            Animator newAnim = balls.gameObject.AddComponent<Animator>();
+            new_box.SetActive(true);
+            Animator newAnim = new_box.gameObject.AddComponent<Animator>();
             newAnim.runtimeAnimatorController = animator_to_add;
-            return balls;
+            return new_box;
         }
         return null;
     }

@@ -77,8 +77,8 @@ public class SLighthouseBoxLink : MonoBehaviour
         SLighthouseBoxLink other = GetLinkedConnected();
         if (other != null)
         {
-            float angle = Vector3.Dot(other.transform.forward, transform.forward);
-            if (Mathf.Abs(angle) > 0.9f)
+            float alignment = Vector3.Dot(other.transform.forward, transform.forward);
+            if (Mathf.Abs(alignment) > 0.9f)
             {
                 other.ReceiveEnergy();
             }

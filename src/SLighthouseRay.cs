@@ -236,8 +236,8 @@ public class SLighthouseRay : MonoBehaviour
     {
         time_divisions.Clear();
 
-        float time_passed = CalculateTimeTotal();
-        float time_part = time_passed / num_divisions;
+        float total_time = CalculateTimeTotal();
+        float time_part = total_time / num_divisions;
 
         for (int i = 0; i <= num_divisions; i++)
         {

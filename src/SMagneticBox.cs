@@ -703,8 +703,8 @@ public class SMagneticBox : SBaseBox, SIMagnetAffected
 				{
 					// A hit counts as a wall only when its normal is almost level (dot with up
 					// below 0.2), so floors and gentle slopes are ignored.
-					float distance_to_ground = Vector3.Dot(raycast_hit.normal, Vector3.up);
-					if (distance_to_ground < 0.2f)
+					float normal_dot_up = Vector3.Dot(raycast_hit.normal, Vector3.up);
+					if (normal_dot_up < 0.2f)
 					{
 						_is_wall = true;
 						return true;

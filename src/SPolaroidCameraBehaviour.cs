@@ -461,10 +461,10 @@ public class SPolaroidCameraBehaviour : MonoBehaviour
 
         // Una vez la exposción se realiza el cambio sobre la UI, es decir se actualiza el
         // diagrama lineal
-        Vector3 new_dof_handle_position = Singleton.Instance.UIPolaroidManager.BrightnessHandle.GetComponent<RectTransform>().anchoredPosition;
+        Vector3 new_brightness_handle_position = Singleton.Instance.UIPolaroidManager.BrightnessHandle.GetComponent<RectTransform>().anchoredPosition;
         // Maps gamma min_exposure..max_exposure onto handle height -100..110 in UI units.
-        new_dof_handle_position.y = TGScriptUtils.LinearFormula(new Vector2(min_exposure, -100), new Vector2(max_exposure, 110), gamma_exposure.gamma);
-        Singleton.Instance.UIPolaroidManager.BrightnessHandle.GetComponent<RectTransform>().anchoredPosition = new_dof_handle_position;
+        new_brightness_handle_position.y = TGScriptUtils.LinearFormula(new Vector2(min_exposure, -100), new Vector2(max_exposure, 110), gamma_exposure.gamma);
+        Singleton.Instance.UIPolaroidManager.BrightnessHandle.GetComponent<RectTransform>().anchoredPosition = new_brightness_handle_position;
     }
 
 	/// <summary>

@@ -903,25 +903,25 @@ public class SPullManager : MonoBehaviour {
 	{
 		// The axis names are crossed on purpose. The "VerticalRight" axis moves the cursor in y,
 		// and the "HorizontalRight" axis moves it in x.
-		float horizontal = Singleton.Instance.InputManager.GetAxisValueRaw("VerticalRight");
-		float vertical = Singleton.Instance.InputManager.GetAxisValueRaw("HorizontalRight");
+		float aim_y_input = Singleton.Instance.InputManager.GetAxisValueRaw("VerticalRight");
+		float aim_x_input = Singleton.Instance.InputManager.GetAxisValueRaw("HorizontalRight");
 
 		if(Singleton.Instance.InputManager.GetActualType()==InputManager.INPUT_TYPE.MOUSE)
 		{
-			horizontal*=input_multiplier_keyboard;
-			vertical*=input_multiplier_keyboard;
+			aim_y_input*=input_multiplier_keyboard;
+			aim_x_input*=input_multiplier_keyboard;
 		}
 
-		if(Mathf.Abs(horizontal)>0.15f)
+		if(Mathf.Abs(aim_y_input)>0.15f)
 		{
 			// Movement scales with screen height on both axes, so cursor speed in pixels is the
 			// same horizontally and vertically.
-			pos_y_aim+=horizontal*speed_move_ghost*Singleton.Instance.OptionsManager.OptionsData.GameOptions.AimSensitivity*Time.deltaTime*Screen.height;
+			pos_y_aim+=aim_y_input*speed_move_ghost*Singleton.Instance.OptionsManager.OptionsData.GameOptions.AimSensitivity*Time.deltaTime*Screen.height;
 		}
 
-		if(Mathf.Abs(vertical)>0.15f)
+		if(Mathf.Abs(aim_x_input)>0.15f)
 		{
-			pos_x_aim+=vertical*speed_move_ghost*Singleton.Instance.OptionsManager.OptionsData.GameOptions.AimSensitivity*Time.deltaTime*Screen.height;
+			pos_x_aim+=aim_x_input*speed_move_ghost*Singleton.Instance.OptionsManager.OptionsData.GameOptions.AimSensitivity*Time.deltaTime*Screen.height;
 		}
 
 		// x is held within one ninth of the width from each edge. On a 1920-wide screen that is
@@ -1516,19 +1516,19 @@ public class SPullManager : MonoBehaviour {
 					list_valid_boxes.Add(col_object);
 
 					if(_show_ui){
-                        GameObject hmm = pool_ghost_valid.InstantiateObject(Vector3.zero, Quaternion.identity).gameObject;
+                        GameObject valid_ghost = pool_ghost_valid.InstantiateObject(Vector3.zero, Quaternion.identity).gameObject;
 
-						hmm.transform.SetParent(col_object.RootTransform);
+						valid_ghost.transform.SetParent(col_object.RootTransform);
 						
 						
-						hmm.transform.localPosition = Vector3.zero;
-						hmm.transform.localRotation = Quaternion.identity;
+						valid_ghost.transform.localPosition = Vector3.zero;
+						valid_ghost.transform.localRotation = Quaternion.identity;
 						
-						hmm.transform.GetComponent<Renderer>().material.SetFloat("_IsSelected",0f);
+						valid_ghost.transform.GetComponent<Renderer>().material.SetFloat("_IsSelected",0f);
 						
-						hmm.transform.GetComponent<Animator>().SetBool("Selected",false);
+						valid_ghost.transform.GetComponent<Animator>().SetBool("Selected",false);
 						
-						hmm.transform.localScale = Vector3.one;
+						valid_ghost.transform.localScale = Vector3.one;
 					}
 				}
 
@@ -2374,18 +2374,18 @@ public class SPullManager : MonoBehaviour {
 			return false;
 		}
 
-		bool add_ = true;
+		bool is_detectable_ground = true;
 
 		for(int i=0;i<all_colliders.Length;++i)
 		{
-			add_ = false;
+			is_detectable_ground = false;
 
 			if(all_colliders[i].GetComponent<SDetectableGround>()!=null)
 			{
-				add_=true;
+				is_detectable_ground=true;
 			}
 
-			if(!add_)
+			if(!is_detectable_ground)
 			{
 				return false;
 			}

@@ -216,13 +216,13 @@ public class SQAManager : MonoBehaviour {
 
 		SAnalyticsManager anaManager = Singleton.Instance.AnalyticsManager;
 		string CustomEvent = "QuestionsAnswered";
-		Dictionary<string, object> analyticsisWhatINVENTthisishehe = new Dictionary<string, object>();
-		analyticsisWhatINVENTthisishehe.Add ("Question", newLetter.question);
-		analyticsisWhatINVENTthisishehe.Add ("Answer", newLetter.answer);
-		analyticsisWhatINVENTthisishehe.Add ("Archipelago", newLetter.archipelago_type);
-		analyticsisWhatINVENTthisishehe.Add ("ArchipelagoNum", Singleton.Instance.AnalyticsManager.ConvertArchToInt(newLetter.archipelago_type));
-		analyticsisWhatINVENTthisishehe.Add ("Branch", Singleton.Instance.QABranchManager.branch_selected.ToString ());
-		anaManager.SendCustomEvent (CustomEvent, analyticsisWhatINVENTthisishehe);
+		Dictionary<string, object> analytics_data = new Dictionary<string, object>();
+		analytics_data.Add ("Question", newLetter.question);
+		analytics_data.Add ("Answer", newLetter.answer);
+		analytics_data.Add ("Archipelago", newLetter.archipelago_type);
+		analytics_data.Add ("ArchipelagoNum", Singleton.Instance.AnalyticsManager.ConvertArchToInt(newLetter.archipelago_type));
+		analytics_data.Add ("Branch", Singleton.Instance.QABranchManager.branch_selected.ToString ());
+		anaManager.SendCustomEvent (CustomEvent, analytics_data);
 	}
 
 	[ContextMenu("Generate Random Totem Answers")]

@@ -229,15 +229,15 @@ public class SRayEmitterObject : MonoBehaviour, SIRayEmitter
     Vector3 t_temp_transform_forward = transform.forward;
     t_temp_transform_forward.y = 0;
 
-    Vector3 final_hit_point = Origin;
-    Vector3 init_point = Origin + (Direction) * (magnitude_ray);
+    Vector3 ray_start_flat = Origin;
+    Vector3 ray_end_flat = Origin + (Direction) * (magnitude_ray);
 
-    final_hit_point.y = 0;
-    init_point.y = 0;
+    ray_start_flat.y = 0;
+    ray_end_flat.y = 0;
 
     float t_extents = 40.0f;
 
-    float t_dist = Vector3.Distance(final_hit_point, init_point);
+    float t_dist = Vector3.Distance(ray_start_flat, ray_end_flat);
 
     Vector3 collider_box_extents = new Vector3(0.5f, t_extents / 2.0f, t_dist / 2.0f);
 

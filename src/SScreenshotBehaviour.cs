@@ -139,34 +139,34 @@ public class SScreenshotBehaviour : MonoBehaviour
         Graphics.Blit(_src, tempRt);
         Texture2D _ss = new Texture2D(photo_width, photo_height, TextureFormat.RGB24, false);
 
-        int width_original = 0;
+        int crop_x = 0;
 
         // A photo larger than the source takes offset 1 instead of a negative crop origin;
         // otherwise the crop is centred, e.g. 1920 wide with a 1080 photo starts at x 420.
         if (orig_width - photo_width < 0)
         {
-            width_original = 1;
+            crop_x = 1;
         }
         else
         {
-            width_original = (orig_width - photo_width) / 2;
+            crop_x = (orig_width - photo_width) / 2;
         }
 
-        int height_original = 0;
+        int crop_y = 0;
         if (orig_height - photo_height < 0)
         {
-            height_original = 1;
+            crop_y = 1;
         }
         else
         {
-            height_original = (orig_height - photo_height) / 2;
+            crop_y = (orig_height - photo_height) / 2;
         }
 
         
 
-        Debug.Log(width_original + " x " + height_original);
+        Debug.Log(crop_x + " x " + crop_y);
 
-        Rect rect = new Rect(width_original, height_original, photo_width, photo_height);
+        Rect rect = new Rect(crop_x, crop_y, photo_width, photo_height);
 
         // ReadPixels reads from the active render target, not from tempRt, so the capture depends
         // on what is bound at this point.

@@ -100,9 +100,9 @@ public class SSteerLogic : MonoBehaviour
         {
             // Arrival: inside the slow radius the desired speed shrinks linearly. With MAX_SPEED
             // 1, radius 2 and distance 0.5 it is 0.25.
-            float new_direction_multiplMy  = steer_data.MAX_SPEED * (distance / _slow_radius);
+            float arrival_speed  = steer_data.MAX_SPEED * (distance / _slow_radius);
             //Use slowing radius
-            desired.Scale(new Vector3(new_direction_multiplMy, new_direction_multiplMy, new_direction_multiplMy));
+            desired.Scale(new Vector3(arrival_speed, arrival_speed, arrival_speed));
         }
         else
         {

@@ -259,17 +259,17 @@ public class STextManager : MonoBehaviour
     /// </summary>
     public void ChangeLanguague(LANGUAGES _language)
     {
-        LANGUAGES temp = language_enum;
+        LANGUAGES previous_language = language_enum;
         language_enum = _language;
-        if(temp!=language_enum)
+        if(previous_language!=language_enum)
         {
             if (OnLanguageChanged != null)
                 OnLanguageChanged.Invoke();
         }
 
-        foreach (STextListenerLocalizator str in text_listener_list)
+        foreach (STextListenerLocalizator listener in text_listener_list)
         {
-            str.RefreshLanguage();
+            listener.RefreshLanguage();
         }
     }
 

@@ -460,11 +460,11 @@ public class STrail : MonoBehaviour
             linear_result = LinearFormula(new Vector2 (0, initial_width), new Vector2 (trail_pos_list.Count * 2, end_width), i);
             // This is integer division of Count by 2.
             linear_result /= trail_pos_list.Count / 2;
-            Vector3 temp = transform.right.normalized * linear_result;
-            temp.y = 0;
+            Vector3 side_offset = transform.right.normalized * linear_result;
+            side_offset.y = 0;
 
-            trail_pos_list[i] = trail_pos_list[i] - temp;
-            trail_pos_list[i + 1] = trail_pos_list[i +1] + temp;
+            trail_pos_list[i] = trail_pos_list[i] - side_offset;
+            trail_pos_list[i + 1] = trail_pos_list[i +1] + side_offset;
         }
     }
 

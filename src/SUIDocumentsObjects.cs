@@ -35,13 +35,13 @@ public class SUIDocumentsObjects : SUIBaseScreen {
 	void Start () {
         InitializeViewers();
         
-        SDocumentViewer _dvia;
+        SDocumentViewer _paper_viewer;
         // The default sprite is taken from the paper viewer's Image, only if a paper viewer
         // exists.
-        dic_document_viewers.TryGetValue(TYPE_DOCUMENT.PAPER, out _dvia);
-        if(_dvia != null)
+        dic_document_viewers.TryGetValue(TYPE_DOCUMENT.PAPER, out _paper_viewer);
+        if(_paper_viewer != null)
         {
-            default_sprite = _dvia.GetComponent<Image>().sprite;
+            default_sprite = _paper_viewer.GetComponent<Image>().sprite;
         }
 	}
 

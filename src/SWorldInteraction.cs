@@ -280,13 +280,13 @@ public class SWorldInteraction : MonoBehaviour {
 
 		for ( int i = 0; i < _list_close_range.Count; i++ ) {
 
-			Vector3 CheckLength = _list_close_range[i].transform.position - Singleton.Instance.CharacterController.transform.position;
+			Vector3 to_object = _list_close_range[i].transform.position - Singleton.Instance.CharacterController.transform.position;
 
-			float diff_angle = Vector3.Angle(dir_from_player, CheckLength);
+			float diff_angle = Vector3.Angle(dir_from_player, to_object);
 
 			// Both scores are 1 at best. An object 0.5 away with a radius of 2 scores 0.75 for
 			// distance, and an object 90 degrees off the facing direction scores 0.5 for angle.
-			normalize_distance = 1f - (CheckLength.magnitude / radius_player.radius);
+			normalize_distance = 1f - (to_object.magnitude / radius_player.radius);
 			normalize_angle = 1f - (diff_angle / 180f);
 
 			result = (normalize_distance * distance_importance) + (normalize_angle * angle_importance);

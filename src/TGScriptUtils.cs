@@ -491,21 +491,21 @@ public class TGScriptUtils : MonoBehaviour
             }
         }
 
-        float _mult_importance = 5000;
+        float _min_angle = 5000;
         float _dif_angle_i;
-        Quaternion _quat_dif = Quaternion.identity;
+        Quaternion _closest_rotation = Quaternion.identity;
 
         for (int i = 0; i < list_quaternions_check.Count; i++)
         {
             _dif_angle_i = Quaternion.Angle(_from_rotation, list_quaternions_check[i]);
-            if (_dif_angle_i < _mult_importance)
+            if (_dif_angle_i < _min_angle)
             {
-                _mult_importance = _dif_angle_i;
-                _quat_dif = list_quaternions_check[i];
+                _min_angle = _dif_angle_i;
+                _closest_rotation = list_quaternions_check[i];
             }
         }
 
-        return _quat_dif;
+        return _closest_rotation;
     }
 
 	public static void StickToOtherBox(SBaseBox _box_to_stick)
@@ -599,7 +599,7 @@ public class TGScriptUtils : MonoBehaviour
         list_vectors_closest[4] = _transform.forward;
         list_vectors_closest[5] = _transform.forward * -1;
 
-        float _mult_importance = 5000;
+        float _min_angle = 5000;
         float _dif_angle_i;
 
         vec_closest = Vector3.zero;
@@ -607,9 +607,9 @@ public class TGScriptUtils : MonoBehaviour
         for (int i = 0; i < list_vectors_closest.Count; i++)
         {
             _dif_angle_i = Vector3.Angle(_vector_to_compare, list_vectors_closest[i]);
-            if (_dif_angle_i < _mult_importance)
+            if (_dif_angle_i < _min_angle)
             {
-                _mult_importance = _dif_angle_i;
+                _min_angle = _dif_angle_i;
                 vec_closest = list_vectors_closest[i];
             }
         }
@@ -749,13 +749,13 @@ public class TGScriptUtils : MonoBehaviour
 
     public static float Get360Angle(Vector3 _from, Vector3 _to)
     {
-        int _calc_1;
+        int _sign;
 
         Vector3 _cross = Vector3.Cross(_from, _to);
 
-        _calc_1 = _cross.z >= 0 ? 1 : -1;
+        _sign = _cross.z >= 0 ? 1 : -1;
 
-        float _angle = Vector3.Angle(_from, _to) * _calc_1;
+        float _angle = Vector3.Angle(_from, _to) * _sign;
 
         if (_angle < 0)
         {
