@@ -131,17 +131,17 @@ public class SMainMenuQuestionsModule : SBasicMainMenuModule
                 // The answer count here bounds gamepad navigation and must match the buttons the
                 // UI activates.
                 number_of_answers = 3;
-                questions_ui.SetNumberOfAnswers(3);
+                questions_ui.SetNumberOfAnswers(number_of_answers);
                 break;
             case SMainMenuNewGameFlow.MAIN_MENU_STATE.QA_LOVER:
                 // The partner question has a fourth button whose text comes from answer4 in
                 // SUIQuestionsMainMenu.
                 number_of_answers = 4;
-                questions_ui.SetNumberOfAnswers(4);
+                questions_ui.SetNumberOfAnswers(number_of_answers);
                 break;
             case SMainMenuNewGameFlow.MAIN_MENU_STATE.QA_BRANCH:
                 number_of_answers = 3;
-                questions_ui.SetNumberOfAnswers(3);
+                questions_ui.SetNumberOfAnswers(number_of_answers);
                 break;
         }
 

@@ -500,11 +500,11 @@ public class SPolaroidCameraBehaviour : MonoBehaviour
         depth_of_field_effect.focalLength = TGScriptUtils.LinearFormula(new Vector2(0, min_focal_length), new Vector2(10, max_focal_length), focus__value);
 
         // Si la distancia del foco es superior a 7, se realiza el efecto de emborronado en la imagen
-        if (focus__value >= 7f)
+        if (focus__value >= trigger_focal_size)
         {
             // Above 7 the focal size grows from 0.11 to 2 at 10; below 7 it keeps whatever was
             // last set, so dropping back under 7 leaves the last size in place.
-            depth_of_field_effect.focalSize = TGScriptUtils.LinearFormula(new Vector2(7f, 0.11f), new Vector2(10f, 2f), focus__value);
+            depth_of_field_effect.focalSize = TGScriptUtils.LinearFormula(new Vector2(trigger_focal_size, 0.11f), new Vector2(10f, 2f), focus__value);
         }
 
         // Una vez el enfoque se realiza el cambio sobre la UI, es decir se actualiza el

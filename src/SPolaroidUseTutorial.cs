@@ -114,7 +114,7 @@ public class SPolaroidUseTutorial : MonoBehaviour {
 		// Only fades when the canvas is visible; the canvas is disabled from the tween callback
 		// once the fade has finished.
 		if (canvas.activeSelf) {
-			actual_hint.AlphaToTarget (0.0f, 0.5f, 0.0f, DisableCanvas);
+			actual_hint.AlphaToTarget (0.0f, fade_time, 0.0f, DisableCanvas);
 		}
 	}
 
