@@ -107,10 +107,7 @@ public class SAutoSail : SBoatState {
     private IEnumerator EndCreditsSail() {
         yield return new WaitForSeconds(time_autosail);
         // The credits start only after the time passes and the white credits are finished.
-        yield return new WaitUntil(() => {
-            bool check = true;
-            return Singleton.Instance.FinalIsland.WhiteCreditsFinished == check;
-        });
+        yield return new WaitUntil(() => Singleton.Instance.FinalIsland.WhiteCreditsFinished);
         Singleton.Instance.CreditsManager.StartRollUpCredits();
     }
     private IEnumerator TimeUntilBarrierFade() {

@@ -161,18 +161,15 @@ public class SCameraBoat : MonoBehaviour {
     {
         if (_angle > 360)
         {
-            float temp_angle = _angle - 360;
-            return temp_angle;
+            return _angle - 360;
         }
         if (_angle < -360)
         {
-            float temp_angle = _angle + 360;
-            return temp_angle;
+            return _angle + 360;
         }
         if (_angle < 0)
         {
-            float temp_angle = 360 + _angle;
-            return temp_angle;
+            return 360 + _angle;
         }
         return _angle;
     }

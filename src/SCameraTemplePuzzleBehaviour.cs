@@ -549,11 +549,7 @@ public class SCameraTemplePuzzleBehaviour : MonoBehaviour
         {
             // Blocks until SpecialCondition becomes true, then resets it so the next held call
             // waits again.
-            yield return new WaitUntil(()=>
-            {
-                bool cond = true;
-                return SpecialCondition == cond;
-            });
+            yield return new WaitUntil(() => SpecialCondition);
 
             SpecialCondition = false;
         }

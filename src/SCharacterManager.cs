@@ -1165,8 +1165,7 @@ public class SCharacterManager : MonoBehaviour
 
 	public GameObject InstantiatePrefab(GameObject _go)
 	{
-		GameObject instance_prefab = Instantiate(_go);
-		return instance_prefab;
+		return Instantiate(_go);
 	}
 
     /// <summary>

@@ -279,11 +279,7 @@ public class SLevelDetector : MonoBehaviour {
 			actual_speed = character_manager.CharacterController.ResizedVector.magnitude * Singleton.Instance.CharacterController.Speed;
 		}
 
-		float res = 0;
-		
-		res = TGScriptUtils.LinearFormula(new Vector2(min_speed, min_ray), new Vector2(max_speed, max_ray), actual_speed);
-		
-		return res;
+		return TGScriptUtils.LinearFormula(new Vector2(min_speed, min_ray), new Vector2(max_speed, max_ray), actual_speed);
 	}
 
 	/// <summary>

@@ -68,8 +68,7 @@ public class SLookForClosestBorderPoint : MonoBehaviour
     /////////////////////
     public SClampedPosition GetClosestPoint(Transform _t)
     {
-        SClampedPosition _s_clampled = GetClosestPoint(_t.position, _t.rotation);
-        return _s_clampled;
+        return GetClosestPoint(_t.position, _t.rotation);
     }
 
     public SClampedPosition GetClosestPoint(Vector3 _t, Quaternion _rot, Transform _island_transform = null)
@@ -87,9 +86,7 @@ public class SLookForClosestBorderPoint : MonoBehaviour
         }
 
         SetDirections(current_island);
-        SClampedPosition _s_clampled = RayLogic();
-
-        return _s_clampled;
+        return RayLogic();
     }
 
     public SClampedPosition GetClosestPointOnWall(Vector3 _t, Quaternion _rot, bool _clamp_height = false, Transform _island_transform = null)
@@ -107,9 +104,7 @@ public class SLookForClosestBorderPoint : MonoBehaviour
         }
 
         SetDirections(current_island);
-        SClampedPosition _s_clampled = RayWallLogic();
-
-        return _s_clampled;
+        return RayWallLogic();
     }
 
     SClampedPosition RayWallLogic()

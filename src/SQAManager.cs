@@ -92,8 +92,7 @@ public class SQAManager : MonoBehaviour {
 				break;
 		}
 
-		QAStruct returns = new QAStruct(question, answer1, answer2, answer3);
-		return returns;
+		return new QAStruct(question, answer1, answer2, answer3);
 	}
 
 	/// <summary>

@@ -210,9 +210,7 @@ public class SSpreadsheetParser : MonoBehaviour
     /// </summary>
     public ListFeed Parse(string _spreadsheet_ID)
     {
-        ListFeed retorno = SGoogleServiceConnection.GetSpreadsheet(_spreadsheet_ID);
-
-        return retorno;
+        return SGoogleServiceConnection.GetSpreadsheet(_spreadsheet_ID);
     }
 
 

@@ -127,20 +127,17 @@ public class TGScriptUtils : MonoBehaviour
 
     public static WorldPos GetBlockPos(Vector3 pos)
     {
-        WorldPos world_pos = new WorldPos(Mathf.RoundToInt(pos.x), Mathf.RoundToInt(pos.y), Mathf.RoundToInt(pos.z));
-        return world_pos;
+        return new WorldPos(Mathf.RoundToInt(pos.x), Mathf.RoundToInt(pos.y), Mathf.RoundToInt(pos.z));
     }
 
     public static Vector3 GetRoundedPos(Vector3 pos)
     {
-        Vector3 rounded_pos = new Vector3(Mathf.RoundToInt(pos.x), Mathf.RoundToInt(pos.y), Mathf.RoundToInt(pos.z));
-        return rounded_pos;
+        return new Vector3(Mathf.RoundToInt(pos.x), Mathf.RoundToInt(pos.y), Mathf.RoundToInt(pos.z));
     }
 
     public static Vector3 GetFloorPos(Vector3 pos)
     {
-        Vector3 rounded_pos = new Vector3(Mathf.FloorToInt(pos.x), Mathf.FloorToInt(pos.y), Mathf.FloorToInt(pos.z));
-        return rounded_pos;
+        return new Vector3(Mathf.FloorToInt(pos.x), Mathf.FloorToInt(pos.y), Mathf.FloorToInt(pos.z));
     }
 
     public static void ModifyHeightObjectsAtLevel(Vector3 _position, DIRECTIONS _dir, Transform _parent_objects)
