@@ -1022,8 +1022,8 @@ public class SAreaForce : MonoBehaviour
                 return true;
             }
 
-            float local_rb_distance_to_hover = transform.InverseTransformPoint(_current_pos).y;
-            if (Mathf.Abs(local_rb_distance_to_hover - transform.InverseTransformPoint(hover_point).y) < 0.01f)
+            float local_rb_height = transform.InverseTransformPoint(_current_pos).y;
+            if (Mathf.Abs(local_rb_height - transform.InverseTransformPoint(hover_point).y) < 0.01f)
             {
                 return true;
             }

@@ -558,10 +558,10 @@ public class SBoatManager : MonoBehaviour, SISaveElement
             // SerializationException.
             bf.Binder = new SaveDataBinder();
             FileStream fs = File.Open(path_save, FileMode.Open);
-            STransformData ad = (STransformData)bf.Deserialize(fs);
+            STransformData loaded_data = (STransformData)bf.Deserialize(fs);
             fs.Close();
 
-            boat_data = ad;
+            boat_data = loaded_data;
 
             SetAsLoadedData();
          }

@@ -123,11 +123,11 @@ public class SCameraBoat : MonoBehaviour {
     void SetCameraBehind()
     {
         desired_y_angle = ClampAngle(desired_y_angle);
-        Vector3 temp_transform = player.transform.InverseTransformPoint(transform.position);
+        Vector3 cam_local_pos = player.transform.InverseTransformPoint(transform.position);
         float yaw_step = Mathf.Min(orbit_speed * 2, Mathf.Abs(Mathf.DeltaAngle(transform.eulerAngles.y, player.transform.eulerAngles.y)));
 
         // Turns toward whichever side the camera is on, at up to twice the orbit speed.
-        if (temp_transform.x < 0)
+        if (cam_local_pos.x < 0)
         {
             desired_y_angle += -1 * yaw_step;
         }

@@ -288,15 +288,15 @@ public class SClampedRayPositionsManager : MonoBehaviour {
     parent_gameobject.name = "WaterRayParticlePool";
 
     for (int i = 0; i < pool_count; i++) {
-      GameObject temp = Instantiate(grass_particle);
-      temp.SetActive(false);
-      grass_particle_pool.Add(temp);
-      temp.transform.parent = parent_gameobject.transform;
+      GameObject new_grass = Instantiate(grass_particle);
+      new_grass.SetActive(false);
+      grass_particle_pool.Add(new_grass);
+      new_grass.transform.parent = parent_gameobject.transform;
 
-      GameObject temp2 = Instantiate(water_particle);
-      temp2.SetActive(false);
-      water_particle_pool.Add(temp2);
-      temp2.transform.parent = parent_gameobject.transform;
+      GameObject new_water = Instantiate(water_particle);
+      new_water.SetActive(false);
+      water_particle_pool.Add(new_water);
+      new_water.transform.parent = parent_gameobject.transform;
     }
   }
 

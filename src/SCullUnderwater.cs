@@ -40,17 +40,17 @@ public class SCullUnderwater : SBaseDistanceCulling {
         Transform water_transform_object = this.transform;
 
         //Get the height of that object. As this transform could be inside other parent, we need to transform the local calculation, TRANSFORMPOINT
-        float water_height = water_transform_object.TransformPoint(island_bounds.IslandBounds.center).y + island_bounds.IslandBounds.extents.y;
+        float island_top_y = water_transform_object.TransformPoint(island_bounds.IslandBounds.center).y + island_bounds.IslandBounds.extents.y;
 
         //Check if the object is already cull or not
         if (is_under_water) {
 			
-            if (water_height > 0f) {
+            if (island_top_y > 0f) {
 				
                 EmergeWater();
             }
         } else {
-            if (water_height < 0f) {
+            if (island_top_y < 0f) {
                 GoUnderWater();
             }
         }

@@ -296,7 +296,7 @@ public class SFishEvent : SAnimalEvent
         my_render.enabled = true;
         // Clip lengths are found by name substring; if no clip matches, JUMP never splashes down
         // or ends, and LOOK durations stay 0.
-        AnimationClip[] ans = animal_instantiated_animator.runtimeAnimatorController.animationClips;
+        AnimationClip[] clips = animal_instantiated_animator.runtimeAnimatorController.animationClips;
         SpawnWaterParticleUp();
 
         //Depending on the flow of this event
@@ -306,21 +306,21 @@ public class SFishEvent : SAnimalEvent
                     //Activate the jump animation
                     animal_instantiated_animator.SetTrigger("jump_over");
 
-                    for (int i = 0; i < ans.Length; i++)
+                    for (int i = 0; i < clips.Length; i++)
                     {
-                        if (ans[i].name.Contains("jump_over"))
+                        if (clips[i].name.Contains("jump_over"))
                         {
                             // Splash-down is timed at half the jump clip, e.g. a 2 s clip splashes
                             // at 1 s.
-                            this.Invoke("SpawnWaterParticleDown", ans[i].length * 0.5f);
+                            this.Invoke("SpawnWaterParticleDown", clips[i].length * 0.5f);
 
                             if (!debug_dont_destroy)
                             {
-                                Destroy(this.gameObject, ans[i].length);
+                                Destroy(this.gameObject, clips[i].length);
                             }
                             else
                             {
-                                this.Invoke("ResetAnimaVariable", ans[i].length);
+                                this.Invoke("ResetAnimaVariable", clips[i].length);
                             }
                         }
                     }
@@ -333,17 +333,17 @@ public class SFishEvent : SAnimalEvent
                     animal_instantiated_animator.SetTrigger("jump_idle");
                     animal_instantiated_animator.SetBool("stay_idle", true);
 
-                    for (int i = 0; i < ans.Length; i++)
+                    for (int i = 0; i < clips.Length; i++)
                     {
 
-                        if (ans[i].name.Contains("go_down"))
+                        if (clips[i].name.Contains("go_down"))
                         {
-                            go_down_look_clip_length = ans[i].length;
+                            go_down_look_clip_length = clips[i].length;
                         }
 
-                        if (ans[i].name.Contains("go_up"))
+                        if (clips[i].name.Contains("go_up"))
                         {
-                            go_up_clip_length = ans[i].length;
+                            go_up_clip_length = clips[i].length;
                         }
 
                     }

@@ -380,7 +380,7 @@ public class SFloatingObject : MonoBehaviour {
 	    
 	    // Depth below or above the water line; used to scale force so deeper objects are pushed
 	    // harder.
-	    float actual_drag = Mathf.Abs(wh-transform.position.y);
+	    float depth = Mathf.Abs(wh-transform.position.y);
 	    
 	    if(apply_force_to_each_point)
 	    {
@@ -413,7 +413,7 @@ public class SFloatingObject : MonoBehaviour {
             {
                 // Example: 0.5 units under water with force_strength 20 gives an upward impulse of
                 // 10 per physics step.
-                force.y = actual_drag * force_strength;
+                force.y = depth * force_strength;
 			    my_rigidbody.AddForce(force, ForceMode.Impulse);
 			    my_rigidbody.AddForce(v * -1 * viscosity, ForceMode.Impulse);
 		    }

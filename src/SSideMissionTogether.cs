@@ -101,9 +101,9 @@ public class SSideMissionTogether : MonoBehaviour, SISaveElement
         // in the house area. It is added only once.
         if (house_inside_point.GetComponent<SphereCollider>() == null)
         {
-            SphereCollider l = house_inside_point.gameObject.AddComponent<SphereCollider>();
-            l.isTrigger = true;
-            l.radius = 2.5f;
+            SphereCollider house_trigger = house_inside_point.gameObject.AddComponent<SphereCollider>();
+            house_trigger.isTrigger = true;
+            house_trigger.radius = 2.5f;
 
             house_inside_point.gameObject.layer = LayerMask.NameToLayer("CantPlaceObjects");
         }
@@ -328,28 +328,28 @@ public class SSideMissionTogether : MonoBehaviour, SISaveElement
         // Walks the points in the same order InitializedPoints created them. For example, boxes
         // [plain, bridge] plus one bridge object give indices 0 (plain), 1 (bridge near end), 2
         // (bridge far end) and 3 (bridge object).
-        int counter = 0;
+        int point_index = 0;
         for (int i = 0; i < boxes_on_island.Length; i++)
         {
-            path_point[counter].SetPos(boxes_on_island[i].Center + Vector3.up * .55f);
+            path_point[point_index].SetPos(boxes_on_island[i].Center + Vector3.up * .55f);
 
-            counter++;
+            point_index++;
 
             if (boxes_on_island[i] is SBridgeBoxLogic)
             {
                 SBridgeBoxLogic bbL = boxes_on_island[i] as SBridgeBoxLogic;
                 // The far-end point moves to the opened bridge's end, so its position differs from
                 // the Center-based position it got at creation.
-                path_point[counter].SetPos(bbL.EndBridgePoint.transform.position);
+                path_point[point_index].SetPos(bbL.EndBridgePoint.transform.position);
 
-                counter++;
+                point_index++;
             }
         }
 
         for (int i = 0; i < bridge_objects.Count; i++)
         {
-            path_point[counter].SetPos(bridge_objects[i].transform.position + Vector3.up * 1.05f);
-            counter++;
+            path_point[point_index].SetPos(bridge_objects[i].transform.position + Vector3.up * 1.05f);
+            point_index++;
         }
 
         SortPath();
