@@ -257,7 +257,7 @@ public class IslandGenerator : BasicPooleableObject
     #region POOLING
     void CreateChunkPool() {
         for (int i = 0; i < size_x * size_y * size_z; ++i) {
-            GameObject instantiated = GameObject.Instantiate(island_chunk_prefab) as GameObject;
+            GameObject instantiated = GameObject.Instantiate(island_chunk_prefab);
             instantiated.transform.parent = parent_chunks.transform;
             pool_chunks.Add(instantiated.GetComponent<IslandChunk>());
         }
@@ -277,7 +277,7 @@ public class IslandGenerator : BasicPooleableObject
                 int number_of_pools = enviro_prefab[i].GetComponent<EnvironmentObjects>().number_of_pools;
 
                 for (int n = 0; n < number_of_pools; ++n) {
-                    GameObject instantiated = GameObject.Instantiate(enviro_prefab[i]) as GameObject;
+                    GameObject instantiated = GameObject.Instantiate(enviro_prefab[i]);
                     instantiated.transform.parent = parent_enviroment.transform;
                     pool_enviro_objects.Add(instantiated.GetComponent<EnvironmentObjects>());
                 }
@@ -723,7 +723,7 @@ public class IslandGenerator : BasicPooleableObject
         // Writes outside the grid are ignored. InRange checks z against size_x, which works only
         // because size_z always equals size_x.
         if (InRange(x) && InRangeVertical(y) && InRange(z)) {
-            BaseTerrain[(int)x, (int)y, (int)z] = (int)value;
+            BaseTerrain[x, y, z] = (int)value;
             Debug.Log("Terrain modified atx_" + x + "y_" + y + "z_" + z);
         }
     }
@@ -1440,8 +1440,7 @@ public class IslandGenerator : BasicPooleableObject
             // A tile asked for by its own chunk is reported as air instead of being read back from
             // that chunk.
             if (chunk != _sender_chunk) {
-                IslandTile return_value = chunk.GetTile(x - chunk.pos.x, y - chunk.pos.y, z - chunk.pos.z);
-                return return_value;
+                return chunk.GetTile(x - chunk.pos.x, y - chunk.pos.y, z - chunk.pos.z);
             }
         }
         return new IslandTileAir();
@@ -1450,8 +1449,7 @@ public class IslandGenerator : BasicPooleableObject
     public IslandTile GetTile(int x, int y, int z) {
         IslandChunk chunk = GetChunk(x, y, z);
         if (chunk != null) {
-            IslandTile return_value = chunk.GetTile(x - chunk.pos.x, y - chunk.pos.y, z - chunk.pos.z);
-            return return_value;
+            return chunk.GetTile(x - chunk.pos.x, y - chunk.pos.y, z - chunk.pos.z);
         }
         return new IslandTileAir();
     }

@@ -13,8 +13,7 @@ public class PoolInstantiator : MonoBehaviour
 
     public GameObject InstantiatePoolObject(GameObject _obj)
     {
-        GameObject instantiated_object = Instantiate(_obj);
-        return instantiated_object;
+        return Instantiate(_obj);
     }
 
     public GameObject InstantiatePoolObject(GameObject _obj, Transform _parent)

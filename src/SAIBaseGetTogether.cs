@@ -238,8 +238,7 @@ public class SAIBaseGetTogether : SAiBaseState
         {
             close_range_follow = false;
             // The target is snapped to the nearest graph node and kept at the animal's own height.
-            var guo = AstarPath.active.GetNearest(new_position);
-            var new_tar = guo.clampedPosition;
+            var new_tar = AstarPath.active.GetNearest(new_position).clampedPosition;
             new_tar.y = transform.position.y;
             // A zero result is treated as "no node found", and a random valid point within 3 is
             // used instead.
