@@ -426,7 +426,7 @@ namespace Game.Tests
                 Transform rope = bell.transform.Find("init_position");
                 Assert.True(Vector3.Distance(rope.position, player.position) < 0.1f);
                 // The player rings in the bell layer (the ring's own clip is art we don't have: its
-                // length reads 0, so only the bell's fixed 3.5 s hands control back for good).
+                // length reads 0, so the bell's fixed 3.5 s, the longer, hands control back).
                 Assert.Equal(1f, animator.GetLayerWeight(Singleton.Instance.AnimatorManager.AnimatorHashId.dic_animator_layers["Bell"]));
                 Assert.False(bell_animator.GetBool("GhostPulling"));
                 Assert.False(ghost.GetComponentInChildren<ParticleSystem>().isPlaying);
