@@ -298,6 +298,7 @@ public class IslandGenerator : BasicPooleableObject
         // Existing chunk children are destroyed before a fresh pool is instantiated, so the pool
         // has exactly one chunk per grid cell.
         TGScriptUtils.DestroyChildren(parent_chunks);
+        pool_chunks.ClearAll();
 
         InitializeIslandMaterials();
 
@@ -347,6 +348,7 @@ public class IslandGenerator : BasicPooleableObject
         gameObject.SetActive(true);
 
         TGScriptUtils.DestroyChildren(parent_chunks);
+        pool_chunks.ClearAll();
 
         InitializeIslandMaterials();
 
@@ -1496,10 +1498,8 @@ public class IslandGenerator : BasicPooleableObject
                     if (BaseTerrain[x, y, z] != 0) {
                         if (y + 1 < size_y * IslandChunk.chunkSize) {
                             if (BaseTerrain[x, y + 1, z] == 0) {
-                               // Unlike GetAllEdgePositions, this indexes BaseTerrain directly, so
-                               // a solid top cell on the x or z boundary reads outside the array.
                                // If no cell qualifies, Range(0, 0) returns 0 on an empty list.
-                               if( BaseTerrain[x-1, y, z] == 0 || BaseTerrain[x + 1, y, z] == 0 || BaseTerrain[x, y, z + 1] == 0 || BaseTerrain[x, y, z - 1] == 0) {
+                               if( GetTerrainValue(x-1, y, z) == 0 || GetTerrainValue(x + 1, y, z) == 0 || GetTerrainValue(x, y, z + 1) == 0 || GetTerrainValue(x, y, z - 1) == 0) {
                                     Vector3 final_pos = fake_gameobject.transform.localPosition + new Vector3(x, y, z);
                                     final_pos.y = y;
                                     list_valids.Add(fake_gameobject.transform.TransformPoint(final_pos));

@@ -34,7 +34,9 @@ namespace Game.Tests
                 island.SaveIslandButton("island_intro_01");
                 Assert.True(File.Exists(Path.Combine(Application.dataPath, "Resources", "SavedIslands", "island_intro_01.bytes")));
 
-                run.Type("click RegenerateIslands", "wait 6");
+                // Made a second time, the island regenerates on its new chunks alone.
+                island.CreateRandomIsland(5);
+                run.Type("wait 6", "click RegenerateIslands", "wait 6");
                 Assert.True(Tiles(island.BaseTerrain) > 0);
                 Assert.NotEqual(created.Cast<int>(), island.BaseTerrain.Cast<int>());
                 AssertGroundAtTheEdges(island);
@@ -48,6 +50,12 @@ namespace Game.Tests
                 Assert.True(island.gameObject.activeSelf);
                 Assert.Equal(created.Cast<int>(), island.BaseTerrain.Cast<int>());
                 AssertGroundAtTheEdges(island);
+
+                // The shipped island_intro_01 has ground on the grid's border; the respawn's tile
+                // search still finds an edge cell.
+                File.Copy(Path.Combine(AppContext.BaseDirectory, "Resources", "SavedIslands", "island_intro_01.bytes"), Path.Combine(Application.dataPath, "Resources", "SavedIslands", "island_intro_01.bytes"), true);
+                run.Type("click ButtonLoadIsland(Clone)", "wait 6");
+                Assert.Contains(island.GetValidTilePosition(), island.GetAllEdgePositions());
                 Assert.Empty(Host.Exceptions);
             }
         }
