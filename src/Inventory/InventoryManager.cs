@@ -15,6 +15,8 @@ namespace Inventory
         private int stack_occupied;
         [SerializeField]
         private int capacity=1;
+        [SerializeField]
+        private int parts_collected;
 
         // Properties
         public ObjectInventory ObjectInside
@@ -27,6 +29,7 @@ namespace Inventory
             {
                 obj_inside = new ObjectInventory();
                 obj_inside.SetAsOther(value);
+                obj_inside.parts_collected = parts_collected;
             }
         }
 
@@ -53,6 +56,12 @@ namespace Inventory
             
             name_obj_inside = obj_inside.name_object;
             RefreshLetterDescription();
+        }
+
+        [System.Runtime.Serialization.OnSerializing]
+        private void OnSerializing(System.Runtime.Serialization.StreamingContext _context)
+        {
+            parts_collected = obj_inside.parts_collected;
         }
 
         public void RefreshLetterDescription()

@@ -47,8 +47,8 @@ namespace Game.Tests
 
         // The parts of a broken object (SIOPartBrokenObject) lying by the player: holding E on
         // one (its plain prompt fills) puts the broken object in the inventory with that part, and the
-        // part takes no more interaction; the last part completes it, and the repaired object takes its
-        // place.
+        // part takes no more interaction, and a save keeps it; the last part completes it, and the
+        // repaired object takes its place.
         [Fact]
         public void CollectingEveryPartOfABrokenObjectRepairsIt()
         {
@@ -73,6 +73,10 @@ namespace Game.Tests
                     Assert.False(parts[i].CanInteract);
                     if (i == 0)
                     {
+                        // Saved and loaded, the inventory keeps the part collected.
+                        ((System.Collections.Generic.List<ObjectAsset>)Start.Kit.GetField(Singleton.Instance.InventoryManager, "list_all_objects_assets")).Add(broken);
+                        Singleton.Instance.InventoryManager.SaveElement();
+                        Singleton.Instance.InventoryManager.LoadElement();
                         Assert.Equal(new[] { "BrokenOar" }, Names());
                         Assert.Equal(1, Singleton.Instance.InventoryManager.ListAllObjects[0].ObjectInside.GetPartsCollected());
                         Host.Build(() => parts[0].gameObject.SetActive(false));
