@@ -51,7 +51,9 @@ public class SBoxDirectionUI : MonoBehaviour
 
     public void NewBox(GameObject _box_gox)
     {
-        // A box that is already on screen does not start the pointer.
+        // InsideScreen still tells of the previous box: cleared, the next check of the new box
+        // raises EnterTheScreen, which hides the pointer again when that box is on screen.
+        box_2d_position.InsideScreen = false;
         if(!box_2d_position.InsideScreen)
         {
             box_2d_position.StartFollowing(_box_gox, false);

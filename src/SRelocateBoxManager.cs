@@ -229,7 +229,7 @@ public class SRelocateBoxManager : MonoBehaviour
                 }
                 else
                 {
-                    Transform island_pos = box_hit.GetComponentInParent<SIslandLogic>().transform;
+                    Transform island_pos = box_hit.GetComponentInParent<SIslandLogic>() != null ? box_hit.GetComponentInParent<SIslandLogic>().transform : null;
                     //getting box positions clamps
                     box_hit.AddPositionsToClampedList(ref points, box_hit);
                     // getting closested clamped point in island

@@ -51,15 +51,15 @@ public class SStrafeController : MonoBehaviour
         // Calculate angle, (we learned that cross performs a cross product and then we can evaluate on the resulting result if angle is positive or negative (cross tells which has higher angle))
         int angle_symbol;
         Vector3 cross = Vector3.Cross(character_forward, movement_vector);
-        // A non-negative cross.y gives a negative angle; this sign is later read as left (2) and a
-        // positive sign as right (4).
+        // In Unity's left-handed frame a non-negative cross.y puts the movement on the character's
+        // right: a positive sign, read below as right (4); a negative one is read as left (2).
         if (cross.y >= 0)
         {
-            angle_symbol = -1;
+            angle_symbol = 1;
         }
         else
         {
-            angle_symbol = 1;
+            angle_symbol = -1;
         }
 
         // Calculate the angle between the character forward and movement direction

@@ -12,7 +12,8 @@ namespace Game.Tests
         // is put on a box and the button released: the box is pulled up to the player's head. Pressed
         // again, the box's ghost follows the cursor and snaps to the face of another box; R turns it;
         // released, the box is placed there, turned. A box that falls in the sea comes back to the
-        // ground the player last stood on.
+        // ground the player last stood on, and the box pointer follows it. Aiming, the strafe
+        // follows the side the player steps to.
         [Fact]
         public void TheStaffPullsABoxAndPlacesItTurnedAgainstAnotherAndTheSeaGivesBoxesBack()
         {
@@ -68,6 +69,25 @@ namespace Game.Tests
                 Vector3 back = fallen.transform.position;
                 Assert.True(Mathf.Abs(back.y - 10f) < 0.05f && new Vector2(back.x, back.z).magnitude < 2.5f, "back at " + back);
                 Assert.False(fallen.GetComponent<SBaseBox>().UnderWater);
+
+                // The pointer goes to each box the sea gives back, though the one before is on screen.
+                SUIFollowTarget pointer = GameObject.Find("BoxIndicator").GetComponent<SUIFollowTarget>();
+                Assert.Same(fallen, Start.Kit.GetField(pointer, "follow_object"));
+                GameObject second = Box(island, new Vector3(0f, 10f, -24f), "box_d");
+                run.Type("wait 3.5");
+                Assert.Same(second, Start.Kit.GetField(pointer, "follow_object"));
+                // A box that no island holds (one a blob let go of) still gives a free spot beside it.
+                Host.Build(() => second.transform.SetParent(null, true));
+                SClampedPosition spot = Singleton.Instance.RelocateBoxManager.GetValidPositionAtGivenPoint(second.transform.position, Quaternion.identity);
+                Assert.True(Vector3.Distance(spot.clamped_pos, second.transform.position) > 0.5f, "at " + spot.clamped_pos);
+
+                // Aiming, a step to the right plays the right strafe (4), one to the left the left one (2).
+                Animator animator = Singleton.Instance.AnimatorManager.GetComponent<Animator>();
+                run.Type("press Mouse1", "wait 0.5", "axis KeyboardHorizontalMove 1", "wait 0.3");
+                Assert.Equal(4, animator.GetInteger("StrafeDirection"));
+                run.Type("axis KeyboardHorizontalMove -1", "wait 0.3");
+                Assert.Equal(2, animator.GetInteger("StrafeDirection"));
+                run.Type("axis KeyboardHorizontalMove 0", "release Mouse1", "wait 0.5");
                 Assert.Empty(Host.Exceptions);
             }
         }
