@@ -114,8 +114,8 @@ public class PoolManager<T> where T : MonoBehaviour, IPooleableObject
         {
             return InstantiateObject(_pos, _rot);
         }
-        // Falls back to item 0 when no free match exists.
-        return list_pooleable_objects[0];
+        // With no free match, an item is restarted as InstantiateObject gives one.
+        return InstantiateObject(_pos, _rot);
     }
 
 }

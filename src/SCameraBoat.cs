@@ -73,11 +73,11 @@ public class SCameraBoat : MonoBehaviour {
             offset = new Vector3(offset_x, -offset_y, offset_z);
 
             desired_y_angle += horizontal_rightstick * orbit_speed;
-            // Pitch changes are only taken while the current pitch plus the step stays between 0
-            // and 50 degrees.
-            if(transform.eulerAngles.x  + vertical_rightstick * orbit_speed > 0)
+            // Pitch changes are only taken while the current pitch (read from -180 to 180, so a
+            // camera looking slightly up is just under 0) plus the step stays between 0 and 50 degrees.
+            if(Mathf.DeltaAngle(0, transform.eulerAngles.x) + vertical_rightstick * orbit_speed > 0)
             {
-                if(transform.eulerAngles.x + vertical_rightstick * orbit_speed < 50)
+                if(Mathf.DeltaAngle(0, transform.eulerAngles.x) + vertical_rightstick * orbit_speed < 50)
                 desired_x_angle += vertical_rightstick * orbit_speed;
             }
 

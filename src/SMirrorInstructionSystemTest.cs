@@ -26,13 +26,13 @@ public class SMirrorInstructionSystemTest : MonoBehaviour
         Singleton.Instance.MirrorInstructionSystem.MoveTo(pos3.position, 5.0f, 0.0f);
         
         // Moves are issued pos1, pos2, pos3 before this call. BackToNormal is passed as the
-        // callback that restores the NORMAL character state.
+        // callback that restores the mirror character's NORMAL state.
         Singleton.Instance.MirrorInstructionSystem.StartExecutions(BackToNormal, 0.0f);
     }
 
     void BackToNormal()
     {
-        Singleton.Instance.CharacterManager.ChangeToState(SCharacterBaseState.CHARACTER_STATE.NORMAL);
+        Singleton.Instance.MirrorManager.MirrorCharacter.ChangeToState(SCharacterBaseState.CHARACTER_STATE.NORMAL);
     }
 
 }

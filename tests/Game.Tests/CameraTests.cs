@@ -1,7 +1,8 @@
 // The camera. Its culling distances follow the graphics option; the right stick orbits it around
 // the player; it follows the player's states: aiming while the staff pulls, the boat's camera on board,
 // blocked for the frame in which a dock's move places it behind.
-// Terrain between the player and the camera pulls the camera in front of it.
+// Terrain between the player and the camera pulls the camera in front of it. A boat's orbit camera
+// looking slightly up still pitches with the stick.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -102,6 +103,29 @@ namespace Game.Tests
                     Assert.Same(camera.CharacterTarget, camera.ActualTarget);
                     Assert.Empty(Host.Exceptions);
                 }
+            }
+        }
+
+        // A boat's orbit camera (SCameraBoat) set just under the point it looks at, so looking
+        // slightly up, still pitches with the vertical right stick.
+        [Fact]
+        public void TheBoatsOrbitCameraLookingSlightlyUpPitchesWithTheStick()
+        {
+            using (GameRun run = InteractionTests.EnterGame())
+            {
+                GameObject cam = null;
+                Host.Build(() =>
+                {
+                    GameObject boat = Start.Kit.Go("OrbitBoat");
+                    boat.transform.position = new Vector3(50f, 0f, 50f);
+                    cam = Start.Kit.Go("OrbitCamera");
+                    Start.Kit.Add<SCameraBoat>(cam, "player", boat, "offset_y", 0.9f, "offset_z", 6f);
+                });
+                run.Type("wait 0.2");
+                float before = cam.transform.position.y;
+                run.Type("axis KeyboardVerticalRotate 1", "wait 0.2", "axis KeyboardVerticalRotate 0", "wait 0.1");
+                Assert.True(cam.transform.position.y > before + 0.01f, before + " to " + cam.transform.position.y);
+                Assert.Empty(Host.Exceptions);
             }
         }
 

@@ -270,7 +270,8 @@ namespace Game.Tests
             }
         }
             // The mirror stage's touch (SIOMirrorInteractionAnimation): using it blocks the player
-        // while both play the touch; at its end both are handed back and the twin mirrors again.
+        // while both play the touch; at its end both are handed back and the twin mirrors again. A
+        // scripted walk of the twin hands it back too.
         [Fact]
         public void TouchingThroughTheMirrorHandsBothBackAtTheClipsEnd()
         {
@@ -297,6 +298,26 @@ namespace Game.Tests
                 run.Type("axis KeyboardVerticalMove -1", "wait 0.5", "axis KeyboardVerticalMove 0", "wait 0.5");
                 Assert.True(Vector3.Distance(at, player.position) > 0.3f);
                 Assert.True(Vector3.Distance(Mirrored(player.position), twin.CharacterController.transform.position) < 0.01f);
+
+                // A scripted walk of the twin (SMirrorInstructionSystemTest, through pos1 to pos3)
+                // hands the twin back at its end.
+                Transform twin_body = twin.CharacterController.transform;
+                SMirrorInstructionSystemTest walk = null;
+                Host.Build(() =>
+                {
+                    GameObject go = Kit.Go("MirrorWalk", stage.transform);
+                    go.AddComponent<BoxCollider>();
+                    for (int i = 1; i <= 3; i++)
+                    {
+                        Kit.Go("pos" + i, go.transform).transform.position = twin_body.position + twin_body.forward * i;
+                    }
+                    walk = go.AddComponent<SMirrorInstructionSystemTest>();
+                });
+                run.Type("wait 0.1");
+                walk.StartInstructions();
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.SCRIPT, twin.ActualState.MyState);
+                run.Type("wait 2");
+                Assert.Equal(SCharacterBaseState.CHARACTER_STATE.NORMAL, twin.ActualState.MyState);
                 Assert.Empty(Host.Exceptions);
             }
         }

@@ -106,6 +106,27 @@ namespace Game.Tests
             }
         }
 
+        // An island's pool of environment objects asked for a prefab it holds no free item of
+        // hands out a free item, placed and in use.
+        [Fact]
+        public void APoolWithNoFreeItemOfAPrefabHandsOutAPlacedItem()
+        {
+            using (GameRun run = new GameRun())
+            {
+                PoolManager<EnvironmentObjects> pool = new PoolManager<EnvironmentObjects>();
+                GameObject rock = new GameObject("rock");
+                GameObject tree = new GameObject("tree");
+                pool.Add(rock.AddComponent<EnvironmentObjects>());
+                pool.Add(tree.AddComponent<EnvironmentObjects>());
+                pool.FreeAll();
+                Assert.Same(tree.GetComponent<EnvironmentObjects>(), pool.InstantiateObjectByGameobject(Vector3.right, Quaternion.identity, tree));
+                EnvironmentObjects other = pool.InstantiateObjectByGameobject(2f * Vector3.right, Quaternion.identity, tree);
+                Assert.True(other.gameObject.activeSelf);
+                Assert.False(other.IsFree);
+                Assert.Equal(2f * Vector3.right, other.transform.position);
+            }
+        }
+
         // The island that stands is the one its terrain holds: each edge cell has that island's ground
         // at its top.
         static void AssertGroundAtTheEdges(IslandGenerator _island)
