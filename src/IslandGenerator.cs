@@ -489,6 +489,8 @@ public class IslandGenerator : BasicPooleableObject
     }
 
     void Initialize() {
+        // A build still running would go on writing into the new grid.
+        StopAllCoroutines();
         chunks = new Dictionary<WorldPos, IslandChunk>();
 
         island_chunks = new IslandChunk[size_x, size_y, size_z];
@@ -1070,6 +1072,8 @@ public class IslandGenerator : BasicPooleableObject
     }
 
     public void RegenerateMap() {
+        // As in Initialize, a build still running is ended first.
+        StopAllCoroutines();
         BaseTerrain = new int[size_x * IslandChunk.chunkSize, size_y * IslandChunk.chunkSize, size_z * IslandChunk.chunkSize];
         SetRandomValues();
         GenerateLayers();

@@ -318,11 +318,12 @@ public class SRelocateBoxManager : MonoBehaviour
             //disable any roots it may have
             base_box_script.CheckBoxesRootedToMeAndSetNull();
             // Only one coroutine drains the queue; boxes added while it runs are picked up by its
-            // while loop.
+            // while loop. It runs on the coroutine launcher, which stays active while the player's
+            // body is off on the boat.
             if(box_relocation_routine == null)
             {
                 box_relocation_routine = BoxRelocation();
-                StartCoroutine(box_relocation_routine);
+                Singleton.Instance.CoroutineLauncher.StartCoroutine(box_relocation_routine);
             }
         }
     }
@@ -389,7 +390,7 @@ public class SRelocateBoxManager : MonoBehaviour
         Debug.Log("Queue reset");
         if(box_relocation_routine != null)
         {
-            StopCoroutine(box_relocation_routine);
+            Singleton.Instance.CoroutineLauncher.StopCoroutine(box_relocation_routine);
         }
         box_relocation_routine = null;
     }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Start;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -17,7 +18,8 @@ namespace Game.Tests
         // swings and the boat sails on its own, the stick turns it, a thought shows over the boat
         // once it has sailed a little, and at the sail's end point the boat docks and puts the player
         // ashore on the landing dock. The moored boat is held by its idle clip (kinematic, its floating
-        // off) until the first sail gives it back to physics.
+        // off) until the first sail gives it back to physics. A box that falls into the sea as the
+        // player boards is put back on the ground.
         [Fact]
         public void TheBoatIsBoardedSailsToItsEndPointWithAThoughtAndDocksThePlayerAshore()
         {
@@ -33,6 +35,8 @@ namespace Game.Tests
 
                 // The player walks onto the island's dock (back, then to the right of the camera).
                 run.Type(WalkToDock);
+                // A box pushed off the island's edge as the player boards falls into the sea.
+                GameObject box = PullTests.Box(Singleton.Instance.IslandsManager.IslandsCreated.Single(), new Vector3(0f, 10f, 24f), "box_off_edge");
                 run.Type("pad Controller (Xbox 360 For Windows)", "wait 0.1", "tap Joystick1Button0", "wait 0.2", "tap Joystick1Button0", "wait 1.5");
                 Assert.Equal(SPlayerStateMachine.PLAYERSTATE.ONBOAT, Singleton.Instance.PlayerStateMachine.PlayerState);
                 Assert.Equal(CAMERA_STATE.BOAT, Singleton.Instance.CameraController.ActualState.MyState);
@@ -58,6 +62,9 @@ namespace Game.Tests
                 Assert.Equal(GameObject.Find("LandingDock").GetComponent<IODockObject>().list_dock_places[0].transform.position, boat.transform.position);
                 Assert.True(Vector3.Distance(new Vector3(140f, 1f, 5f), Singleton.Instance.CharacterController.transform.position) < 0.5f);
                 Assert.False(boat.PlayerAtBoat.activeSelf);
+                // The box the sea took during the sail is back on the ground.
+                Assert.Contains("box_off_edgeout of queue.", run.Log);
+                Assert.False(box.GetComponent<SBaseBox>().UnderWater);
                 Assert.Empty(Host.Exceptions);
             }
         }

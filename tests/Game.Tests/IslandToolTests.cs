@@ -62,9 +62,9 @@ namespace Game.Tests
 
         // In the development scene (GAME_DEVELOPMENT=1) the island tools' canvas is shown from
         // the start: "Respawn player" does nothing while no island is made; "Create island" makes the
-        // islands and "Regenerate islands" makes them anew, "Respawn player" drops the player 20 above an
-        // edge cell of the main island onto its ground, "Respawn boat" puts them on the boat, and
-        // "Saved islands" lists the saved one.
+        // islands and "Regenerate islands" makes them anew, even mid-build; "Respawn player" drops
+        // the player 20 above an edge cell of the main island onto its ground, "Respawn boat" puts
+        // them on the boat, and "Saved islands" lists the saved one.
         [Fact]
         public void TheDevelopmentSceneShowsTheIslandTools()
         {
@@ -78,12 +78,14 @@ namespace Game.Tests
                     Vector3 start = player.position;
                     run.Type("click RespawnPlayer", "wait 1");
                     Assert.Equal(start, player.position);
-                    run.Type("click CreateIsland", "wait 6", "click RegenerateIslands", "wait 6");
+                    // Regenerate clicked while the made island is still being built builds it anew.
+                    run.Type("click CreateIsland", "wait 1", "click RegenerateIslands", "wait 6");
                     Assert.Equal(5, manager.GetMainIsland().SIZE);
                     // The makers' island scene holds no archipelago: the intro archipelago (its island
                     // centred where the generated one is, and its docks) is moved aside, so the drop
                     // ends on the generated island.
                     GameObject.Find(Start.ArchipelagoScene.NAME).transform.position = new Vector3(0f, 0f, 1000f);
+                    AssertGroundAtTheEdges(manager.GetMainIsland());
                     run.Type("click RespawnPlayer", "wait 0.1");
                     Vector3 dropped = player.position;
                     run.Type("wait 4");
