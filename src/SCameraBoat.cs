@@ -73,8 +73,8 @@ public class SCameraBoat : MonoBehaviour {
             offset = new Vector3(offset_x, -offset_y, offset_z);
 
             desired_y_angle += horizontal_rightstick * orbit_speed;
-            // Pitch changes are only taken while the current pitch (read from -180 to 180, so a
-            // camera looking slightly up is just under 0) plus the step stays between 0 and 50 degrees.
+            // Pitch changes are only taken while the current pitch plus the step stays between 0
+            // and 50 degrees; the pitch is read from -180 to 180, so looking slightly up is under 0.
             if(Mathf.DeltaAngle(0, transform.eulerAngles.x) + vertical_rightstick * orbit_speed > 0)
             {
                 if(Mathf.DeltaAngle(0, transform.eulerAngles.x) + vertical_rightstick * orbit_speed < 50)
